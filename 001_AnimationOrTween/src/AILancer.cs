@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members and behaves as the AI base class.
+/// </summary>
+public class AILancer:AI
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to AnimEffectBase.
+/// </summary>
+public class BattleNotStartedYetEffect : AnimEffectBase
+{
+}

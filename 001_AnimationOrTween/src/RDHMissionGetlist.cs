@@ -1,0 +1,83 @@
+/// <summary>
+/// Holds the reply listing missions as RDHTypes.Mission entries.
+/// </summary>
+public class RDHMissionGetlist : RDHBase
+{
+	public struct ResponseParam
+	{
+		public global::System.DateTime serverTime;
+
+		public int serverVersion;
+
+		public RDHTypes.Mission[] missions;
+
+		public int resultCode;
+	}
+
+	public RDHMissionGetlist.ResponseParam m_param;
+
+	public global::System.DateTime serverTime
+	{
+		get
+		{
+			return this.m_param.serverTime;
+		}
+	}
+
+	public int serverVersion
+	{
+		get
+		{
+			return this.m_param.serverVersion;
+		}
+	}
+
+	public RDHTypes.Mission[] missions
+	{
+		get
+		{
+			return this.m_param.missions;
+		}
+	}
+
+	public int resultCode
+	{
+		get
+		{
+			return this.m_param.resultCode;
+		}
+	}
+
+	public RDHMissionGetlist(string rdStr, string netErrorMsg) : base(rdStr, netErrorMsg)
+	{
+		// A failed request leaves resultCode at -1 instead of the default 0.
+		if (base.IsErrorHappened())
+		{
+			this.m_param.resultCode = -1;
+		}
+	}
+
+	protected override void Serialize(string json)
+	{
+		// Preset so a parse failure leaves resultCode at -1.
+		this.m_param.resultCode = -1;
+		try
+		{
+			// Fields absent from the JSON take their defaults; missions may be null.
+			this.m_param = JsonMapper.ToObject<RDHMissionGetlist.ResponseParam>(json);
+			this.m_result = (GameServer.eResult)this.resultCode;
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			// Prints the array's type name, not its elements.
+			global::UnityEngine.Debug.Log("missions : " + this.missions);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + eResultExtension.ToDebugString((GameServer.eResult)this.resultCode));
+		}
+		catch (global::System.Exception ex)
+		{
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
+			// A parse failure sets m_result to ERROR.
+			this.m_result = GameServer.eResult.ERROR;
+		}
+	}
+}

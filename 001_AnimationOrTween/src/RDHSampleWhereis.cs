@@ -1,0 +1,100 @@
+using System;
+using RestUtil;
+using Upload;
+using GameServer;
+using GameServer.Metadata;
+using LitJson;
+using RDHTypes;
+using UnityEngine;
+
+/// <summary>
+/// Holds a location check reply whose area comes back as a string.
+/// </summary>
+public class RDHSampleWhereis : RDHBase
+{
+	public struct ResponseParam
+	{
+		public System.DateTime serverTime;
+		public int serverVersion;
+		public int resultCode;
+		public string area;
+	}
+	
+	public ResponseParam	m_param;
+
+	public	RDHSampleWhereis( string rdStr, string netErrorMsg ) : base( rdStr, netErrorMsg )
+	{
+		// Sets -1 so callers see a failure when no reply was parsed.
+		if( IsErrorHappened() )
+		{
+			// in case of failure, just set error-code
+			this.m_param.resultCode = -1;
+		}
+	}
+
+	protected override void Serialize( string json )
+	{
+		// Set first so a throw inside ToObject leaves -1 and the old struct in place.
+		m_param.resultCode = -1;
+
+		try
+		{
+			// A missing area stays null, and a missing resultCode becomes 0.
+			this.m_param = JsonMapper.ToObject<ResponseParam>(json);
+			this.m_result = (GameServer.eResult)(resultCode);
+
+			Debug.Log("serverTime : " + serverTime);
+			Debug.Log("serverVersion : " + serverVersion);
+			Debug.Log("resultCode : " + resultCode + " " + ((eResult)resultCode).ToDebugString());
+			Debug.Log("area : " + area);
+		}
+		catch( Exception e )
+		{
+			Debug.Log(e.ToString());
+			Debug.Log( "json:" + json );
+			this.m_result = GameServer.eResult.ERROR;
+		}
+	}
+
+
+
+
+
+	public System.DateTime serverTime
+	{
+
+		get	
+		{
+			return m_param.serverTime;
+		}
+	}
+
+	public int serverVersion
+	{
+
+		get	
+		{
+			return m_param.serverVersion;
+		}
+	}
+
+	public int resultCode
+	{
+
+		get	
+		{
+			return m_param.resultCode;
+		}
+	}
+
+	public string area
+	{
+
+		get	
+		{
+			return m_param.area;
+		}
+	}
+
+
+}
