@@ -1177,12 +1177,12 @@ public partial class AI : MonoBehaviour {
 		{
 			// Which array holds enemies depends on the corps: HUMAN's enemies are the west units,
 			// everyone else's the east units.
-			targets = corps == BattleUtil.eCorps.HUMAN ? BattleMainManager.Instance.GetUnitManager().westUnitArray :
+			targets = corps == BattleUtil.eCorps.East ? BattleMainManager.Instance.GetUnitManager().westUnitArray :
 				BattleMainManager.Instance.GetUnitManager().eastUnitArray;
 		}
 		else if (type == BattleSkillParam.eTargetType.Player)
 		{
-			targets = corps == BattleUtil.eCorps.HUMAN ? BattleMainManager.Instance.GetUnitManager().eastUnitArray :
+			targets = corps == BattleUtil.eCorps.East ? BattleMainManager.Instance.GetUnitManager().eastUnitArray :
 				BattleMainManager.Instance.GetUnitManager().westUnitArray;
 		}
 		else

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameServer;
 
 /// <summary>
 /// 城関連メニューの追加シーン.

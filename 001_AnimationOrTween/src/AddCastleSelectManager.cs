@@ -96,7 +96,7 @@ public class AddCastleSelectManager : clsManageInheritance
         mStateMoveNum = -1;
 
         // The menu is shown only when its layer is at or below the hide-menu layer.
-        if (CastleSelectManager.Instance.gameObject.layer <= (int)clsNguiRenderSupport.ELayer.HideMenu)
+        if (CastleSelectManager.Instance.gameObject.layer <= (int)clsCommonDefine.eLayer.Edit)
         {
             clsNguiRenderSupport.DispOn(CastleSelectManager.Instance.gameObject);
         }

@@ -45,7 +45,7 @@ public class AddCastleShopGachaManager : clsManageInheritance {
 		// -1 means no move has been requested yet. In Main it is overwritten every frame from
 		// GetMoveState.
 		mStateMoveNum = -1;
-		if(ShopGachaManager.Instance.gameObject.layer <= ((int)eRenderPriority.HIGH)){	clsNguiRenderSupport.DispOn(ShopGachaManager.Instance.gameObject); }
+		if(ShopGachaManager.Instance.gameObject.layer <= ((int)clsCommonDefine.eLayer.Edit)){	clsNguiRenderSupport.DispOn(ShopGachaManager.Instance.gameObject); }
 		
 		// ƒ[ƒfƒBƒ“ƒOI—¹‚ÅŽZ‰‰ŠJŽnvŒ‡•½‰º•—‚Ö‚Ì¢¼Ý¯‚Uvƒcƒ[ƒ“(@y@)
 		LoadingIndicater.Instance.Deactivate();

@@ -1,6 +1,4 @@
 using UnityEngine;
-//GameServerシステムを使用するため.
-using GameServer;
 
 public class AddSearchTableManager : clsManageInheritance
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using P31RestKit;
 
 public class AnimEffectBase : MonoBehaviour
 {
@@ -88,7 +87,7 @@ public class AnimEffectBase : MonoBehaviour
 				{
 					return false;
 				}
-				return (P31RestKit.Helper.IsAnimationPlaying( this.m_animStat ) == false);
+				return (Helper.IsAnimationPlaying( this.m_animStat ) == false);
 			}
 			// With no animation state at all, finished stays false until Deactivate is called, and
 			// the manager never removes it on its own.

@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 /// One request at a time, with all state held in fields. Request starts a coroutine, the caller
 /// polls IsDone, then reads GetTextFromResponse or GetNetErrorMsg.
 /// </summary>
-public class BBwww : MonoBehaviour 
+public partial class BBwww : MonoBehaviour 
 {
 
 	private static string SERVER_APPLYING_URL	= "https://dev-api.example/api/";
@@ -178,6 +178,12 @@ public class BBwww : MonoBehaviour
 			else
 			{
 				server_url = SERVER_URL;
+			}
+			// GAME_SERVER_URL (e.g. http://127.0.0.1:8931/api/) points the game at a server on this machine.
+			string envServerUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			if (!string.IsNullOrEmpty(envServerUrl))
+			{
+				server_url = envServerUrl.EndsWith("/") ? envServerUrl : envServerUrl + "/";
 			}
 
 			if (0 < this.m_HTTPHeader.Count)

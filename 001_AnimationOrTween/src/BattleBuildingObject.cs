@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// A tower or leader building on the battle grid; it marks its map chip unusable while shown and

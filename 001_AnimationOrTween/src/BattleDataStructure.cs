@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RDHCommonObjectNumber;
 
 /// <summary>
 /// まとめ用の構造体一括

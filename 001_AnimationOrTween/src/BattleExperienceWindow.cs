@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Popup whose blocker catches touches while open; tapping the blocker also closes it.

@@ -109,7 +109,7 @@ public class BattleFirstmoveRoulette : AnimEffectBase
 		{
 			// フェードイン開始
 			BattleMainManager.PlayTween(m_root, true, BattleMainManager.eUIDepth.GameInfo);
-			m_rollingSe = SoundManager.Instance.PlaySeLoop(SoundManager.eSe.SE_ROULETTE_ROLLING_1, 1f, 1f);
+			m_rollingSe = SoundManager.Instance.PlaySeLoop(SoundManager.eSE.SE_ROULETTE_ROLLING_1, 1f, 1f);
 		}
 		if (m_Cnt < 20)
 		{
@@ -221,7 +221,7 @@ public class BattleFirstmoveRoulette : AnimEffectBase
 				ScrollDirectionController.Instance.Begin(false, false);
 				if (m_rollingSe != null)
 					SoundManager.Instance.StopSeLoop(m_rollingSe);
-				SoundManager.Instance.PlaySe(SoundManager.eSe.SE_ROULETTE_STOP_1, 1f, 1f);
+				SoundManager.Instance.PlaySe(SoundManager.eSE.SE_ROULETTE_STOP_1, 1f, 1f);
 				m_State = eState.Scrolling;
 			}
 		}

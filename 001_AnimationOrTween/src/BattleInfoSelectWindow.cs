@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Popup whose touch blocker is shown while open; no close handler is defined here.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameDataEnum;
-using GameServer;
 
 public class BattleInfoWindow : CommonWindowController
 {
@@ -229,26 +227,26 @@ public class BattleInfoWindow : CommonWindowController
 	{
 		GameServer.Battle.GetlistParam send = new GameServer.Battle.GetlistParam();
 		string sendData = LitJson.JsonMapper.ToJson(send);
-		BCwww.BattleGetlist(sendData);
+		BBwww.BattleGetlist(sendData);
 	}
 
 	private void KickFriendGetList()
 	{
 		GameServer.Friend.Get_ListParam send = new GameServer.Friend.Get_ListParam();
 		string sendData = LitJson.JsonMapper.ToJson(send);
-		BCwww.FriendGet_List(sendData);
+		BBwww.FriendGet_List(sendData);
 	}
 	private void KickFriendGetMailList()
 	{
 		GameServer.Mail.Get_ListParam send = new GameServer.Mail.Get_ListParam();
 		string sendData = LitJson.JsonMapper.ToJson(send);
-		BCwww.MailGet_List(sendData, send);
+		BBwww.MailGet_List(sendData, send);
 	}
 	private void KickFriendGetLikeList()
 	{
 		GameServer.Like.Get_ListParam send = new GameServer.Like.Get_ListParam();
 		string sendData = LitJson.JsonMapper.ToJson(send);
-		BCwww.LikeGet_List(sendData);
+		BBwww.LikeGet_List(sendData);
 	}
 
 	private void TransitionWithLoadAnim(eAnswerState answer)

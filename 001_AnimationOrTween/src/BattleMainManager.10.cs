@@ -831,7 +831,8 @@ public partial class BattleMainManager : MonoBehaviour {
 		}
 	}
 	
-	private void StartCameraQuake( float offset, bool pitch, float duration = 2, bool forward = true, bool periodic = false )
+	// Called with no arguments for the standard quake: a 5 unit vertical shake.
+	private void StartCameraQuake( float offset = 5.0f, bool pitch = true, float duration = 2, bool forward = true, bool periodic = false )
 	{
 		TweenPosition tween;
 		if( periodic ) {
@@ -1090,7 +1091,7 @@ public partial class BattleMainManager : MonoBehaviour {
 				return;
 			}
 			
-			if ( data.GetResult() != GameServer.eResult.OK ) {
+			if ( data.GetResult() != GameServer.eResult.SUCCESS ) {
 				ProcessFriendAPIError( data.GetResult() );
 				return;
 			}

@@ -59,7 +59,7 @@ public partial class BattleMainManager : MonoBehaviour
         || m_mode == eMode.BattleNotStartedYet
         || m_mode == eMode.WaitFadeOut_BattleInit )
         {
-            if( isEndProc && Instance.replayMode == eReplayMode.NULL )
+            if( isEndProc && Instance.replayMode == eReplayMode.None )
             {
                 return true;
             }

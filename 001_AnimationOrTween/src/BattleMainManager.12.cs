@@ -787,14 +787,14 @@ public partial class BattleMainManager : MonoBehaviour {
                 // fresh lord record owned by the local player.
                 for (int i = 0; i < test2.Length; i++) {
                     if (test2[i] == 0) {
-                        record.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Attack + i));
+                        record.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Atk + i));
                     } else if (test1[i] != 0) {
-                        if ((int)BattleSkillParam.eValueType.Attack + i == 15) {
+                        if ((int)BattleSkillParam.eValueType.Atk + i == 15) {
                             if (bSkipDoom) {
                                 continue;
                             }
                         }
-                        RDHTypes.StatusChangeRecord rec = GetChangeSCRecord(LocalSaveDataManager.Instance.GetSystemData().playerID, CitySkillParam_Battle.LORD_DECK_ID, skillElem.m_Turn, (int)BattleSkillParam.eValueType.Attack + i);
+                        RDHTypes.StatusChangeRecord rec = GetChangeSCRecord(LocalSaveDataManager.Instance.GetSystemData().playerID, CitySkillParam_Battle.LORD_DECK_ID, skillElem.m_Turn, (int)BattleSkillParam.eValueType.Atk + i);
                         record.Add(rec);
                     }
                 }
@@ -894,21 +894,21 @@ public partial class BattleMainManager : MonoBehaviour {
 
         for (int i = 0; i < test2.Length; i++) {
             if (test2[i] == 0) {
-                record_list.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Attack + i));
+                record_list.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Atk + i));
             } else if (test1[i] != 0) {
-                if ((int)BattleSkillParam.eValueType.Attack + i == 15) {
+                if ((int)BattleSkillParam.eValueType.Atk + i == 15) {
                     if (skip_doom) {
                         continue;
                     }
                 }
                 // When a scout skill sets the area to its own value, the older scout records are
                 // replaced rather than stacked.
-                if ((int)BattleSkillParam.eValueType.Attack + i == 18) {
+                if ((int)BattleSkillParam.eValueType.Atk + i == 18) {
                     if (elem.m_ScoutArea == sc.scoutArea) {
                         record_list.RemoveAll(s => s.changeType == 18);
                     }
                 }
-                RDHTypes.StatusChangeRecord rec = GetChangeSCRecord(playerId, deckId, elem.m_Turn, (int)BattleSkillParam.eValueType.Attack + i);
+                RDHTypes.StatusChangeRecord rec = GetChangeSCRecord(playerId, deckId, elem.m_Turn, (int)BattleSkillParam.eValueType.Atk + i);
                 record_list.Add(rec);
             }
         }

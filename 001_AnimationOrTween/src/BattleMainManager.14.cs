@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using GameServer;
-using GameServer.Local_Battle;
+using static GameServer;
+using static GameServer.Local_Battle;
 using UnityEngine;
 
 public partial class BattleMainManager : MonoBehaviour
@@ -94,7 +94,7 @@ public partial class BattleMainManager : MonoBehaviour
 						// An area skill with neither status changes nor tolerance changes counts
 						// as plain. The cancel test comes before the plain test, so a cancel skill
 						// with no status change still lands in areaCancelList.
-						areaStatusCount = BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: true);
+						areaStatusCount = BattleSkillParam.GetCnt_StatusChange(skill, damage: true);
 						if (areaStatusCount == 0)
 						{
 							areaStatusCount = BattleSkillParam.GetCnt_ChangeToleranceSkill(skill);
@@ -186,7 +186,7 @@ public partial class BattleMainManager : MonoBehaviour
 					continue;
 				}
 				BattleSkillParam.Element skill = BattleSkillParam.GetByIntelligence((BattleSkillParam.eID)act.actParam, caster.intelligence);
-				int statusCount = BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: false);
+				int statusCount = BattleSkillParam.GetCnt_StatusChange(skill, damage: false);
 				if (statusCount == 0)
 				{
 					statusCount = BattleSkillParam.GetCnt_ChangeToleranceSkill(skill);
@@ -202,13 +202,13 @@ public partial class BattleMainManager : MonoBehaviour
 					{
 						skillAreaID += (int)skill.m_TargetType;
 					}
-					int[][] skillArea = caster.GetSkillArea(allArea: true, skillAreaID, pos, skill);
+					int[][] skillArea = caster.GetSkillArea(reset: true, skillAreaID, pos, skill);
 					foreach (BattleUnit target in unitList)
 					{
 						// In a scouted area outside environment 1, a support skill with no status,
 						// tolerance or cancel effect selects no one. The break exits the loop on
 						// the first unit.
-						if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: false) == 0 && BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 && BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0)
+						if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && BattleSkillParam.GetCnt_StatusChange(skill, damage: false) == 0 && BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 && BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0)
 						{
 							break;
 						}
@@ -283,7 +283,7 @@ public partial class BattleMainManager : MonoBehaviour
 								// When a skill both lasts turns and cancels, it is applied twice:
 								// first with staton true, then with staton false on that output.
 								statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, true);
-								result.statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, _staton: false);
+								result.statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, cancel: false);
 							}
 							else
 							{
@@ -293,7 +293,7 @@ public partial class BattleMainManager : MonoBehaviour
 						int turn = skill.m_Turn;
 						if (!BattleUtil.SKILL_RECORD_ON)
 						{
-							if ((BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: false) > 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) > 0 || BattleSkillParam.IsChangeCancelSkill(skill)) && turn > 0)
+							if ((BattleSkillParam.GetCnt_StatusChange(skill, damage: false) > 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) > 0 || BattleSkillParam.IsChangeCancelSkill(skill)) && turn > 0)
 							{
 								// str set to 1 marks the status change as carried by this result.
 								// With the skill record on, every result gets the mark; with it
@@ -324,12 +324,12 @@ public partial class BattleMainManager : MonoBehaviour
 				{
 					areaSkillID += (int)skill.m_TargetType;
 				}
-				int[][] areaSkillMap = caster.GetSkillArea(allArea: true, areaSkillID, pos, skill);
+				int[][] areaSkillMap = caster.GetSkillArea(reset: true, areaSkillID, pos, skill);
 				foreach (BattleUnit target in unitList)
 				{
 					// This scout cutoff uses OR where the support version uses AND. So any single
 					// missing effect count stops target selection here.
-					if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && (BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: false) == 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 || BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0))
+					if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && (BattleSkillParam.GetCnt_StatusChange(skill, damage: false) == 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 || BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0))
 					{
 						break;
 					}
@@ -443,7 +443,7 @@ public partial class BattleMainManager : MonoBehaviour
 								if (turn > 0 && BattleSkillParam.IsChangeCancelSkill(skill))
 								{
 									statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, true);
-									result.statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, _staton: false);
+									result.statusChange = this.AdjustStatusChange(statusChange, skill, targetUnit, true, BattleSkillParam.eValueType.None, cancel: false);
 								}
 								else
 								{
@@ -524,7 +524,7 @@ public partial class BattleMainManager : MonoBehaviour
 					}
 					// The area is recomputed at the caster's current position, not at the act's
 					// target cell. The result is unused below.
-					int[][] skillArea = caster.GetSkillArea(allArea: true, skillAreaID, caster.GetGridPos(), skill);
+					int[][] skillArea = caster.GetSkillArea(reset: true, skillAreaID, caster.GetGridPos(), skill);
 					if (skill.m_Type == BattleSkillParam.eSkillType.PowerUp || skill.m_Type == BattleSkillParam.eSkillType.PowerDown || skill.m_Type == BattleSkillParam.eSkillType.Other)
 					{
 						for (j = 0; j < history.results.Length; j++)
@@ -537,7 +537,7 @@ public partial class BattleMainManager : MonoBehaviour
 							if (skill.m_ChangeTurn != 0 && BattleSkillParam.IsEmptyStatusChange(result.statusChange))
 							{
 								int paramAtt = 32768;
-								if (BattleSkillParam.GetCnt_StatusChange(skill, _statusUpDown: false, paramAtt) > 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) > 0)
+								if (BattleSkillParam.GetCnt_StatusChange(skill, damage: false, paramAtt) > 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) > 0)
 								{
 									continue;
 								}
@@ -714,7 +714,7 @@ public partial class BattleMainManager : MonoBehaviour
 							}
 							RDHTypes.StatusChange savedTargetStatus = target.GetStatusChange();
 							target.SetStatusChange(this.GetTurnStatusChange(result.playerId, result.deckId, this.turnCount, i));
-							BattleUnit.AttackElement attackElement = new BattleUnit.AttackElement(caster, target, targetHP, skill, DEF_UP: false, new Vector2(act.x, act.y));
+							BattleUnit.AttackElement attackElement = new BattleUnit.AttackElement(caster, target, targetHP, skill, fromAI: false, new Vector2(act.x, act.y));
 							// Damage is a random linear mix between the minimum and maximum that
 							// AttackElement computes.
 							int damage = (int)Mathf.Lerp(attackElement.totalMinDamage, attackElement.totalMaxDamage, this.RandomFloatTSafe());
@@ -862,7 +862,7 @@ public partial class BattleMainManager : MonoBehaviour
 					{
 						targetPos = new Vector2(act.x, act.y);
 					}
-					BattleUnit.AttackElement attackElement = new BattleUnit.AttackElement(unit, target, targetHP, null, DEF_UP: false, targetPos);
+					BattleUnit.AttackElement attackElement = new BattleUnit.AttackElement(unit, target, targetHP, null, fromAI: false, targetPos);
 					int damage = (int)Mathf.Lerp(attackElement.totalMinDamage, attackElement.totalMaxDamage, this.RandomFloatTSafe());
 					target.SetStatusChange(savedTargetStatus);
 					result.damage = damage;
@@ -1045,7 +1045,7 @@ public partial class BattleMainManager : MonoBehaviour
 					RDHTypes.BattleHistory history = turnHistory.actions[i];
 					RDHTypes.ActData act = history.act;
 					BattleUnit unit = this.GetUnit(history.playerId, history.deckId);
-					BattleUnit tower = this.GetUnitByGridPos(act.x, act.y, _tower: true);
+					BattleUnit tower = this.GetUnitByGridPos(act.x, act.y, nextGrid: true);
 					// act 1 is the attack code. This also matches the appended counter entries,
 					// since they use act 1 too.
 					if (act.act != 1 || !destroyedTowers.Contains(tower.uniqueID))
@@ -1136,7 +1136,7 @@ public partial class BattleMainManager : MonoBehaviour
 			((RDHBattleGetturninfo)param).m_param.units[i].deck_id = (((RDHBattleGetturninfo)param).m_param.initial_units[i].deck_id = battleUnit.deckID);
 			((RDHBattleGetturninfo)param).m_param.units[i].deck_name = (((RDHBattleGetturninfo)param).m_param.initial_units[i].deck_name = battleUnit.userName + battleUnit.deckID);
 			((RDHBattleGetturninfo)param).m_param.units[i].hp = (((RDHBattleGetturninfo)param).m_param.initial_units[i].hp = this.GetTurnHP(battleUnit.userID, battleUnit.deckID, this.turnCount - 1));
-			((RDHBattleGetturninfo)param).m_param.units[i].hp_beforeRecovery = (((RDHBattleGetturninfo)param).m_param.initial_units[i].hp_beforeRecovery = this.GetTurnHP(battleUnit.userID, battleUnit.deckID, this.turnCount - 1, -1, _beforeRecovery: true));
+			((RDHBattleGetturninfo)param).m_param.units[i].hp_beforeRecovery = (((RDHBattleGetturninfo)param).m_param.initial_units[i].hp_beforeRecovery = this.GetTurnHP(battleUnit.userID, battleUnit.deckID, this.turnCount - 1, -1, beforeRecovery: true));
 			((RDHBattleGetturninfo)param).m_param.units[i].name = (((RDHBattleGetturninfo)param).m_param.initial_units[i].name = battleUnit.userName);
 			((RDHBattleGetturninfo)param).m_param.units[i].playerId = (((RDHBattleGetturninfo)param).m_param.initial_units[i].playerId = battleUnit.userID);
 			((RDHBattleGetturninfo)param).m_param.units[i].playerLv = (((RDHBattleGetturninfo)param).m_param.initial_units[i].playerLv = battleUnit.userLv);
@@ -1270,7 +1270,7 @@ public partial class BattleMainManager : MonoBehaviour
 			// counts.
 			if (BattleEntryInfo.regulation.rule == 2)
 			{
-				if (eastUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (eastUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					((RDHBattleGetturninfo)param).m_param.east_hp[1] += eastUnit.maxHP;
 				}
@@ -1279,10 +1279,10 @@ public partial class BattleMainManager : MonoBehaviour
 			{
 				((RDHBattleGetturninfo)param).m_param.east_hp[1] += eastUnit.maxHP;
 			}
-			int eastHP = this.GetTurnHP(eastUnit.userID, eastUnit.deckID, this.turnCount - 1, -1, _beforeRecovery: false);
+			int eastHP = this.GetTurnHP(eastUnit.userID, eastUnit.deckID, this.turnCount - 1, -1, beforeRecovery: false);
 			if (eastUnit.isDeadTSafe || eastHP <= 0)
 			{
-				if (eastUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (eastUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					eastLeaderDead = true;
 				}
@@ -1293,7 +1293,7 @@ public partial class BattleMainManager : MonoBehaviour
 			}
 			else if (BattleEntryInfo.regulation.rule == 2)
 			{
-				if (eastUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (eastUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					((RDHBattleGetturninfo)param).m_param.east_hp[0] += eastHP;
 				}
@@ -1311,7 +1311,7 @@ public partial class BattleMainManager : MonoBehaviour
 			}
 			if (BattleEntryInfo.regulation.rule == 2)
 			{
-				if (westUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (westUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					((RDHBattleGetturninfo)param).m_param.west_hp[1] += westUnit.maxHP;
 				}
@@ -1320,10 +1320,10 @@ public partial class BattleMainManager : MonoBehaviour
 			{
 				((RDHBattleGetturninfo)param).m_param.west_hp[1] += westUnit.maxHP;
 			}
-			int westHP = this.GetTurnHP(westUnit.userID, westUnit.deckID, this.turnCount - 1, -1, _beforeRecovery: false);
+			int westHP = this.GetTurnHP(westUnit.userID, westUnit.deckID, this.turnCount - 1, -1, beforeRecovery: false);
 			if (westUnit.isDeadTSafe || westHP <= 0)
 			{
-				if (westUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (westUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					westLeaderDead = true;
 				}
@@ -1334,7 +1334,7 @@ public partial class BattleMainManager : MonoBehaviour
 			}
 			else if (BattleEntryInfo.regulation.rule == 2)
 			{
-				if (westUnit.UnitType == BattleUnit.eUnitType.Leader)
+				if (westUnit.UnitType == BattleUnit.eUnitType.Headquarters)
 				{
 					((RDHBattleGetturninfo)param).m_param.west_hp[0] += westHP;
 				}

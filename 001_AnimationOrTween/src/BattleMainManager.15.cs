@@ -1,5 +1,3 @@
-using JSON;
-using RDHBase;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -71,7 +71,7 @@ public partial class BattleMainManager : MonoBehaviour
                 this.m_unit.PlaySelectSe();
                 // The tutorial highlight circle is hidden only in normal play with a tutorial
                 // active. Replays leave it alone.
-                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal && TutorialMainManager.Instance != null)
+                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal && TutorialMainManager.Instance != null)
                 {
                     TutorialMainManager.Instance.HideCircleScope(true);
                 }
@@ -123,7 +123,7 @@ public partial class BattleMainManager : MonoBehaviour
                     this.m_focusProc = null;
                 }
                 // Icon pulse and button lights are driven only in normal play, not in replays.
-                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal)
+                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal)
                 {
                     BattleMainManager.ProcessBase.s_battleMgr.GetIconManager().StartTweenAnime(this.m_unit, true);
                     BattleMainManager.ProcessBase.s_battleMgr.m_PlayerSettingController.UpdateButtonLight(this.m_unit, true);
@@ -148,7 +148,7 @@ public partial class BattleMainManager : MonoBehaviour
                             // In normal play the next step is pushed: the move picker for
                             // actionable units, or the info view otherwise. Replays just show the
                             // status panel.
-                            if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal)
+                            if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal)
                             {
                                 if (this.m_bActionable)
                                 {
@@ -177,7 +177,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     // In this path DeployMembers is called without checking
                                     // deployed first.
                                     this.m_unit.DeployMembers();
-                                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal)
+                                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal)
                                     {
                                         if (this.m_bActionable)
                                         {
@@ -194,7 +194,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     }
                                     // The tutorial advances a step only on this focused path. The
                                     // no-focus path above does not advance it.
-                                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal && TutorialMainManager.Instance != null)
+                                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal && TutorialMainManager.Instance != null)
                                     {
                                         TutorialMainManager.Instance.gotoNextState();
                                     }
@@ -292,7 +292,7 @@ public partial class BattleMainManager : MonoBehaviour
             BattleMainManager.ProcessBase.s_battleMgr.HideBattleAnimeIcon();
             // This comparison relies on the enum order. The 3-way mark is tweened back only when
             // the hidden-UI level is below Temporary.
-            if (BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode < BattleUtil.BattleHiddenUIMode.Temporary)
+            if (BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode < ehiddenUIType.ThreeWayDL)
             {
                 BattleMainManager.PlayTween(BattleMainManager.ProcessBase.s_battleMgr.m_3wayDLMark.gameObject, true, BattleMainManager.TWGRP_3wayDLMark);
             }
@@ -310,7 +310,7 @@ public partial class BattleMainManager : MonoBehaviour
                 currentTargetUnit.ResetColor();
                 // Icon alpha and the target markers are restored only in normal play with no UI
                 // hidden.
-                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal && BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode == BattleUtil.BattleHiddenUIMode.None)
+                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal && BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode == ehiddenUIType.None)
                 {
                     BattleMainManager.ProcessBase.s_battleMgr.GetIconManager().SetAlpha(currentTargetUnit, 1f);
                     currentTargetUnit.SetTargetDisp(false, false);
@@ -332,7 +332,7 @@ public partial class BattleMainManager : MonoBehaviour
                 currentUnit.m_Commander.GetComponent<TweenScale>().enabled = false;
                 currentUnit.m_Commander.transform.localScale = Vector3.one;
                 currentUnit.ResetColor();
-                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal && BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode == BattleUtil.BattleHiddenUIMode.None)
+                if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal && BattleMainManager.ProcessBase.s_battleMgr.hiddenUIMode == ehiddenUIType.None)
                 {
                     BattleMainManager.ProcessBase.s_battleMgr.GetIconManager().SetAlpha(currentUnit, 1f);
                 }
@@ -698,7 +698,7 @@ public partial class BattleMainManager : MonoBehaviour
                 if (!((BattleMainManager.PROC_MoveUnit)this.m_moveProc).IsForceStop())
                 {
                     // The after-move prompt and colour blink happen only in normal play.
-                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleUtil.ReplayMode.Normal)
+                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal)
                     {
                         BattleMainManager.ProcessBase.s_battleMgr.PushProc(new BattleMainManager.PROC_WaitAfterMove());
                         this.m_unit.StartColorTween();

@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
-using GameServer;
-using MathEx;
-using MapMore;
+using static GameServer;
+using Debug = UnityEngine.Debug;
 
 public partial class BattleMainManager : MonoBehaviour {
 
@@ -81,14 +80,14 @@ public partial class BattleMainManager : MonoBehaviour {
 				}
 
 				//	フォグオブウォー有り
-				if (BattleEntryInfo.regulation.environment == (int)eAbility.FogOfWar) {
+				if (BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night) {
 					// マップ情報更新処理
 					// 視界情報を渡す
 					s_battleMgr.UpdateVisibleMap(s_battleMgr.ownCorps);
 				}
 
 				//	進軍無し
-				if (BattleEntryInfo.regulation.rule == (int)eRule.NoOrder) {
+				if (BattleEntryInfo.regulation.rule == (int)GameServer.eBattleRule.Occupy) {
 
 					// With the no-order rule, towers stop being selectable once a move is
 					// confirmed.
@@ -107,7 +106,7 @@ public partial class BattleMainManager : MonoBehaviour {
 				// The tutorial has no overlap dialog. The move is simply rolled back.
 				if(TutorialMainManager.Instance == null){
 
-					CommonBlackBoardController.Instance.Disp();
+					CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 					ConfirmWindow.Instance.SetSubTitle(GameMessage.eID.BattleOverlappedPos);
 					ConfirmWindow.Instance.SetText(GameMessage.eID.BattleConfirmOverlappedPos);
 					ConfirmWindow.Instance.SetYesButtonText(ConfirmWindow.eButtonText.eYes);
@@ -254,7 +253,7 @@ public partial class BattleMainManager : MonoBehaviour {
 			// 出発前の待機確定の確認
 			if(!UserDataManager.Instance.GetPlayerDataManager().waitNotConfirm && !BattleEntryInfo.vsCPU){
 
-				CommonBlackBoardController.Instance.Disp();
+				CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 				WaitConfirmWindow.Instance.SetSubTitle(GameMessage.eID.BattleConfirmWait01);
 				WaitConfirmWindow.Instance.SetText(GameMessage.eID.BattleConfirmWait02);
 				WaitConfirmWindow.Instance.SetYesButtonText(WaitConfirmWindow.eButtonText.eYes);
@@ -388,7 +387,7 @@ public partial class BattleMainManager : MonoBehaviour {
 
 					bool bUseTarget = false;
 					// Under fog of war an enemy unit's area is drawn in target mode.
-					if(BattleEntryInfo.regulation.environment == (int)eAbility.FogOfWar
+					if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night
 						&& s_battleMgr.m_battleUnit.corps == BattleMainManager.Instance.enemyCorps){
 						bUseTarget = true;
 					}
@@ -459,19 +458,19 @@ public partial class BattleMainManager : MonoBehaviour {
 				switch(data.act)
 				{
 
-				case (int)eAct.Standby:
+				case (int)GameServer.eAct.Wait:
 					message = " 待機 ";
 					// An orange tone, red 1.0 and green about 0.59, used for both standby and
 					// attack.
 					color = new Color(255.0f/255.0f, 151.0f/255.0f, 0.0f);
 					break;
 					
-				case (int)eAct.Attack:
+				case (int)GameServer.eAct.Attack:
 					message = " 攻撃 ";
 					color = new Color(255.0f/255.0f, 151.0f/255.0f, 0.0f);
 					break;
 					
-				case (int)eAct.UseSkill:
+				case (int)GameServer.eAct.Skill:
 					message = "スキル発動";
 					color = Color.yellow;
 					
@@ -514,11 +513,11 @@ public partial class BattleMainManager : MonoBehaviour {
 		public PROC_OnClickUnitInfo() {
 		}
 		protected override void Init() {			
-			CommonBlackBoardController.Instance.Disp();
+			CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 			s_battleMgr.HideSkillInfoWindow(true);
 			s_battleMgr.HideRootCommandList();
 
-			s_battleMgr.DispUnitDetailWindow(s_battleMgr.GetCurrentUnit());
+			s_battleMgr.DispUnitDetailWindow(s_battleMgr.GetCurrentUnit(), false);
 		}
 
 		override public eState state 
@@ -663,7 +662,7 @@ public partial class BattleMainManager : MonoBehaviour {
 			s_battleMgr.HideTargetUnitStatus();
 			s_battleMgr.HideBattleAnimeIcon();
 
-			if(s_battleMgr.hiddenUIMode < HiddenUIMode.Level1){
+			if(s_battleMgr.hiddenUIMode < ehiddenUIType.ThreeWayDL){
 				PlayTween(s_battleMgr.m_3wayDLMark.gameObject,true,TWGRP_3wayDLMark);
 			}
 
@@ -761,7 +760,7 @@ public partial class BattleMainManager : MonoBehaviour {
 				s_battleMgr.SetDispWithoutTarget(m_target, 0.0f);
 				
 				s_battleMgr.DispUnitStatus(m_unit, false);
-				s_battleMgr.DispTargetUnitStatus(m_target);
+				s_battleMgr.DispTargetUnitStatus(m_target, true);
 				s_battleMgr.DispBattleAnimeIcon();
 
 				PlayTween(s_battleMgr.m_3wayDLMark.gameObject,false,TWGRP_3wayDLMark);

@@ -6,17 +6,11 @@ public partial class BattleMainManager : MonoBehaviour
 { 
 	private partial class PROC_SelectTargetUnit : ProcessBase
 	{
-		private enum eLocalState
-		{
-			WaitUnitCentering,
-			WaitCommand,
-		}
-
 		public override eState state
 		{
 			get
 			{
-				return m_attackEnable? eState.SelectSkillTarget : base.state;
+				return m_attackEnable? eState.WaitAttackDecision : base.state;
 			}
 		}
 	};
@@ -79,11 +73,11 @@ public partial class BattleMainManager : MonoBehaviour
 				if (TutorialMainManager.Instance != null) 
 					Tutorial_Setact(
 						BattleSetActCallback,
-						BattleMainManager.s_battleMgr.playerID,
+						s_battleMgr.playerID,
 						m_unit.deckID,
 						BattleEntryInfo.battleFieldId,
-						BattleMainManager.s_battleMgr.GetCurrentUnit().currentAction.tracks,
-						BattleMainManager.s_battleMgr.GetCurrentUnit().currentAction.act,
+						s_battleMgr.GetCurrentUnit().currentAction.tracks,
+						s_battleMgr.GetCurrentUnit().currentAction.act,
 						turn
 						);
 				else
@@ -91,11 +85,11 @@ public partial class BattleMainManager : MonoBehaviour
 					if (BattleEntryInfo.vsCPU)
 						s_battleMgr.VSCPU_Setact(
 						BattleSetActCallback,
-						BattleMainManager.s_battleMgr.playerID,
+						s_battleMgr.playerID,
 						m_unit.deckID,
 						BattleEntryInfo.battleFieldId,
-						BattleMainManager.s_battleMgr.GetCurrentUnit().currentAction.tracks,
-						BattleMainManager.s_battleMgr.GetCurrentUnit().currentAction.act,
+						s_battleMgr.GetCurrentUnit().currentAction.tracks,
+						s_battleMgr.GetCurrentUnit().currentAction.act,
 						turn
 							);
 					else
@@ -107,7 +101,7 @@ public partial class BattleMainManager : MonoBehaviour
 								s_battleMgr.GetCurrentUnit().currentAction.tracks, // トラック
 								s_battleMgr.GetCurrentUnit().currentAction.act,	// アクト
 								turn, // ターン番号,
-								GameServer.eRetry.Enable,
+								GameServer.eRetry.DialogRetry,
 								new List<GameServer.eResult>() 
 								{
 									GameServer.eResult.BATTLE_FIELD_ENTRY_CLOSEED,
@@ -380,7 +374,7 @@ public partial class BattleMainManager : MonoBehaviour
 				{
 					m_stateCnt += Time.deltaTime;
 					// 状態がNormalになった
-					if (m_unit.GetState() == BattleUnit.eState.Normal)
+					if (m_unit.GetState() == BattleUnit.eState.Idle)
 					{
 						m_unit.CallUpMembers();
 						m_localState = eLocalState.WaitCallUp;
@@ -403,7 +397,7 @@ public partial class BattleMainManager : MonoBehaviour
 						s_battleMgr.GetIconManager().SetAlpha(m_unit, 0.0f);
 						s_battleMgr.GetIconManager().SetAlpha(m_target, 0.0f);
 						s_battleMgr.HideBattleAnimeIcon();
-                        if (s_battleMgr.hiddenUIMode < BattleUtil.eBattleHiddenUIMode.HideBattleUI)
+                        if (s_battleMgr.hiddenUIMode < ehiddenUIType.ThreeWayDL)
                             PlayTween(s_battleMgr.m_3wayDLMark.gameObject, true, TWGRP_3wayDLMark);
 
 						// The target shows a blocked-response message only when it is still alive,
@@ -451,7 +445,7 @@ public partial class BattleMainManager : MonoBehaviour
 				case eLocalState.WaitAttacking:
 				{
 					// Only normal units mid-animation can be cut short; buildings keep playing.
-					if ((m_unit.UnitType == BattleUnit.eUnitType.Normal) && (m_unit.GetState() != BattleUnit.eState.Normal))
+					if ((m_unit.UnitType == BattleUnit.eUnitType.Normal) && (m_unit.GetState() != BattleUnit.eState.Idle))
 					{
 						// バトルアニメを強制終了
 						m_unit.SkipAttackState();
@@ -498,7 +492,7 @@ public partial class BattleMainManager : MonoBehaviour
 			FinishedDeadAnime,
 		};
 
-		public PROC_DeadAnime(BattleUnit unit, bool isAnnihilation)
+		public PROC_DeadAnime(BattleUnit unit, bool isAnnihilation = false)
 		{
 			m_unit = unit;
 			m_isAnnihilation = isAnnihilation;

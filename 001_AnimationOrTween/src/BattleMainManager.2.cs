@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using BattleMoveData;
-using CommonCalc;
-using BattleCommandInfo;
-using Bomber;
-using GameServer;
-using BattleProc;
+using static GameServer;
+using Debug = UnityEngine.Debug;
 
 public partial class BattleMainManager : MonoBehaviour {
 
@@ -83,7 +79,7 @@ public partial class BattleMainManager : MonoBehaviour {
 
         this.m_rightButtons3.SetActive(false);
         this.m_leftButtons2.SetActive(true);
-        this.PlayTween (this.m_leftButtons2, false, TWGRP_L_Buttons2);
+        PlayTween (this.m_leftButtons2, false, TWGRP_L_Buttons2);
         this.m_bottomButtons.SetActive(false);
         this.m_buttonSkipBTalk.gameObject.SetActive(false);
 
@@ -252,11 +248,10 @@ public partial class BattleMainManager : MonoBehaviour {
             this.m_enablePlayerAI = false;
             this.ChangeAutoButtonState(m_enablePlayerAI);
 
-            // In watching mode the side comes from the global battle corps. 0 means the attacker
-            // and any other value means the defender. BattleEntryInfo and ownCorps are both
-            // derived the same way.
-            BattleEntryInfo.battleEntrySide = (int)GlobalData.GetInstance().GetBattleCorps() == 0 ? (int)BATTLE_SIDE_AND_PLACE.ATTACKER : (int)BATTLE_SIDE_AND_PLACE.DIFFENDER;
-            ownCorps = GlobalData.GetInstance().GetBattleCorps() == 0 ? BattleUtil.eCorps.ATTACKER : BattleUtil.eCorps.DEFENDER;
+            // In watching mode the side comes from the global battle corps: East is side 1,
+            // otherwise side 2. BattleEntryInfo and ownCorps are both derived the same way.
+            BattleEntryInfo.battleEntrySide = (int)GlobalData.GetInstance().GetBattleCorps() == (int)BattleUtil.eCorps.East ? 1 : 2;
+            ownCorps = (int)GlobalData.GetInstance().GetBattleCorps() == (int)BattleUtil.eCorps.East ? BattleUtil.eCorps.East : BattleUtil.eCorps.West;
         }
         else
         {

@@ -4,20 +4,6 @@ public partial class BattleMainManager : MonoBehaviour
 {
     private partial class PROC_UseSkill : ProcessBase
     {
-        public enum eLocalState
-        {
-            Setup = 0,
-            Rush = 1,
-            RushWait = 2,
-            Attack = 3,
-            AttackWait = 4,
-            Back = 5,
-            BackWait = 6,
-            BackWaitEnd = 7,
-            FinishWait = 8,
-            ShortFinish = 9
-        }
-
         #region Function
 
         protected override void Init()

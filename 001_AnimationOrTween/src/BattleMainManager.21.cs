@@ -1,18 +1,10 @@
 using UnityEngine;
 using System;						// for string
 using System.Collections.Generic;   // リスト
-using Message;						// Notice GameFlowDirector
-using Quest;
-using BattleTypes;
 using RDHTypes;
-using StatusTypes;
-using CommonLogic;
-using M4uContext;
 using System.Linq;
-using Bozo;
 
 //TutorialDirector
-using TutorialDirectorSetup;
 
 public partial class BattleMainManager : MonoBehaviour
 {
@@ -128,7 +120,7 @@ public partial class BattleMainManager : MonoBehaviour
 						else {
 							s_battleMgr.SetSkillArea(skillAreaID, m_targetPos, m_skillElem);
 							
-							if(BattleEntryInfo.regulation.environment == BattleRegulation.eRegulation.PVP)
+							if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night)
 								s_battleMgr.DispSkillArea(skillAreaID, m_targetPos, true, m_skillElem);
 								
 							m_focusProc			= new PROC_GridFocusing(m_targetPos, 0.5f, UNIT_CENTERING_SEC, UNIT_CENTERING_SEC);
@@ -174,7 +166,7 @@ public partial class BattleMainManager : MonoBehaviour
 						if(m_skillElem.m_EffectID == 7) {
 							// オーラ発動エフェクト付き
 							m_ConcentrateEffectHandle	= s_battleMgr.m_animEffectManager.ActivateConcentrateEffect(BattleMainManager.Instance.m_BGZoomController.GetCurrentValue(), m_unit);
-							SoundManager.Instance.PlaySe((int)eSE.reactions24b, 1.0f, 1.5f);
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions24b, 1.0f, 1.5f);
 							// Effect 7 holds the zoom for 1.5 s so the aura and its sound can play
 							// before focusing.
 							m_waitCnt			= 1.5f;
@@ -193,7 +185,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 				case eLocalState.WaitZoom:
 				m_stateCnt += Time.deltaTime;
-				if(s_battleMgr.m_BGZoomController.GetState() == BG_ZoomController.eState.None) {
+				if(s_battleMgr.m_BGZoomController.GetState() == BattleBGZoomController.eState.Idle) {
 					if(m_stateCnt > m_waitCnt) {
 						m_stateCnt				= 0.0f;
 						if(m_ConcentrateEffectHandle != 0) {
@@ -217,7 +209,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 						s_battleMgr.SetSkillArea(skillAreaID, m_targetPos, m_skillElem);
 						
-						if(BattleEntryInfo.regulation.environment == BattleRegulation.eRegulation.PVP)
+						if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night)
 							s_battleMgr.DispSkillArea(skillAreaID, m_targetPos, true, m_skillElem);
 
 						// エフェクトが活性中のunitは非表示
@@ -232,8 +224,8 @@ public partial class BattleMainManager : MonoBehaviour
 						if(m_skillElem.m_EffectID == 24) {
 							// 集中発動エフェクト付き
 							m_ConcentrateEffectHandle	= s_battleMgr.m_animEffectManager.ActivateConcentrateEffect(BattleMainManager.Instance.m_BGZoomController.GetCurrentValue(), m_unit);
-							SoundManager.Instance.PlaySe((int)eSE.reactions24b, 1.0f, 1.5f);
-							if(BattleEntryInfo.regulation.environment == BattleRegulation.eRegulation.Normal)
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions24b, 1.0f, 1.5f);
+							if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Normal)
 							{
 								s_battleMgr.SetColorToAreaMapChip(0.5f);
 								s_battleMgr.HideSkillArea(false);
@@ -254,7 +246,7 @@ public partial class BattleMainManager : MonoBehaviour
 				case eLocalState.WaitFocusTargetPos:
 				if(m_focusProc.isFinished == true) {
 					m_stateCnt				= 0.0f;
-					if(BattleEntryInfo.regulation.environment == BattleRegulation.eRegulation.Normal)
+					if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Normal)
 					{
 						s_battleMgr.SetColorToAreaMapChip(0.5f);
 						s_battleMgr.HideSkillArea(false);
@@ -277,7 +269,7 @@ public partial class BattleMainManager : MonoBehaviour
 								m_localState			= eLocalState.WaitUnitEffect;
 							}
 						}
-						else if((m_skillElem.m_StateChange & (int)BattleSkillParam.eSkillState_StateChange.Ambush) != 0) {	// 伏兵
+						else if((m_skillElem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.Ambush)) != 0) {	// 伏兵
 							m_waitCnt			= 0.3f;
 							dispType			= BattleSkillParam.eDispUnitEffect.DispSmoke;
 							m_localState		= eLocalState.DispSmokeEffect;
@@ -319,10 +311,10 @@ public partial class BattleMainManager : MonoBehaviour
 						}
 						m_localState	= eLocalState.WaitContinuousAttack;
 					}
-					else if(m_skillElem.m_SPMultiAtkID == BattleSkillParam.eSPMultiAtkType.Roulette_Normal) {
+					else if(m_skillElem.m_SPMultiAtkID == (int)BattleSkillParam.eSPMultiAtkID.Roulette) {
 
-						// Any set Haven bit enables the haven display on the roulette.
-						bool	useHaven = (m_skillElem.m_StateChange & (int)BattleSkillParam.eSkillState_StateChange.Haven) >= 1 ? true : false;
+						// The deadly blow bit enables the deadly blow display on the roulette.
+						bool	useHaven = (m_skillElem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.DeadlyBlow)) >= 1 ? true : false;
 						for(int i = 0; i < m_targetNum; i++) {
 							int	numMultiDamage	= m_multiDamage[i].Length;
 							if(numMultiDamage > 0) {	// 攻撃が当たったとき
@@ -465,7 +457,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 							// 集中発動エフェクト付き
 							m_ConcentrateEffectHandle	= s_battleMgr.m_animEffectManager.ActivateConcentrateEffect(BattleMainManager.Instance.m_BGZoomController.GetCurrentValue(), m_unit);
-							SoundManager.Instance.PlaySe((int)eSE.reactions24b, 1.0f, 1.5f);
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions24b, 1.0f, 1.5f);
 
 							float BG_Distance = 1.0f;
 							if((m_skillElem.m_DelayEffectID == 4) || (m_skillElem.m_DelayEffectID == 5) || (m_skillElem.m_DelayEffectID == 7)) {
@@ -700,10 +692,10 @@ public partial class BattleMainManager : MonoBehaviour
 						// The sound played depends on the current entry of m_unitEffectState,
 						// which UpdateUnitEffectState advances.
 						if(m_unitEffectState[m_unitEffectState_index] == BattleSkillParam.eDispUnitEffect.Recovery) {
-							SoundManager.Instance.PlaySe((int)eSE.reactions18, 1.0f, 1.0f);
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions18, 1.0f, 1.0f);
 						}
 						else {
-							SoundManager.Instance.PlaySe((int)eSE.reactions19, 1.0f, 1.0f);	// プラススキル演出音
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions19, 1.0f, 1.0f);	// プラススキル演出音
 						}
 					}
 					else if((m_bPlayedEffectSe[1] == false) &&
@@ -724,10 +716,10 @@ public partial class BattleMainManager : MonoBehaviour
 								s_battleMgr.GetIconManager().ChangeGageDisp(m_targets[i]);
 							}
 
-							SoundManager.Instance.PlaySe((int)eSE.reactions16, 1.0f, 1.0f);
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions16, 1.0f, 1.0f);
 						}
 						else {
-							SoundManager.Instance.PlaySe((int)eSE.reactions14, 1.0f, 1.0f);
+							SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions14, 1.0f, 1.0f);
 						}
 					}
 					else if(s_battleMgr.pressFF && m_bSkipEffect == false && m_stateCnt > 0.5f) {
@@ -791,7 +783,7 @@ public partial class BattleMainManager : MonoBehaviour
 						}
 
 						BattleSkillParam.eDispUnitEffect	dispType = UpdateUnitEffectState();
-						if(dispType != BattleSkillParam.eDispUnitEffect.Animation_None) {
+						if(dispType != BattleSkillParam.eDispUnitEffect.NoDispEffect) {
 							bool isCancelUnavailable = false;
 							// If any target cannot have its state cancelled, no cancel effect is
 							// started for any of them.
@@ -953,7 +945,7 @@ public partial class BattleMainManager : MonoBehaviour
 							}
 							SetScrollChangeJobMessage();
 						}
-						else if((m_skillElem.m_StateChange & (int)BattleSkillParam.eSkillState_StateChange.Ambush) != 0) {	// 伏兵
+						else if((m_skillElem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.Ambush)) != 0) {	// 伏兵
 							for(int i = 0; i < m_targetNum; i++) {
 								foreach(int handle in m_targets[i].effectHandle) {
 									s_battleMgr.m_animEffectManager.Deactivate(handle);
@@ -984,7 +976,7 @@ public partial class BattleMainManager : MonoBehaviour
 						s_battleMgr.GetIconManager().SetAlpha(m_unit, 1.0f);
 						s_battleMgr.DispUnitStatus(m_unit);
 
-						if(BattleEntryInfo.regulation.environment == BattleRegulation.eRegulation.Normal)
+						if(BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Normal)
 						{
 							// The caster's cell is marked so that only it is tinted during the
 							// absorb. The mark is set back to -1 when the absorb finishes.
@@ -1032,7 +1024,7 @@ public partial class BattleMainManager : MonoBehaviour
 				m_stateCnt += Time.deltaTime;
 				if((m_bPlayedEffectSe[0] == false) &&
 					(m_stateCnt > 0.1f)) {
-					SoundManager.Instance.PlaySe((int)eSE.reactions18, 1.0f, 1.0f);
+					SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions18, 1.0f, 1.0f);
 					m_bPlayedEffectSe[0] = true;
 				}
 				if((m_bPlayedEffectSe[1] == false) &&
@@ -1071,7 +1063,7 @@ public partial class BattleMainManager : MonoBehaviour
 						BattleMainManager.Instance.m_westUnitStatusWindow.AnimDamageGage(m_unit, prev);
 					}
 
-					SoundManager.Instance.PlaySe((int)eSE.reactions16, 1.0f, 1.0f);
+					SoundManager.Instance.PlaySe((int)SoundManager.eSE.reactions16, 1.0f, 1.0f);
 				}
 
 				bool isCompleteAnimation = false;
@@ -1093,7 +1085,7 @@ public partial class BattleMainManager : MonoBehaviour
 					BattleSkillParam.eDispUnitEffect	dispType = UpdateUnitEffectState();
 					// Further unit effects run only when there is another effect to show and a
 					// display is required. Otherwise the map is restored and the skill finishes.
-					if(dispType != BattleSkillParam.eDispUnitEffect.Animation_None && IsUnitEffectDisp()) {
+					if(dispType != BattleSkillParam.eDispUnitEffect.NoDispEffect && IsUnitEffectDisp()) {
 						bool isCancelUnavailable = false;
 						if(dispType == BattleSkillParam.eDispUnitEffect.CancelState) {
 							for(int i = 0; i < m_targetNum; ++i) {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RDHTypeDefine;
 
 public partial class BattleMainManager : MonoBehaviour
 {
@@ -69,7 +68,7 @@ public partial class BattleMainManager : MonoBehaviour
                             CheckPreventWait(m_PreventDeadlyBlow[i][m_targets[i].skillDamageIndex], m_targets[i]);
 
                             // ファイア効果音
-                            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eEffectID.FIRE)
+                            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_Burn)
                                 SoundManager.Instance.PlaySe((int)SoundManager.eSE.BT015_FIRE_H, 1f, 1f);
 
                             m_targets[i].IncrementSkillDamageIndex();
@@ -150,7 +149,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     }
                                     else
                                     {
-                                        if (m_skillElem.m_EffectID == (int)BattleSkillParam.eEffectID.FIRE)
+                                        if (m_skillElem.m_EffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_Burn)
                                         {       // ファイア効果音
                                             SoundManager.Instance.PlaySe((int)SoundManager.eSE.BT015_FIRE_H, 1f, 1f);
                                         }
@@ -179,7 +178,7 @@ public partial class BattleMainManager : MonoBehaviour
                 s_battleMgr.GetIconManager().SetAlpha(m_targets[i], 1f);
                 s_battleMgr.SetOffsetBattleIcon(m_targets[i], m_targets[i].GetGridPos(), BATTLEICON_OFFSET_X);
 
-                if (m_skillElem.m_EffectID == (int)BattleSkillParam.eEffectID.TAME_BOTTOM_SHINMY_ATK)
+                if (m_skillElem.m_EffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_EarthQuake)
                 {
                     KNOCKBACK_RATE = 0f;
                 }
@@ -216,7 +215,7 @@ public partial class BattleMainManager : MonoBehaviour
                 s_battleMgr.GetIconManager().SetAlpha(m_targets[i], 1f);
                 s_battleMgr.SetOffsetBattleIcon(m_targets[i], m_targets[i].GetGridPos(), BATTLEICON_OFFSET_X);
 
-                if (m_skillElem.m_DelayEffectID == (int)BattleSkillParam.eEffectID.TAME_BOTTOM_SHINMY_ATK)
+                if (m_skillElem.m_DelayEffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_EarthQuake)
                 {
                     KNOCKBACK_RATE = 0f;
                 }
@@ -254,7 +253,7 @@ public partial class BattleMainManager : MonoBehaviour
         {
             // On skip, fire explosion damage is shown in one go; deadly-blow targets only shake
             // instead of taking per-hit damage.
-            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eEffectID.FIRE_EXPLOSION)
+            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_FireSnare)
             {
                 for (int i = 0; i < m_targets.Length; ++i)
                 {
@@ -496,10 +495,10 @@ public partial class BattleMainManager : MonoBehaviour
                     else if (m_unitEffectState[m_unitEffectState_index] == BattleSkillParam.eDispUnitEffect.Recovery)
                     {
                         // The recovery sound and HP update run once per skill, so more skips do
-                        // not heal twice.
-                        if (!m_bPlayedEffectSe[(int)BattleSkillParam.eEffectSe.Recovery])
+                        // not heal twice. Slot 1 is the HP application slot, as in PROC_UseSkill.
+                        if (!m_bPlayedEffectSe[1])
                         {
-                            m_bPlayedEffectSe[(int)BattleSkillParam.eEffectSe.Recovery] = true;
+                            m_bPlayedEffectSe[1] = true;
 
                             for (int i = 0; i < m_targetNum; ++i)
                             {
@@ -705,7 +704,7 @@ public partial class BattleMainManager : MonoBehaviour
 
             // The fire skill changes the caster's sprite alpha, position and shadow, so they are
             // played back here.
-            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eEffectID.FIRE)
+            if (m_skillElem.m_EffectID == (int)BattleSkillParam.eAttackSkillEffectID.Area_Burn)
             {
                 m_unit.m_Sprite.GetComponent<TweenAlpha>().Play(false);
                 m_unit.m_Sprite.GetComponent<TweenPosition>().Play(false);
@@ -850,7 +849,7 @@ public partial class BattleMainManager : MonoBehaviour
                     {
                         // Retry is off; the listed results are passed to the server call as a
                         // separate list.
-                        GameServer.Battle.Setact(BattleSetActCallback, m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, m_unit.currentAction.act, turn, GameServer.eRetry.Forbidden
+                        GameServer.Battle.Setact(BattleSetActCallback, m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, m_unit.currentAction.act, turn, GameServer.eRetry.None
                         , new List<GameServer.eResult>() 
 						{ 
 							GameServer.eResult.BATTLE_FIELD_ENTRY_CLOSEED,

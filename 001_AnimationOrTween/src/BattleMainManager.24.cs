@@ -88,14 +88,14 @@ public partial class BattleMainManager : MonoBehaviour
                         if (!BattleEntryInfo.vsCPU)
                             s_battleMgr.Save();
 
-                        // With fog, sight is recomputed from the unit's new position so newly seen
-                        // squares show up.
-                        if (BattleEntryInfo.regulation.environment == (int)MatchRegulation2.Environment.Fog)
+                        // At night (sight limited), sight is recomputed from the unit's new position
+                        // so newly seen squares show up.
+                        if (BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night)
                             s_battleMgr.UpdateVisibleMap(s_battleMgr.ownCorps, false);
 
-                        // Under the TowerBL rule, towers stop being selectable once this unit has
+                        // Under the Occupy rule, towers stop being selectable once this unit has
                         // acted.
-                        if (BattleEntryInfo.regulation.rule == (int)MatchRegulation2.Rule.TowerBL)
+                        if (BattleEntryInfo.regulation.rule == (int)GameServer.eBattleRule.Occupy)
                             s_battleMgr.GetUnitManager().SelectionEnableTowers(false);
                     }
                     break;
@@ -429,7 +429,7 @@ public partial class BattleMainManager : MonoBehaviour
                 case eLocalState.BGZoom:
                     // The area is drawn only once the background zoom is idle, so it is laid out
                     // at the final scale.
-                    if (s_battleMgr.m_BGZoomController.GetState() == BackGroundZoomController.eState.IDLE)
+                    if (s_battleMgr.m_BGZoomController.GetState() == BattleBGZoomController.eState.Idle)
                     {
                         // 全体にかける系の場合alphaを0に
                         s_battleMgr.GetUnitManager().SetAllBattleIconAlpha(s_battleMgr.GetIconManager(), 0.0f);
@@ -677,7 +677,7 @@ public partial class BattleMainManager : MonoBehaviour
                 // The listed result codes are the ones BattleSetActCallback handles by code, and
                 // only auth errors are retried.
                 GameServer.Battle.Setact(new GameServer.Callback(BattleSetActCallback), m_unit.deckID, BattleEntryInfo.battleFieldId,
-                        m_unit.currentAction.tracks, m_unit.currentAction.act, turn, GameServer.eRetry.AuthOnly,
+                        m_unit.currentAction.tracks, m_unit.currentAction.act, turn, GameServer.eRetry.None,
                         new List<GameServer.eResult> { GameServer.eResult.BATTLE_FIELD_ENTRY_CLOSEED,
                                                        GameServer.eResult.BATTLE_UNIT_MOVE_FAILED,
                                                        GameServer.eResult.BATTLE_SKILL_POINT_SHORTAGE,
@@ -765,10 +765,10 @@ public partial class BattleMainManager : MonoBehaviour
                         if (!BattleEntryInfo.vsCPU)
                             s_battleMgr.Save();
 
-                        if (BattleEntryInfo.regulation.environment == (int)MatchRegulation2.Environment.Fog)
+                        if (BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night)
                             s_battleMgr.UpdateVisibleMap(s_battleMgr.ownCorps, false);
 
-                        if (BattleEntryInfo.regulation.rule == (int)MatchRegulation2.Rule.TowerBL)
+                        if (BattleEntryInfo.regulation.rule == (int)GameServer.eBattleRule.Occupy)
                             s_battleMgr.GetUnitManager().SelectionEnableTowers(false);
                     }
                     break;

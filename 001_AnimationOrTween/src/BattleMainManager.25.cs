@@ -26,16 +26,6 @@ public partial class BattleMainManager : MonoBehaviour
 			get { return eState.WaitSkill; }
 		}
 
-		/// <summary>
-		/// ローカルProcess状態
-		/// </summary>
-		private enum eLocalState
-		{
-			WaitCallBack,
-			WaitDialog,
-			Error,
-			FinishedCallBack,
-		}
 	}
 
 	/// <summary>
@@ -831,7 +821,7 @@ public partial class BattleMainManager : MonoBehaviour
 
             switch (result)
             {
-				case GameServer.eResult.NONE:
+				case GameServer.eResult.SUCCESS:
 					break;
 
 				default:
@@ -927,7 +917,7 @@ public partial class BattleMainManager : MonoBehaviour
 			// message.
 			switch (result)
 			{
-				case GameServer.eResult.NONE:
+				case GameServer.eResult.SUCCESS:
 					// The message is stored on the unit only after the server accepts it, so the
 					// backup save that follows contains it.
 					m_unit.message = m_message;
@@ -1215,7 +1205,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 			m_CurrentBGM = 0;
 
-			s_battleMgr.HideTurnUI();
+			s_battleMgr.HideTurnUI(true, true, true);
 			PlayTween(s_battleMgr.m_leftButtons2, true, TWGRP_L_Buttons2);
 		
 			if (!s_battleMgr.IsFirstBattle())

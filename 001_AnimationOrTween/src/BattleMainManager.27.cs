@@ -390,7 +390,7 @@ public partial class BattleMainManager : MonoBehaviour
 		{	
 			// 次の演出
 			if( m_localState == eLocalState.WaitDie
-			&& m_unit.GetState() == BattleUnit.eState.Wait)
+			&& m_unit.GetState() == BattleUnit.eState.Idle)
 			{
 			}
 			else
@@ -451,7 +451,7 @@ public partial class BattleMainManager : MonoBehaviour
 				}
                 // Die() is called only from the Wait state. Because the unit leaves that state
                 // afterwards, this does not repeat.
-                if (m_stateCnt >= (CountDownCnt + 1.25f) && m_unit.GetState() == BattleUnit.eState.Wait)
+                if (m_stateCnt >= (CountDownCnt + 1.25f) && m_unit.GetState() == BattleUnit.eState.Idle)
                 {
                     m_unit.Die();
                 }
@@ -771,7 +771,7 @@ public partial class BattleMainManager : MonoBehaviour
             	{
             		// Units that are waiting, disappearing or dead count as finished with their
             		// effect.
-            		if (m_targetUnit[i].GetState() == BattleUnit.eState.Wait || m_targetUnit[i].GetState() == BattleUnit.eState.Disappear || m_targetUnit[i].GetState() == BattleUnit.eState.Dead )
+            		if (m_targetUnit[i].GetState() == BattleUnit.eState.Idle || m_targetUnit[i].GetState() == BattleUnit.eState.Disappear || m_targetUnit[i].GetState() == BattleUnit.eState.Dead )
             		{
             			++count;
             		}

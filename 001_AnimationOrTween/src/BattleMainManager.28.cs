@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using Error = ErrorCode;
-using ZenviTia;
 
 /// <summary>
 /// 戦闘のメイン管理クラス
@@ -389,6 +388,7 @@ public partial class BattleMainManager : MonoBehaviour
 		WaitProcess,				//!< プロセスの待ち
 		WaitWatchingModeFinish,		// 観戦の終了待ち
 		WaitTween,					//!< TweenPositionの待ち
+		TestMode,					//!< テストモード（結果送信の完了処理を行わない）
 	};
 
 

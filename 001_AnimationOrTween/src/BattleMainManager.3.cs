@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameDataEnum;
 
 public partial class BattleMainManager : MonoBehaviour
 {
@@ -49,7 +48,7 @@ public partial class BattleMainManager : MonoBehaviour
 					// Each proc that carries a state pushes it here every frame, so when several
 					// procs in a step carry different states, the last one in the list wins for
 					// that frame.
-					if(proc.state != BattleState.None && m_state != proc.state)
+					if(proc.state != eState.None && m_state != proc.state)
 					{
 						SetState(proc.state);
 					}
@@ -208,7 +207,7 @@ public partial class BattleMainManager : MonoBehaviour
 		{
 			// While the error window is up, nothing else happens until its button is pressed. The
 			// flag is cleared before the download is started again.
-			if(ErrorWindow.Instance.GetWindowState() != ErrorWindow.eState.Non)
+			if(ErrorWindow.Instance.GetWindowState() != ErrorWindow.eWindowState.eClose)
 			{
 				if(ErrorWindow.Instance.IsPushButton())
 				{
@@ -227,7 +226,7 @@ public partial class BattleMainManager : MonoBehaviour
 				{
 					// The window is opened only when none is showing, so on later frames the
 					// branch above handles the retry instead of reopening it.
-					if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Non)
+					if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 					{
 						ErrorWindow.Instance.SetText("通信エラーが発生しました。\n再試行します。");
 						ErrorWindow.Instance.Open();
@@ -922,7 +921,7 @@ public partial class BattleMainManager : MonoBehaviour
 				//キャラメッセージが切り替わるのを待つ.
 				case eFinishEffect.WaitClose:
 					//キャラメッセージを閉じた.
-					if(CharaMessage.Instance.GetWindowState() == CharaMessage.eState.Non)
+					if(CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClose)
 					{
 						m_finishEffectState = eFinishEffect.None;
 

@@ -76,7 +76,7 @@ public partial class BattleMainManager : MonoBehaviour
         if (replayMode != eReplayMode.OnlyLog)
         {
             
-            if (hiddenUIMode == eHiddenUIMode.None)
+            if (hiddenUIMode == ehiddenUIType.None)
             {
                 DispTurnUI();
             }
@@ -263,7 +263,7 @@ public partial class BattleMainManager : MonoBehaviour
                     {
                         BattleHistory playlist = liAllActions[a];
 
-                        if (playlist.act.act == (int)RDHTypes.ActMode.Revive)
+                        if (playlist.act.act == (int)GameServer.eAct.Revive)
                         {
                             reviveActions.Add(playlist);
                             liAllActions.RemoveAt(a);
@@ -305,7 +305,7 @@ public partial class BattleMainManager : MonoBehaviour
                     {
                         BattleHistory playlist = liAllActions[a];
 
-                        if (playlist.act.act == (int)RDHTypes.ActMode.DoomCountDown)
+                        if (playlist.act.act == (int)GameServer.eAct.DoomCancel)
                         {
                             doomActions.Add(playlist);
                             liAllActions.RemoveAt(a);
@@ -341,7 +341,7 @@ public partial class BattleMainManager : MonoBehaviour
                             // Attacks made by a tower are grouped per tower, so that one tower's
                             // several hits play as one group. This check needs GetUnit to find the
                             // acting unit.
-                            if (playlist.act.act == (int)ActMode.Attack && eventTakeUnit.UnitType == BattleUnit.eUnitType.Tower)
+                            if (playlist.act.act == (int)GameServer.eAct.Attack && eventTakeUnit.UnitType == BattleUnit.eUnitType.Tower)
                             {
                                 List<BattleHistory> sameGroup = new List<BattleHistory>();
                                 sameGroup.Add(playlist);
@@ -352,7 +352,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     BattleHistory playlist2 = liAllActions[a2];
                                     BattleUnit eventTakeUnit2 = GetUnit(playlist2.playerId, playlist2.deckId);
                                     if (eventTakeUnit.userID == eventTakeUnit2.userID && eventTakeUnit.deckID == eventTakeUnit2.deckID
-                                        && playlist2.act.act == (int)ActMode.Attack && eventTakeUnit2.UnitType == BattleUnit.eUnitType.Tower)
+                                        && playlist2.act.act == (int)GameServer.eAct.Attack && eventTakeUnit2.UnitType == BattleUnit.eUnitType.Tower)
                                     {
                                         sameGroup.Add(playlist2);
                                         liAllActions.RemoveAt(a2);
@@ -375,7 +375,7 @@ public partial class BattleMainManager : MonoBehaviour
                         {
                             BattleHistory playlist = liAllActions[a];
 
-                            if (playlist.act.act == (int)ActMode.Attack)
+                            if (playlist.act.act == (int)GameServer.eAct.Attack)
                             {
                                 eventTakeUnit = GetUnit(playlist.playerId, playlist.deckId);
 
@@ -402,7 +402,7 @@ public partial class BattleMainManager : MonoBehaviour
                                             BattleHistory playlist2 = liAllActions[a2];
                                             // This also reads playlist2.results.Length, so an
                                             // attack entry here needs a non-null results array.
-                                            if (playlist2.act.act == (int)ActMode.Attack && playlist2.results.Length > 0)
+                                            if (playlist2.act.act == (int)GameServer.eAct.Attack && playlist2.results.Length > 0)
                                             {
                                                 ActResult key2 = playlist2.results[0];
                                                 if (key.playerId == key2.playerId && key.deckId == key2.deckId)
@@ -509,7 +509,7 @@ public partial class BattleMainManager : MonoBehaviour
                         for (int a = 0; a < reviveActions.Count; a++)
                         {
                             BattleHistory playlist = reviveActions[a];
-                            if (playlist.act.act == (int)RDHTypes.ActMode.Revive)
+                            if (playlist.act.act == (int)GameServer.eAct.Revive)
                             {
                                 eventTakeUnit = GetUnit(playlist.playerId, playlist.deckId);
                                 // Revives reach this point only in Normal or Continuation, because
@@ -646,7 +646,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     bool moveEvent = false;
                                     if (playlist.act != null)
                                     {
-                                        if (playlist.act.actParam == (int)ActParam.Event)
+                                        if (playlist.act.actParam == (int)GameServer.eMoveEventParam.CollideEnemy)
                                         {
                                             moveEvent = true;
                                         }
@@ -666,7 +666,7 @@ public partial class BattleMainManager : MonoBehaviour
                                     bool moveEvent = false;
                                     if (playlist.act != null)
                                     {
-                                        if (playlist.act.actParam == (int)ActParam.Event)
+                                        if (playlist.act.actParam == (int)GameServer.eMoveEventParam.CollideEnemy)
                                         {
                                             moveEvent = true;
                                         }
@@ -722,7 +722,7 @@ public partial class BattleMainManager : MonoBehaviour
                     for (int a = 0 ; a < spSkillActions.Count ; a++ )
                     {
                         BattleHistory playlist = spSkillActions[a];
-                        if (playlist.act.act == (int)RDHTypes.ActMode.Skill)
+                        if (playlist.act.act == (int)GameServer.eAct.Skill)
                         {
                             var skillUnit = GetUnit(playlist.playerId, playlist.deckId);
                             int skillID = playlist.act.actParam;
@@ -843,7 +843,7 @@ public partial class BattleMainManager : MonoBehaviour
                             break;
                         }
                         BattleHistory playlist = spSkillActions[ss];
-                        if (playlist.act.act == (int)RDHTypes.ActMode.Skill)
+                        if (playlist.act.act == (int)GameServer.eAct.Skill)
                         {
                             var skillUnit = GetUnit(playlist.playerId, playlist.deckId);
                             int skillID = playlist.act.actParam;
@@ -929,8 +929,8 @@ public partial class BattleMainManager : MonoBehaviour
                                         // so hits on a target that is already dead are dropped.
                                         // For example, a target hit 3 times whose 3rd result has
                                         // hp 0 gets {d1, d2}.
-                                        if (skillParam.m_AttackNumMaxRate > 0 || skillParam.m_SPMultiAtkID == (int)BattleSkillParam.SPMultiAtkID.UniformlyDivided_HP_Damage 
-                                            || skillParam.m_SPMultiAtkID == (int)BattleSkillParam.SPMultiAtkID.FixedDamage)
+                                        if (skillParam.m_AttackNumMaxRate > 0 || skillParam.m_SPMultiAtkID == (int)BattleSkillParam.eSPMultiAtkID.Random 
+                                            || skillParam.m_SPMultiAtkID == (int)BattleSkillParam.eSPMultiAtkID.Roulette)
                                         {
                                             int[][] damages = new int[targets.Count][];
                                             for ( int dmgC = 0 ; dmgC < targets.Count ; dmgC ++ )
@@ -951,7 +951,7 @@ public partial class BattleMainManager : MonoBehaviour
                                             PushProc(t, new PROC_UseSkill(skillUnit, targets.ToArray(), targetStatus.ToArray(), damages, playlist.act,
                                                 new Vector2(playlist.act.x, playlist.act.y)));
 
-                                        }else if ( skillParam.m_SPMultiAtkID == (int)BattleSkillParam.SPMultiAtkID.FixedDamagePerHit )
+                                        }else if ( skillParam.m_SPMultiAtkID == (int)BattleSkillParam.eSPMultiAtkID.FixedDamagePerHit )
                                         {
                                             var damages = new int[allHitCnt];
                                             for (int x = 0; x < allHitCnt; x++)
@@ -1098,7 +1098,7 @@ public partial class BattleMainManager : MonoBehaviour
 
                             Vector2 targetPos = new Vector2(playlist.act.x, playlist.act.y);
 
-                            if (playlist.act.act == (int)ActMode.Attack)
+                            if (playlist.act.act == (int)GameServer.eAct.Attack)
                             {
                                 eventTakeUnit = GetUnit(playlist.playerId, playlist.deckId);
                                 actUnit = eventTakeUnit;
@@ -1313,7 +1313,7 @@ public partial class BattleMainManager : MonoBehaviour
                                 for (int s = 0; s < transferTowerActions.Count; s++)
                                 {
                                     BattleHistory log = transferTowerActions[s];
-                                    if (log.act.act == (int)ActMode.TransferTower && log.playerId == deadEnemy.userID && log.deckId == deadEnemy.deckID)
+                                    if (log.act.act == (int)GameServer.eAct.Transfer && log.playerId == deadEnemy.userID && log.deckId == deadEnemy.deckID)
                                     {
                                         if (turnProcMode == eReplayMode.Normal || turnProcMode == eReplayMode.Continuation
                                           || turnProcMode == eReplayMode.Current)
@@ -1404,7 +1404,7 @@ public partial class BattleMainManager : MonoBehaviour
 
                             Vector2 targetPos = new Vector2(playlist.act.x, playlist.act.y);
 
-                            if (playlist.act.act == (int)ActMode.Attack)
+                            if (playlist.act.act == (int)GameServer.eAct.Attack)
                             {
                                 eventTakeUnit = GetUnit(playlist.playerId, playlist.deckId);
                                 actUnit = eventTakeUnit;
@@ -1539,7 +1539,7 @@ public partial class BattleMainManager : MonoBehaviour
                                 for (int s = 0; s < transferTowerActions.Count; s++)
                                 {
                                     BattleHistory log = transferTowerActions[s];
-                                    if (log.act.act == (int)ActMode.TransferTower && log.playerId == deadEnemy.userID && log.deckId == deadEnemy.deckID)
+                                    if (log.act.act == (int)GameServer.eAct.Transfer && log.playerId == deadEnemy.userID && log.deckId == deadEnemy.deckID)
                                     {
                                         if (turnProcMode == eReplayMode.Normal || turnProcMode == eReplayMode.Continuation
                                           || turnProcMode == eReplayMode.Current)
@@ -1742,7 +1742,7 @@ public partial class BattleMainManager : MonoBehaviour
                         {
                             BattleHistory action = allActions[a];
                             BattleUnit actUnit = GetUnit(action.playerId, action.deckId);
-                            if (action.act != null && action.act.act != (int)ActMode.None)
+                            if (action.act != null && action.act.act != (int)GameServer.eAct.Wait)
                             {
                                 actUnit.enteredAction = true;
                             }

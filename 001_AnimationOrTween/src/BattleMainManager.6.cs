@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Security.Cryptography;
-using ServerAPI.RepickServer.Battle;
-using ServerAPI.Base;
-using ServerAPI.RepickServer.LoungeMission;
 public partial class BattleMainManager : MonoBehaviour
 {
 	void OnClickChatButton() {

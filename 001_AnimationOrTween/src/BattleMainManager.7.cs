@@ -978,7 +978,7 @@ public partial class BattleMainManager : MonoBehaviour
 
         if (rdGetResult.result == 0)
         {
-            m_winSide = BattleEntryInfo.battleEntrySide == 1 ? GameServer.eBattleWinSide.EastWin : GameServer.eBattleWinSide.WestWin;
+            m_winSide = BattleEntryInfo.battleEntrySide == 1 ? GameServer.eBattleWinSide.East : GameServer.eBattleWinSide.West;
 
             if (BattleEntryInfo.vsCPU &&
                 BattleEntryInfo.regulation.battle_id > 0)
@@ -995,7 +995,7 @@ public partial class BattleMainManager : MonoBehaviour
         }
         else if (rdGetResult.result == 1)
         {
-            m_winSide = BattleEntryInfo.battleEntrySide == 1 ? GameServer.eBattleWinSide.WestWin : GameServer.eBattleWinSide.EastWin;
+            m_winSide = BattleEntryInfo.battleEntrySide == 1 ? GameServer.eBattleWinSide.West : GameServer.eBattleWinSide.East;
         }
         m_resultReason = (GameServer.eBattleResultReason)rdGetResult.reason;
 

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
-using GameServer;
-using Buddy;
-using RDHTypes = ServerDataDefine.RecvServerDataTable.RecvStructDefineData.StructDefinedDataForSimulation;
-using HTTP;
-using battle;
 
 
 
@@ -331,7 +326,7 @@ public partial class BattleMainManager : MonoBehaviour
                     m_battleUnit.statusChangeTurn = v.statusChangeTurn;
                     m_iconManager.SetTargetDisp(m_battleUnit, false, false);
                     // 対戦のリプレイ中はユニットの表示を消す
-                    if (replayMode == BattleMainManager.eReplayMode.Normal && (hiddenUIMode == BattleMainManager.eHiddenUIMode.OFF || m_battleUnit.isSelf))
+                    if (replayMode == BattleMainManager.eReplayMode.Normal && (hiddenUIMode == BattleMainManager.ehiddenUIType.None || m_battleUnit.isSelf))
                     {
                         m_iconManager.SetAlpha(m_battleUnit, 1.0f);
                     } else if (watchingMode && continuationWatch) {
@@ -660,7 +655,7 @@ public partial class BattleMainManager : MonoBehaviour
 
     private void BuildTowerBase(int turn, BattleUnit unit, int x, int y)
     {
-        if( unit != null && hiddenUIMode == eHiddenUIMode.OFF)
+        if( unit != null && hiddenUIMode == ehiddenUIType.None)
         {
             m_iconManager.SetAlpha(unit, 1.0f);
         }

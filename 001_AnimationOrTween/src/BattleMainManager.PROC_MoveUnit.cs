@@ -85,7 +85,7 @@ public partial class BattleMainManager : MonoBehaviour
 
                         // In live play a collision hands off to the stop resolution in
                         // WaitScrolling. The break skips the normal icon and redeploy steps below.
-                        if (s_battleMgr.replayMode == eReplayMode.Idle)
+                        if (s_battleMgr.replayMode == eReplayMode.None)
                         {
                             // １．強制停止フラグオン
                             m_forceStop = true;
@@ -113,7 +113,7 @@ public partial class BattleMainManager : MonoBehaviour
 
                         // In a tutorial replay on the player's own turn, processing pauses after
                         // the move.
-                        if (s_battleMgr.replayMode != eReplayMode.Idle && s_battleMgr.isMyTurn)
+                        if (s_battleMgr.replayMode != eReplayMode.None && s_battleMgr.isMyTurn)
                         {
                             s_battleMgr.pauseProc = true;
                         }
@@ -121,7 +121,7 @@ public partial class BattleMainManager : MonoBehaviour
 
                     // Replay finishes at once without re-centering. Live play waits 0.3s after
                     // focusing on the unit.
-                    if (s_battleMgr.replayMode != eReplayMode.Idle)
+                    if (s_battleMgr.replayMode != eReplayMode.None)
                     {
                         m_localState = eLocalState.FinishedMoving;
                     }
@@ -136,7 +136,7 @@ public partial class BattleMainManager : MonoBehaviour
 				{
 				    // Follow the camera only in live play against the computer with the player AI
 				    // off, or when m_forceFollow is set.
-				    if( s_battleMgr.m_enablePlayerAI == false && BattleEntryInfo.vsCPU == true && s_battleMgr.replayMode == eReplayMode.Idle || m_forceFollow ) 
+				    if( s_battleMgr.m_enablePlayerAI == false && BattleEntryInfo.vsCPU == true && s_battleMgr.replayMode == eReplayMode.None || m_forceFollow ) 
 				    {
 					    // 自機はカメラ視点が先行する
 						Vector2 screenPos = (Vector2)m_unit.GetScreenPos();
@@ -169,7 +169,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 					    s_battleMgr.GetGridManager().Move(scrPos);
 				    }
-					else if ( s_battleMgr.pressFF && s_battleMgr.replayMode != eReplayMode.Idle &&  m_stateCnt > 0.5f )
+					else if ( s_battleMgr.pressFF && s_battleMgr.replayMode != eReplayMode.None &&  m_stateCnt > 0.5f )
 					{
 						m_unit.SkipMoving();
 					}
@@ -189,7 +189,7 @@ public partial class BattleMainManager : MonoBehaviour
 					// 強制停止処理
 					if( m_forceStop  ) 
 					{
-                        if (s_battleMgr.replayMode == eReplayMode.Idle)
+                        if (s_battleMgr.replayMode == eReplayMode.None)
                         {
 							// Against the computer, decide the destination with no server call.
 							// Against a player, lock the unit's move and then fetch turn info.
@@ -219,7 +219,7 @@ public partial class BattleMainManager : MonoBehaviour
 								s_battleMgr.DispTurnUI();
 								s_battleMgr.SetPlayerCommandable( m_unit, false );
 								s_battleMgr.GetIconManager().StopTweenAnime( m_unit, false );
-								if (BattleEntryInfo.regulation.rule == (int)BattleRuleType.WallStrategy)
+								if (BattleEntryInfo.regulation.rule == (int)GameServer.eBattleRule.Occupy)
 								{
 									s_battleMgr.GetUnitManager().SelectionEnableTowers(false);	// 守りの陣の城門防衛の城門選択不可設定
 								}

@@ -5,12 +5,6 @@ public partial class BattleMainManager : MonoBehaviour
 {
 	partial class PROC_OnClickDecideDest : ProcessBase
 	{
-		enum eLocalState
-		{
-			WaitCheckingDest = 0,
-			FinishedChecking,
-		}
-
 		eLocalState m_localState;
 		BattleUnit m_unit;
 		bool m_noKickAPI;
@@ -48,7 +42,7 @@ public partial class BattleMainManager : MonoBehaviour
 				m_localState = eLocalState.FinishedChecking;
 
 				RDHTypes.ActData data = new RDHTypes.ActData();
-				data.act = (int)eBattleAct.Pass;
+				data.act = (int)GameServer.eAct.Wait;
 				s_battleMgr.VSCPU_Setact( new GameServer.Callback(BattleSetActCallback), s_battleMgr.playerID, m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, data, turn );
 
 
@@ -64,12 +58,12 @@ public partial class BattleMainManager : MonoBehaviour
 				m_unit.ClearHitInfo();
 
 				// At night, the visible map is refreshed after the move.
-				if ( BattleEntryInfo.regulation.environment == (int)BattleTimeZoneType.Night )
+				if ( BattleEntryInfo.regulation.environment == (int)GameServer.eBattleEnvironment.Night )
 				{
 					s_battleMgr.UpdateVisibleMap( s_battleMgr.ownCorps );
 				}
 
-				if ( BattleEntryInfo.regulation.rule == (int)BattleRuleType.WallStrategy )
+				if ( BattleEntryInfo.regulation.rule == (int)GameServer.eBattleRule.Occupy )
 				{
 					s_battleMgr.GetUnitManager().SelectionEnableTowers(false);	// 守りの陣の城門防衛の城門選択不可設定
 				}
@@ -89,7 +83,7 @@ public partial class BattleMainManager : MonoBehaviour
 			LoadingIndicater.Instance.Activate(true);
 
 			RDHTypes.ActData data = new RDHTypes.ActData();
-			data.act = (int)eBattleAct.Pass;
+			data.act = (int)GameServer.eAct.Wait;
 			if ( TutorialMainManager.Instance != null )
 			{
 				BattleMainManager.Tutorial_Setact( new GameServer.Callback(BattleSetActCallback), s_battleMgr.playerID, m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, data, turn );
@@ -101,7 +95,7 @@ public partial class BattleMainManager : MonoBehaviour
 			else
 			{
 				GameServer.Battle.Setact( new GameServer.Callback(BattleSetActCallback),
-				                    m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, data, turn, GameServer.eRetry.Count1, new List<GameServer.eResult>()
+				                    m_unit.deckID, BattleEntryInfo.battleFieldId, m_unit.currentAction.tracks, data, turn, GameServer.eRetry.DialogRetry, new List<GameServer.eResult>()
 				{
 					GameServer.eResult.BATTLE_FIELD_ENTRY_CLOSEED,
 					GameServer.eResult.BATTLE_UNIT_MOVE_FAILED,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RandomExtension;
 using UnityEngine;
 
 public partial class BattleMainManager : MonoBehaviour
@@ -29,7 +28,7 @@ public partial class BattleMainManager : MonoBehaviour
 		protected override void Init()
 		{
 			// 対戦情報の取得
-			GameServer.Battle.Getturninfo( new GameServer.Callback(CallbackGetTurnInfo), BattleEntryInfo.battleFieldId, GameServer.eRetry.Count1, new List<GameServer.eResult>()
+			GameServer.Battle.Getturninfo( new GameServer.Callback(CallbackGetTurnInfo), BattleEntryInfo.battleFieldId, GameServer.eRetry.DialogRetry, new List<GameServer.eResult>()
 			{
 				GameServer.eResult.BATTLE_FIELD_CLOSED,
 				GameServer.eResult.BATTLE_FIELD_ABORT,
@@ -50,7 +49,7 @@ public partial class BattleMainManager : MonoBehaviour
 			float waitTime = UnityEngine.Random.Range(0.8f,2.0f);
 			yield return new WaitForSeconds(waitTime);
 
-			GameServer.Battle.Getturninfo( new GameServer.Callback(CallbackGetTurnInfo), BattleEntryInfo.battleFieldId, GameServer.eRetry.Count1, new List<GameServer.eResult>()
+			GameServer.Battle.Getturninfo( new GameServer.Callback(CallbackGetTurnInfo), BattleEntryInfo.battleFieldId, GameServer.eRetry.DialogRetry, new List<GameServer.eResult>()
 			{
 				GameServer.eResult.BATTLE_FIELD_CLOSED,
 				GameServer.eResult.BATTLE_FIELD_ABORT,
@@ -218,7 +217,7 @@ public partial class BattleMainManager : MonoBehaviour
 						}
 
 						bool mine = unit.userID == LocalSaveDataManager.Instance.GetSystemData().playerID;
-						if ( rd.history[i].act != null && rd.history[i].act.act != (int)eBattleAct.Pass )
+						if ( rd.history[i].act != null && rd.history[i].act.act != (int)GameServer.eAct.Wait )
 						{
 							unit.enteredAction = true;
 						}

@@ -356,7 +356,7 @@ public partial class BattleMainManager : MonoBehaviour
 	   get {
 		   // In every replay mode other than Loading, the turn being replayed is reported instead
 		   // of the live turn counter.
-		   if (replayMode != eReplayMode.Loading) {	// リプレイ中
+		   if (replayMode != eReplayMode.None) {	// リプレイ中
 			   
 			   return this.m_playlistTurn;
 		   } else {
@@ -755,7 +755,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 	   // During replay (any mode other than Loading), the barrier collider is always off, whatever
 	   // the case above left it as.
-	   if (replayMode != eReplayMode.Loading) {
+	   if (replayMode != eReplayMode.None) {
 		   m_BGBarrierHi.DisableCollider();
 	   }
    }

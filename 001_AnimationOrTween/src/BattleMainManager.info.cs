@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Dive;
-using P31.RestKitUnity;
-using CYRERIO;
 
 public partial class BattleMainManager : MonoBehaviour {
 	/// <summary>
@@ -387,7 +384,7 @@ public partial class BattleMainManager : MonoBehaviour {
 								// TargetType decides who is previewed. Enemy means another corps,
 								// Player means the same corps, and the WithoutOwn variants exclude
 								// the casting unit itself, matched by userID and deckID.
-								if(m_battleUnit.battleSkillParam.m_TargetType == BattleSkillParam.eTargetType.Both ||
+								if(m_battleUnit.battleSkillParam.m_TargetType == BattleSkillParam.eTargetType.All ||
 									(m_battleUnit.battleSkillParam.m_TargetType == BattleSkillParam.eTargetType.Enemy &&
 									unit.corps != m_battleUnit.corps) ||
 									(m_battleUnit.battleSkillParam.m_TargetType == BattleSkillParam.eTargetType.Player &&
@@ -524,7 +521,7 @@ public partial class BattleMainManager : MonoBehaviour {
 					m_iconManager.SetAlpha(unit, 1f);
 				}
 			}
-			else if(hiddenUIMode >= ehiddenUIType.Player)
+			else if(hiddenUIMode >= ehiddenUIType.PlayerIcon)
 			{
 				if(unit.isSelf == false)
 				{

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameDataEnum;
-using GameServer;
 
 /// <summary>
 /// Base for one page of the battle info window; subclasses override the After* hooks and Disp/Hide

@@ -222,13 +222,13 @@ public class BattleResultWindow : CommonWindowController
 			m_TabButtons[1].gameObject.SetActive( true );
 		}
 
-		if( param.result == ( int )GameServer.eBattleResult.WIN ) {//戦闘結果
+		if( param.result == ( int )GameServer.eBattleResult.Win ) {//戦闘結果
 			m_spriteResult.spriteName = "UI_battle_result_00";	//戦闘結果
 			m_spriteResult.transform.localScale = new Vector3( 144.0f, 80.0f, 0.0f );
 			m_spriteResult.transform.localPosition = new Vector3( 0.0f, 17.0f, 0.0f );
 			m_spriteCoprsL.transform.localPosition = new Vector3( -110.0f, 17.0f, 0.0f );
 			m_spriteCoprsR.transform.localPosition = new Vector3( 110.0f, 17.0f, 0.0f );
-		} else if( param.result == ( int )GameServer.eBattleResult.LOSE ) {
+		} else if( param.result == ( int )GameServer.eBattleResult.Lose ) {
 			m_spriteResult.spriteName = "UI_battle_result_01";	//戦闘結果
 			m_spriteResult.transform.localScale = new Vector3( 144.0f, 80.0f, 0.0f );
 			m_spriteResult.transform.localPosition = new Vector3( 0.0f, 17.0f, 0.0f );
@@ -246,7 +246,7 @@ public class BattleResultWindow : CommonWindowController
 			m_spriteCoprsR.transform.localPosition = new Vector3( 166.0f, 17.0f, 0.0f );
 		}
 
-		if( BattleEntryInfo.battleEntrySide == ( int )GameServer.eBattleSide.EAST ) {
+		if( BattleEntryInfo.battleEntrySide == ( int )GameServer.eSide.East ) {
 			m_spriteCoprsL.spriteName = "UI_battle_army_00";
 			m_spriteCoprsR.spriteName = "UI_battle_army_00";
 		} else {

@@ -170,6 +170,7 @@ public class BattleSkillParam{
 		None,
 		Random,
 		Roulette,
+		FixedDamagePerHit,	//	一撃ごとの固定ダメージ（結果の並び順に1本の配列で渡す）
 	}
 	
 	public enum eSPAreaID{

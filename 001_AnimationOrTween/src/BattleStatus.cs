@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using BattleUtility;
 
 //
 // BattleStatus
@@ -217,7 +216,7 @@ public class BattleStatus : MonoBehaviour
 		bool[] isLight = new bool[2];
 
 		// 東が攻める時
-		if( BattleMainManager.Instance.ownCorps == eOwnCorps.East)
+		if( BattleMainManager.Instance.ownCorps == BattleUtil.eCorps.East)
 		{
 			//東が自分である→自分出すためにEnmyの方をだす
 			if( BattleMainManager.Instance.isMyTurn )
@@ -273,7 +272,7 @@ public class BattleStatus : MonoBehaviour
 		}
 		
 		//スプライトを変えた場合サイズ変更するので、サイズ変更してTrueの戻り値返す
-		for( int i = 0 ; i < (int)eCorpsCell.Max; i++ )
+		for( int i = 0 ; i < isLight.Length; i++ )
 		{
 			//というか直にSetActiveでもいい取りあえず
 			m_spriteTurnText[ i ].gameObject.SetActive( true );

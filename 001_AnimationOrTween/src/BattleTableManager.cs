@@ -242,7 +242,7 @@ public class BattleTableManager : MonoBehaviour
 
 				// Once the confirm window has gone back to its idle state after any answer, input
 				// is unblocked and the screen returns to eMain.
-				if ( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eState.eWaitOpen )
+				if ( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose )
 				{
 					m_TouchBlocker.SetActive( false );
 					m_State = eState.eMain;
@@ -310,7 +310,7 @@ public class BattleTableManager : MonoBehaviour
 		m_rdhStatus = (RDHBattleGetentrystatus)rd;
 		// Any failure, whether a transport error or a non-success result, sends the owner back
 		// with eReturn and leaves the state as it is.
-		if ( m_rdhStatus.IsErrorHappened() || ( m_rdhStatus.GetResult() != GameServer.eResult.eSuccess ) )
+		if ( m_rdhStatus.IsErrorHappened() || ( m_rdhStatus.GetResult() != GameServer.eResult.SUCCESS ) )
 		{
 			m_Answer = eAnswer.eReturn;
 
@@ -388,7 +388,7 @@ public class BattleTableManager : MonoBehaviour
 		LoadingIndicater.Instance.Deactivate();
 		m_TouchBlocker.SetActive( false );
 
-		if ( rdh.IsErrorHappened() || ( rdh.GetResult() != GameServer.eResult.eSuccess ) )
+		if ( rdh.IsErrorHappened() || ( rdh.GetResult() != GameServer.eResult.SUCCESS ) )
 		{
 			m_State = eState.eMain;
 			return;
@@ -427,7 +427,7 @@ public class BattleTableManager : MonoBehaviour
 	void CallbackBattleGetList( RDHBase rd )
 	{
 		m_RDHBattleGetList = (RDHBattleGetlist)rd;
-		if ( m_RDHBattleGetList.IsErrorHappened() || ( m_RDHBattleGetList.GetResult() != GameServer.eResult.eSuccess ) )
+		if ( m_RDHBattleGetList.IsErrorHappened() || ( m_RDHBattleGetList.GetResult() != GameServer.eResult.SUCCESS ) )
 		{
 			m_Answer = eAnswer.eReturn;
 
@@ -988,7 +988,7 @@ public class BattleTableManager : MonoBehaviour
 				RDHBattleCancel rdh = (RDHBattleCancel)rd;
 
 				GameServer.eResult result = (GameServer.eResult)rdh.resultCode;
-				if ( result == GameServer.eResult.eSuccess )
+				if ( result == GameServer.eResult.SUCCESS )
 				{
 					BattleEntryInfo.Clear( true );
 					m_List.UpdateCard();

@@ -50,15 +50,15 @@ public class BattleTreasureEffect : AnimEffectBase
         // rather than seconds.
         if (m_StateCnt == 3)
         {
-            SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_EFF_TREASURE_OPEN, 1, 1);
+            SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_EFF_TREASURE_OPEN, 1, 1);
         }
         else if (m_StateCnt == 25)
         {
-            SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_EFF_TREASURE_SCROLL, 1, 1);
+            SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_EFF_TREASURE_SCROLL, 1, 1);
         }
         else if (m_StateCnt == 29)
         {
-            SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_EFF_TREASURE_FLOWER, 1, 1);
+            SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_EFF_TREASURE_FLOWER, 1, 1);
         }
 
         if (m_StateCnt >= 29 && m_StateCnt <= 33)

@@ -12,7 +12,7 @@ public partial class BattleUnit : GridableObject{
 			case CardParam.eJobType.eNinja:		job = "ninja_"; break;
 			case CardParam.eJobType.eGunCavalry:job = "teppouma_"; break;
 		}
-		string corps = this.corps == BattleUtil.eCorps.eAllied ? "red_" : "blue_";
+		string corps = this.isAllied ? "red_" : "blue_";
 		string direction = string.Empty;
 		int startNum = 0, fixedFrame = 0, length = 0;
 		// startNum, fixedFrame, length and direction are declared outside the loop, so each
@@ -208,7 +208,7 @@ public partial class BattleUnit : GridableObject{
 			m_cardData = new CardData[0];
 			// AI
 			if(m_UnitType == eUnitType.Tower){
-				if(BuildingElem.m_AttackType == cpu_building_unit.eAttackType.Bow){
+				if(BuildingElem.m_AttackType == cpu_building_unit.AttackType.Arrow){
 					m_AI = gameObject.AddComponent<AIArcher>();
 				}else{
 					m_AI = gameObject.AddComponent<AIArtillery>();
@@ -501,7 +501,7 @@ public partial class BattleUnit : GridableObject{
 		BattleUnit current = BattleMainManager.Instance.GetCurrentUnit();
 		// The selection colour tween only starts for the currently selected unit when it is not
 		// ambushed, not in replay, and still drawn in plain white.
-		if(m_statusChange.ambush == 0 && BattleMainManager.Instance.replayMode == ReplayMode.Off && current != null && current.userID == userID && m_Sprite.color == Color.white){
+		if(m_statusChange.ambush == 0 && BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.None && current != null && current.userID == userID && m_Sprite.color == Color.white){
 			StartColorTween();
 		}else if(m_statusChange.ambush == 1){// 潜伏中であれば、
 			SetAmbushColor();
@@ -555,7 +555,7 @@ public partial class BattleUnit : GridableObject{
 		// tween start; the members are then recalled without a tween.
 		m_commanderTweenMove.Stop();
 		m_state = eState.Idle;
-		m_2DAnimation.Play(this.ANIM2DNAME_IDLE[(int)m_Direction], true);
+		m_2DAnimation.Play(ANIM2DNAME_IDLE[(int)m_Direction], true);
 		m_commanderObj.transform.parent = m_commanderParent;
 		m_tweenPosition.gameObject.SetActive(true);
 		m_tweenPosition.transform.localPosition = m_tweenPosition.from;

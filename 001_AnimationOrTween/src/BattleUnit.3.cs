@@ -63,7 +63,7 @@ public partial class BattleUnit : GridableObject {
 					{   
 
 						// 攻撃終了判定
-						if( jobType==CardParam.eJobType.eSamurai )
+						if( jobType==CardParam.eJobType.eArcher )
 						{  
 							// 飛翔エフェクトが消えたら
 							if(m_projectileList.Count>0 && !EffectManagerEx.Instance.IsContain(m_projectileList[0].effHandle)  ) 
@@ -129,7 +129,7 @@ public partial class BattleUnit : GridableObject {
 								}
 							} 
 							// Samurai stay in Attack while any projectile is still alive.
-							if(jobType==CardParam.eJobType.eSamurai) 
+							if(jobType==CardParam.eJobType.eArcher) 
 							{
 								if(m_projectileList.Count>0) {
 									break;
@@ -421,7 +421,7 @@ public partial class BattleUnit : GridableObject {
 				}
 			}
 			
-			if ( BattleMainManager.Instance.replayMode == BattleMainManager.ReplayMode.NONE ) {
+			if ( BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.None ) {
 				BattleUnit a_hitEnemy = mainManager.GetUnitByGridPos( gridPos, this.uniqueID, false );
 				if ( a_hitEnemy != null && !a_hitEnemy.isDead && a_hitEnemy.corps != mainManager.ownCorps ) {
 					// Movement stops only on an enemy the own side cannot see, or one in ambush.

@@ -217,14 +217,14 @@ public partial class BattleUnit : GridableObject
 		BattleGridManager gridManager = BattleMainManager.Instance.GetGridManager();
 		// A unit of another corps that starts out of sight of the own corps and steps into sight
 		// is drawn black.
-		if (this.corps != BattleMainManager.Instance.ownCorps && !BattleMainManager.Instance.IsVisibleMap(this.m_gridPosBeforeMove, BattleMainManager.Instance.ownCorps) && BattleMainManager.Instance.IsVisibleMap(base.GetNextGridPos(), BattleMainManager.Instance.ownCorps))
+		if (this.corps != BattleMainManager.Instance.ownCorps && !BattleMainManager.Instance.IsVisibleMap(this.m_gridPosBeforeMove, BattleMainManager.Instance.ownCorps) && BattleMainManager.Instance.IsVisibleMap(this.GetNextGridPos(), BattleMainManager.Instance.ownCorps))
 		{
-			base.SetUnitDisp(BattleUnit.eUnitDisp.Black, false, true);
+			this.SetUnitDisp(BattleUnit.eUnitDisp.Black, false, true);
 		}
 		// Speed per grid tile is scaled by the inverse of the offset transform's scale, so a unit
 		// at scale 0.5 gets 4.
 		this.m_commanderTweenMove.SetMoveSpeedPerGrid(2f / this.m_offsetTrans.localScale.x);
-		this.m_commanderObj.transform.localPosition = this.m_commanderTweenMove.SetGridPosArray(this.m_routeArray, gridManager, BattleUnit.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, 0), this.m_offsetTrans, new TweenGridMove.TurnCallback(this.cbChangeOfDirection));
+		this.m_commanderObj.transform.localPosition = this.m_commanderTweenMove.SetGridPosArray(this.m_routeArray, gridManager, this.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, 0), this.m_offsetTrans, new TweenGridMove.TurnCallback(this.cbChangeOfDirection));
 		this.m_commanderTweenMove.Play();
 		this.m_currentAction.act = new RDHTypes.ActData();
 		this.m_currentAction.act.act = 0;
@@ -238,7 +238,7 @@ public partial class BattleUnit : GridableObject
 			if (battleSubUnit != null && battleSubUnit.gameObject.activeInHierarchy)
 			{
 				// Formation slot 0 belongs to the commander, so sub unit i uses slot i + 1.
-				battleSubUnit.BeginMoving(this.m_moveRoot, this.m_routeArray, BattleUnit.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, i + 1), this.m_offsetTrans);
+				battleSubUnit.BeginMoving(this.m_moveRoot, this.m_routeArray, this.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, i + 1), this.m_offsetTrans);
 			}
 		}
 		float depht = 64f;
@@ -263,12 +263,12 @@ public partial class BattleUnit : GridableObject
 			// no new loop is started.
 			if (this.m_moveCount < this.m_moveSEs.Length - 1)
 			{
-				this.m_moveSEs[this.m_moveCount++] = SoundManager.Instance.PlaySeLoop(SeIdx.MOVE, 1f, 1f);
+				this.m_moveSEs[this.m_moveCount++] = SoundManager.Instance.PlaySeLoop(SoundManager.eSE.MOVE, 1f, 1f);
 			}
 		}
 		else if (this.m_move2Count < this.m_moveSEs2.Length - 1)
 		{
-			this.m_moveSEs2[this.m_move2Count++] = SoundManager.Instance.PlaySeLoop(SeIdx.MOVE2, 1f, 1f);
+			this.m_moveSEs2[this.m_move2Count++] = SoundManager.Instance.PlaySeLoop(SoundManager.eSE.MOVE2, 1f, 1f);
 		}
 		// The logical grid position jumps to the destination now, while the tween moves the model
 		// along the route on its own.
@@ -460,11 +460,11 @@ public partial class BattleUnit : GridableObject
 		{
 			if (!BattleMainManager.Instance.IsVisibleMap(this.m_GridPos, BattleMainManager.Instance.ownCorps))
 			{
-				base.SetUnitDisp(BattleUnit.eUnitDisp.UnDisp, true, true);
+				this.SetUnitDisp(BattleUnit.eUnitDisp.UnDisp, true, true);
 			}
 			else
 			{
-				base.SetUnitDisp(BattleUnit.eUnitDisp.Normal, true, true);
+				this.SetUnitDisp(BattleUnit.eUnitDisp.Normal, true, true);
 			}
 		}
 		BattleSubUnit[] subUnits = this.m_subUnits;

@@ -194,7 +194,7 @@ public partial class BattleUnit : GridableObject
         }
         else
         {
-            base.Play(this.attack3d_anim_name);
+            this.Play(this.attack3d_anim_name);
             this.m_2DAnimation.Play(this.attack2d_anim_name, true);
             for (int i = 0; i < this.m_target.Length; i++)
             {
@@ -204,7 +204,7 @@ public partial class BattleUnit : GridableObject
                 if (this.m_targetMultiDamage == null || this.m_targetMultiDamage.Length <= 1 || this.m_targetMultiDamage[i].Length >= this.m_multiAttack + 1)
                 {
                     // Ninjas throw kunai only when not adjacent. Shooters always fire arrows.
-                    if (this.m_jobType == CardParam.eJobType.eShooter || (this.m_jobType == CardParam.eJobType.eNinja && !this.m_neighboringToTarget))
+                    if (this.m_jobType == CardParam.eJobType.eArcher || (this.m_jobType == CardParam.eJobType.eNinja && !this.m_neighboringToTarget))
                     {
                         Vector3 b2 = (Vector3)BattleMainManager.Instance.GetGridManager().GridPosToBGPos(this.m_target[i].GetGridPos());
                         if (this.m_target.Length == 1)

@@ -717,7 +717,11 @@ public partial class BattleUnit : GridableObject {
 		Normal = -1,
 		Headquarters = 0,
 		Tower = 1,
-		FoodStorehouse = 2
+		FoodStorehouse = 2,
+		/// <summary>
+		/// Named by the status display, which shows no movable area for it; no unit is set up with it here.
+		/// </summary>
+		Strategist = 3,
 	};
 
 }

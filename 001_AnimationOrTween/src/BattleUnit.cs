@@ -126,7 +126,7 @@ public partial class BattleUnit : GridableObject
 	{
 		get
 		{
-			return !deployed && (m_state == eState.None || m_state == eState.Selected);
+			return !deployed && (m_state == eState.Idle || m_state == eState.Selected);
 		}
 	}
 
@@ -134,7 +134,7 @@ public partial class BattleUnit : GridableObject
 	{
 		get
 		{
-			return deployed && (m_state == eState.None || m_state == eState.Selected);
+			return deployed && (m_state == eState.Idle || m_state == eState.Selected);
 		}
 	}
 
@@ -470,7 +470,7 @@ public partial class BattleUnit : GridableObject
 		Relocation();
 	}
 
-	public void SetUnitDisp(eUnitDisp unitDisp, bool ChangeSub, bool setSubUnit = true)
+	public void SetUnitDisp(eUnitDisp unitDisp, bool ChangeSub = true, bool setSubUnit = true)
 	{
 		switch (unitDisp)
 		{

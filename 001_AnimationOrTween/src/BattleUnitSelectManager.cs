@@ -227,7 +227,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 		}
 		if( m_CloseBallooninUpdate == true )
 		{
-			if( PressBalloon.Instance.GetWindowState() == CommonWindowController.eWindowState.eNon || PressBalloon.Instance.GetWindowState() == CommonWindowController.eWindowState.eClosing )
+			if( PressBalloon.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose || PressBalloon.Instance.GetWindowState() == CommonWindowController.eWindowState.eClosing )
 			{
 				m_CloseBallooninUpdate = false;
 			}
@@ -753,7 +753,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 	private void OnPressLord( GameObject obj )
 	{
 		// A new balloon opens only when none is showing or animating.
-		if (PressBalloon.Instance.GetWindowState() != CommonWindowController.eWindowState.eNon) {
+		if (PressBalloon.Instance.GetWindowState() != CommonWindowController.eWindowState.eClose) {
 			return;
 		}
 		// Fills BattleUtil.CBattleSkillParam, which the balloon text reads below.
@@ -786,7 +786,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 		// While the balloon is opening, Close alone may be missed, so UpdateMain is asked to close
 		// it once it opens.
 		if (PressBalloon.Instance.GetWindowState() != CommonWindowController.eWindowState.eOpen &&
-			PressBalloon.Instance.GetWindowState() != CommonWindowController.eWindowState.eNon)
+			PressBalloon.Instance.GetWindowState() != CommonWindowController.eWindowState.eClose)
 		{	// 今OPENしている、あるいは次フレームでOPENするかもしれない
 			m_CloseBallooninUpdate = true;
 		}
@@ -1229,7 +1229,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 			ErrorWindow.Instance.Close();
 		}
 
-		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eNon )
+		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 		{
 			m_TouchBlocker.SetActive( false );
 			m_State = eState.eMain;
@@ -1328,7 +1328,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 		
 		// While the character window is opening or closing it only updates; answers are read once
 		// it is open.
-		if( m_CharaWindow.GetWindowState() == CommonWindowController.eWindowState.eNon || m_CharaWindow.GetWindowState() == CommonWindowController.eWindowState.eClosing ){
+		if( m_CharaWindow.GetWindowState() == CommonWindowController.eWindowState.eClose || m_CharaWindow.GetWindowState() == CommonWindowController.eWindowState.eClosing ){
 			m_CharaWindow.UpdateMain();
 			return;
 		}
@@ -1363,7 +1363,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 		
 		// After the started message closes, the screen fades and returns instead of going back to
 		// eMain.
-		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eNon ){
+		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose ){
 			m_TouchBlocker.SetActive( true );
 			ConfirmWindow.Instance.Close();
 			LoadAnimManager.Instance.FadeIn();

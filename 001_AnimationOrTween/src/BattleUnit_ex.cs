@@ -321,7 +321,7 @@ public partial class BattleUnit : GridableObject {
             // must run after at least one Hit of a multi-attack.
             int nowState = (int)m_preventState[target_i][n-1];
 
-            if (nowState != (int)BattleSkillParam.ePreventState.NonPrevent ) {
+            if (nowState != (int)BattleSkillParam.ePreventState.None ) {
                 switch ((BattleSkillParam.ePreventState)nowState)
                 {
                 case BattleSkillParam.ePreventState.Prevent: {
@@ -589,7 +589,7 @@ public partial class BattleUnit : GridableObject {
     }
 
     /** ターゲットだったかどうかの状態化を設定 */
-    public void SetTargetDisp(bool flg, bool isTweenAlpha) { m_IsTargeted = flg; }
+    public void SetTargetDisp(bool flg, bool isTweenAlpha = false) { m_IsTargeted = flg; }
     /** ターゲットだったかどうか取得 */
     public bool IsTargeted(){ return m_IsTargeted; }
 
@@ -609,7 +609,7 @@ public partial class BattleUnit : GridableObject {
         System.Int32 turn = 0;
         if( statusChangeRecord != null ) {
             foreach (StatusChangeRecord i in statusChangeRecord) {
-                if (i.changeType == (int)BattleSkillParam.eStatusType.Doom) {
+                if (i.changeType == (int)BattleSkillParam.eValueType.DoomCnt) {
                     turn = i.turn;
                     break;
                 }
@@ -803,7 +803,7 @@ public partial class BattleUnit : GridableObject {
         BattleSkillParam.Element skill = BattleSkillParam.GetByIntelligence(card.m_BattleSkill1, this.intelligence);
         // The skill is looked up before checking for eNone, so the lookup runs even for a card
         // with no skill.
-        if (card.m_BattleSkill1 > CardParam.eID.eNone && this.skillpoint >= skill.m_SkillPoint) {
+        if (card.m_BattleSkill1 > BattleSkillParam.eID.eInvalid && this.skillpoint >= skill.m_SkillPoint) {
             return true;
         }
         return false;
@@ -816,7 +816,7 @@ public partial class BattleUnit : GridableObject {
         if (GetStatusChange().ambush != 0) { return false; }
         if (mg.IsSkillTargetCondition(elem, this) == false) { return false; }
         // Any target type not in this list is rejected outright.
-        if (elem.m_TargetType != BattleSkillParam.eTargetType.None &&
+        if (elem.m_TargetType != BattleSkillParam.eTargetType.All &&
             elem.m_TargetType != BattleSkillParam.eTargetType.Enemy &&
             elem.m_TargetType != BattleSkillParam.eTargetType.Player &&
             elem.m_TargetType != BattleSkillParam.eTargetType.WithoutOwn &&

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using Network;
 
 /// <summary>
 /// Holds per-player unlock state. Only the opened, friend-opened, new and two not-notified lists

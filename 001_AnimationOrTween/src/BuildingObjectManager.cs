@@ -430,7 +430,7 @@ public class BuildingObjectManager : MonoBehaviour
                 if ( null == m_CastleObject )
                 {
                     BuildingParam.Element param = BuildingParam.Get( bdArray[i].buildingID );
-                    if ( param.m_Item == BuildingParam.eBuildingItem.eCarrigeHouse )
+                    if ( param.m_Item == BuildingParam.eBuildingItem.eCastle )
                     {
                         m_CastleObject = objectData;
                     }
@@ -513,7 +513,7 @@ public class BuildingObjectManager : MonoBehaviour
             }
 
             BuildingParam.Element param = BuildingParam.Get( bd.GetID() );
-            if ( param.m_Item == BuildingParam.eBuildingItem.eCarrigeHouse )
+            if ( param.m_Item == BuildingParam.eBuildingItem.eCastle )
             {
                 castleID = bd.GetID();
             }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 using RDHTypes;
-using GameServer;
+using static GameServer;
 
 /// <summary>
 /// Scrollable storage list built from the building store manager; m_State is polled every frame to
@@ -224,7 +224,7 @@ public class BuildingStoreListControler : CastleMenuListController {
 							// Storage pricing data is updated from any reply, even one that is not
 							// OK.
 							GlobalData.GetInstance().UpdateStorageExtra(input.bldgStorage);
-							if( result == eResult.OK ) {
+							if( result == eResult.SUCCESS ) {
 								RDHTypes.Player player = GlobalData.GetInstance().playerGet;
 								player.extraBldgStorCapacity = input.extraBldgStorCapacity;
 								GlobalData.GetInstance().playerGet = player;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Marsh.Utility;
-using GameServer;
+using static GameServer;
 
 /// <summary>
 /// カード強化
@@ -629,7 +628,7 @@ public class CardEnpowerManager : MonoBehaviour
 								GlobalData.GetInstance().UpdateCommanderExtra( tRDH.commanderExtra ); 
 								
 								// サーバー処理成功
-								if( tResult == eResult.OK )
+								if( tResult == eResult.SUCCESS )
 								{
 									//保持している武将の最大所持数を增やす
 									RDHTypes.Player tPlayer = GlobalData.GetInstance().playerGet;
@@ -1018,7 +1017,7 @@ public class CardEnpowerManager : MonoBehaviour
 		else
 		{
 			eResult tResult = m_RDHCommanderPowerUp.GetResult();
-			if( tResult != eResult.OK )
+			if( tResult != eResult.SUCCESS )
 			{
 				LoadingIndicater.Instance.Deactivate();
 

@@ -211,7 +211,7 @@ public class CardTableManager : MonoBehaviour
                         GlobalData.GetInstance().UpdateCommanderExtra(res.commanderExtra);
 
                         // 通信の結果に値がセットされてないか
-                        if (result != GameServer.eResult.OK)
+                        if (result != GameServer.eResult.SUCCESS)
                         {
 							m_TouchBlocker.enabled = false;
                             CommonBlackBoardController.Instance.Hide();

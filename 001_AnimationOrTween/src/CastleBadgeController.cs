@@ -8,7 +8,7 @@ public class CastleBadgeController : MonoBehaviour
     /// Clamps to 0..99; e.g. 150 shows "99", and -3 becomes 0, which hides the whole badge when
     /// bHide is true.
     /// </summary>
-    public void SetNum(int i, bool bHide)
+    public void SetNum(int i, bool bHide = true)
     {
         if (i > 99)
         {

@@ -132,7 +132,7 @@ public class CastleBuildingRotationList : ListControler {
 
 		// Remembering the current clip centre keeps the scroll base from reading the recentring as
 		// a fresh drag.
-		if (m_eScrollType == ScrollType.eVertiScrollType) {
+		if (m_eScrollType == ScrollType.eVertical) {
 			m_OldClipCenter = m_DraggablePanel.panel.clipRange.y;
 		} else if (m_eScrollType == ScrollType.eHorizontal) {
 			m_OldClipCenter = m_DraggablePanel.panel.clipRange.x;

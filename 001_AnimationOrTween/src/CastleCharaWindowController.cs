@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using RDH;
 
 /// <summary>
 /// 城内キャラクター付きの汎用ウィンドウ
@@ -440,8 +439,8 @@ public class CastleCharaWindowController : MonoBehaviour
 		var leftSE = m_ButtonLeft.GetComponent<UIButtonSound>();
 		var rightSE = m_ButtonRight.GetComponent<UIButtonSound>();
 		// デフォルト
-		leftSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.clipType.SYSTEM_BUTTON01);
-		rightSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.clipType.SYSTEM_BUTTON01);
+		leftSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.eSE.SYSTEM_BUTTON01);
+		rightSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.eSE.SYSTEM_BUTTON01);
 		switch(state)
 		{
 			case eDispState.eMessage:
@@ -749,7 +748,7 @@ public class CastleCharaWindowController : MonoBehaviour
 
 				// Starting a search plays a different click sound. Every other state gets the
 				// default clip set above.
-				leftSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.clipType.SYSTEM_BUTTON02);
+				leftSE.audioClip = SoundManager.Instance.GetAudioClip((int)SoundManager.eSE.SYSTEM_BUTTON02);
 
 				break;
 

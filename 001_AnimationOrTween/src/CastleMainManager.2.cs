@@ -20,7 +20,7 @@ public partial class CastleMainManager : MonoBehaviour {
 		System.Collections.Generic.List<RDHTypes.Friendship> friend_list = GlobalData.GetInstance().friendList;
 		count = 0;
 		foreach(RDHTypes.Friendship data in friend_list) {
-			if (data.state == (int)clsFriendData.eState.APPLIED) {
+			if (data.state == (int)GameServer.eFriendState.Proposed) {
 				if (!UserDataManager.Instance.GetPlayerDataManager().
 					IsOldFriend(data.playerId)) {
 					count++;
@@ -29,7 +29,7 @@ public partial class CastleMainManager : MonoBehaviour {
 		}
 
 		foreach(RDHTypes.Friendship data in friend_list) {
-			if (data.state == (int)clsFriendData.eState.WAITING_APPLY) {
+			if (data.state == (int)GameServer.eFriendState.Proposing) {
 				count++;
 			}
 		}

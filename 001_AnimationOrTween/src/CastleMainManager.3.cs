@@ -89,7 +89,7 @@ public partial class CastleMainManager : MonoBehaviour
 					if (!bo.IsSelectable()) return;
 
 					// Buildings under construction or already selected ignore a new tap here.
-					if (bo.GetState() == BuildingObject.eState.eBuilding || bo.GetState() == BuildingObject.eState.eSelected) return;
+					if (bo.GetState() == BuildingObject.eState.eWaitBuild || bo.GetState() == BuildingObject.eState.eSelected) return;
 
 					if (TutorialMainManager.Instance == null)
 					CastleStorehouse.Instance.Hide();
@@ -395,7 +395,7 @@ public partial class CastleMainManager : MonoBehaviour
 				
 				if (!bo.IsSelectable()) return;
 
-				if (bo.GetState() == BuildingObject.eState.eBuilding || bo.GetState() == BuildingObject.eState.eSelected) return;
+				if (bo.GetState() == BuildingObject.eState.eWaitBuild || bo.GetState() == BuildingObject.eState.eSelected) return;
 
 				if (TutorialMainManager.Instance == null)
 				CastleStorehouse.Instance.Hide();

@@ -194,7 +194,7 @@ public partial class CastleMainManager : MonoBehaviour {
 			break;
 			
 		case TutorialMainManager.eState.eMakeFarm_02_TouchFarm:
-			ShopBuildingListControler farmControl = ((ShopBuildingListControler)m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopFood]);
+			ShopBuildingListControler farmControl = ((ShopBuildingListControler)m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopMeal]);
 			retPos = farmControl.m_ButtonArray[0].transform.position;
 			break;
 			
@@ -209,7 +209,7 @@ public partial class CastleMainManager : MonoBehaviour {
 			break;
 			
 		case TutorialMainManager.eState.eMakeJointly_05_TouchPartner:
-			FriendTableListController commerceFriendBuildMenuContro = ((FriendTableListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopPartner]);
+			FriendTableListController commerceFriendBuildMenuContro = ((FriendTableListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopBuildingCooper]);
 			retPos = commerceFriendBuildMenuContro.m_ButtonArray[0].transform.position;
 			break;
 			
@@ -232,36 +232,36 @@ public partial class CastleMainManager : MonoBehaviour {
 			break;
 			
 		case TutorialMainManager.eState.eGacha_02_TouchGacha:
-			ShopAndBattleTopListController gachaButtonContro = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController gachaButtonContro = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = gachaButtonContro.m_ButtonArray[5].transform.position;
 			break;
 
 		case TutorialMainManager.eState.eFriendCastle_011_TouchFriendList:
 			//フレンドボタンをおす
-			FriendTopMenuListController FriendCastleButtonContro = ((FriendTopMenuListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eFriendCastle]);
+			FriendTopMenuListController FriendCastleButtonContro = ((FriendTopMenuListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eFriendTop]);
 			retPos = FriendCastleButtonContro.m_ButtonArray[0].transform.position;
 			break;
 				
 		case TutorialMainManager.eState.eUnitEdit_02_TouchEdit:
-			ShopAndBattleTopListController edirButtonContro1 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController edirButtonContro1 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = edirButtonContro1.m_ButtonArray[1].transform.position;
 			break;
 		case TutorialMainManager.eState.eUnitEdit_0022_TouchBTable:
 		case TutorialMainManager.eState.eBattleTable_02_TouchTable:
-			ShopAndBattleTopListController battleTableControl = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController battleTableControl = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = battleTableControl.m_ButtonArray[0].transform.position;
 			break;
 		case TutorialMainManager.eState.eUnitEdit2_02_TouchEdit:
-			ShopAndBattleTopListController edirButtonContro2 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController edirButtonContro2 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = edirButtonContro2.m_ButtonArray[1].transform.position;
 			break;
 		case TutorialMainManager.eState.eBattleTable2_02_TouchTable:
-			ShopAndBattleTopListController battleTableControl2 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController battleTableControl2 = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = battleTableControl2.m_ButtonArray[0].transform.position;
 			break;
 				
 		case TutorialMainManager.eState.eUnitEnpower_002_TouchEnpower:
-			ShopAndBattleTopListController enpowerButtonContro = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eOtherCastleTop]);
+			ShopAndBattleTopListController enpowerButtonContro = ((ShopAndBattleTopListController)m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop]);
 			retPos = enpowerButtonContro.m_ButtonArray[2].transform.position;
 			break;
 		}
@@ -303,7 +303,7 @@ public partial class CastleMainManager : MonoBehaviour {
 			if(building.IsSelectable()){
 				// A dummy building is skipped, and so is the building already selected, so it is
 				// not processed twice.
-				if(building.GetState() == BuildingObject.eState.eDummy || building.GetState() == BuildingObject.eState.eSelected){
+				if(building.GetState() == BuildingObject.eState.eNone || building.GetState() == BuildingObject.eState.eSelected){
 					return;
 				}
 				

@@ -241,7 +241,7 @@ public partial class CastleMainManager : MonoBehaviour
 		
 		m_RDHTownVisit = (RDHTownVisit)rd;
 		if( m_RDHTownVisit.IsErrorHappened() == true
-		||  m_RDHTownVisit.GetResult() != GameServer.eApiResult.OK ){
+		||  m_RDHTownVisit.GetResult() != GameServer.eResult.SUCCESS ){
 			// ロード失敗
             CommonBlackBoardController.Instance.Hide();
             State = eState.eFriendMain;
@@ -388,7 +388,7 @@ public partial class CastleMainManager : MonoBehaviour
                             
 
                             // テクスチャSize
-                            UISpriteData data = bo.m_Sprite.atlas.GetSprite(bo.m_Sprite.spriteName);
+                            UIAtlas.Sprite data = bo.m_Sprite.atlas.GetSprite(bo.m_Sprite.spriteName);
                             Rect textureRect = data.inner;
                             Debug.Log("textureRect x:" + textureRect.x + " y:" + textureRect.y + " width:" + textureRect.width + " height:" + textureRect.height);
                             

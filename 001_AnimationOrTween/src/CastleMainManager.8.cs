@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameServer;
+using static GameServer;
+using Debug = UnityEngine.Debug;
 
 public partial class CastleMainManager : MonoBehaviour {
 	
@@ -334,7 +335,7 @@ public partial class CastleMainManager : MonoBehaviour {
 					if( conectionDictionary.ContainsValue( ob.Value)){
 						conectionDictionary.Remove( ob.Key);
 					}
-					if( ob.Value.GetState() == MapTipObject.eState.eOn){
+					if( ob.Value.GetState() == BuildingObject.eState.eIdle){
 						ob.Value.SetDirection( ob.Value.GetDirection(), true);
 					}
 				}
@@ -856,7 +857,7 @@ public partial class CastleMainManager : MonoBehaviour {
 				
 		eResult result = rd.GetResult();
 		switch( result){
-		case eResult.OK:
+		case eResult.SUCCESS:
 			break;
 		default:
 			LoadingIndicater.Instance.Deactivate();

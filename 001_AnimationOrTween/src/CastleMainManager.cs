@@ -1,21 +1,11 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameServer;		// 独自実装.
-using GameServer.Packet.Shop;
-using m_menu;
-using m_chara;
+using static GameServer;		// 独自実装.
 
-using RDH				= RequestDataHolder;		// 独自実装.
-using RDHTypes			= RequestDataHolderTypes;	// 独自実装.
-using RDHTownAutoBuild	= RequestDataHolderTownAutoBuild;	// 独自実装.
 
-using TOWER_MINIMUM_NUM = cpu_battle_list.TOWERDATANUM_Def;
 
-using BADGE_COUNTER		= MenuListController.BADGE_COUNTER;
-using TUTORIAL_BADGE	= MenuListController.TUTORIAL_BADGE;
 
-using PRIZE_TYPE		= RequestDataHolderTabibitoBattlePrize.TABIBITO_PRIZE_TYPE;
 
 
 /// <summary>
@@ -597,7 +587,7 @@ public partial class CastleMainManager : MonoBehaviour
 				// A newly built item of type eNIL is handled as a castle replacement. The current
 				// castle's cells are freed and the castle is hidden, so the new one can be placed
 				// where it was.
-				if( listState == CastleListManager.eAnswerState.eBuildingAnswer && building.m_Item == BuildingParam.eBuildingItem.eNIL )
+				if( listState == CastleListManager.eAnswerState.eBuildingAnswer && building.m_Item == BuildingParam.eBuildingItem.eCastle )
 				{
 					//城だった場合は城以外の配置可能場所にするため
 					
@@ -633,7 +623,7 @@ public partial class CastleMainManager : MonoBehaviour
 				
 				// A replacement castle starts at the old castle's grid position and is registered
 				// as the next castle. Any other building clears that link.
-				if( listState == CastleListManager.eAnswerState.eBuildingAnswer && building.m_Item == BuildingParam.eBuildingItem.eNIL )
+				if( listState == CastleListManager.eAnswerState.eBuildingAnswer && building.m_Item == BuildingParam.eBuildingItem.eCastle )
 				{
 					//城だった場合は城の位置に変更
 					getBuildingObject().SetGridPos( m_BuildingObjectManager.GetCastleObject().GetGridPos() );
@@ -1557,7 +1547,7 @@ public partial class CastleMainManager : MonoBehaviour
 								// code is not success.
 								GlobalData.GetInstance().UpdateStorageExtra( rdhLot.bldgStorage);
 								
-								if( code == GameServer.eResult.RESULT_SUCCESS )
+								if( code == GameServer.eResult.SUCCESS )
 								{
 									// 正常終了時のみ更新されるパラメータ.
 									RDHTypes.Player	playerGet = GlobalData.GetInstance().playerGet ;
@@ -1970,7 +1960,7 @@ public partial class CastleMainManager : MonoBehaviour
 			break;
 		case eState.eLocation:
 			m_LocationManager.UpdateMain();
-			if( m_LocationManager.GetState() == CastleLocationManager.eState.eEnd )
+			if( m_LocationManager.GetState() == LocationManager.eState.eEnd )
 			{
 				// プレイヤー情報表示
 				m_EstateDisp.UpdateDisp() ;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameServer;
+using static GameServer;
 
 /// <summary>
 /// Singleton set in Awake. The last instance to wake wins, and DestructForReturnTitle clears it.
@@ -508,7 +508,7 @@ public class CastleProfileManager : MonoBehaviour
 			return;
 		}
 
-		if( m_RDHBattleGetRecord.GetResult() != GameServer.eResult.OK )
+		if( m_RDHBattleGetRecord.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			//リザルトコードがエラーの時もエラーにします.
 			m_MoveState = 101;
@@ -560,7 +560,7 @@ public class CastleProfileManager : MonoBehaviour
 		}
 
 		//エラーコードが存在している
-		if( res.GetResult() != GameServer.eResult.OK )
+		if( res.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			m_TouchBlocker.SetActive(false);
 
@@ -761,7 +761,7 @@ public class CastleProfileManager : MonoBehaviour
 		}
 
 		GameServer.eResult result = rd.GetResult();
-		if( result != GameServer.eResult.OK )
+		if( result != GameServer.eResult.SUCCESS )
 		{
 			LoadingIndicater.Instance.Deactivate();
 

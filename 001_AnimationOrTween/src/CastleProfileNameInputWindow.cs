@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityExtension;
 
 /// <summary>
 /// The answer is latched by button clicks and stays until GetAnswer reads it.

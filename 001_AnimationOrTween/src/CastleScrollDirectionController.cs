@@ -294,7 +294,7 @@ public class CastleScrollDirectionController : MonoBehaviour
                 m_EffectPaperSnow.Stop();
                 m_EffectPaperSnow.Play();
 
-                SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_078_LEVELUP, 1f, 1f);
+                SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_078_LEVELUP, 1f, 1f);
             }
 			break;
 
@@ -922,7 +922,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			m_CharaWindow.SetMessage(missionText, CharaMessageParam.eEmission.eNormal, false);
 			m_State = eState.eWaitNewMissionForward;
 			// SE 演出開始時に再生
-			SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_037_GET_MISSON, 1f, 1f);
+			SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_037_GET_MISSON, 1f, 1f);
 			break;
 	
 		case eState.eWaitNewMissionForward:
@@ -998,7 +998,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 
 			m_State = eState.eWaitLoginBonusDirectionForward;
 			// SE 演出開始時に再生
-			SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_028_MAIL_HISTORY, 1f, 1f);
+			SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_028_MAIL_HISTORY, 1f, 1f);
 			break;
 			
 		case eState.eWaitLoginBonusDirectionForward:
@@ -1457,7 +1457,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			ScrollDirectionController.Instance.SetTextState(ScrollDirectionController.eTextState.eCardLevelup);
 			ScrollDirectionController.Instance.SetPos(new Vector3(0f,195f,0f));
 			ScrollDirectionController.Instance.Begin(true,200f);
-			SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_078_LEVELUP, 1f, 1f);
+			SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_078_LEVELUP, 1f, 1f);
 			m_State = eState.eWaitLevelUpCardForward;
 
 			break;
@@ -1529,7 +1529,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			ScrollDirectionController.Instance.SetPos(new Vector3(0f,195f,0f));
 			ScrollDirectionController.Instance.Begin(true,200f);
 			m_CharaWindow.SetMessage(GameMessage.Get(GameMessage.eID.SearchText_Open_Text), CharaMessageParam.eEmission.eHappy, false);
-			SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_037_GET_MISSON, 1f, 1f);
+			SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_037_GET_MISSON, 1f, 1f);
 			m_State = eState.eWaitSearchAnnounce;
 			break;
 
@@ -1627,7 +1627,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			m_CharaWindow.SetMessage(searchText, CharaMessageParam.eEmission.eNormal, false);
 			m_State = eState.eWaitNewSearchForward;
 			// SE 演出開始時に再生
-			SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_037_GET_MISSON, 1f, 1f);
+			SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_037_GET_MISSON, 1f, 1f);
 			break;
 	
 		case eState.eWaitNewSearchForward:
@@ -1861,7 +1861,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			
 			GameServer.eResult result = (GameServer.eResult)rdh.resultCode;
 			
-			if (result == GameServer.eResult.S_OK)
+			if (result == GameServer.eResult.SUCCESS)
 			{
 				// On success, level, experience and level-up ryo come from the server. This can
 				// leave the level above notifiedLevel, so a later Judge plays a level-up.
@@ -1924,7 +1924,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			
 			GameServer.eResult result = (GameServer.eResult)rdh.resultCode;
 			
-			if (result == GameServer.eResult.S_OK)
+			if (result == GameServer.eResult.SUCCESS)
 			{
 				LoadingIndicater.Instance.Deactivate();
 
@@ -2073,7 +2073,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 	{
 		RDHMissionPost rdh = (RDHMissionPost)rd;
 
-		if (rdh.IsErrorHappened() == true || rdh.GetResult() != GameServer.eResult.S_OK)
+		if (rdh.IsErrorHappened() == true || rdh.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			m_State = eState.eDispClearMissionContributionSelect;
 			m_CharaWindow.DispImmidiate();
@@ -2214,7 +2214,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 
 		m_CharaWindow.SetMissionID(m_CleardMIssionID, false);
 		
-		SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_022_SYSTEM_MEDAL_GET, 1f, 1f);
+		SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_022_SYSTEM_MEDAL_GET, 1f, 1f);
 		// The reward lists are emptied before the server calls. Anything left from a level-up
 		// would otherwise trigger a building announcement after the mission.
 		m_BuildingIDList.Clear();
@@ -2381,7 +2381,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 		ScrollDirectionController.Instance.SetMiddleText(GameMessage.Get(GameMessage.eID.CastleWallpaperText_00 + 2 * (m_EventCharaId - 1)), -190f);
 		
 		// SE 演出開始時に再生
-		SoundManager.Instance.PlaySe((int)SoundDefine.eSE.SE_037_GET_MISSON, 1f, 1f);
+		SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_037_GET_MISSON, 1f, 1f);
 		m_State = eState.eWaitNewEventMissionForward;
 	}
 

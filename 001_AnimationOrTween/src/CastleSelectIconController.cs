@@ -62,7 +62,7 @@ public class CastleSelectIconController : UnitEditListButtonController {
         {
             BuildingParam.Element buildingParam = BuildingParam.Get(buildingData.GetID());
 	        // Only the first main castle found is drawn.
-	        if( buildingParam.m_Item == BuildingParam.eBuildingItem.eMainCastle )
+	        if( buildingParam.m_Item == BuildingParam.eBuildingItem.eCastle )
             {
                 // 城のアトラス情報を設定.
                 m_SpriteCastle.atlas = BuildingAtlasLoader.GetInstance().GetAtlas(buildingParam, BuildingAtlasLoader.Usage.eUI);

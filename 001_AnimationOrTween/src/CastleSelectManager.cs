@@ -315,7 +315,7 @@ public class CastleSelectManager : MonoBehaviour
 
             // Leaves for eCastleMain only once the window has finished closing, not on the frame
             // the answer arrives.
-            if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eEnd) {
+            if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose) {
                 m_State = eState.eCastleMain;
                 m_TouchBlocker.enabled = false;
             }
@@ -342,7 +342,7 @@ public class CastleSelectManager : MonoBehaviour
                 CommonBlackBoardController.Instance.Hide();
             }
 
-            if (ChargeConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eEnd) {
+            if (ChargeConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose) {
                 m_TouchBlocker.enabled = false;
                 m_State = eState.eCastleMain;
             }
@@ -397,7 +397,7 @@ public class CastleSelectManager : MonoBehaviour
                     CommonChargeMenu.Instance.Close();
                 }
 
-                if (CommonChargeMenu.Instance.GetWindowState() == CommonWindowController.eWindowState.eEnd) {
+                if (CommonChargeMenu.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose) {
                     LoadAnimManager.Instance.FadeOut();
                     m_EditObject.SetActive(true);
                     m_State = eState.eWaitLoadAnimOpenForRyoShopReturn;
@@ -505,7 +505,7 @@ public class CastleSelectManager : MonoBehaviour
 		}
 		
         GameServer.eResult result = (GameServer.eResult)rd_cast.GetResult();
-		if (result != GameServer.eResult.OK) {
+		if (result != GameServer.eResult.SUCCESS) {
             m_TouchBlocker.enabled = false;
             LoadAnimManager.Instance.FadeOut();
 			CommonBlackBoardController.Instance.Hide();
@@ -559,7 +559,7 @@ public class CastleSelectManager : MonoBehaviour
         if (!rd.IsErrorHappened()) {
             RDHTownSave Result = (RDHTownSave)rd;
             GameServer.eResult ResultCode = (GameServer.eResult)Result.resultCode;
-			if (ResultCode == GameServer.eResult.OK) {
+			if (ResultCode == GameServer.eResult.SUCCESS) {
                 //名前保存
                 m_SelectedDetailData.m_DataManager.name = m_InputWindow.GetInputText();
                 m_CastleObject.UpdateData(m_SelectedDetailData);
@@ -587,7 +587,7 @@ public class CastleSelectManager : MonoBehaviour
             // The town-extra value from the response is stored before the result code is checked.
             GlobalData.GetInstance().UpdateTownExtra(Result.townExtra);
 
-            if (ResultCode == GameServer.eResult.OK) {
+            if (ResultCode == GameServer.eResult.SUCCESS) {
                 //内部データチェンジ
                 RDHTypes.Player NewPlayer = GlobalData.GetInstance().playerGet;
                 NewPlayer.extraTownCapacity++;

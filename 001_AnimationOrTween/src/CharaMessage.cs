@@ -1141,7 +1141,7 @@ public class CharaMessage : CommonWindowController
     {
         // Open only works from eNone. A window that is still opening, open or closing ignores the
         // call.
-        if (m_WindowState == eWindowState.eNone)
+        if (m_WindowState == eWindowState.eClose)
         {
             this.gameObject.SetActive(true);
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
-using GameServer;
-using gspMsg;
+using static GameServer;
 
 /// <summary>
 /// Currency shop window. The answer state is a one-shot result read by GetAnswerState.
@@ -94,7 +93,7 @@ public class CommonChargeMenu : CommonWindowController {
 		
 		// A reply can arrive without a transport error yet carry a non-OK result; both give
 		// eError.
-		if( Rd.GetResult() != eResult.OK ){
+		if( Rd.GetResult() != eResult.SUCCESS ){
 			
 			m_State = eState.eError;
 			m_AnswerState = eAnswerState.eError;

@@ -122,7 +122,7 @@ public class ConfirmWindowLight {
 				case DialogType.eYesNo:
 					// Text size and captions are reset only once the close animation finishes and
 					// the window is idle.
-					if( ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eIdle )
+					if( ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 					{
 						ConfirmWindow.Instance.SetTextSize(DEFAULT_TEXT_SIZE);
 						ConfirmWindow.Instance.ResetButtonText();
@@ -130,7 +130,7 @@ public class ConfirmWindowLight {
 					}
 					break;
 				case DialogType.eYes:
-					if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eIdle )
+					if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 					{
 						m_eState = State.eEnd;
 					}

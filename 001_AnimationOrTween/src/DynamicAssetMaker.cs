@@ -170,7 +170,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 				LoadingIndicater.Instance.Activate( true );
 			}
 			
-			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eIdle ){
+			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose ){
 				if( mAssetDic[mLoadTicket[0]].mAssetType == eAssetType.BGM ) {
 					mHandleDic[mLoadTicket[0]] = CommonAssetBundle.Instance.mDownLoad( mAssetDic[mLoadTicket[0]].mFilePath, mAssetDic[mLoadTicket[0]].mAssetVersion );
 				} else {
@@ -219,7 +219,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 			}
 
 			// エラー
-			if( lErr && ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eIdle ) {
+			if( lErr && ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose ) {
 				ErrorWindow.Instance.SetText( "通信エラーが発生しました。\n再試行します。" );
 				ErrorWindow.Instance.Open();
 				m_bErrorDisp	= true;

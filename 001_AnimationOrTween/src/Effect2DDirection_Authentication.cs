@@ -99,7 +99,7 @@ public class Effect2DDirection_Authentication : EffectBase
 		// Refuses to restart while alive, so a one-shot plays to its end before another request
 		// takes hold.
 		if(IsAlive()) return(false);
-		m_builder.SetPos(it[0].position);
+		m_builder.SetPos(m_transformArr[0].position);
 		bool isSuccess = m_builder.Request();
 		if(isSuccess)
 		{ m_isAlive = true; }

@@ -72,8 +72,8 @@ public class Effect2DDirection_CardGross : EffectBase
 	/// </summary>
 	public override bool Request()
 	{
-		m_builder.SetPos(it[0].position);
-		m_builder.SetRot(it[0].eulerAngles);
+		m_builder.SetPos(m_transformArr[0].position);
+		m_builder.SetRot(m_transformArr[0].eulerAngles);
 		m_builder.Request();
 		m_isAlive = true;
 		return(true);

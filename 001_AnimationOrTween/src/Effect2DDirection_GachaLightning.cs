@@ -81,8 +81,8 @@ public class Effect2DDirection_GachaLightning : EffectBase
 	/// </summary>
 	public override bool Request()
 	{
-		m_builder.SetStartPos(it[0].position);
-		m_builder.SetEndPos(it[1].position);
+		m_builder.SetStartPos(m_transformArr[0].position);
+		m_builder.SetEndPos(m_transformArr[1].position);
 		m_builder.Request();
 		m_isAlive = true;
 		return(true);

@@ -73,7 +73,7 @@ public class Effect2DDirection_InstantFlash : EffectBase
 		// A play still running blocks a new request, so repeated per-frame requests cannot restart
 		// it midway.
 		if(IsAlive()) return(false);
-		m_builder.SetPos(it[0].position);
+		m_builder.SetPos(m_transformArr[0].position);
 		bool isSuccess = m_builder.Request();
 		if(isSuccess)
 		{ m_isAlive = true; }

@@ -72,7 +72,7 @@ public class EffectBaseBurst : EffectBase
 	/// </summary>
 	public override bool Request()
 	{
-		m_builder.SetPos(it[0].position);
+		m_builder.SetPos(m_transformArr[0].position);
 		bool isSuccess = m_builder.Request();
 		if(isSuccess)
 		{ m_isAlive = true; }

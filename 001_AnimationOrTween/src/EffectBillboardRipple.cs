@@ -135,8 +135,8 @@ public class EffectBillboardRipple : EffectBase {
 	}
 
 	public override bool Request() {
-		// Only the position of it[0] is used; the ripple takes no rotation.
-		Vector3 pos = it[0].position;
+		// Only the position of m_transformArr[0] is used; the ripple takes no rotation.
+		Vector3 pos = m_transformArr[0].position;
 		m_builder.SetPos( pos );
 
 		bool res = m_builder.Request();

@@ -143,10 +143,10 @@ public class EffectEasyParticle_Base : EffectBase {
 	}
 
 	public override bool Request() {
-		// Position and rotation are read from it[0] on every Request, so the effect follows it at
+		// Position and rotation are read from m_transformArr[0] on every Request, so the effect follows it at
 		// each emission.
-		Vector3 pos = it[0].position;
-		Vector3 angle = it[0].eulerAngles;
+		Vector3 pos = m_transformArr[0].position;
+		Vector3 angle = m_transformArr[0].eulerAngles;
 
 		m_builder.SetColorScale( m_colorScale );
 		m_builder.SetPos( pos);

@@ -149,15 +149,15 @@ public class EffectEasyParticle_Path : EffectBase {
 	}
 
 	public override bool Request() {
-		Vector3 pos = it[0].position;
+		Vector3 pos = m_transformArr[0].position;
 		// The angle is read but never passed on; only the position is used, as the path offset.
-		Vector3 angle = it[0].eulerAngles;
+		Vector3 angle = m_transformArr[0].eulerAngles;
 
 		m_builder.SetColorScale( m_colorScale );
 		// The path is handed to the builder again on every Request, so edits to m_path made at
 		// runtime apply from the next emission.
 		m_builder.SetPath(m_path);
-		// The path points are offset by the position of it[0], which moves the whole path with it.
+		// The path points are offset by the position of m_transformArr[0], which moves the whole path with it.
 		m_builder.SetOffset( pos );
 
 		bool res = m_builder.Request();

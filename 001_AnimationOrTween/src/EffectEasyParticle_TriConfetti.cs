@@ -143,10 +143,10 @@ public class EffectEasyParticle_TriConfetti : EffectBase {
 	}
 
 	public override bool Request() {
-		// Position and rotation come from it[0] on every Request, so each burst starts where it[0]
+		// Position and rotation come from m_transformArr[0] on every Request, so each burst starts where m_transformArr[0]
 		// is at that moment.
-		Vector3 pos = it[0].position;
-		Vector3 angle = it[0].eulerAngles;
+		Vector3 pos = m_transformArr[0].position;
+		Vector3 angle = m_transformArr[0].eulerAngles;
 
 		m_builder.SetColorScale( m_colorScale );
 		m_builder.SetPos( pos);

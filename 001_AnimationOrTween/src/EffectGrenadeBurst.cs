@@ -103,7 +103,7 @@ public class EffectGrenadeBurst : EffectBase
 	/// </summary>
 	public override bool Request()
 	{
-		m_builder.SetPos(it[0].position);
+		m_builder.SetPos(m_transformArr[0].position);
 		bool isSuccess = m_builder.Request();
 		if(isSuccess)
 		{ m_isAlive = true; }

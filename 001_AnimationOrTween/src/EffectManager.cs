@@ -144,7 +144,7 @@ public sealed class EffectManager : MonoBehaviour
 			// Index order is render order (PRE, ORDINARY, DEFERRED), blending mode (BLEND,
 			// ADDITIVE), write mode; GetMaterial and GetRenderer cast the enums straight into
 			// these indices, so the enum order must match.
-			m_rdSet[i].effectMaterial = new Material[3, 2, (int)EFFECT_WRITE_MODE.NUM];
+			m_rdSet[i].effectMaterial = new Material[3, 2, (int)EFFECT_WRITE_MODE.MAX];
 
 			Shader decal_blend		= m_decalBlendShader;
 			Shader decal_additive	= m_decalAdditiveShader;
@@ -219,7 +219,7 @@ public sealed class EffectManager : MonoBehaviour
 			m_rdSet[i].effectMaterial[2,1,2].renderQueue = m_renderOrder_SPRITE.renderOrder + 1;
 
 
-			m_rdSet[i].effectRenderer = new EffectMeshRenderer[3, 2, (int)EFFECT_WRITE_MODE.NUM];
+			m_rdSet[i].effectRenderer = new EffectMeshRenderer[3, 2, (int)EFFECT_WRITE_MODE.MAX];
 
 			// Renderers are created through EffectMeshBank, so that bank must exist before this
 			// manager's Start runs.
@@ -302,17 +302,17 @@ public sealed class EffectManager : MonoBehaviour
 	{
 		// Only the upper bound is checked; textureAtlasID is not range checked and an id outside
 		// the atlas lists throws.
-		if( renderOrder >= EFFECT_RENDER_ORDER.NUM )
+		if( renderOrder >= EFFECT_RENDER_ORDER.MAX )
 		{
 			Debug.LogError( "EffectManager.GetMaterial :: renderOrder is RangeOver!!!!!" );
 			return null;
 		}
-		if( blendingMode >= EFFECT_BLENDING_MODE.NUM )
+		if( blendingMode >= EFFECT_BLENDING_MODE.MAX )
 		{
 			Debug.LogError( "EffectManager.GetMaterial :: blendingMode is RangeOver!!!!!" );
 			return null;
 		}
-		if( writeMode >= EFFECT_WRITE_MODE.NUM )
+		if( writeMode >= EFFECT_WRITE_MODE.MAX )
 		{
 			Debug.LogError( "EffectManager.GetMaterial :: writeMode is RangeOver!!!!!" );
 			return null;
@@ -387,17 +387,17 @@ public sealed class EffectManager : MonoBehaviour
 	public EffectMeshRenderer GetRenderer( EffectMaterial material )
 	{
 		// The same range checks as GetMaterial apply; m_textureAtlasID is used unchecked.
-		if( material.m_renderOrder >= EFFECT_RENDER_ORDER.NUM )
+		if( material.m_renderOrder >= EFFECT_RENDER_ORDER.MAX )
 		{
 			Debug.LogError( "EffectManager.GetRenderer :: renderOrder is RangeOver!!!!!" );
 			return null;
 		}
-		if( material.m_blendingMode >= EFFECT_BLENDING_MODE.NUM )
+		if( material.m_blendingMode >= EFFECT_BLENDING_MODE.MAX )
 		{
 			Debug.LogError( "EffectManager.GetRenderer :: blendingMode is RangeOver!!!!!" );
 			return null;
 		}
-		if( material.m_writeMode >= EFFECT_WRITE_MODE.NUM )
+		if( material.m_writeMode >= EFFECT_WRITE_MODE.MAX )
 		{
 			Debug.LogError( "EffectManager.GetRenderer :: writeMode is RangeOver!!!!!" );
 			return null;
@@ -429,17 +429,17 @@ public sealed class EffectManager : MonoBehaviour
 
 		for( int i = 0; i < material.Length; ++i )
 		{
-			if( material[i].m_renderOrder >= EFFECT_RENDER_ORDER.NUM )
+			if( material[i].m_renderOrder >= EFFECT_RENDER_ORDER.MAX )
 			{
 				Debug.LogError( "EffectManager.GetRenderer :: renderOrder is RangeOver!!!!!" );
 				return null;
 			}
-			if( material[i].m_blendingMode >= EFFECT_BLENDING_MODE.NUM )
+			if( material[i].m_blendingMode >= EFFECT_BLENDING_MODE.MAX )
 			{
 				Debug.LogError( "EffectManager.GetRenderer :: blendingMode is RangeOver!!!!!" );
 				return null;
 			}
-			if( material[i].m_writeMode >= EFFECT_WRITE_MODE.NUM )
+			if( material[i].m_writeMode >= EFFECT_WRITE_MODE.MAX )
 			{
 				Debug.LogError( "EffectManager.GetRenderer :: writeMode is RangeOver!!!!!" );
 				return null;

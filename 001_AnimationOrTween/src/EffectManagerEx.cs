@@ -287,9 +287,9 @@ public class EffectManagerEx : MonoBehaviour
 			data.mEff.SetParams(data.m_params);
 		}
 		
-		// Only layers above EffectMiddleBg are pushed down to the children; lower layers keep the
+		// Only layers above EffectMiddleEdit are pushed down to the children; lower layers keep the
 		// prefab's own layers.
-		if(data.mLayer > clsCommonDefine.eLayer.EffectMiddleBg)
+		if(data.mLayer > clsCommonDefine.eLayer.EffectMiddleEdit)
 		{
 			foreach(Transform t in childs)
 			{

@@ -62,7 +62,7 @@ public class EffectSphereShockwave : EffectBase
   // 必要なロケータの数を取得.
   public override int GetLocatorCount()
   {
-    // Request reads only m_locatorObjects[0], so this count must match that index.
+    // Request reads only m_transformArr[0], so this count must match that index.
     return 1;
   }
 
@@ -119,8 +119,8 @@ public class EffectSphereShockwave : EffectBase
   {
     bool result = false;
 
-    m_builder.SetPos(m_locatorObjects[0].position);
-    m_builder.SetRot(m_locatorObjects[0].eulerAngles);
+    m_builder.SetPos(m_transformArr[0].position);
+    m_builder.SetRot(m_transformArr[0].eulerAngles);
     result = m_builder.Request();
 
     // This is set whatever the builder returned. If the builder did not start, Update's IsAlive

@@ -119,8 +119,8 @@ public class EffectSphereShockwaveCustom : EffectBase
   {
     bool result = false;
 
-    m_builder.SetPos(m_locatorObjects[0].position);
-    m_builder.SetRot(m_locatorObjects[0].eulerAngles);
+    m_builder.SetPos(m_transformArr[0].position);
+    m_builder.SetRot(m_transformArr[0].eulerAngles);
     result = m_builder.Request();
 
     // Alive is set even if the builder rejects the request. The builder's own IsAlive check in

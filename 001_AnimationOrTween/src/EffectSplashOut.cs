@@ -38,7 +38,7 @@ public class EffectSplashOut : EffectBase
 
 	public void Dest()
 	{
-		EffectBase.RenderersDestroy(m_effectRenderer);
+		base.RenderersDestroy(m_effectRenderer);
 		m_builder.Dest();
 	}
 
@@ -83,7 +83,7 @@ public class EffectSplashOut : EffectBase
 		bool is_success;
 
 		// Only locator 0 is read, matching the single locator GetLocatorCount reports.
-		Vector3 pos = it[0].position;
+		Vector3 pos = m_transformArr[0].position;
 		m_builder.SetPos(pos);
 
 		is_success = m_builder.Request();

@@ -121,7 +121,7 @@ public class EffectStepSmoke : EffectBase
   {
     bool result;
 
-    Vector3 pos = m_locatorObjects[0].position;	// 発生オブジェクト座標
+    Vector3 pos = m_transformArr[0].position;	// 発生オブジェクト座標
     m_builder.SetPos(pos);
     // The count is set before Request so that this request uses the current m_requestCount.
     m_builder.SetReqCount(m_requestCount);

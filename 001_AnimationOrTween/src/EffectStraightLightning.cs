@@ -86,7 +86,7 @@ public class EffectStraightLightning : EffectBase
     public override bool Request()
     {
 		// Needs two locators, matching GetLocatorCount.
-		m_builder.SetPos(it[0].position,it[1].position);
+		m_builder.SetPos(m_transformArr[0].position,m_transformArr[1].position);
 
         m_builder.Request();
 

@@ -121,8 +121,8 @@ public class EffectTrap_SprayBase : EffectBase
   public override bool Request()
   {
     // Only positions are passed. Locator rotation is not used by this effect.
-    m_builder.SetRootPos(m_locatorObjects[0].position);
-    m_builder.SetTopPos( m_locatorObjects[1].position );
+    m_builder.SetRootPos(m_transformArr[0].position);
+    m_builder.SetTopPos( m_transformArr[1].position );
     // The builder's result is ignored, so Request always reports success and marks the effect
     // alive.
     m_builder.Request();

@@ -95,7 +95,7 @@ public class EffectTrap_SprayBase2 : EffectBase {
     public override bool Request() {
         // Always reports success and marks the effect alive, whatever the builder does with the
         // request.
-        var root				= it[0];
+        var root				= m_transformArr[0];
 
         m_builder.SetRootPos( root.position );
         m_builder.SetRootRot( root.eulerAngles );
@@ -110,7 +110,7 @@ public class EffectTrap_SprayBase2 : EffectBase {
     */
     public void Update() {
         // When m_isAutoResume is set, a new request goes out every frame, taking position and
-        // rotation from it[0] again each time.
+        // rotation from m_transformArr[0] again each time.
         if( m_isAutoResume || IsActive() ){
             Request();
         }

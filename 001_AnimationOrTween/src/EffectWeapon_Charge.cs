@@ -108,7 +108,7 @@ public class EffectWeapon_Charge : EffectBase {
         再生リクエスト
     */
     public override bool Request() {
-        var root				= it[0];
+        var root				= m_transformArr[0];
 
         m_builder.SetPos( root.position );
         var ret = m_builder.Request();

@@ -97,7 +97,7 @@ public class EffectWhirlwind : EffectBase {
     */
     public override bool Request() {
         var ret			= false;
-        var root		= it[0];
+        var root		= m_transformArr[0];
         var pos			= root.position;
         var rot			= root.eulerAngles;
         // Offset from unit scale. A root scale of (2, 1, 1) gives (1, 0, 0), and an unscaled root

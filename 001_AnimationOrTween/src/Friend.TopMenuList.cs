@@ -94,7 +94,7 @@ public class FriendTopMenuListController : CastleMenuListController
 		           CELLMAXPERLINE,
 		           CELLCHANGEOFFSET,
 		           CLIPRANGE,
-		           LordOfRoots.ListControler.ScrollType.eVertical);
+		           ListControler.ScrollType.eVertical);
 
 		m_AnswerState = eAnswerState.eMax;
 		UpdateCell();

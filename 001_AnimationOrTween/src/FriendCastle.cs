@@ -415,7 +415,7 @@ public class FriendCastle : CastleMenuListController
 			this.ProcessFriendAPIError(GameServer.eResult.UNKNOWN_ERROR);
 			return;
 		}
-		if (rDHFriendCancel.GetResult() != GameServer.eResult.OK)
+		if (rDHFriendCancel.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.ProcessFriendAPIError(rDHFriendCancel.GetResult());
 			return;
@@ -447,7 +447,7 @@ public class FriendCastle : CastleMenuListController
 			this.ProcessFriendAPIError(GameServer.eResult.UNKNOWN_ERROR);
 			return;
 		}
-		if (rDHFriendPropose.GetResult() != GameServer.eResult.OK)
+		if (rDHFriendPropose.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.ProcessFriendAPIError(rDHFriendPropose.GetResult());
 			return;
@@ -479,7 +479,7 @@ public class FriendCastle : CastleMenuListController
 			this.ProcessFriendAPIError(GameServer.eResult.UNKNOWN_ERROR);
 			return;
 		}
-		if (rDHFriendWithdraw.GetResult() != GameServer.eResult.OK)
+		if (rDHFriendWithdraw.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.ProcessFriendAPIError(rDHFriendWithdraw.GetResult());
 			return;
@@ -509,7 +509,7 @@ public class FriendCastle : CastleMenuListController
 			this.ProcessFriendAPIError(GameServer.eResult.UNKNOWN_ERROR);
 			return;
 		}
-		if (rDHFriendAccept.GetResult() != GameServer.eResult.OK)
+		if (rDHFriendAccept.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.ProcessFriendAPIError(rDHFriendAccept.GetResult());
 			return;
@@ -539,7 +539,7 @@ public class FriendCastle : CastleMenuListController
 			this.ProcessFriendAPIError(GameServer.eResult.UNKNOWN_ERROR);
 			return;
 		}
-		if (rDHFriendDecline.GetResult() != GameServer.eResult.OK)
+		if (rDHFriendDecline.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.ProcessFriendAPIError(rDHFriendDecline.GetResult());
 			return;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using RDHTypes;
-using GameServer;
+using static GameServer;
 
 //-----------------------------------------------------
 // 名前解決。
@@ -550,7 +550,7 @@ public class FriendTableListController : CastleMenuListController
 			m_FriendDispList.Clear();
 			for(int i = 0;i < m_FriendDataArray.Count;i++)
 			{
-				if(m_FriendDataArray[i].state != (int)GameServer.eFriendState.Receiving)
+				if(m_FriendDataArray[i].state != (int)GameServer.eFriendState.Proposed)
 				{
 					continue;
 				}
@@ -1751,7 +1751,7 @@ public class FriendTableListController : CastleMenuListController
 					}
 
 					m_Balloon.SetFriendData(this.m_FriendDispList[m_SelectedDataIndex]);
-					if(friendData.state == (int)GameServer.eFriendState.Receiving)
+					if(friendData.state == (int)GameServer.eFriendState.Proposed)
 					{	// 申請着
 						m_Balloon.SetDispState(FriendTableBalloonController.eDispState.eFriendApprication);
 					}
@@ -1838,7 +1838,7 @@ public class FriendTableListController : CastleMenuListController
 						m_Balloon.SetDispState(FriendTableBalloonController.eDispState.eIineHistory);
 					}
 					else if(searchFriend.state == (int)GameServer.eFriendState.Accepted ||
-							searchFriend.state == (int)GameServer.eFriendState.Receiving ||
+							searchFriend.state == (int)GameServer.eFriendState.Proposed ||
 							searchFriend.state == (int)GameServer.eFriendState.Proposing)
 					{
 						m_Balloon.SetDispState(FriendTableBalloonController.eDispState.eIineHistoryFriend);
@@ -1989,7 +1989,7 @@ public class FriendTableListController : CastleMenuListController
 			if(dataIndex < m_FriendDispList.Count && m_FriendDispList[dataIndex] != null)
 			{
 				Friendship data = m_FriendDispList[dataIndex];
-				if(data.state == (int)GameServer.eFriendState.Receiving)
+				if(data.state == (int)GameServer.eFriendState.Proposed)
 				{	// 申請着
 					m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eApplication);
 				}
@@ -2027,7 +2027,7 @@ public class FriendTableListController : CastleMenuListController
 				{	// 承認済み
 					m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eAccepted);
 				}
-				else if(data.state == (int)GameServer.eFriendState.Receiving)
+				else if(data.state == (int)GameServer.eFriendState.Proposed)
 				{	// 申請着
 					m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eApplication);
 				}
@@ -2090,7 +2090,7 @@ public class FriendTableListController : CastleMenuListController
 				{	// 承認済み
 					m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eAccepted);
 				}
-				else if(friendData.state == (int)GameServer.eFriendState.Receiving)
+				else if(friendData.state == (int)GameServer.eFriendState.Proposed)
 				{	// 申請着
 					m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eApplication);
 				}

@@ -14,7 +14,7 @@ public static partial class GameServer
 			// holds is ignored for these ids. Only the cases that cast param pass a second, typed
 			// argument.
 			case GameServer.eWWWReqID.MailSend :
-				BCwww.MailSend(
+				BBwww.MailSend(
 					req.jsonparam
 					);
 			break;
@@ -24,7 +24,7 @@ public static partial class GameServer
 				// such as mailgetparam, will not compile.
 				Mail.GetParam mailgetparam = (Mail.GetParam)req.param;
 				
-				BCwww.MailGet(
+				BBwww.MailGet(
 					req.jsonparam,
 					mailgetparam
 					);
@@ -32,18 +32,18 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.MailGet_List :
 				Mail.Get_ListParam maillistgetparam = (Mail.Get_ListParam)req.param;
 				
-				BCwww.MailGet_List(
+				BBwww.MailGet_List(
 					req.jsonparam,
 					maillistgetparam
 					);
 			break;
 			case GameServer.eWWWReqID.Building_StoragePut :
-				BCwww.Building_StoragePut(
+				BBwww.Building_StoragePut(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Building_StorageDelete :
-				BCwww.Building_StorageDelete(
+				BBwww.Building_StorageDelete(
 					req.jsonparam
 					);
 			break;
@@ -52,55 +52,55 @@ public static partial class GameServer
 				// Delete and Take forward only the JSON.
 				Building_Storage.Get_ListParam buildingstoragegetlistparam = (Building_Storage.Get_ListParam)req.param;
 				
-				BCwww.Building_StorageGet_List(
+				BBwww.Building_StorageGet_List(
 					req.jsonparam,
 					buildingstoragegetlistparam
 					);
 			break;
 			case GameServer.eWWWReqID.Building_StorageTake :
-				BCwww.Building_StorageTake(
+				BBwww.Building_StorageTake(
 					req.jsonparam
 					);
 			break;
 			// The sample echo and whereis requests go through the same dispatch and are sent
 			// whenever their id is queued.
 			case GameServer.eWWWReqID.SampleEcho_Message :
-				BCwww.SampleEcho_Message(
+				BBwww.SampleEcho_Message(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SampleWhereis :
-				BCwww.SampleWhereis(
+				BBwww.SampleWhereis(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Local_BattleGetcard_With_Level :
-				BCwww.Local_BattleGetcard_With_Level(
+				BBwww.Local_BattleGetcard_With_Level(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Local_BattleGetcard :
-				BCwww.Local_BattleGetcard(
+				BBwww.Local_BattleGetcard(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Local_BattleGetbattlecard :
-				BCwww.Local_BattleGetbattlecard(
+				BBwww.Local_BattleGetbattlecard(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Local_BattleSet_Support_Bonus :
-				BCwww.Local_BattleSet_Support_Bonus(
+				BBwww.Local_BattleSet_Support_Bonus(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LikeSend :
-				BCwww.LikeSend(
+				BBwww.LikeSend(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LikeGet_List :
-				BCwww.LikeGet_List(
+				BBwww.LikeGet_List(
 					req.jsonparam
 					);
 			break;
@@ -108,52 +108,52 @@ public static partial class GameServer
 			// payload. Any platform specific data has to be present in req.jsonparam before this
 			// method runs.
 			case GameServer.eWWWReqID.ShopPurchase_At_Google_Play :
-				BCwww.ShopPurchase_At_Google_Play(
+				BBwww.ShopPurchase_At_Google_Play(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.ShopGet_List :
-				BCwww.ShopGet_List(
+				BBwww.ShopGet_List(
 					req.jsonparam
 					);
 			break;
 			// Starting and finishing Ryo consumption are separate request ids. This method sends
 			// whichever one is queued and keeps no state between the two calls.
 			case GameServer.eWWWReqID.ShopConsume_Ryo_Start :
-				BCwww.ShopConsume_Ryo_Start(
+				BBwww.ShopConsume_Ryo_Start(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.ShopFinish_Ryo_Consumption :
-				BCwww.ShopFinish_Ryo_Consumption(
+				BBwww.ShopFinish_Ryo_Consumption(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.ShopGet_Payload :
-				BCwww.ShopGet_Payload(
+				BBwww.ShopGet_Payload(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.ShopPurchase_At_App_Store :
-				BCwww.ShopPurchase_At_App_Store(
+				BBwww.ShopPurchase_At_App_Store(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.ShopPrepare_Purchase :
-				BCwww.ShopPrepare_Purchase(
+				BBwww.ShopPrepare_Purchase(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.NoticeGet_List :
 				Notice.Get_ListParam noticelistgetparam = (Notice.Get_ListParam)req.param;
 				
-				BCwww.NoticeGet_List(
+				BBwww.NoticeGet_List(
 					req.jsonparam,
 					noticelistgetparam
 					);
 			break;
 			case GameServer.eWWWReqID.NoticeSet_Read :
-				BCwww.NoticeSet_Read(
+				BBwww.NoticeSet_Read(
 					req.jsonparam
 					);
 			break;
@@ -162,35 +162,35 @@ public static partial class GameServer
 				// FriendSearch_By_Recently_Logined is the exception and forwards only the JSON.
 				Friend.Search_By_BuildingParam friendsearchbybuildingparam = (Friend.Search_By_BuildingParam)req.param;
 				
-				BCwww.FriendSearch_By_Building(
+				BBwww.FriendSearch_By_Building(
 					req.jsonparam,
 					friendsearchbybuildingparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendGet_List :
-				BCwww.FriendGet_List(
+				BBwww.FriendGet_List(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendWithdraw :
-				BCwww.FriendWithdraw(
+				BBwww.FriendWithdraw(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendPropose :
-				BCwww.FriendPropose(
+				BBwww.FriendPropose(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendDecline :
-				BCwww.FriendDecline(
+				BBwww.FriendDecline(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendSearch_By_Location :
 				Friend.Search_By_LocationParam friendsearchbylocationparam = (Friend.Search_By_LocationParam)req.param;
 				
-				BCwww.FriendSearch_By_Location(
+				BBwww.FriendSearch_By_Location(
 					req.jsonparam,
 					friendsearchbylocationparam
 					);
@@ -198,7 +198,7 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.FriendSearch_By_Speciality :
 				Friend.Search_By_SpecialityParam friendsearchbyspecialityparam = (Friend.Search_By_SpecialityParam)req.param;
 				
-				BCwww.FriendSearch_By_Speciality(
+				BBwww.FriendSearch_By_Speciality(
 					req.jsonparam,
 					friendsearchbyspecialityparam
 					);
@@ -206,143 +206,143 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.FriendSearch :
 				Friend.SearchParam friendsearchparam = (Friend.SearchParam)req.param;
 				
-				BCwww.FriendSearch(
+				BBwww.FriendSearch(
 					req.jsonparam,
 					friendsearchparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendAccept :
-				BCwww.FriendAccept(
+				BBwww.FriendAccept(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendGet_Candidates :
-				BCwww.FriendGet_Candidates(
+				BBwww.FriendGet_Candidates(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendCancel :
-				BCwww.FriendCancel(
+				BBwww.FriendCancel(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.FriendSearch_By_Recently_Logined :
-				BCwww.FriendSearch_By_Recently_Logined(
+				BBwww.FriendSearch_By_Recently_Logined(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Coop_BuildingBuild :
-				BCwww.Coop_BuildingBuild(
+				BBwww.Coop_BuildingBuild(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleRevive :
-				BCwww.BattleRevive(
+				BBwww.BattleRevive(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleConfig :
-				BCwww.BattleConfig(
+				BBwww.BattleConfig(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetlist :
-				BCwww.BattleGetlist(
+				BBwww.BattleGetlist(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleHitenemy :
-				BCwww.BattleHitenemy(
+				BBwww.BattleHitenemy(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleSetact :
-				BCwww.BattleSetact(
+				BBwww.BattleSetact(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleEntryfield :
-				BCwww.BattleEntryfield(
+				BBwww.BattleEntryfield(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetmap :
-				BCwww.BattleGetmap(
+				BBwww.BattleGetmap(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetfieldinfo :
-				BCwww.BattleGetfieldinfo(
+				BBwww.BattleGetfieldinfo(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetfieldcondition :
-				BCwww.BattleGetfieldcondition(
+				BBwww.BattleGetfieldcondition(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleCancel :
-				BCwww.BattleCancel(
+				BBwww.BattleCancel(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetfieldunits :
-				BCwww.BattleGetfieldunits(
+				BBwww.BattleGetfieldunits(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetconfig :
-				BCwww.BattleGetconfig(
+				BBwww.BattleGetconfig(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetresult :
-				BCwww.BattleGetresult(
+				BBwww.BattleGetresult(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGethistory :
-				BCwww.BattleGethistory(
+				BBwww.BattleGethistory(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleSearch :
-				BCwww.BattleSearch(
+				BBwww.BattleSearch(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetturninfo :
-				BCwww.BattleGetturninfo(
+				BBwww.BattleGetturninfo(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetentrystatus :
-				BCwww.BattleGetentrystatus(
+				BBwww.BattleGetentrystatus(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleSetmessage :
-				BCwww.BattleSetmessage(
+				BBwww.BattleSetmessage(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.BattleGetrecord :
-				BCwww.BattleGetrecord(
+				BBwww.BattleGetrecord(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MerchantGetlist :
-				BCwww.MerchantGetlist(
+				BBwww.MerchantGetlist(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MerchantExchange :
-				BCwww.MerchantExchange(
+				BBwww.MerchantExchange(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerSet :
-				BCwww.PlayerSet(
+				BBwww.PlayerSet(
 					req.jsonparam
 					);
 			break;
@@ -351,106 +351,106 @@ public static partial class GameServer
 				// storage increase cast param. Every other Player case ignores it.
 				Player.Get_SpecialitiesParam playergetspecialitiesparam = (Player.Get_SpecialitiesParam)req.param;
 				
-				BCwww.PlayerGet_Specialities(
+				BBwww.PlayerGet_Specialities(
 					req.jsonparam,
 					playergetspecialitiesparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerExchange :
-				BCwww.PlayerExchange(
+				BBwww.PlayerExchange(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerEnter_Invitation_Code :
-				BCwww.PlayerEnter_Invitation_Code(
+				BBwww.PlayerEnter_Invitation_Code(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerLogin :
-				BCwww.PlayerLogin(
+				BBwww.PlayerLogin(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerIncrease_Friend_Capacity :
-				BCwww.PlayerIncrease_Friend_Capacity(
+				BBwww.PlayerIncrease_Friend_Capacity(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerGet_Items :
-				BCwww.PlayerGet_Items(
+				BBwww.PlayerGet_Items(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerGet :
 				Player.GetParam playergetparam = (Player.GetParam)req.param;
 				
-				BCwww.PlayerGet(
+				BBwww.PlayerGet(
 					req.jsonparam,
 					playergetparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerIncrease_Deck_Capacity :
-				BCwww.PlayerIncrease_Deck_Capacity(
+				BBwww.PlayerIncrease_Deck_Capacity(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerTutorial_Progress :
-				BCwww.PlayerTutorial_Progress(
+				BBwww.PlayerTutorial_Progress(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerGet_Buildings :
-				BCwww.PlayerGet_Buildings(
+				BBwww.PlayerGet_Buildings(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerIncrease_Commander_Capacity :
-				BCwww.PlayerIncrease_Commander_Capacity(
+				BBwww.PlayerIncrease_Commander_Capacity(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerIncrease_Building_Storage_Capacity :
-				BCwww.PlayerIncrease_Building_Storage_Capacity(
+				BBwww.PlayerIncrease_Building_Storage_Capacity(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerSignup :
-				BCwww.PlayerSignup(
+				BBwww.PlayerSignup(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerGet_All :
-				BCwww.PlayerGet_All(
+				BBwww.PlayerGet_All(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerChange_Side :
-				BCwww.PlayerChange_Side(
+				BBwww.PlayerChange_Side(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerSet_Push_Notification :
-				BCwww.PlayerSet_Push_Notification(
+				BBwww.PlayerSet_Push_Notification(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerSave :
-				BCwww.PlayerSave(
+				BBwww.PlayerSave(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerSet_All :
-				BCwww.PlayerSet_All(
+				BBwww.PlayerSet_All(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerIncrease_Town_Capacity :
-				BCwww.PlayerIncrease_Town_Capacity(
+				BBwww.PlayerIncrease_Town_Capacity(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerLoad :
-				BCwww.PlayerLoad(
+				BBwww.PlayerLoad(
 					req.jsonparam
 					);
 			break;
@@ -460,13 +460,13 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.PlayerIncrease_Building_Storage_Capacity_Multi :
 				Player.Increase_Building_Storage_Capacity_MultiParam playerincreasebuildingstoragecapacitymultiparam = (Player.Increase_Building_Storage_Capacity_MultiParam)req.param;
 				
-				BCwww.PlayerIncrease_Building_Storage_Capacity_Multi(
+				BBwww.PlayerIncrease_Building_Storage_Capacity_Multi(
 					req.jsonparam,
 					playerincreasebuildingstoragecapacitymultiparam
 					);
 			break;
 			case GameServer.eWWWReqID.PlayerChange_Kind :
-				BCwww.PlayerChange_Kind(
+				BBwww.PlayerChange_Kind(
 					req.jsonparam
 					);
 			break;
@@ -476,7 +476,7 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.RankingGet_Daily_Visitor_Ranking :
 				Ranking.Get_Daily_Visitor_RankingParam rankinggetdailyvisitorrankingparam = (Ranking.Get_Daily_Visitor_RankingParam)req.param;
 				
-				BCwww.RankingGet_Daily_Visitor_Ranking(
+				BBwww.RankingGet_Daily_Visitor_Ranking(
 					req.jsonparam,
 					rankinggetdailyvisitorrankingparam
 					);
@@ -484,7 +484,7 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.RankingGet_Daily_Speciality_Ranking :
 				Ranking.Get_Daily_Speciality_RankingParam rankinggetdailyspecialityrankingparam = (Ranking.Get_Daily_Speciality_RankingParam)req.param;
 				
-				BCwww.RankingGet_Daily_Speciality_Ranking(
+				BBwww.RankingGet_Daily_Speciality_Ranking(
 					req.jsonparam,
 					rankinggetdailyspecialityrankingparam
 					);
@@ -492,20 +492,20 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.RankingGet_Daily_Movement_Ranking :
 				Ranking.Get_Daily_Movement_RankingParam rankinggetdailymovementrankingparam = (Ranking.Get_Daily_Movement_RankingParam)req.param;
 				
-				BCwww.RankingGet_Daily_Movement_Ranking(
+				BBwww.RankingGet_Daily_Movement_Ranking(
 					req.jsonparam,
 					rankinggetdailymovementrankingparam
 					);
 			break;
 			case GameServer.eWWWReqID.RankingGet_Total_Movement_Ranking :
-				BCwww.RankingGet_Total_Movement_Ranking(
+				BBwww.RankingGet_Total_Movement_Ranking(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.RankingGet_Daily_Battle_Ranking :
 				Ranking.Get_Daily_Battle_RankingParam rankinggetdailybattlerankingparam = (Ranking.Get_Daily_Battle_RankingParam)req.param;
 				
-				BCwww.RankingGet_Daily_Battle_Ranking(
+				BBwww.RankingGet_Daily_Battle_Ranking(
 					req.jsonparam,
 					rankinggetdailybattlerankingparam
 					);
@@ -513,58 +513,58 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.RankingGet_Daily_Like_Ranking :
 				Ranking.Get_Daily_Like_RankingParam rankinggetdailylikerankingparam = (Ranking.Get_Daily_Like_RankingParam)req.param;
 				
-				BCwww.RankingGet_Daily_Like_Ranking(
+				BBwww.RankingGet_Daily_Like_Ranking(
 					req.jsonparam,
 					rankinggetdailylikerankingparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderGetdeck :
-				BCwww.CommanderGetdeck(
+				BBwww.CommanderGetdeck(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderGetlist :
-				BCwww.CommanderGetlist(
+				BBwww.CommanderGetlist(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderGetdeckstatus :
-				BCwww.CommanderGetdeckstatus(
+				BBwww.CommanderGetdeckstatus(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderSell :
-				BCwww.CommanderSell(
+				BBwww.CommanderSell(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderSetdeck :
-				BCwww.CommanderSetdeck(
+				BBwww.CommanderSetdeck(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderFavorite :
-				BCwww.CommanderFavorite(
+				BBwww.CommanderFavorite(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderSetdecks :
-				BCwww.CommanderSetdecks(
+				BBwww.CommanderSetdecks(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderPowerup :
-				BCwww.CommanderPowerup(
+				BBwww.CommanderPowerup(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.CommanderGetparam :
-				BCwww.CommanderGetparam(
+				BBwww.CommanderGetparam(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.PromotionEnter_Code :
-				BCwww.PromotionEnter_Code(
+				BBwww.PromotionEnter_Code(
 					req.jsonparam
 					);
 			break;
@@ -574,145 +574,145 @@ public static partial class GameServer
 				// is made.
 				App.Check_VersionParam appcheckversionparam = (App.Check_VersionParam)req.param;
 				
-				BCwww.AppCheck_Version(
+				BBwww.AppCheck_Version(
 					req.jsonparam,
 					appcheckversionparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchStart :
-				BCwww.SearchStart(
+				BBwww.SearchStart(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchGet_Status :
-				BCwww.SearchGet_Status(
+				BBwww.SearchGet_Status(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchForce_Clear :
-				BCwww.SearchForce_Clear(
+				BBwww.SearchForce_Clear(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchGet_Status_List :
-				BCwww.SearchGet_Status_List(
+				BBwww.SearchGet_Status_List(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchGet_Histories :
-				BCwww.SearchGet_Histories(
+				BBwww.SearchGet_Histories(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchGet_Reward :
-				BCwww.SearchGet_Reward(
+				BBwww.SearchGet_Reward(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchCont :
-				BCwww.SearchCont(
+				BBwww.SearchCont(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchProceed :
-				BCwww.SearchProceed(
+				BBwww.SearchProceed(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchAbort :
-				BCwww.SearchAbort(
+				BBwww.SearchAbort(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchRetire :
-				BCwww.SearchRetire(
+				BBwww.SearchRetire(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchSkip :
-				BCwww.SearchSkip(
+				BBwww.SearchSkip(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.SearchPost :
-				BCwww.SearchPost(
+				BBwww.SearchPost(
 					req.jsonparam
 					);
 			break;
 			// The Debug request ids are dispatched the same way as gameplay requests. Nothing in
 			// this method checks the build type, so a Debug id that reaches this point is sent.
 			case GameServer.eWWWReqID.DebugTurn_Advance :
-				BCwww.DebugTurn_Advance(
+				BBwww.DebugTurn_Advance(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugBattle_Add_Dummy_With_Deck :
-				BCwww.DebugBattle_Add_Dummy_With_Deck(
+				BBwww.DebugBattle_Add_Dummy_With_Deck(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugAdd_Commanders :
-				BCwww.DebugAdd_Commanders(
+				BBwww.DebugAdd_Commanders(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugAdd_Commander :
-				BCwww.DebugAdd_Commander(
+				BBwww.DebugAdd_Commander(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugBattle_Setact :
-				BCwww.DebugBattle_Setact(
+				BBwww.DebugBattle_Setact(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugBattle_Sync :
-				BCwww.DebugBattle_Sync(
+				BBwww.DebugBattle_Sync(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugAdd_Ryo :
-				BCwww.DebugAdd_Ryo(
+				BBwww.DebugAdd_Ryo(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugAdd_Commanders_With_Level :
-				BCwww.DebugAdd_Commanders_With_Level(
+				BBwww.DebugAdd_Commanders_With_Level(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugBattle_Add_Dummy :
-				BCwww.DebugBattle_Add_Dummy(
+				BBwww.DebugBattle_Add_Dummy(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugBattle_Add_Dummy_With_Decks :
-				BCwww.DebugBattle_Add_Dummy_With_Decks(
+				BBwww.DebugBattle_Add_Dummy_With_Decks(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugForce_Friend_Accept :
-				BCwww.DebugForce_Friend_Accept(
+				BBwww.DebugForce_Friend_Accept(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugReset_Last_Checkin_At :
-				BCwww.DebugReset_Last_Checkin_At(
+				BBwww.DebugReset_Last_Checkin_At(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugLevelup :
-				BCwww.DebugLevelup(
+				BBwww.DebugLevelup(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugSearch_Skip :
-				BCwww.DebugSearch_Skip(
+				BBwww.DebugSearch_Skip(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.DebugPut_Specialities :
-				BCwww.DebugPut_Specialities(
+				BBwww.DebugPut_Specialities(
 					req.jsonparam
 					);
 			break;
@@ -721,48 +721,48 @@ public static partial class GameServer
 				// UnityEngine.Debug, brought in by the using directive, has no such member.
 				Debug.Battle_GetlistParam debugbattlegetlistparam = (Debug.Battle_GetlistParam)req.param;
 				
-				BCwww.DebugBattle_Getlist(
+				BBwww.DebugBattle_Getlist(
 					req.jsonparam,
 					debugbattlegetlistparam
 					);
 			break;
 			case GameServer.eWWWReqID.GachaFlyingget_List :
-				BCwww.GachaFlyingget_List(
+				BBwww.GachaFlyingget_List(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.GachaPlay :
-				BCwww.GachaPlay(
+				BBwww.GachaPlay(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.GachaGet_List :
-				BCwww.GachaGet_List(
+				BBwww.GachaGet_List(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.GachaFlyingget :
-				BCwww.GachaFlyingget(
+				BBwww.GachaFlyingget(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LocationGetrecords :
-				BCwww.LocationGetrecords(
+				BBwww.LocationGetrecords(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LocationPost :
-				BCwww.LocationPost(
+				BBwww.LocationPost(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LocationGet_Area :
-				BCwww.LocationGet_Area(
+				BBwww.LocationGet_Area(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.LocationCheckin :
-				BCwww.LocationCheckin(
+				BBwww.LocationCheckin(
 					req.jsonparam
 					);
 			break;
@@ -771,43 +771,43 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.Present_BoxGet_List :
 				Present_Box.Get_ListParam presentboxgetlistparam = (Present_Box.Get_ListParam)req.param;
 				
-				BCwww.Present_BoxGet_List(
+				BBwww.Present_BoxGet_List(
 					req.jsonparam,
 					presentboxgetlistparam
 					);
 			break;
 			case GameServer.eWWWReqID.Present_BoxTake_Many :
-				BCwww.Present_BoxTake_Many(
+				BBwww.Present_BoxTake_Many(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.Present_BoxTake :
-				BCwww.Present_BoxTake(
+				BBwww.Present_BoxTake(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MissionPost :
-				BCwww.MissionPost(
+				BBwww.MissionPost(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MissionGetlist :
-				BCwww.MissionGetlist(
+				BBwww.MissionGetlist(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MissionGetlimitedlist :
-				BCwww.MissionGetlimitedlist(
+				BBwww.MissionGetlimitedlist(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MissionClear :
-				BCwww.MissionClear(
+				BBwww.MissionClear(
 					req.jsonparam
 					);
 			break;
 			case GameServer.eWWWReqID.MissionGetreward :
-				BCwww.MissionGetreward(
+				BBwww.MissionGetreward(
 					req.jsonparam
 					);
 			break;
@@ -816,7 +816,7 @@ public static partial class GameServer
 				// only the JSON, so a param set for it is ignored.
 				Town.LoadParam townloadparam = (Town.LoadParam)req.param;
 				
-				BCwww.TownLoad(
+				BBwww.TownLoad(
 					req.jsonparam,
 					townloadparam
 					);
@@ -824,13 +824,13 @@ public static partial class GameServer
 			case GameServer.eWWWReqID.TownVisit :
 				Town.VisitParam townvisitparam = (Town.VisitParam)req.param;
 				
-				BCwww.TownVisit(
+				BBwww.TownVisit(
 					req.jsonparam,
 					townvisitparam
 					);
 			break;
 			case GameServer.eWWWReqID.TownSave :
-				BCwww.TownSave(
+				BBwww.TownSave(
 					req.jsonparam
 					);
 			break;

@@ -494,12 +494,6 @@ public static partial class GameServer {
 		Android = 2,
 	}
 
-	public enum eDialog {
-		None = 0,
-		Error = 1,												// [エラー]ダイアログ
-		Confirm = 2,											// [確認]ダイアログ
-	}
-
 	/// <summary>
 	/// WWW_ERROR has no explicit value, so it is 1.
 	/// </summary>
@@ -536,14 +530,6 @@ public static partial class GameServer {
 	public enum eMoveEventParam {
 		None					= 0,
 		CollideEnemy			= 1,
-	}
-
-	/// <summary>
-	/// The spelling Wating is part of the name; renaming it changes every use.
-	/// </summary>
-	public enum eRequestStatus {
-		InProgress = 0,					// リクエスト実行中
-		Wating = 1,						// リトライを待っている
 	}
 
 	/// <summary>
@@ -765,12 +751,6 @@ public static partial class GameServer {
 		DialogRetry = 1,
 		DialogCancel = 2,
 		DialogRetryAll = 3,
-	}
-
-	public enum eRetryStatus {
-		None = 0,													// リトライしていない
-		NeedToRetry = 1,											// リトライ中かリトライを待っている。リトライで回復する見込みがある。
-		NeedToExit = 2,												// リトライ中かリトライを待っている。リトライで回復する見込みがない（他サーバへの再接続が必要とか）。
 	}
 
 	/// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using JsonMapper = LitJson.JsonMapper;
 using System.Linq;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +13,7 @@ public static partial class GameServer
 		/// Flyingget has no overload that takes FlyinggetParam, unlike the other requests here, so
 		/// callers always pass the ids directly.
 		/// </summary>
-		public static void Flyingget(Callback callback, int[] cardIds, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Flyingget(Callback callback, int[] cardIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			// The param struct is passed to Request alongside the JSON text, but the text is built
 			// from the arguments, not from param. A new field has to be added to both.
@@ -52,7 +51,7 @@ public static partial class GameServer
 
 	public static class Like
 	{
-		public static void Send(Callback callback, SendParam param, eRetry retry = eRetry.NoRetry)
+		public static void Send(Callback callback, SendParam param, eRetry retry = eRetry.None)
 		{
 			// Overloads that take a param struct always pass null for silent_errors. A caller that
 			// needs to silence particular results must use the expanded overload.
@@ -62,7 +61,7 @@ public static partial class GameServer
 		/// Key names are written as literal text and are case-sensitive. A renamed parameter does
 		/// not rename its key, so "townCd" stays as written unless the string is changed too.
 		/// </summary>
-		public static void Send(Callback callback, int playerId, int townCd, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Send(Callback callback, int playerId, int townCd, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new SendParam();
 			param.playerId = playerId;
@@ -77,7 +76,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.LikeSend, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.None)
 		{
 			Get_List(callback, param.limit, param.offset, retry, null);
 		}
@@ -85,7 +84,7 @@ public static partial class GameServer
 		/// limit and offset are sent unchanged, with no range check, and zero or negative values go
 		/// through as they are. For example, limit 20 and offset 40 give {"limit":20,"offset":40}.
 		/// </summary>
-		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_ListParam();
 			param.limit = limit;
@@ -114,7 +113,7 @@ public static partial class GameServer
 
 	public static class Local_Battle
 	{
-		public static void Getcard_With_Level(Callback callback, Getcard_With_LevelParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getcard_With_Level(Callback callback, Getcard_With_LevelParam param, eRetry retry = eRetry.None)
 		{
 			Getcard_With_Level(callback, param.partyId, param.cardIds, param.cardLvs, retry, null);
 		}
@@ -122,7 +121,7 @@ public static partial class GameServer
 		/// cardIds and cardLvs are serialised as two separate arrays. Their lengths are not
 		/// compared here, so any pairing by index depends on what the caller passes.
 		/// </summary>
-		public static void Getcard_With_Level(Callback callback, int partyId, int[] cardIds, int[] cardLvs, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getcard_With_Level(Callback callback, int partyId, int[] cardIds, int[] cardLvs, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Getcard_With_LevelParam();
 			param.partyId = partyId;
@@ -141,11 +140,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.Local_BattleGetcard_With_Level, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Getcard(Callback callback, GetcardParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getcard(Callback callback, GetcardParam param, eRetry retry = eRetry.None)
 		{
 			Getcard(callback, param.partyId, param.cardIds, retry, null);
 		}
-		public static void Getcard(Callback callback, int partyId, int[] cardIds, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getcard(Callback callback, int partyId, int[] cardIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetcardParam();
 			param.partyId = partyId;
@@ -160,7 +159,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.Local_BattleGetcard, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Getbattlecard(Callback callback, GetbattlecardParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getbattlecard(Callback callback, GetbattlecardParam param, eRetry retry = eRetry.None)
 		{
 			Getbattlecard(callback, param.cardIds, param.battleId, retry, null);
 		}
@@ -168,7 +167,7 @@ public static partial class GameServer
 		/// The argument order is cardIds then battleId, whereas Getcard and Getcard_With_Level put
 		/// partyId first.
 		/// </summary>
-		public static void Getbattlecard(Callback callback, int[] cardIds, int battleId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getbattlecard(Callback callback, int[] cardIds, int battleId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetbattlecardParam();
 			param.cardIds = cardIds;
@@ -183,11 +182,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.Local_BattleGetbattlecard, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Set_Support_Bonus(Callback callback, Set_Support_BonusParam param, eRetry retry = eRetry.NoRetry)
+		public static void Set_Support_Bonus(Callback callback, Set_Support_BonusParam param, eRetry retry = eRetry.None)
 		{
 			Set_Support_Bonus(callback, param.playerId, retry, null);
 		}
-		public static void Set_Support_Bonus(Callback callback, int playerId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Set_Support_Bonus(Callback callback, int playerId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Set_Support_BonusParam();
 			param.playerId = playerId;
@@ -222,11 +221,11 @@ public static partial class GameServer
 
 	public static class Location
 	{
-		public static void Getrecords(Callback callback, GetrecordsParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getrecords(Callback callback, GetrecordsParam param, eRetry retry = eRetry.None)
 		{
 			Getrecords(callback, param.playerId, retry, null);
 		}
-		public static void Getrecords(Callback callback, int playerId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getrecords(Callback callback, int playerId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetrecordsParam();
 			param.playerId = playerId;
@@ -237,11 +236,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.LocationGetrecords, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Post(Callback callback, PostParam param, eRetry retry = eRetry.NoRetry)
+		public static void Post(Callback callback, PostParam param, eRetry retry = eRetry.None)
 		{
 			Post(callback, param.sns_otp, retry, null);
 		}
-		public static void Post(Callback callback, string sns_otp, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Post(Callback callback, string sns_otp, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new PostParam();
 			param.sns_otp = sns_otp;
@@ -256,7 +255,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.LocationPost, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_Area(Callback callback, Get_AreaParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get_Area(Callback callback, Get_AreaParam param, eRetry retry = eRetry.None)
 		{
 			Get_Area(callback, param.lat, param.lng, retry, null);
 		}
@@ -264,7 +263,7 @@ public static partial class GameServer
 		/// lat and lng are floats, which hold about seven significant digits, so a coordinate is
 		/// already rounded to that precision before it is formatted.
 		/// </summary>
-		public static void Get_Area(Callback callback, float lat, float lng, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_Area(Callback callback, float lat, float lng, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_AreaParam();
 			param.lat = lat;
@@ -282,11 +281,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.LocationGet_Area, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Checkin(Callback callback, CheckinParam param, eRetry retry = eRetry.NoRetry)
+		public static void Checkin(Callback callback, CheckinParam param, eRetry retry = eRetry.None)
 		{
 			Checkin(callback, param.lat, param.lng, retry, null);
 		}
-		public static void Checkin(Callback callback, float lat, float lng, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Checkin(Callback callback, float lat, float lng, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new CheckinParam();
 			param.lat = lat;
@@ -325,11 +324,11 @@ public static partial class GameServer
 
 	public static class Mail
 	{
-		public static void Send(Callback callback, SendParam param, eRetry retry = eRetry.NoRetry)
+		public static void Send(Callback callback, SendParam param, eRetry retry = eRetry.None)
 		{
 			Send(callback, param.playerId, param.body, param.side, param.battleFieldId, retry, null);
 		}
-		public static void Send(Callback callback, int playerId, string body, int side, int battleFieldId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Send(Callback callback, int playerId, string body, int side, int battleFieldId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new SendParam();
 			param.playerId = playerId;
@@ -355,11 +354,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.MailSend, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get(Callback callback, GetParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get(Callback callback, GetParam param, eRetry retry = eRetry.None)
 		{
 			Get(callback, param.mailId, retry, null);
 		}
-		public static void Get(Callback callback, int mailId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get(Callback callback, int mailId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetParam();
 			param.mailId = mailId;
@@ -370,11 +369,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.MailGet, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.None)
 		{
 			Get_List(callback, param.limit, param.offset, retry, null);
 		}
-		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_ListParam();
 			param.limit = limit;
@@ -409,7 +408,7 @@ public static partial class GameServer
 
 	public static class Merchant
 	{
-		public static void Getlist(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getlist(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetlistParam();
 			var sb = new StringBuilder();
@@ -418,7 +417,7 @@ public static partial class GameServer
 			// 0.
 			Request(eWWWReqID.MerchantGetlist, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Exchange(Callback callback, ExchangeParam param, eRetry retry = eRetry.NoRetry)
+		public static void Exchange(Callback callback, ExchangeParam param, eRetry retry = eRetry.None)
 		{
 			Exchange(callback, param.kome, param.ryo, param.merchantId, param.zeni, retry, null);
 		}
@@ -427,7 +426,7 @@ public static partial class GameServer
 		/// must stay in this order at every call site. Swapping two of them compiles without
 		/// warning.
 		/// </summary>
-		public static void Exchange(Callback callback, int kome, int ryo, int merchantId, int zeni, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Exchange(Callback callback, int kome, int ryo, int merchantId, int zeni, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new ExchangeParam();
 			param.kome = kome;
@@ -466,14 +465,14 @@ public static partial class GameServer
 
 	public static class Mission
 	{
-		public static void Post(Callback callback, PostParam param, eRetry retry = eRetry.NoRetry)
+		public static void Post(Callback callback, PostParam param, eRetry retry = eRetry.None)
 		{
 			Post(callback, param.missionId, param.sns_post, retry, null);
 		}
 		/// <summary>
 		/// sns_post is an int and is written as a number, not as a JSON boolean.
 		/// </summary>
-		public static void Post(Callback callback, int missionId, int sns_post, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Post(Callback callback, int missionId, int sns_post, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new PostParam();
 			param.missionId = missionId;
@@ -488,11 +487,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.MissionPost, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Getlist(Callback callback, GetlistParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getlist(Callback callback, GetlistParam param, eRetry retry = eRetry.None)
 		{
 			Getlist(callback, param.limit, param.offset, retry, null);
 		}
-		public static void Getlist(Callback callback, int limit, int offset, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getlist(Callback callback, int limit, int offset, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetlistParam();
 			param.limit = limit;
@@ -507,17 +506,17 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.MissionGetlist, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Getlimitedlist(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getlimitedlist(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetlimitedlistParam();
 			var sb = new StringBuilder();
 			Request(eWWWReqID.MissionGetlimitedlist, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Clear(Callback callback, ClearParam param, eRetry retry = eRetry.NoRetry)
+		public static void Clear(Callback callback, ClearParam param, eRetry retry = eRetry.None)
 		{
 			Clear(callback, param.missionId, retry, null);
 		}
-		public static void Clear(Callback callback, int missionId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Clear(Callback callback, int missionId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new ClearParam();
 			param.missionId = missionId;
@@ -528,11 +527,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.MissionClear, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Getreward(Callback callback, GetrewardParam param, eRetry retry = eRetry.NoRetry)
+		public static void Getreward(Callback callback, GetrewardParam param, eRetry retry = eRetry.None)
 		{
 			Getreward(callback, param.missionId, retry, null);
 		}
-		public static void Getreward(Callback callback, int missionId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Getreward(Callback callback, int missionId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetrewardParam();
 			param.missionId = missionId;
@@ -570,11 +569,11 @@ public static partial class GameServer
 
 	public static class Notice
 	{
-		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.None)
 		{
 			Get_List(callback, param.limit, param.offset, retry, null);
 		}
-		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_ListParam();
 			param.limit = limit;
@@ -589,11 +588,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.NoticeGet_List, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Set_Read(Callback callback, Set_ReadParam param, eRetry retry = eRetry.NoRetry)
+		public static void Set_Read(Callback callback, Set_ReadParam param, eRetry retry = eRetry.None)
 		{
 			Set_Read(callback, param.id, retry, null);
 		}
-		public static void Set_Read(Callback callback, int id, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Set_Read(Callback callback, int id, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Set_ReadParam();
 			param.id = id;
@@ -617,7 +616,7 @@ public static partial class GameServer
 
 	public static partial class Player
 	{
-		public static void Set(Callback callback, SetParam param, eRetry retry = eRetry.NoRetry)
+		public static void Set(Callback callback, SetParam param, eRetry retry = eRetry.None)
 		{
 			Set(callback, param.name, param.gender, param.zeni, param.food, param.location, retry, null);
 		}
@@ -625,7 +624,7 @@ public static partial class GameServer
 		/// name is the only string in this body and the only quoted value. gender, zeni, food and
 		/// location follow as bare numbers.
 		/// </summary>
-		public static void Set(Callback callback, string name, int gender, int zeni, int food, int location, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Set(Callback callback, string name, int gender, int zeni, int food, int location, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new SetParam();
 			param.name = name;
@@ -653,11 +652,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerSet, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_Specialities(Callback callback, Get_SpecialitiesParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get_Specialities(Callback callback, Get_SpecialitiesParam param, eRetry retry = eRetry.None)
 		{
 			Get_Specialities(callback, param.playerId, retry, null);
 		}
-		public static void Get_Specialities(Callback callback, int playerId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_Specialities(Callback callback, int playerId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_SpecialitiesParam();
 			param.playerId = playerId;
@@ -668,7 +667,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerGet_Specialities, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Exchange(Callback callback, ExchangeParam param, eRetry retry = eRetry.NoRetry)
+		public static void Exchange(Callback callback, ExchangeParam param, eRetry retry = eRetry.None)
 		{
 			Exchange(callback, param.kome, param.sec, param.zeni, param.ryo, retry, null);
 		}
@@ -676,7 +675,7 @@ public static partial class GameServer
 		/// The parameter order here is kome, sec, zeni, ryo, which differs from Merchant.Exchange.
 		/// Copying a call from one to the other silently mixes up the values.
 		/// </summary>
-		public static void Exchange(Callback callback, int kome, int sec, int zeni, int ryo, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Exchange(Callback callback, int kome, int sec, int zeni, int ryo, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new ExchangeParam();
 			param.kome = kome;
@@ -699,11 +698,11 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerExchange, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Enter_Invitation_Code(Callback callback, Enter_Invitation_CodeParam param, eRetry retry = eRetry.NoRetry)
+		public static void Enter_Invitation_Code(Callback callback, Enter_Invitation_CodeParam param, eRetry retry = eRetry.None)
 		{
 			Enter_Invitation_Code(callback, param.code, retry, null);
 		}
-		public static void Enter_Invitation_Code(Callback callback, string code, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Enter_Invitation_Code(Callback callback, string code, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Enter_Invitation_CodeParam();
 			param.code = code;
@@ -715,7 +714,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerEnter_Invitation_Code, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Login(Callback callback, LoginParam param, eRetry retry = eRetry.NoRetry)
+		public static void Login(Callback callback, LoginParam param, eRetry retry = eRetry.None)
 		{
 			Login(callback, param.uuid, param.accessToken, param.pushRegistrationId, param.ralbenorId, retry, null);
 		}
@@ -723,7 +722,7 @@ public static partial class GameServer
 		/// All four login values are strings, and each one is escaped and quoted separately. The
 		/// key order in the body is uuid, accessToken, pushRegistrationId, ralbenorId.
 		/// </summary>
-		public static void Login(Callback callback, string uuid, string accessToken, string pushRegistrationId, string ralbenorId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Login(Callback callback, string uuid, string accessToken, string pushRegistrationId, string ralbenorId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new LoginParam();
 			param.uuid = uuid;
@@ -754,23 +753,23 @@ public static partial class GameServer
 		/// Like the other calls without arguments, this one sends an empty body, and its param
 		/// struct is only the default value.
 		/// </summary>
-		public static void Increase_Friend_Capacity(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Increase_Friend_Capacity(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Increase_Friend_CapacityParam();
 			var sb = new StringBuilder();
 			Request(eWWWReqID.PlayerIncrease_Friend_Capacity, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_Items(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_Items(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_ItemsParam();
 			var sb = new StringBuilder();
 			Request(eWWWReqID.PlayerGet_Items, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get(Callback callback, GetParam param, eRetry retry = eRetry.NoRetry)
+		public static void Get(Callback callback, GetParam param, eRetry retry = eRetry.None)
 		{
 			Get(callback, param.playerId, retry, null);
 		}
-		public static void Get(Callback callback, string playerId, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get(Callback callback, string playerId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new GetParam();
 			param.playerId = playerId;
@@ -784,13 +783,13 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerGet, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Increase_Deck_Capacity(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Increase_Deck_Capacity(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Increase_Deck_CapacityParam();
 			var sb = new StringBuilder();
 			Request(eWWWReqID.PlayerIncrease_Deck_Capacity, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Tutorial_Progress(Callback callback, Tutorial_ProgressParam param, eRetry retry = eRetry.NoRetry)
+		public static void Tutorial_Progress(Callback callback, Tutorial_ProgressParam param, eRetry retry = eRetry.None)
 		{
 			// The flags are passed in the order 1, 3, 2, 7, 6, 4, 8, 5, matching the parameter
 			// list of the overload below rather than numeric order. All eight are int, so the
@@ -798,7 +797,7 @@ public static partial class GameServer
 			// the same sequence.
 			Tutorial_Progress(callback, param.flag1, param.flag3, param.flag2, param.flag7, param.flag6, param.flag4, param.flag8, param.flag5, retry, null);
 		}
-		public static void Tutorial_Progress(Callback callback, int flag1, int flag3, int flag2, int flag7, int flag6, int flag4, int flag8, int flag5, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Tutorial_Progress(Callback callback, int flag1, int flag3, int flag2, int flag7, int flag6, int flag4, int flag8, int flag5, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Tutorial_ProgressParam();
 			param.flag1 = flag1;
@@ -838,7 +837,7 @@ public static partial class GameServer
 			sb.Append("}");
 			Request(eWWWReqID.PlayerTutorial_Progress, sb.ToString(), param, callback, retry, silent_errors);
 		}
-		public static void Get_Buildings(Callback callback, eRetry retry = eRetry.NoRetry, List<eResult> silent_errors = null)
+		public static void Get_Buildings(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
 		{
 			var param = new Get_BuildingsParam();
 			var sb = new StringBuilder();

@@ -168,7 +168,7 @@ public class GlobalData {
 			if( element != null && element.m_ConditionID == 601 ) {
 				MissionManager.eSuccessState missionState = mission.GetSuccessState( missionID );
 				// Any state ordered below Cleared skips the mission.
-				if( missionState < MissionManager.eSuccessState.Cleared ) {
+				if( missionState < MissionManager.eSuccessState.eWaitComplete ) {
 					continue;
 				}
 				foreach( int CPUBattleID in element.m_ClearCPUBattleIDList ) {

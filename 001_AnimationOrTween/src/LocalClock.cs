@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
-using Network;
 
 public static class LocalClock
 {
@@ -79,8 +78,8 @@ public static class LocalClock
                 || ( clsGameMaster.GetMasterMode() == clsGameMaster.eGameMasterMode.Battle && BattleMainManager.Instance != null && BattleMainManager.Instance.IsReturnTitleEnable() ) ) 
             {
                 // 確認ウィンドウ表示中はリターンタイトルしない
-                if( ( ConfirmWindow.Instance != null && ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eWindowState.eHide )
-                || ( ErrorWindow.Instance != null && ErrorWindow.Instance.GetWindowState() != ErrorWindow.eWindowState.eHide )
+                if( ( ConfirmWindow.Instance != null && ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eWindowState.eClose )
+                || ( ErrorWindow.Instance != null && ErrorWindow.Instance.GetWindowState() != ErrorWindow.eWindowState.eClose )
                 || ( CommonBlackBoardController.Instance.GetState() != CommonBlackBoardController.eState.eHide ) 
                 ) {
                     // While any window or blackboard is open, the return waits and is tried again
@@ -108,7 +107,7 @@ public static class LocalClock
         }
         else
         {
-            if( clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Title && UserDataManager.Instance.GetPlayerDataManager().tutorialState >= (int)TutorialManager.eTutorialState.ALL_COMPLETED )
+            if( clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Title && UserDataManager.Instance.GetPlayerDataManager().tutorialState >= (int)TutorialMainManager.eState.eEnd )
             {
                 // The clock is checked only outside the title screen and after the tutorial is
                 // done.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameServer;
+using static GameServer;
 
 
 public class LordSelectManager : MonoBehaviour
@@ -323,7 +323,7 @@ public class LordSelectManager : MonoBehaviour
 						// code, but capacity and ryo change only when the result is OK.
 						GlobalData.GetInstance().UpdateCommanderExtra(result.commanderExtra);
 						
-						if(eRes == eResult.OK)
+						if(eRes == eResult.SUCCESS)
 						{
 							RDHTypes.Player tmpPlayer = GlobalData.GetInstance().playerGet;
 							tmpPlayer.extraCommanderCapacity = result.extraCommanderCapacity;
@@ -540,7 +540,7 @@ public class LordSelectManager : MonoBehaviour
 		}
 		
 		eResult result = (eResult)townSave.GetResult();
-		if(result != eResult.OK) 
+		if(result != eResult.SUCCESS) 
 		{
 			m_TouchBlocker.enabled = false;
 			m_State = eState.eLordMain;

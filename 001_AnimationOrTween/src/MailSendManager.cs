@@ -171,7 +171,7 @@ public class MailSendManager : MonoBehaviour
 				ErrorWindow.Instance.Close();
 				CommonBlackBoardController.Instance.Hide();
 			}
-			if( ErrorWindow.Instance.GetWindowState() == clsGeneralWindowController.eState.Hide )
+			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_State = eState.eMain;
 				m_TouchBlocker.SetActive( false );
@@ -229,7 +229,7 @@ public class MailSendManager : MonoBehaviour
 			return;
 		}
 		
-		if( rdh.GetResult()  != RDHMailSend.Result.Ok )
+		if( rdh.GetResult()  != GameServer.eResult.SUCCESS )
 		{
 			m_TouchBlocker.SetActive( false );
 			m_State = eState.eMain;

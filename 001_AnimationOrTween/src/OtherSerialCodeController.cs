@@ -99,7 +99,7 @@ public class OtherSerialCodeController : MonoBehaviour
 			}
 			// The next reward is shown only after this window has fully closed, so that the same
 			// window can be reopened.
-			if (this.m_RewardWindow.GetWindowState() == CommonWindowController.eWindowState.eClosed)
+			if (this.m_RewardWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
 			{
 				this.m_State = OtherSerialCodeController.eState.eInitRewardConfirm;
 			}
@@ -126,7 +126,7 @@ public class OtherSerialCodeController : MonoBehaviour
 		this.m_RDHPromotionEnterCode = (RDHPromotionEnter_Code)rd;
 		// On failure the flow goes straight to eEnd. The eCommonError state is never entered from
 		// here.
-		if (this.m_RDHPromotionEnterCode.IsErrorHappened() || this.m_RDHPromotionEnterCode.GetResult() != RDHTypes.eResult.OK)
+		if (this.m_RDHPromotionEnterCode.IsErrorHappened() || this.m_RDHPromotionEnterCode.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.m_TouchBlocker.SetActive(false);
 			this.m_State = OtherSerialCodeController.eState.eEnd;

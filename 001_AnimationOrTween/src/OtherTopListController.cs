@@ -216,7 +216,7 @@ public class OtherTopListController : CastleMenuListController
 			}
 			// The state only returns to eMain after the close animation ends, so input stays
 			// blocked until the window is fully gone.
-			if (this.m_InitialInfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClosed)
+			if (this.m_InitialInfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
 			{
 				this.m_TouchBloker.SetActive(false);
 				this.m_State = OtherTopListController.eState.eMain;
@@ -260,7 +260,7 @@ public class OtherTopListController : CastleMenuListController
 				CommonBlackBoardController.Instance.Hide();
 				this.m_HougyokuInfoWindow.Close();
 			}
-			if (this.m_HougyokuInfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClosed)
+			if (this.m_HougyokuInfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
 			{
 				this.m_TouchBloker.SetActive(false);
 				this.m_State = OtherTopListController.eState.eMain;
@@ -468,7 +468,7 @@ public class OtherTopListController : CastleMenuListController
 		RDHPlayerGet rDHPlayerGet = (RDHPlayerGet)rd;
         // On a failed request, the blocker and backdrop that Button11 turned on are undone, and
         // the menu returns to eMain without opening the window.
-        if (rDHPlayerGet.IsErrorHappened() || rDHPlayerGet.GetResult() != RDHTypes.eResult.OK)
+        if (rDHPlayerGet.IsErrorHappened() || rDHPlayerGet.GetResult() != GameServer.eResult.SUCCESS)
         {
             this.m_TouchBloker.SetActive(false);
             CommonBlackBoardController.Instance.Hide();

@@ -304,7 +304,7 @@ public class PlayerListWindow : MonoBehaviour
 	/// </summary>
 	private void OnClickSortButton()
 	{
-		if (this.m_SortSelectWindow.GetWindowState() == CommonWindowController.eWindowState.eNone)
+		if (this.m_SortSelectWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
 		{
 			CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiFrontGame);
 			// This cast assumes the two eSortState enums share the same member order.

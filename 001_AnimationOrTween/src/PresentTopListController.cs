@@ -209,7 +209,7 @@ public class PresentTopListController : CastleMenuListController
                         m_bKickAPI = false;
                     }
 
-                    if (ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.Closed)
+                    if (ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose)
                     {
                         if (m_bKickAPI)
                         {
@@ -270,7 +270,7 @@ public class PresentTopListController : CastleMenuListController
                     m_InfoWindow.Close();
                 }
 
-                if (m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.Closed)
+                if (m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
                 {
                     // Each gift's message is shown in turn. Results are shown only after the last
                     // index in m_SelectedDataIndexList has been shown.
@@ -313,7 +313,7 @@ public class PresentTopListController : CastleMenuListController
                     m_ResultWindow.Close();
                 }
 
-                if (m_ResultWindow.GetWindowState() == CommonWindowController.eWindowState.Closed)
+                if (m_ResultWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
                 {
                     if (m_RDHPresentBoxTakeMany.friendPoint > 0)
                     {
@@ -339,7 +339,7 @@ public class PresentTopListController : CastleMenuListController
                     m_ResultWindow.Close();
                 }
 
-                if (m_ResultWindow.GetWindowState() == CommonWindowController.eWindowState.Closed)
+                if (m_ResultWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
                 {
                     if (m_RDHPresentBoxTakeMany.commanders != null)
                     {
@@ -408,7 +408,7 @@ public class PresentTopListController : CastleMenuListController
     {
         RDHPresent_BoxTake rp = (RDHPresent_BoxTake)rd;
 
-        if (rp.IsErrorHappened() || (rp.GetResult() != RDHPresent_BoxTake.eResult.eOk))
+        if (rp.IsErrorHappened() || (rp.GetResult() != GameServer.eResult.SUCCESS))
         {
             CommonBlackBoardController.Instance.Hide();
             m_TouchBlocker.SetActive(false);

@@ -330,7 +330,7 @@ public class QuestTopListController : CastleMenuListController
 			{
 				// While the character window is not showing an answer yet, it is only ticked. Its
 				// answers are read once it has opened.
-				if ( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eNone ||
+				if ( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose ||
 					 m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing )
 				{
 					m_CharaWindow.UpdateMain();
@@ -549,7 +549,7 @@ public class QuestTopListController : CastleMenuListController
 				else if ( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eOpen )
 				{
 					//ConfirmWindow
-					if ( ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eWindowState.eNone )
+					if ( ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eWindowState.eClose )
 					{
 						// The character window's answer waits while any ConfirmWindow is still on
 						// screen.
@@ -637,7 +637,7 @@ public class QuestTopListController : CastleMenuListController
 				
 				// This runs only after the state is still eErrorMissionClear, because the No
 				// branch has already left this state earlier in the frame.
-				if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eNone )
+				if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose )
 				{
 					KickMissionClear();
 
@@ -674,7 +674,7 @@ public class QuestTopListController : CastleMenuListController
 					m_State = eState.eConfirm;
 				}
 				
-				if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eNone )
+				if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose )
 				{
 					KickMissionGetReward();
 
@@ -860,7 +860,7 @@ public class QuestTopListController : CastleMenuListController
 					CommonBlackBoardController.Instance.Hide();
 				}
 				
-				if ( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eNone )
+				if ( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose )
 				{
 					m_State = eState.eInitNewBuidingScroll;
 				}
@@ -978,7 +978,7 @@ public class QuestTopListController : CastleMenuListController
 					CommonBlackBoardController.Instance.Hide();
 				}
 				
-				if ( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eNone &&
+				if ( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose &&
 					 CommonBlackBoardController.Instance.GetState() == CommonBlackBoardController.eState.eHide)
 				{
 					m_TouchBlocker.SetActive(false);

@@ -51,14 +51,14 @@ public class RDHCoop_BuildingBuild : RDHBase
 			// Replaces the whole struct; fields missing from the JSON come back as defaults.
 			this.m_param = JsonMapper.ToObject<RDHCoop_BuildingBuild.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Any parse or logging failure maps to ERROR, whatever the JSON held.
 			this.m_result = GameServer.eResult.ERROR;
 		}

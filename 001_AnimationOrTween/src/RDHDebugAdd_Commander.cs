@@ -58,15 +58,15 @@ public class RDHDebugAdd_Commander : RDHBase
 			// Overwrites every field; a missing manageId reads as zero.
 			this.m_param = JsonMapper.ToObject<RDHDebugAdd_Commander.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-			global::Debug.Log("manageId : " + this.manageId);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("manageId : " + this.manageId);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Every exception, including from logging, ends in ERROR.
 			this.m_result = GameServer.eResult.ERROR;
 		}

@@ -56,16 +56,16 @@ public class RDHDebugAdd_Commanders : RDHBase
 		{
 			this.m_param = JsonMapper.ToObject<RDHDebugAdd_Commanders.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
 			// Concatenating an array logs its type name, not its elements.
-			global::Debug.Log("manageIds : " + this.manageIds);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("manageIds : " + this.manageIds);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			this.m_result = GameServer.eResult.ERROR;
 		}
 	}

@@ -65,16 +65,16 @@ public class RDHDebugAdd_Ryo : RDHBase
 			// Whole struct replaced; either amount absent in the JSON reads as zero.
 			this.m_param = JsonMapper.ToObject<RDHDebugAdd_Ryo.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("limited_ryo : " + this.limited_ryo);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-			global::Debug.Log("unlimited_ryo : " + this.unlimited_ryo);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("limited_ryo : " + this.limited_ryo);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("unlimited_ryo : " + this.unlimited_ryo);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Any failure here maps to ERROR regardless of the payload.
 			this.m_result = GameServer.eResult.ERROR;
 		}

@@ -65,16 +65,16 @@ public class RDHDebugBattle_Add_Dummy : RDHBase
 			// Overwrites all fields; missing counts read as zero.
 			this.m_param = JsonMapper.ToObject<RDHDebugBattle_Add_Dummy.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("east_entries : " + this.east_entries);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-			global::Debug.Log("west_entries : " + this.west_entries);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("east_entries : " + this.east_entries);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("west_entries : " + this.west_entries);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Parse and logging exceptions both end in ERROR.
 			this.m_result = GameServer.eResult.ERROR;
 		}

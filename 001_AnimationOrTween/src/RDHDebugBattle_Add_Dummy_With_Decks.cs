@@ -81,18 +81,18 @@ public class RDHDebugBattle_Add_Dummy_With_Decks : RDHBase
 			// Overwrites the struct; each of the four counts is zero when absent from the JSON.
 			this.m_param = JsonMapper.ToObject<RDHDebugBattle_Add_Dummy_With_Decks.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("east_entries : " + this.east_entries);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-			global::Debug.Log("west_units : " + this.west_units);
-			global::Debug.Log("east_units : " + this.east_units);
-			global::Debug.Log("west_entries : " + this.west_entries);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("east_entries : " + this.east_entries);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("west_units : " + this.west_units);
+			global::UnityEngine.Debug.Log("east_units : " + this.east_units);
+			global::UnityEngine.Debug.Log("west_entries : " + this.west_entries);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Every exception ends in ERROR, even when part of the JSON parsed.
 			this.m_result = GameServer.eResult.ERROR;
 		}

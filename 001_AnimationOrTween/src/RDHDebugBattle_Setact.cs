@@ -64,17 +64,17 @@ public class RDHDebugBattle_Setact : RDHBase
 		{
 			this.m_param = JsonMapper.ToObject<RDHDebugBattle_Setact.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 			// Logs the array type names only, not the drop or result data.
-			global::Debug.Log("drops : " + this.drops);
-			global::Debug.Log("actResult : " + this.actResult);
+			global::UnityEngine.Debug.Log("drops : " + this.drops);
+			global::UnityEngine.Debug.Log("actResult : " + this.actResult);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			this.m_result = GameServer.eResult.ERROR;
 		}
 	}

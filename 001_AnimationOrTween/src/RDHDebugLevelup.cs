@@ -73,17 +73,17 @@ public class RDHDebugLevelup : RDHBase
 			// Overwrites all fields; missing values read as zero.
 			this.m_param = JsonMapper.ToObject<RDHDebugLevelup.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("lv : " + this.lv);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-			global::Debug.Log("lvupRyo : " + this.lvupRyo);
-			global::Debug.Log("exp : " + this.exp);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("lv : " + this.lv);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("lvupRyo : " + this.lvupRyo);
+			global::UnityEngine.Debug.Log("exp : " + this.exp);
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Parse and logging failures both map to ERROR.
 			this.m_result = GameServer.eResult.ERROR;
 		}

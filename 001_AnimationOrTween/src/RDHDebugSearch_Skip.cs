@@ -57,15 +57,15 @@ public class RDHDebugSearch_Skip : RDHBase
 			this.m_param = JsonMapper.ToObject<RDHDebugSearch_Skip.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
 			// Logs through the object's ToString, which may show only its type name.
-			global::Debug.Log("resultData : " + this.resultData);
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("resultData : " + this.resultData);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Every exception ends in ERROR.
 			this.m_result = GameServer.eResult.ERROR;
 		}

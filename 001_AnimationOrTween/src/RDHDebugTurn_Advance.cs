@@ -73,17 +73,17 @@ public class RDHDebugTurn_Advance : RDHBase
 			// An absent next_turn_date reads as DateTime.MinValue; absent turn or finish as zero.
 			this.m_param = JsonMapper.ToObject<RDHDebugTurn_Advance.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("next_turn_date : " + this.next_turn_date);
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("turn : " + this.turn);
-			global::Debug.Log("finish : " + this.finish);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("next_turn_date : " + this.next_turn_date);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("turn : " + this.turn);
+			global::UnityEngine.Debug.Log("finish : " + this.finish);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			// Any failure in parsing or logging maps to ERROR.
 			this.m_result = GameServer.eResult.ERROR;
 		}

@@ -57,15 +57,15 @@ public class RDHFriendAccept : RDHBase
 			this.m_param = JsonMapper.ToObject<RDHFriendAccept.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
 			// Logs the array type name, not the ids.
-			global::Debug.Log("addedFriendSpecialityIds : " + this.addedFriendSpecialityIds);
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("addedFriendSpecialityIds : " + this.addedFriendSpecialityIds);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			this.m_result = GameServer.eResult.ERROR;
 		}
 	}

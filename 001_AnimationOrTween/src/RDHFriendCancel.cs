@@ -56,16 +56,16 @@ public class RDHFriendCancel : RDHBase
 		{
 			this.m_param = JsonMapper.ToObject<RDHFriendCancel.ResponseParam>(json);
 			this.m_result = (GameServer.eResult)this.resultCode;
-			global::Debug.Log("serverTime : " + this.serverTime);
-			global::Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
 			// Logs the array type name only, not the removed ids.
-			global::Debug.Log("removedFriendSpecialityIds : " + this.removedFriendSpecialityIds);
-			global::Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+			global::UnityEngine.Debug.Log("removedFriendSpecialityIds : " + this.removedFriendSpecialityIds);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
 		}
 		catch (Exception ex)
 		{
-			global::Debug.Log(ex.ToString());
-			global::Debug.Log("json:" + json);
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
 			this.m_result = GameServer.eResult.ERROR;
 		}
 	}

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 
 // RestKitDLL 参照
-using P31.RestKit;
 // json参照
-using P31.Json;
 
 
 /// <summary>

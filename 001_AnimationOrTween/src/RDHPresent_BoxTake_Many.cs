@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using RestUtil;
-using Upload;
-using GameServer;
-using GameServer.Metadata;
+using static GameServer;
+using Debug = UnityEngine.Debug;
 using LitJson;
 using RDHTypes;
 using UnityEngine;

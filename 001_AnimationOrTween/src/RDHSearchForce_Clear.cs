@@ -1,8 +1,6 @@
 using System;
-using RestUtil;
-using Upload;
-using GameServer;
-using GameServer.Metadata;
+using static GameServer;
+using Debug = UnityEngine.Debug;
 using LitJson;
 using RDHTypes;
 using UnityEngine;

@@ -324,7 +324,7 @@ public class RankingTableListController : CastleMenuListController
 		{
 			RDHFriendWithdraw rDHFriendWithdraw;
 			// Returns every frame until the withdraw result arrives.
-			if (!BCwww.WaitForFriendWithdraw(out rDHFriendWithdraw))
+			if (!BBwww.WaitForFriendWithdraw(out rDHFriendWithdraw))
 			{
 				return;
 			}

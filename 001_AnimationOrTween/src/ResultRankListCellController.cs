@@ -66,7 +66,7 @@ public class ResultRankListCellController : MonoBehaviour
         // Shown points are the score times ten. Example: score 7 is shown as 70.
         m_LabelPoint.text = ((score) * 10).ToString();
         m_SpriteCorps.gameObject.SetActive(true);
-        if (unit.corps == BattleEntryInfo.eSide.East)      
+        if (unit.corps == BattleUtil.eCorps.East)      
         {
             m_SpriteCorps.spriteName = "UI_battle_army_00";
         }

@@ -76,7 +76,7 @@ public class ResultRankListController : ListControler {
                 // While the balloon is opening or closing, the friend button is greyed out and
                 // disabled if any friendship with the selected user already exists. This reads
                 // m_SelectedDataIndex, so a user must already be selected.
-                if (m_Balloon.GetWindowState() != CommonWindowController.eWindowState.eInvalid && m_Balloon.GetWindowState() != CommonWindowController.eWindowState.eOpen)
+                if (m_Balloon.GetWindowState() != CommonWindowController.eWindowState.eClose && m_Balloon.GetWindowState() != CommonWindowController.eWindowState.eOpen)
                 {
                     RDHTypes.Friendship result = GlobalData.GetInstance().SearchFriendData(m_RankUnitArray[m_SelectedDataIndex].userID);
                     if (result != null && result.state != 0)

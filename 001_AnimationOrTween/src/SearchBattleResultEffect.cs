@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameServer;
 
 /// <summary>
 /// Frame-counted result banner: Update advances m_StateCnt once per frame and fires each step on an

@@ -1014,7 +1014,7 @@ public class SearchManager
 
 		// バトルエントリー情報を設定し直す
 		PrefParam.Element pref = PrefParam.Get((PrefParam.eID)UserDataManager.Instance.GetPlayerDataManager().pref);
-		if ((eCorps)GlobalData.GetInstance().GetBattleCorps() == eCorps.CorpsTarget) {
+		if (GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East) {
 			BattleEntryInfo.battleEntrySide = 1;
 		} else {
 			BattleEntryInfo.battleEntrySide = 2;

@@ -2,7 +2,6 @@
   * 結果演出
  */
 using UnityEngine;
-using GameServer;
 
 /** 結果演出クラス */
 public class SearchResultEffect : MonoBehaviour
@@ -451,7 +450,7 @@ public class SearchResultEffect : MonoBehaviour
 
 		// Clones are destroyed only after the character message has fully closed, so the message
 		// does not vanish mid-close.
-		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClosed)
+		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClose)
 		{
 			effectScrollController.Destroy();
 			effectBattleResult.Destroy();
@@ -509,7 +508,7 @@ public class SearchResultEffect : MonoBehaviour
 		SearchResultScrollController effectScrollController = m_ResultCommonClone.GetComponent<SearchResultScrollController>();
 		SearchBattleResultEffect effectBattleResult = m_ResultAbortClone.GetComponent<SearchBattleResultEffect>();
 
-		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClosed)
+		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClose)
 		{
 			effectScrollController.Destroy();
 			effectBattleResult.Destroy();
@@ -595,7 +594,7 @@ public class SearchResultEffect : MonoBehaviour
 		SearchResultScrollController effectScrollController = m_ResultCommonClone.GetComponent<SearchResultScrollController>();
 		SearchBattleResultEffect effectBattleResult = m_ResultWinClone.GetComponent<SearchBattleResultEffect>();
 
-		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClosed)
+		if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClose)
 		{
 			effectScrollController.Destroy();
 			effectBattleResult.Destroy();

@@ -276,7 +276,7 @@ public class SearchReward
 	/// </summary>
 	private void dispClearSearchGetRewardConfirm()
 	{
-		if (ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eState.Closed)
+		if (ConfirmWindow.Instance.GetWindowState() != ConfirmWindow.eWindowState.eClose)
 		{
 			return;
 		}
@@ -757,7 +757,7 @@ public class SearchReward
 	
 	private void waitContinueClose()
 	{
-		if (SearchConfirmWindow.Instance.GetWindowState() == SearchConfirmWindow.eState.Closed)
+		if (SearchConfirmWindow.Instance.GetWindowState() == SearchConfirmWindow.eWindowState.eClose)
 		{
 			SearchData data = UserDataManager.Instance.GetSearchManager().GetSelectedData();
 			SearchParam.Element param = SearchParam.Get(data.eID);
@@ -804,7 +804,7 @@ public class SearchReward
 	{
 		// While the window is opening or closing it is only advanced, and answers are read only
 		// once it is in another state. A stale answer is therefore not acted on mid-transition.
-		if (this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eNone ||
+		if (this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose ||
 			this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing)
 		{
 			this.m_CharaWindow.UpdateMain();
@@ -1092,7 +1092,7 @@ public class SearchReward
 			return true;
 		}
 		GameServer.eResult result = rd.GetResult();
-		if (result != GameServer.eResult.OK)
+		if (result != GameServer.eResult.SUCCESS)
 		{
 			LoadingIndicater.Instance.Deactivate();
 			ErrorWindow.Instance.SetText(result.ToMessageString());
@@ -1242,7 +1242,7 @@ public class SearchReward
 
 		// The recorded choice is acted on only after the window reaches Closed, so the close
 		// animation finishes before the next step starts.
-		if (UseGemConfirmWindow.Instance.GetWindowState() == UseGemConfirmWindow.eState.Closed)
+		if (UseGemConfirmWindow.Instance.GetWindowState() == UseGemConfirmWindow.eWindowState.eClose)
 		{
 			switch (this.m_eNextState)
 			{

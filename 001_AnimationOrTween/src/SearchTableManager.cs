@@ -890,7 +890,7 @@ public class SearchTableManager : MonoBehaviour
 	{
 		RDHCommanderGetdeckstatus list = ( RDHCommanderGetdeckstatus )rd;
 
-		if( list.IsErrorHappened() || list.GetResult() != GameServer.eResult.eSuccess )
+		if( list.IsErrorHappened() || list.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			LoadingIndicater.Instance.Deactivate();
 			m_Answer = eAnswer.eReturn;
@@ -1424,7 +1424,7 @@ public class SearchTableManager : MonoBehaviour
 		GameServer.eResult result = rd.GetResult();
 
 
-		if( result != GameServer.eResult.eSuccess )
+		if( result != GameServer.eResult.SUCCESS )
 		{
 			LoadingIndicater.Instance.Deactivate();
 
@@ -1440,7 +1440,7 @@ public class SearchTableManager : MonoBehaviour
 
 	bool checkFirstListError( RDHBase rd )
 	{
-		if( rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.eSuccess )
+		if( rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			LoadingIndicater.Instance.Deactivate();
 

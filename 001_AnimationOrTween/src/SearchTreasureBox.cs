@@ -93,7 +93,7 @@ public class SearchTreasureBox : MonoBehaviour {
 	
 	public void PlayWaitToEnd()
 	{
-		SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_FLASH, 1.0f,1.0f );
+		SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_FLASH, 1.0f,1.0f );
 		PlayFlashOut();
 		getEffect().PlayWaitToEnd();
 		m_eState = State.eFadeOut;
@@ -101,7 +101,7 @@ public class SearchTreasureBox : MonoBehaviour {
 	
 	public void PlayFlashToEnd()
 	{
-		SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_FLASH, 1.0f,1.0f );
+		SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_FLASH, 1.0f,1.0f );
 		PlayFlashOut();
 		getEffect().DummyWaitToEnd();
 		m_eState = State.eFadeOut;
@@ -245,7 +245,7 @@ public class SearchTreasureBox : MonoBehaviour {
 		m_shakeTimer = 0;
 		m_openBox = false;
 		setNextPosition();
-		SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_SHAKE, 1.0f,BOX_SE_PITCH[m_iShakeCount-1] );
+		SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_SHAKE, 1.0f,BOX_SE_PITCH[m_iShakeCount-1] );
 	}
 
 	public bool IsTouchEnd()

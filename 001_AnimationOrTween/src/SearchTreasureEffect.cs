@@ -171,13 +171,13 @@ public class SearchTreasureEffect : AnimEffectBase {
 		// This fires on frame 3 of any state that counts frames. The count is cleared only by
 		// Activate and PlayStartToWait.
 		if( m_StateCnt == 3 ){
-			SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_OPEN2, 1.0f,1.0f );			
+			SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_OPEN2, 1.0f,1.0f );			
 		}
 		if( m_StateCnt == 26 && m_eState == State.eOpen ){
-			SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_OPEN3, 1.0f,1.0f );			
+			SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_OPEN3, 1.0f,1.0f );			
 		}
 		if( m_StateCnt == 30 && m_eState == State.eOpen ){
-			SoundManager.Instance.PlaySe( (int)SoundSe.OBJECT_SEARCH_BOX_OPEN4, 1.0f,1.0f );			
+			SoundManager.Instance.PlaySe( (int)SoundManager.eSE.OBJECT_SEARCH_BOX_OPEN4, 1.0f,1.0f );			
 		}
 		
 		// Œõ

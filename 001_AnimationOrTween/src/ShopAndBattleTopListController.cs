@@ -335,7 +335,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 					ErrorWindow.Instance.Close();
 					CommonBlackBoardController.Instance.Hide();
 				}
-				if( ErrorWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eNone ) {
+				if( ErrorWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose ) {
 					m_TouchBlocker.SetActive( false );
 					m_State		= eState.eMain;
 				}
@@ -351,7 +351,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 						// prompt appears again on later taps until it has been saved.
 						if( ChargeConfirmWindow.Instance.IsCheckedAdult() ) {
 							//20歳以上であることをローカルに保存する
-							LocalSaveData_System	systemParam;
+							SystemDataManager	systemParam;
 							systemParam		= LocalSaveDataManager.Instance.GetSystemData();
 							systemParam.adult	= true;
 							LocalSaveDataManager.Instance.SaveSystem();
@@ -375,7 +375,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 
 				// Covers No and Close: once the charge window has fully closed, control returns to
 				// the list.
-				if( ChargeConfirmWindow.Instance.GetWindowState() == ChargeConfirmWindow.eWindowState.eNone ) {
+				if( ChargeConfirmWindow.Instance.GetWindowState() == ChargeConfirmWindow.eWindowState.eClose ) {
 					m_State		= eState.eMain;
 					m_TouchBlocker.SetActive( false );
 				}
@@ -425,7 +425,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 							GlobalData.GetInstance().UpdateFriendExtra(playerGet.friendExtra);
 							
 							//	エラーチェック
-							if( result != GameServer.eResult.NONE ) {
+							if( result != GameServer.eResult.SUCCESS ) {
 								CommonBlackBoardController.Instance.Hide();
 								m_State = eState.eMain;
 								m_TouchBlocker.SetActive(false);
@@ -497,7 +497,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 							GlobalData.GetInstance().UpdateCommanderExtra(playerGet.commanderExtra);
 							
 							//	エラーチェック
-							if( result != GameServer.eResult.NONE ) {
+							if( result != GameServer.eResult.SUCCESS ) {
 								m_TouchBlocker.SetActive(false);
 								CommonBlackBoardController.Instance.Hide();
 								m_State = eState.eMain;
@@ -560,7 +560,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 							GlobalData.GetInstance().UpdateTownExtra(playerGet.townExtra);
 							
 							//	エラーチェック
-							if( result != GameServer.eResult.NONE ) {
+							if( result != GameServer.eResult.SUCCESS ) {
 								m_TouchBlocker.SetActive( false );
 								CommonBlackBoardController.Instance.Hide();
 								m_State = eState.eMain;
@@ -630,7 +630,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 							GlobalData.GetInstance().UpdateStorageExtra(playerGet.bldgStorage);
 							
 							//	エラーチェック
-							if( result != GameServer.eResult.NONE ) {
+							if( result != GameServer.eResult.SUCCESS ) {
 								CommonBlackBoardController.Instance.Hide();
 								m_State = eState.eMain;
 								m_TouchBlocker.SetActive(false);
@@ -1105,7 +1105,7 @@ public class ShopAndBattleTopListController : CastleMenuListController {
 		}
 		
 		GameServer.eResult result = rd.GetResult();
-		if( result != GameServer.eResult.NONE ) {
+		if( result != GameServer.eResult.SUCCESS ) {
 			LoadingIndicater.Instance.Deactivate();
 			
 			ConfirmWindowLight.DIALOG_ARG arg = new ConfirmWindowLight.DIALOG_ARG();

@@ -216,7 +216,7 @@ public class ShopBuildingListControler : CastleMenuListController
                             CommonBlackBoardController.Instance.Hide();
                         }
                     }
-                    else if (m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eNone)
+                    else if (m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose)
                     {
                         m_TouchBlocker.SetActive(false);
                         m_State = eState.eMain;
@@ -239,7 +239,7 @@ public class ShopBuildingListControler : CastleMenuListController
                         m_bUseHouju = true;
                     }
 
-                    if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eNone)
+                    if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose)
                     {
                         // 共同購入ボタン
                         if (m_DataState == eDataState.eCastle)
@@ -293,7 +293,7 @@ public class ShopBuildingListControler : CastleMenuListController
                         CommonBlackBoardController.Instance.Hide();
                     }
 
-                    if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eNone)
+                    if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose)
                     {
                         // 共同購入ボタン
                         if (!m_bCooper)
@@ -374,7 +374,7 @@ public class ShopBuildingListControler : CastleMenuListController
                         CharaMessage.Instance.Close();
                         m_TouchBlocker.SetActive(true);
                     }
-                    if (CharaMessage.Instance.GetWindowState() == CharaMessage.eState.eNone)
+                    if (CharaMessage.Instance.GetWindowState() == CharaMessage.eWindowState.eClose)
                     {
                         OpenConfirmWindowForStartGPSTutorial();
                         m_State = eState.eConfirmStartGPSTutorial;

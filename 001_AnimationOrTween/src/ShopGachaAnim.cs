@@ -417,6 +417,23 @@ public partial class ShopGachaAnim : MonoBehaviour
 		size = Vector2.one;
 		return true;
 	}
+	/// <summary>
+	/// Shown only inside trace index's window; the UV offset sweeps the trace across the renderer
+	/// as the energy ball's does.
+	/// </summary>
+	public bool CalcWeaponTraceUV( out Vector2 uv, out Vector2 size, int index )
+	{
+		uv = Vector2.zero;
+		size = Vector2.zero;
+		float	time = m_AnimStat.time;
+		if( time < WEAPONTRASE_DISPSEC_ARRAY[index] ) return false;
+		if( time > WEAPONTRASE_HIDESEC_ARRAY[index] ) return false;
+
+		float	rate = ( time - WEAPONTRASE_DISPSEC_ARRAY[index] ) / (WEAPONTRASE_HIDESEC_ARRAY[index] - WEAPONTRASE_DISPSEC_ARRAY[index]);
+		uv = Vector2.Lerp( new Vector2( -1f, 0f), new Vector2( 0f, 0f ), rate );
+		size = Vector2.one;
+		return true;
+	}
 	private bool CalcCenterLineColor( out Color color )
 	{
 		float	time = m_AnimStat.time;

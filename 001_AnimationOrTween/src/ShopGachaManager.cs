@@ -360,7 +360,7 @@ public class ShopGachaManager : MonoBehaviour
                 // This check runs every frame, including the frame a Yes answer changed the state;
                 // once the window has fully closed it returns to the saved state and drops the
                 // touch blocker.
-                if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.Invalid)
+                if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose)
                 {
                     m_State = m_OldState;
                     m_TouchBlocker.SetActive( false );
@@ -392,7 +392,7 @@ public class ShopGachaManager : MonoBehaviour
 				}
 
                 // ウィンドウを閉じ終わった
-                if ( ChargeConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.Invalid )
+                if ( ChargeConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
                 {
                     m_TouchBlocker.SetActive( false );
                     m_State = m_OldState;
@@ -456,7 +456,7 @@ public class ShopGachaManager : MonoBehaviour
                     CommonChargeMenu.Instance.Close();
                 }
 
-                if (CommonChargeMenu.Instance.GetWindowState() == CommonWindowController.eWindowState.Invalid)
+                if (CommonChargeMenu.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose)
                 {
                     // ロードアニメージ.
                     LoadAnimManager.Instance.FadeOut();

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using FoxSDK;
 
 public class ShopRyoListControler : CastleMenuListController
 {
@@ -254,7 +253,7 @@ public class ShopRyoListControler : CastleMenuListController
 			m_Answer = eAnswer.eBack;
 			return;
 		}
-		if(tempRD.GetResult() != RDHBase.eResult.Success){
+		if(tempRD.GetResult() != GameServer.eResult.SUCCESS){
 			m_Answer = eAnswer.eBack;
 			return;
 		}
@@ -309,7 +308,7 @@ public class ShopRyoListControler : CastleMenuListController
 			return;
 		}
 		
-		if(tempRD.GetResult() != RDHBase.eResult.Success){
+		if(tempRD.GetResult() != GameServer.eResult.SUCCESS){
 			m_TouchBlocker.SetActive(false);
 			m_State = eState.eMain;
 			return;
@@ -346,7 +345,7 @@ public class ShopRyoListControler : CastleMenuListController
 	 */
 	private void CallbackShopPrepareParchace(RDHBase rd)
 	{
-		if(rd.IsErrorHappened() == true || rd.GetResult() != RDHBase.eResult.Success)
+		if(rd.IsErrorHappened() == true || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			// エラー起動時には行わない処理
 			m_TouchBlocker.SetActive(false);

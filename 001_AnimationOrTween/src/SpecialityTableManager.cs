@@ -360,7 +360,7 @@ public class SpecialityTableManager : MonoBehaviour
 			CommonBlackBoardController.Instance.Hide();
 			ErrorWindow.Instance.Close();
 		}
-		if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.eClosed)
+		if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 		{
 			m_MoveState = 101;
 		}

@@ -144,7 +144,7 @@ public class TitleMainManager : MonoBehaviour
 
     public void UpdateMain()
 	{
-        if (CharaMessage.Instance.GetWindowState() != CharaMessage.eWindowState.Closed)
+        if (CharaMessage.Instance.GetWindowState() != CharaMessage.eWindowState.eClose)
         {
             CharaMessage.Instance.Close();
         }
@@ -163,7 +163,7 @@ public class TitleMainManager : MonoBehaviour
 					InitialObjectManager.Instance.Destruct();
 					}
 
-					SoundManager.Instance.PlayBgm(eBGM.BGM_MAINGAME,1.0f,1.0f,0.5f);
+					SoundManager.Instance.PlayBgm((int)clsCommonDefine.eBgmIdx.Title,1.0f,1.0f,0.5f);
 
                 m_State = eState.eCheckStrageFreeSize;
                 }
@@ -184,7 +184,7 @@ public class TitleMainManager : MonoBehaviour
                     CommonBlackBoardController.Instance.Hide();
                 }
 
-                if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+                if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
                 {
                     LoadingIndicater.Instance.Activate(true);
 
@@ -222,7 +222,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					LoadingIndicater.Instance.Activate(true);
 
@@ -375,7 +375,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					DataBaseManager.instanse.Load();
 
@@ -421,7 +421,7 @@ public class TitleMainManager : MonoBehaviour
 					CommonBlackBoardController.Instance.Hide();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					m_LoadNum = m_ABManager.Setup(FirstAssetBundleManager.eDownloadKind.eFirst);
 					m_ABManager.Download();
@@ -489,7 +489,7 @@ public class TitleMainManager : MonoBehaviour
 					CommonBlackBoardController.Instance.Hide();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					m_TouchBlocker.SetActive(false);
 					m_State = eState.eTransferSelect;
@@ -501,7 +501,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					m_TouchBlocker.SetActive(false);
 					LoadAnimManager.Instance.FadeIn();
@@ -547,28 +547,28 @@ public class TitleMainManager : MonoBehaviour
 				eSexSelectAnswer = m_SexSelectWindow.GetAnswer();
 				if(eSexSelectAnswer == TitleSexSelectWindow.eAnswer.eMale)
 				{
-					m_SignupParam.gender = (int) GameServer.eGender.MALE;
-					UserDataManager.Instance.GetPlayerDataManager().gender = (int) GameServer.eGender.MALE;
+					m_SignupParam.gender = (int) GameServer.eGender.Male;
+					UserDataManager.Instance.GetPlayerDataManager().gender = (int) GameServer.eGender.Male;
 					m_SexSelectWindow.Close();
 					CommonBlackBoardController.Instance.Hide();
 					
-					SoundManager.Instance.PlaySe(eSE.SE_TAP);
+					SoundManager.Instance.PlaySe(SoundManager.eSE.SE_TAP);
 					
 					LoadAnimManager.Instance.FadeIn();
 				}
 				else if(eSexSelectAnswer == TitleSexSelectWindow.eAnswer.eFemale)
 				{
-					m_SignupParam.gender = (int) GameServer.eGender.FEMALE;
-					UserDataManager.Instance.GetPlayerDataManager().gender = (int) GameServer.eGender.FEMALE;
+					m_SignupParam.gender = (int) GameServer.eGender.Female;
+					UserDataManager.Instance.GetPlayerDataManager().gender = (int) GameServer.eGender.Female;
 					m_SexSelectWindow.Close();
 					CommonBlackBoardController.Instance.Hide();
 					
-					SoundManager.Instance.PlaySe(eSE.SE_TAP);
+					SoundManager.Instance.PlaySe(SoundManager.eSE.SE_TAP);
 					
 					LoadAnimManager.Instance.FadeIn();
 				}
 				
-				if(m_SexSelectWindow.GetWindowState() == TitleSexSelectWindow.eState.Closed
+				if(m_SexSelectWindow.GetWindowState() == TitleSexSelectWindow.eWindowState.eClose
 				   && LoadAnimManager.Instance.IsPlaying()
 				   && LoadAnimManager.Instance.IsEndFadeIn())
 				{
@@ -593,7 +593,7 @@ public class TitleMainManager : MonoBehaviour
 					LoadingIndicater.Instance.Activate(true);
 				}
 				
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					KickPlayerSignup();
 					
@@ -609,7 +609,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 				
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					openConfirmTransfer();
 				}
@@ -642,7 +642,7 @@ public class TitleMainManager : MonoBehaviour
 					CommonBlackBoardController.Instance.Hide();
 				}
 				
-				if(ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eState.Closed)
+				if(ConfirmWindow.Instance.GetWindowState() == ConfirmWindow.eWindowState.eClose)
 				{
 					if(m_NextState == eState.eWaitTransfer)
 					{
@@ -680,7 +680,7 @@ public class TitleMainManager : MonoBehaviour
 					LoadingIndicater.Instance.Activate(true);
 				}
 				
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					GlobalData.GetInstance().jampBattle = true;
                     GlobalData.GetInstance().bPlayLoginBonusDirection = false;
@@ -699,7 +699,7 @@ public class TitleMainManager : MonoBehaviour
 					UserDataManager.Instance.GetSearchManager().bLoginCheck = true;//探索兵団で遊ぶでチェック		
                     m_TitleDispController.SetDispState(TitleDispController.eDispState.eIdle);
 					LoadAnimManager.Instance.FadeIn();
-					SoundManager.Instance.PlaySe(eSE.SE_TAP);
+					SoundManager.Instance.PlaySe(SoundManager.eSE.SE_TAP);
 				}
                 
                 if(LoadAnimManager.Instance.IsEndFadeIn())
@@ -819,7 +819,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					LoadingIndicater.Instance.Activate(true);
 					DataBaseManager.instanse.Load();
@@ -863,7 +863,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 				
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					FirstAssetBundleManager.eDownloadKind eDownloadKind = FirstAssetBundleManager.eDownloadKind.eSecond;
 					if((UserDataManager.Instance.GetPlayerDataManager().tutorialState) 
@@ -905,7 +905,7 @@ public class TitleMainManager : MonoBehaviour
 				{
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() != ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() != ErrorWindow.eWindowState.eClose)
 				{
 					break;
 				}
@@ -949,7 +949,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					ErrorWindow.Instance.SetText("端末移行されています。\nブシモ連携を再度行ってください。");
 					ErrorWindow.Instance.Open();
@@ -962,7 +962,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 				}
 				
-				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if(ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					InitializeSignupParam();
 					
@@ -996,7 +996,7 @@ public class TitleMainManager : MonoBehaviour
 					ErrorWindow.Instance.Close();
 					LoadAnimManager.Instance.FadeOut();
 				}
-				if (ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.Closed)
+				if (ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
 				{
 					if(LoadAnimManager.Instance.IsEndFadeOut())
 					{
@@ -1089,9 +1089,9 @@ public class TitleMainManager : MonoBehaviour
 		m_SignupParam.name = string.Empty;
 		m_SignupParam.pushRegistrationId = SystemDataManager.Instance.pushRegistrationId;
 		m_SignupParam.invitationId = string.Empty;
-		m_SignupParam.gender = (int) GameServer.eGender.MALE;
+		m_SignupParam.gender = (int) GameServer.eGender.Male;
 		m_SignupParam.location = -1;
-		m_SignupParam.devicePlatform = (int)GameServer.ePlatform.ANDROID;
+		m_SignupParam.devicePlatform = (int)GameServer.eDevicePlatform.Android;
 	}
 
 	private void KickPlayerSignup()

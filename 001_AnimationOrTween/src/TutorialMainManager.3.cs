@@ -55,7 +55,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 		case eState.ePrologue_002_Explanation:
 			{
 				m_BigGG.SetActive(false);
-				SoundManager.Instance.PlayBgm(Global.BGM_TYPE.TUTORIAL);
+				SoundManager.Instance.PlayBgm((int)clsCommonDefine.eBgmIdx.TownDayTest);
 
 				m_charaMesIndex =  CharaMessageParam.eID.eCharaMessage_1003_0000;
 				CharaMessage.Instance.SetUp(m_charaMesIndex,true,false);
@@ -115,7 +115,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 		case eState.ePrologue_031_Explanation:
 			{
 				m_BigGG.SetActive(false);
-				SoundManager.Instance.PlayBgm(Global.BGM_TYPE.PRACTICE_BATTLE);
+				SoundManager.Instance.PlayBgm((int)clsCommonDefine.eBgmIdx.Battle);
                 DispBlackEffect();
 
 

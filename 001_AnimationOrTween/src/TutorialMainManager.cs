@@ -287,7 +287,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 
 	void PlayBigGGAppearSe()
 	{
-		SoundManager.Instance.PlaySe(SoundManager.eSe.Tutorial_SE_0001, 1f, 1f);
+		SoundManager.Instance.PlaySe(SoundManager.eSE.Tutorial_SE_0001, 1f, 1f);
 	}
 
 
@@ -684,9 +684,9 @@ public partial class TutorialMainManager : MonoBehaviour {
 		if( CastleMainManager.Instance != null ) {
 			SoundManager.Instance.StopBgm(1f);
 			if( clsCastleManage.GetDayState() == LocalClock.eDayState.eDay ) {
-				SoundManager.Instance.PlayBgm( SoundManager.eBgmList.Normal, 1f, 1f, 1f);
+				SoundManager.Instance.PlayBgm( (int)clsCommonDefine.eBgmIdx.TownDay, 1f, 1f, 1f);
 			} else if( clsCastleManage.GetDayState() == LocalClock.eDayState.eNight ) {
-				SoundManager.Instance.PlayBgm( SoundManager.eBgmList.Night, 1f, 1f, 1f);
+				SoundManager.Instance.PlayBgm( (int)clsCommonDefine.eBgmIdx.TownNight, 1f, 1f, 1f);
 			}
 		}
 		ConfirmWindow.Instance.SetNoButtonText(ConfirmWindow.eButtonText.eNo);

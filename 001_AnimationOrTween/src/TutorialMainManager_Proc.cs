@@ -1,6 +1,4 @@
 using UnityEngine;
-using Toast;
-using Tutorial;
 
 /// <summary>
 /// 城チュートリアルメインマネージャー.
@@ -1401,7 +1399,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			
 		case eState.eUnitEnpower_04_Explanation:
 			if (this.isInitializeInProc && LoadAnimManager.Instance.IsEndFadeOut()) {
-				SoundManager.Instance.PlayBgm( (int)SoundDefines.eBgmID.SCENARIO, 1.0f, 1.0f, 1.0f );
+				SoundManager.Instance.PlayBgm( (int)clsCommonDefine.eBgmIdx.TownDayTest, 1.0f, 1.0f, 1.0f );
 				DispBlackEffect();
 
 				m_charaMesIndex = CharaMessageParam.eID.eCharaMessage_1063_0000;

@@ -63,7 +63,7 @@ public class TwitterAccess : MonoBehaviour
 			{
 				ErrorWindow.Instance.Close();
 			}
-			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.eIdle )
+			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose )
 			{
 				m_State = eState.eError;
 			}break;
@@ -72,7 +72,7 @@ public class TwitterAccess : MonoBehaviour
 			{
 				ErrorWindow.Instance.Close();
 			}
-			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.eIdle )
+			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose )
 			{
 				m_State = eState.eError;
 			}break;
@@ -81,7 +81,7 @@ public class TwitterAccess : MonoBehaviour
 			{
 				ErrorWindow.Instance.Close();
 			}
-			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.eIdle )
+			if( ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose )
 			{
 				m_State = eState.eSuccess;
 			}break;

@@ -195,7 +195,7 @@ public class UnitEditDetailWindowController : CommonWindowController
                     {
                         RDHCommanderFavorite response = (RDHCommanderFavorite)rd;
                         GameServer.eResult code = (GameServer.eResult)response.resultCode;
-                        if (code == GameServer.eResult.Success)
+                        if (code == GameServer.eResult.SUCCESS)
                         {
                             this.m_Answer = eAnswer.eFavorite;
                         }

@@ -2528,7 +2528,7 @@ public class UnitEditManager : MonoBehaviour
 		}
 		
 		GameServer.eResult result = rd.GetResult();
-		if( result != GameServer.eResult.Success )
+		if( result != GameServer.eResult.SUCCESS )
 		{
 			LoadingIndicater.Instance.Deactivate();
 			ConfirmWindowLight.DIALOG_ARG arg;
@@ -3269,7 +3269,7 @@ public class UnitEditManager : MonoBehaviour
 					GlobalData.GetInstance().UpdateCommanderExtra( rdhPlayerIncraseCommanderCapaciy.commanderExtra );
 					
 					//リザルトがエラーの場合
-					if( result != GameServer.eResult.Success )
+					if( result != GameServer.eResult.SUCCESS )
 					{
 						m_TouchBlocker.enabled = false;
 						CommonBlackBoardController.Instance.Hide();

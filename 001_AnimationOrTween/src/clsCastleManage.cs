@@ -297,7 +297,7 @@ public class clsCastleManage : clsManageInheritance
             mStateMoveNum = -1;
 
             // メインシーンは、見えない砦になる
-            if (CastleMainManager.Instance.gameObject.layer <= (int)clsCommonDefine.eLayer.NguiEffect)
+            if (CastleMainManager.Instance.gameObject.layer <= (int)clsCommonDefine.eLayer.Edit)
             {
                 clsNguiRenderSupport.DispOn( CastleMainManager.Instance.gameObject );
             }
@@ -453,14 +453,14 @@ public class clsCastleManage : clsManageInheritance
                     {
                         TutorialMainManager.EndTutorial();
 
-                        UserDataManager.Instance.GetPlayerDataManager().tutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                        UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
+                        UserDataManager.Instance.GetPlayerDataManager().tutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = (int)TutorialMainManager.eState.eEnd;
+                        UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = (int)TutorialMainManager.eState.eEnd;
 
                         BattleEntryInfo.Clear();
                         BattleEntryInfo.StoreToPlayerData();
@@ -583,7 +583,7 @@ public class clsCastleManage : clsManageInheritance
         case eState.WaitTownSave:
             RDHTownSave rdhSave;
             // Returns until the town save response arrives.
-            if (!BCwww.WaitForTownSave(out rdhSave))
+            if (!BBwww.WaitForTownSave(out rdhSave))
             {
                 return;
             }
@@ -608,13 +608,13 @@ public class clsCastleManage : clsManageInheritance
                 ConfirmWindow.Instance.Close();
                 CastleMainManager.Instance.EnableBattleButton();
                 CastleMainManager.Instance.m_EstateDisp.UpdateDisp();
-                UserDataManager.Instance.GetPlayerDataManager().tutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
-                UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
+                UserDataManager.Instance.GetPlayerDataManager().tutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = (int)TutorialMainManager.eState.eEnd;
+                UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = (int)TutorialMainManager.eState.eEnd;
 
                 LocalSaveDataManager.Instance.Save();
                 // Moves mState to WaitTutorialSkip_AddCard. The callbacks that follow then move it
@@ -733,7 +733,7 @@ public class clsCastleManage : clsManageInheritance
                         // completed state is already saved when KickEndBattle runs.
                         if (TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eChapter03_END)
                         {
-                            UserDataManager.Instance.GetPlayerDataManager().tutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
+                            UserDataManager.Instance.GetPlayerDataManager().tutorialState = (int)TutorialMainManager.eState.eEnd;
                             LocalSaveDataManager.Instance.Save();
 
                             TutorialMainManager.Instance.KickEndBattle();
@@ -971,7 +971,7 @@ public class clsCastleManage : clsManageInheritance
 
             // The retry begins only after the error window has fully closed, and it repeats the
             // second download set from the start.
-            if (ErrorWindow.Instance.GetWindowState() == ErrorWindow.eState.eNone)
+            if (ErrorWindow.Instance.GetWindowState() == ErrorWindow.eWindowState.eClose)
             {
                 m_ABManager.Setup(FirstAssetBundleManager.eDownloadKind.eSecond);
                 m_ABManager.Download();
@@ -1489,7 +1489,7 @@ public class clsCastleManage : clsManageInheritance
                 {
                     if (TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eChapter03_END)
                     {
-                        UserDataManager.Instance.GetPlayerDataManager().tutorialState = RDHTypes.TUTORIAL_STATE_COMPLETE;
+                        UserDataManager.Instance.GetPlayerDataManager().tutorialState = (int)TutorialMainManager.eState.eEnd;
                         LocalSaveDataManager.Instance.Save();
                     }
                 
@@ -2051,7 +2051,7 @@ public class clsCastleManage : clsManageInheritance
         }
 
         // 街データのセーブ
-        BCwww.TownSave(JsonMapper.ToJson(paramSave));
+        BBwww.TownSave(JsonMapper.ToJson(paramSave));
     }
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameServer;
+using static GameServer;
 public class cpu_battle_list
 {
 

@@ -1,7 +1,4 @@
 using System;
-using RDHCommonObjectConstant;
-using RDHCommonObjectNumber;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace RDHTypes
 {

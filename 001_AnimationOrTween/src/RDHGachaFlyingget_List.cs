@@ -1,0 +1,80 @@
+using System;
+
+/// <summary>
+/// Typed reply for the cards the tutorial draw may give: each item is {card id, rate}.
+/// </summary>
+public class RDHGachaFlyingget_List : RDHBase
+{
+	public RDHGachaFlyingget_List.ResponseParam m_param;
+
+	public RDHGachaFlyingget_List(string rdStr, string netErrorMsg) : base(rdStr, netErrorMsg)
+	{
+		if (base.IsErrorHappened())
+		{
+			this.m_param.resultCode = -1;
+		}
+	}
+
+	public int[][] items
+	{
+		get
+		{
+			return this.m_param.items;
+		}
+	}
+
+	public DateTime serverTime
+	{
+		get
+		{
+			return this.m_param.serverTime;
+		}
+	}
+
+	public int serverVersion
+	{
+		get
+		{
+			return this.m_param.serverVersion;
+		}
+	}
+
+	public int resultCode
+	{
+		get
+		{
+			return this.m_param.resultCode;
+		}
+	}
+
+	protected override void Serialize(string json)
+	{
+		this.m_param.resultCode = -1;
+		try
+		{
+			this.m_param = JsonMapper.ToObject<RDHGachaFlyingget_List.ResponseParam>(json);
+			this.m_result = (GameServer.eResult)this.resultCode;
+			global::UnityEngine.Debug.Log("items : " + this.items);
+			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
+			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
+			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
+		}
+		catch (Exception ex)
+		{
+			global::UnityEngine.Debug.Log(ex.ToString());
+			global::UnityEngine.Debug.Log("json:" + json);
+			this.m_result = GameServer.eResult.ERROR;
+		}
+	}
+
+	public struct ResponseParam
+	{
+		public int[][] items;
+
+		public DateTime serverTime;
+
+		public int serverVersion;
+
+		public int resultCode;
+	}
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// The pieces of TutorialMainManager that the game master and the common system call: the
+/// running tutorial's instance, its start and end, and the app pause. The tutorial's own steps are
+/// in the other TutorialMainManager files.
+/// </summary>
+public partial class TutorialMainManager : MonoBehaviour
+{
+	// 実行中のチュートリアル（なければnull）
+	private static TutorialMainManager mInstance = null;
+	public static TutorialMainManager Instance
+	{
+		get { return mInstance; }
+	}
+
+	void Awake()
+	{
+		mInstance = this;
+	}
+
+	void OnDestroy()
+	{
+		if( mInstance == this ) {
+			mInstance = null;
+		}
+	}
+
+	/// <summary>
+	/// Shows the tutorial again before StartProc resumes it (after Delete hid it).
+	/// </summary>
+	public void Setup()
+	{
+		this.gameObject.SetActive( true );
+	}
+
+	// チュートリアル終了：オブジェクトごと消す
+	public static void EndTutorial()
+	{
+		if( mInstance == null ) {
+			return;
+		}
+		Object.Destroy( mInstance.gameObject );
+		mInstance = null;
+	}
+
+	// バックグラウンドに入るときに進行状態をセーブしておく
+	public void OnAppricationPauseProc( bool pause )
+	{
+		if( pause ) {
+			SetPlayerDataState();
+		}
+	}
+}

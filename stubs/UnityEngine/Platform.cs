@@ -1,0 +1,73 @@
+// Unity engine stand-in: device and platform facts (SystemInfo, SystemLanguage, ThreadPriority), the Android bridge
+// (never reached: Application.platform is not Android here), Caching and UnityEngine.SocialPlatforms.
+using System;
+
+namespace UnityEngine
+{
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+		Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown
+	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class SystemInfo
+	{
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static string deviceModel { get { return "PC"; } }
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
+		public static int systemMemorySize { get { return 2048; } }
+		public static int graphicsMemorySize { get { return 512; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static bool supportsRenderTextures { get { return true; } }
+	}
+
+	public static class Caching
+	{
+		public static long maximumAvailableDiskSpace = long.MaxValue;
+		public static long spaceOccupied { get { return 0; } }
+		public static bool ready { get { return true; } }
+		public static bool enabled = true;
+
+		// Nothing is cached here (downloads are never kept), so cleaning always succeeds.
+		public static bool CleanCache() { return true; }
+		public static bool IsVersionCached(string url, int version) { return false; }
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			throw new PlatformNotSupportedException("AndroidJavaObject " + className + ": not on Android");
+		}
+
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public T Get<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+		bool isFriend { get; }
+	}
+}
