@@ -1039,6 +1039,54 @@ public partial class AI : MonoBehaviour {
 		return IsUseSkill;	
 	}
 
+	/// <summary>
+	/// スキル使用判定（詳細版）：射程内の各マスを中心にしたときに効果範囲へ入る対象の数を数え、
+	/// 一番多いマスを狙う。射程0のスキルは自分の移動先が中心なので簡易版と同じ判定になる。
+	/// 回復は自分が傷ついている時だけ使う。
+	/// </summary>
+	private bool CheckSkillRange(BattleSkillParam.Element elem, ref Vector3 tarPos)
+	{
+		int skillRange = m_unit.skillRange ;
+		if (skillRange == 0)
+		{
+			return SimpleCheckSkillRange(elem, ref tarPos);
+		}
+		switch(elem.m_Type)
+		{
+		case BattleSkillParam.eSkillType.PowerUp:
+		case BattleSkillParam.eSkillType.PowerDown:
+		case BattleSkillParam.eSkillType.AreaAttack_Bow:
+		case BattleSkillParam.eSkillType.AreaAttack_CloseRange:
+		case BattleSkillParam.eSkillType.AreaAttack_Gun:
+		case BattleSkillParam.eSkillType.ContinuousAttack:
+			break;
+		case BattleSkillParam.eSkillType.Recovery:
+			if (m_unit.HP >= m_unit.maxHP)
+			{
+				return false;
+			}
+			break;
+		default:
+			return false;
+		}
+
+		m_AreaID = m_unit.skillAreaID;
+		m_TargetType = elem.m_TargetType;
+		// 対象が1体以上いるマスだけを候補にする
+		m_MaxUnitcnt = 1;
+		m_tempX = -1;
+		m_tempY = -1;
+		InitSkillRangeMap();
+		Vector3 orgPos = m_unit.GetNextGridPos();
+		SearchSkillRange((int)orgPos.x, (int)orgPos.y, skillRange);
+		if (m_tempX < 0)
+		{
+			return false;
+		}
+		tarPos = new Vector3((float)m_tempX, (float)m_tempY, 0.0f);
+		return true;
+	}
+
 	private int[][] m_SkillRangeMap;
 	private int m_MaxUnitcnt ;
 	private int m_tempX, m_tempY ;

@@ -953,7 +953,7 @@ public partial class BattleMainManager : MonoBehaviour
 				{
 					if (decks[i][j] != null && decks[i][j].cardID != 0)
 					{
-						m_battleUnit.membersID[j_cnt] = decks[i][j].cardID;
+						m_battleUnit.membersID[j_cnt] = (int)decks[i][j].cardID;
 						m_battleUnit.membersBreakCnt[j_cnt+1] = decks[i][j].limitBreakNum;
 						m_battleUnit.membersLv[j_cnt] = decks[i][j].lv;
 						j_cnt++;

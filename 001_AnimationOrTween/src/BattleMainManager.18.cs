@@ -21,7 +21,7 @@ public partial class BattleMainManager : MonoBehaviour {
 		/// Handles the server reply to the unit's chosen action. A network error goes to the battle
 		/// manager and leaves the local state unchanged.
 		/// </summary>
-		public void BattleSetActCallback(GameServer.RDH.RDHBase rdBase) {
+		public void BattleSetActCallback(RDHBase rdBase) {
 			LoadingIndicater.Instance.Deactivate();
 
 			if (rdBase.IsErrorHappened()) {
@@ -31,7 +31,7 @@ public partial class BattleMainManager : MonoBehaviour {
 			GameServer.eResult resultCode;
 
 			// The cast assumes this callback is only registered for the battle set-act request.
-			RDH.RDHBattleSetact result = (RDH.RDHBattleSetact)rdBase;
+			RDHBattleSetact result = (RDHBattleSetact)rdBase;
 			resultCode = (eResult)result.resultCode;
 
 			string msg = string.Empty;
@@ -412,7 +412,7 @@ public partial class BattleMainManager : MonoBehaviour {
 		/// Stores the server's turn history, then labels the unit's icon with its planned action
 		/// for the current turn.
 		/// </summary>
-		private void CallbackGetTurnInfo(RDH.RDHBase rdBase){
+		private void CallbackGetTurnInfo(RDHBase rdBase){
 			LoadingIndicater.Instance.Deactivate();
 			
 			if(s_battleMgr.m_battleUnit == null){
@@ -434,7 +434,7 @@ public partial class BattleMainManager : MonoBehaviour {
 					return;
 				}
 				//サーバーの情報を取得
-				RDH.RDHBattleGetturninfo result = (RDH.RDHBattleGetturninfo)rdBase;
+				RDHBattleGetturninfo result = (RDHBattleGetturninfo)rdBase;
 				
 				int turn = result.turn;
 				// The entry for the server's turn is created when empty. Its fields are
@@ -450,7 +450,7 @@ public partial class BattleMainManager : MonoBehaviour {
 					s_battleMgr.turnHistories[turn].initial_units = result.initial_units;
 				}
 			}
-			RDH.RDHTypes.ActData data = s_battleMgr.GetTurnAct(s_battleMgr.m_battleUnit.userID,s_battleMgr.m_battleUnit.deckID,s_battleMgr.turnCount);
+			RDHTypes.ActData data = s_battleMgr.GetTurnAct(s_battleMgr.m_battleUnit.userID,s_battleMgr.m_battleUnit.deckID,s_battleMgr.turnCount);
 			if(data != null){
 
 				Color color = Color.yellow;

@@ -1057,7 +1057,7 @@ public partial class BattleMainManager : MonoBehaviour
 						m_unit.HP = m_unit.maxHP;
 					}
 					s_battleMgr.GetIconManager().ChangeGageDisp(m_unit);
-					if(m_unit.corps == BattleUnit.eCorps.EAST) {
+					if(m_unit.corps == BattleUtil.eCorps.East) {
 						BattleMainManager.Instance.m_eastUnitStatusWindow.AnimDamageGage(m_unit, prev);
 					} else {
 						BattleMainManager.Instance.m_westUnitStatusWindow.AnimDamageGage(m_unit, prev);

@@ -793,7 +793,8 @@ public partial class BattleMainManager : MonoBehaviour
 
 		protected override void Init()
 		{
-			GameServer.Battle.Revive(new GameServer.Callback(CallbackRevive));
+			// The continue revives the player's lead deck (deck 0).
+			GameServer.Battle.Revive(new GameServer.Callback(CallbackRevive), 0);
 			LoadingIndicater.Instance.Activate(true);
 			// The step finishes only when the revive callback succeeds. On a network error it
 			// reports the error and stays in WaitNetworkConnection.
@@ -1135,7 +1136,7 @@ public partial class BattleMainManager : MonoBehaviour
 		/// <summary>
 		/// ローカルProcess状態
 		/// </summary>
-		private eLocalState m_localState = eLocalState.WaitingStartAnimation;
+		private eLocalState m_localState = eLocalState.StartProc;
 		/// <summary>
 		/// カメラ制御Proc
 		/// </summary>

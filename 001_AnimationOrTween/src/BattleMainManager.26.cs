@@ -68,7 +68,7 @@ public partial class BattleMainManager
 
 							m_ABHandle = DynamicAssetMaker.Instance.CreateAtlas(
 								m_ABElem.m_FolderName + m_ABElem.m_FileName, m_ABElem.m_Version,
-								AtlasDynamicMaker.eLoadType.ABundle, clsCommonDefine.eRenderOrder.GeneralIconHeight, 512, 512);
+								AtlasDynamicMaker.eLoadType.ABundle, clsCommonDefine.eRenderOrder.GeneralIconHeight, 512, 512, 0, AtlasDynamicMaker.eShader.ZOff);
 
 							m_localState = eLocalState.Loading;
 						}
@@ -101,7 +101,7 @@ public partial class BattleMainManager
 							if( elem.m_FocusPartyID != cpu_talk.PartyID_Own )
 							{
 								// Only the first enemy whose party ID matches is used.
-								BattleUnit[] enemies = s_battleMgr.GetUnitManager().GetEnemyList(s_battleMgr.ownCorps);
+								BattleUnit[] enemies = s_battleMgr.GetUnitManager().GetEnemyList(s_battleMgr.ownCorps).ToArray();
 								foreach( var enemy in enemies )
 								{
 									if( enemy.partyID == elem.m_FocusPartyID )

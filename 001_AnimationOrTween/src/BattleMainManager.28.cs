@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 
-using Error = ErrorCode;
 
 /// <summary>
 /// 戦闘のメイン管理クラス

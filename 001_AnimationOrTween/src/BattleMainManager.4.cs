@@ -772,7 +772,7 @@ public partial class BattleMainManager : MonoBehaviour
                                         {
                                             // The first-battle talk plays before the skill, and
                                             // SaveTalk marks it so that it is not shown again.
-                                            var eventTalkId = this.GetFirstBattleTalk(skillUnit);
+                                            var eventTalkId = this.GetFirstBattleTalk(new BattleUnit[] { skillUnit });
                                             if (eventTalkId > 0)
                                             {
                                                 PushProc(new PROC_Talk(eventTalkId, false));
@@ -916,7 +916,7 @@ public partial class BattleMainManager : MonoBehaviour
                                 {
                                     if ( targets.Count > 0 )
                                     {
-                                        var eventTalkId = this.GetFirstBattleTalk(skillUnit);
+                                        var eventTalkId = this.GetFirstBattleTalk(new BattleUnit[] { skillUnit });
                                         if (eventTalkId > 0)
                                         {
                                             PushProc(new PROC_Talk(eventTalkId, false));
@@ -1151,7 +1151,7 @@ public partial class BattleMainManager : MonoBehaviour
                                             // With a first-battle talk, the attack is queued as a
                                             // sequential step after the talk. Without one, it runs
                                             // in parallel with the step before it.
-                                            int talkId = this.GetFirstBattleTalk(actUnit);
+                                            int talkId = this.GetFirstBattleTalk(new BattleUnit[] { actUnit });
                                             if (talkId > 0)
                                             {
                                                 PushProc(t, new PROC_DispUnitStatus(actUnit, true));

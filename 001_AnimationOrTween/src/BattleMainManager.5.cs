@@ -593,8 +593,8 @@ public partial class BattleMainManager : MonoBehaviour
         if (target.isDead == false && target.corps != unit.corps)
         {
             attack_range = unit.GetAttackRange(true);
-            int target_size_x = target.GetSize().x;
-            int target_size_y = target.GetSize().y;
+            int target_size_x = (int)target.GetSize().x;
+            int target_size_y = (int)target.GetSize().y;
             int target_grid_pos_x = (int)target.GetGridPos().x;
             int target_grid_pos_y = (int)target.GetGridPos().y;
 

@@ -226,11 +226,11 @@ public class BattleSubUnit : MonoBehaviour
         // the current action.
         if (this.m_State != eState.Move)
         {
-            this.m_2DAnimation.Play(this.ANIM2DNAME_IDLE[(int)this.m_Direction]);
+            this.m_2DAnimation.Play(this.ANIM2DNAME_IDLE[(int)this.m_Direction], true);
         }
         else
         {
-            this.m_2DAnimation.Play(this.ANIM2DNAME_MOVE[(int)this.m_Direction]);
+            this.m_2DAnimation.Play(this.ANIM2DNAME_MOVE[(int)this.m_Direction], true);
         }
     }
 
@@ -797,7 +797,7 @@ public class BattleSubUnit : MonoBehaviour
     }
 	public void EndMoving()
 	{
-        this.m_2DAnimation.Play(ANIM2DNAME_IDLE[(int)this.m_Direction]);
+        this.m_2DAnimation.Play(ANIM2DNAME_IDLE[(int)this.m_Direction], true);
 		this.m_tweenMove.Stop();
 		// Movement may reparent the soldier, so it is handed back to its original parent before
 		// the state returns to Idle.
@@ -918,7 +918,7 @@ public class BattleSubUnit : MonoBehaviour
         this.gameObject.SetActive(false);
         this.m_tweenMove.Stop();
         m_State = eState.Idle;
-        this.m_2DAnimation.Play(ANIM2DNAME_IDLE[(int)this.m_Direction]);
+        this.m_2DAnimation.Play(ANIM2DNAME_IDLE[(int)this.m_Direction], true);
         this.transform.parent = this.m_parent;
         // Snaps straight to the withdrawn end state (tween 'from') with no animation, instead of
         // waiting for Update.
@@ -1042,7 +1042,7 @@ public class BattleSubUnit : MonoBehaviour
                 && m_effHandleProjectile.Count > 0))
                 {
                     this.m_State = eState.Idle;
-                    this.m_2DAnimation.Play(this.ANIM2DNAME_IDLE[(int)this.m_Direction]);
+                    this.m_2DAnimation.Play(this.ANIM2DNAME_IDLE[(int)this.m_Direction], true);
                 }
             }
         }
@@ -1054,7 +1054,7 @@ public class BattleSubUnit : MonoBehaviour
     {
         m_targetGridPos = pos[0];
         this.Play(this.attack3d_anim_name);
-        this.m_2DAnimation.Play(attack2d_anim_name);
+        this.m_2DAnimation.Play(attack2d_anim_name, true);
         this.m_State = eState.Attack;
 
         if (this.jobType == CardParam.eJobType.eArcher
@@ -1214,7 +1214,7 @@ public class BattleSubUnit : MonoBehaviour
 
     public void PlayIdleAnim()
     {
-        this.m_2DAnimation.Play( ANIM2DNAME_IDLE[(int)m_Direction] );
+        this.m_2DAnimation.Play( ANIM2DNAME_IDLE[(int)m_Direction], true );
     }
     
     public bool IsPlaying(string animName)

@@ -297,9 +297,10 @@ public partial class BattleUnit : GridableObject
 		}
 	}
 
-	private void SetupAttackRangeMap()
+	public int[][] SetupAttackRangeMap()
 	{
 		this.m_AttackRangeMap = NewRangeMap();
+		return this.m_AttackRangeMap;
 	}
 
 	private void SetupVisibleRangeMap()
@@ -503,5 +504,192 @@ public partial class BattleUnit : GridableObject
 				}
 			}
 		}
+	}
+
+	//------------------------------------------------------------------
+	// 攻撃
+	//------------------------------------------------------------------
+	// 攻撃ごとの情報を初期化
+	private void ResetAttackInfo(BattleUnit[] targets, Vector2 targetPos)
+	{
+		this.m_target = targets;
+		this.m_targetGridPos = targetPos;
+		this.m_targetDamage = 0;
+		this.m_targetMultiDamage = null;
+		this.m_multiAttack = -1;
+		this.m_multiDamageNum = 0;
+		this.m_ShotArrowNum = -1;
+		this.m_DamageSkillElem = null;
+		this.m_preventState = null;
+		this.m_dispDamageInAttackState = false;
+		this.m_AttackWait = 0f;
+		this.m_prevAnimTime = 0f;
+		for (int i = 0; i < this.m_subHit.Length; i++)
+		{
+			this.m_subHit[i] = false;
+		}
+		this.m_projectileList.Clear();
+		this.m_attackTargetInfo.Clear();
+	}
+
+	/// <summary>
+	/// 通常攻撃：対象に向いて攻撃アニメを始める。damage はヒットの時に対象へ入る（建物はビーム・矢の着弾時）
+	/// </summary>
+	public void Attack(BattleUnit target, Vector2 targetPos, int damage)
+	{
+		this.ResetAttackInfo(new BattleUnit[] { target }, targetPos);
+		this.m_targetDamage = damage;
+
+		AttackTargetInfo info = new AttackTargetInfo();
+		info.unit = target;
+		info.Pos = targetPos;
+		info.damage = damage;
+		this.m_attackTargetInfo.Add(info);
+
+		this.SetDirection(targetPos);
+		this.PlayAttackAnim();
+	}
+
+	/// <summary>
+	/// 連続攻撃スキル：damage は対象ごとに m_AttackNum 個ずつ並んだ1本の配列（対象 t の k 回目が t*回数+k）
+	/// </summary>
+	public void MultiAttack(BattleUnit[] targets, int[] damage, BattleSkillParam.Element elem, BattleSkillParam.ePreventState[][] preventState)
+	{
+		int num = (targets.Length > 0) ? damage.Length / targets.Length : 0;
+		this.StartMultiAttack(targets, new int[][] { damage }, num, elem, preventState);
+	}
+
+	/// <summary>
+	/// 連続攻撃スキル：対象ごとのダメージ列。回数は一番長い列
+	/// </summary>
+	public void MultiAttack(BattleUnit[] targets, int[][] damages, BattleSkillParam.Element elem, BattleSkillParam.ePreventState[][] preventState)
+	{
+		int num = 0;
+		foreach (int[] row in damages)
+		{
+			num = Mathf.Max(num, row.Length);
+		}
+		this.StartMultiAttack(targets, damages, num, elem, preventState);
+	}
+
+	private void StartMultiAttack(BattleUnit[] targets, int[][] damages, int num, BattleSkillParam.Element elem, BattleSkillParam.ePreventState[][] preventState)
+	{
+		Vector2 targetPos = (targets.Length > 0) ? targets[0].GetGridPos() : this.GetGridPos();
+		this.ResetAttackInfo(targets, targetPos);
+		this.m_targetMultiDamage = damages;
+		this.m_multiDamageNum = num;
+		this.m_multiAttack = 0;
+		// 弓は矢の着弾が遅れるので、撃った回数で繰り返しを数える
+		this.m_ShotArrowNum = (this.m_jobType == CardParam.eJobType.eArcher) ? 0 : -1;
+		this.m_DamageSkillElem = elem;
+		this.m_preventState = preventState;
+
+		this.SetDirection(targetPos);
+		this.PlayAttackAnim();
+	}
+
+	/// <summary>
+	/// 攻撃演出を打ち切る。まだ表示していないヒットのダメージは表示なしで反映し、待機に戻す
+	/// </summary>
+	public void SkipAttackState()
+	{
+		if (this.m_state != eState.Attack)
+		{
+			return;
+		}
+		if (this.m_UnitType != eUnitType.Normal)
+		{
+			if (!this.m_dispDamageInAttackState)
+			{
+				this.MultiHit();
+			}
+		}
+		else if (this.m_multiAttack >= 0)
+		{
+			while (this.m_multiAttack >= 0 && this.m_multiAttack < this.m_multiDamageNum)
+			{
+				this.Hit(false, 0f, 0f);
+			}
+		}
+		else if (!this.m_dispDamageInAttackState)
+		{
+			this.Hit(false, 0f, 0f);
+		}
+
+		foreach (ProjectileHandler projectile in this.m_projectileList)
+		{
+			EffectManagerEx.Instance.Delete(projectile.effHandle);
+		}
+		this.m_projectileList.Clear();
+		this.m_AttackWait = 0f;
+		this.m_state = eState.Idle;
+		this.PlayIdleAnim_inSkill();
+		this.SetUnitSpriteType((int)this.m_GridPos.x, (int)this.m_GridPos.y);
+	}
+
+	// スキル演出中の攻撃アニメ（ダメージなし）
+	public void PlayAttackAnim_inSkill()
+	{
+		if (this.m_UnitType != eUnitType.Normal)
+		{
+			return;
+		}
+		this.Init2DAttackAnimName();
+		this.Init3DAttackAnimName();
+		this.Play(this.attack3d_anim_name);
+		this.m_2DAnimation.Play(this.attack2d_anim_name, true);
+	}
+
+	// スキル演出後に待機アニメへ戻す
+	public void PlayIdleAnim_inSkill()
+	{
+		if (this.m_UnitType != eUnitType.Normal)
+		{
+			return;
+		}
+		if (!string.IsNullOrEmpty(this.m_animName_3D) && this.IsPlaying(this.m_animName_3D))
+		{
+			this.Stop(this.m_animName_3D);
+		}
+		this.PlayIdleAnim();
+	}
+
+	// 攻撃対象を消す（ターンの終わりと盤面の作り直しで）
+	public void ClearTargetList()
+	{
+		this.m_target = new BattleUnit[0];
+		this.m_attackTargetInfo.Clear();
+	}
+
+	//------------------------------------------------------------------
+	// 移動中の接触
+	//------------------------------------------------------------------
+	// 移動中にぶつかった敵と、ぶつかった後のトラック（サーバーの返答）を消す
+	public void ClearHitInfo()
+	{
+		this.m_hitEnemy = null;
+		this.m_hitAfterTracks = null;
+	}
+
+	public void SetHitAfterTracks(TrackData[] tracks)
+	{
+		this.m_hitAfterTracks = tracks;
+	}
+
+	public TrackData[] GetHitAfterTracks()
+	{
+		return this.m_hitAfterTracks;
+	}
+
+	/// <summary>
+	/// 移動中はいま通っている経路上のマス、それ以外はいるマス
+	/// </summary>
+	public Vector2 GetCurrentPos()
+	{
+		if (this.m_state == eState.Move && this.m_routeDetailArray != null && this.m_currentRouteIndex < this.m_routeDetailArray.Length)
+		{
+			return this.m_routeDetailArray[this.m_currentRouteIndex];
+		}
+		return this.m_GridPos;
 	}
 }

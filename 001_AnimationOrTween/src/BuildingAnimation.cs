@@ -129,7 +129,7 @@ public class BuildingAnimation : MeteoAnimationNotEditor {
 		// mode.
 		m_BuildingObject.UpdateTextureName(mSpriteName[mAnimIdx]);
 
-		if (mAnimType == MeteoAnimationNotEditor.eAnimType.None || mAnimType == MeteoAnimationNotEditor.eAnimType.OneShot) {
+		if (mAnimType == MeteoAnimationNotEditor.eAnimType.Loop || mAnimType == MeteoAnimationNotEditor.eAnimType.OneShot) {
 			//--------------------
 			mEndFrame	= m_AnimInfo[mAnimIdx].m_FrameFront;
 

@@ -84,7 +84,7 @@ public class BuildingAtlasLoader
 			ABVersionParam.eID MinID = ABVersionParam.eID.eInvalid;
 			
 			//昼夜の上限数と最小を取得する
-			if(eDayState == LocalClock.eDayState.Daytime)
+			if(eDayState == LocalClock.eDayState.eDay)
 			{
 				MaxAtlas = getAtlasCount(ABVERSIONPARAM[iCnt][0]);
 				MinID = ABVERSIONPARAM[iCnt][0];

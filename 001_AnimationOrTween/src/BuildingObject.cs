@@ -476,7 +476,7 @@ public class BuildingObject : GridableObject
 						if( ( TutorialMainManager.Instance.StartTime - DateTime.Now ) > TimeSpan.FromSeconds( 5 ) )
 							amount = 1f;
 					}
-					else if( (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_18_TimeStopPickupRyo )
+					else if( (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_05_GetKomeRyo )
 					{
 						amount = 0f;
 					}
@@ -570,12 +570,12 @@ public class BuildingObject : GridableObject
 
 		if( TutorialMainManager.Instance != null )
 		{
-			if( (int)TutorialMainManager.Instance.GetState() >= ( (int)TutorialMainManager.eState.eReduceTime_10_RyoCompleteDecision ) &&
-				(int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_18_TimeStopPickupRyo )
+			if( (int)TutorialMainManager.Instance.GetState() >= ( (int)TutorialMainManager.eState.eReduceTime_03_TouchRyo ) &&
+				(int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_05_GetKomeRyo )
 				last = TimeSpan.FromMinutes( TutorialMainManager.Instance.dispBuildTime );
 			else if( TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eReduceTime_000_ZoomToFarm )
 				last = TimeSpan.FromSeconds( TutorialMainManager.Instance.dispBuildTime );
-			else if( (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_18_TimeStopPickupRyo )
+			else if( (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_05_GetKomeRyo )
 			{
 				last = TutorialMainManager.Instance.StartTime - DateTime.Now;	// 5秒を表示
 
@@ -1586,7 +1586,7 @@ public class BuildingObject : GridableObject
 	public float CalcBuildingTime( BuildingParam.Element elem )
 	{
 		bool bField = false;
-		if( TutorialMainManager.Instance != null && (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_05_InputPause )
+		if( TutorialMainManager.Instance != null && (int)TutorialMainManager.Instance.GetState() <= (int)TutorialMainManager.eState.eReduceTime_00_Explanation )
 		{
 			bField = true;
 		}

@@ -478,7 +478,7 @@ public class CardEnpowerManager : MonoBehaviour
 					m_AnimCamera.SetActive( true );
 
 					//立ち絵の切り出し
-					AtlasTexture[] atlasArray = DynamicAssetMaker.Instance.GetAtlasArray( m_LargeCharaHandle );
+					UIAtlas[] atlasArray = DynamicAssetMaker.Instance.GetAtlasArray( m_LargeCharaHandle );
 
 					// Only the first atlas of the loaded portrait is used for the animation.
 					m_Anim.SetLargeChara( atlasArray[ 0 ] );

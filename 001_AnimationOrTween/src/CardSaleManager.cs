@@ -841,7 +841,7 @@ public class CardSaleManager : MonoBehaviour
 		{
 			m_DragIcon = Instantiate(m_DragIconPrefab) as GameObject;
 			m_DragIcon.transform.parent = transform;
-			Vector3 scale = Vector3.one * 1.2f * HorizontalScaleAdjuster.CalcScale();
+			Vector3 scale = Vector3.one * 1.2f * HorizontalScaleAdjuster.CalcScale( false );
 			scale.z = 1f;
 			m_DragIcon.transform.localScale = scale;
 			m_DragIcon.GetComponent<CastleDragIconController>().UpdateData(m_DraggingUnitData, m_IconList.GetSortState());
@@ -1016,7 +1016,7 @@ public class CardSaleManager : MonoBehaviour
 			m_UnitDispArray[index].SetActiveDisp(false);
 			m_DragIcon = Instantiate(m_DragIconPrefab) as GameObject;
 			m_DragIcon.transform.parent = transform;
-			Vector3 scale = Vector3.one * 1.2f * HorizontalScaleAdjuster.CalcScale();
+			Vector3 scale = Vector3.one * 1.2f * HorizontalScaleAdjuster.CalcScale( false );
 			scale.z = 1f;
 			m_DragIcon.transform.localScale = scale;
 			m_DragIcon.GetComponent<CastleDragIconController>().UpdateData(m_DraggingUnitData, m_IconList.GetSortState());

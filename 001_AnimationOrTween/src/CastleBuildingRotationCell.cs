@@ -27,7 +27,7 @@ public class CastleBuildingRotationCell : MonoBehaviour
 	//-----------------------------------------------------------
 	//	描画状態の切り替え
 	//-----------------------------------------------------------
-	public void	SetDisp( bool bDisp, BuildingParam.Element elem, float fGridWidth, int rotation, CastleBuildingRotationList.BuildingTexture texture )
+	public void	SetDisp( bool bDisp, BuildingParam.Element elem, float fGridWidth, int rotation = -1, CastleBuildingRotationList.BuildingTexture texture = null )
 	{
 		m_iRotation = rotation;
 		gameObject.SetActive( bDisp );

@@ -868,8 +868,8 @@ public class CastleCharaWindowController : MonoBehaviour
 			}
 			else if(elem.m_RewardBGID != BGParam.eID.eInvalid)
 			{
-				BGParam.Element BGParam = BGParam.Get(elem.m_RewardBGID);
-				m_LabelMissionItem.text = "背景『" + BGParam.m_Name + "』開放";
+				BGParam.Element bgParam = BGParam.Get(elem.m_RewardBGID);
+				m_LabelMissionItem.text = "背景『" + bgParam.m_Name + "』開放";
 
 				// 背景開放
 				List<BGParam.eID> idList = new List<BGParam.eID>();

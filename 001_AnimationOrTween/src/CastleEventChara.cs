@@ -31,7 +31,7 @@ public class CastleEventChara : MonoBehaviour
 
 	/// <summary>
 	/// Six slots, one per emission index used by EVENT_EMISSION_FILENAME; the loops run to
-	/// eEmission.eNum.
+	/// eEmission.eMax.
 	/// </summary>
 	private UIAtlas[] m_EmissionAtlas = new UIAtlas[6]; 
 	private uint[] m_EmissionHandle = new uint[6];
@@ -44,7 +44,7 @@ public class CastleEventChara : MonoBehaviour
 	// 初期化
 	public void Initialize()
 	{
-		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eNum; i++)
+		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eMax; i++)
 		{
 			m_EmissionAtlas[i] = null;
 			m_EmissionHandle[i] = uint.MaxValue;
@@ -128,7 +128,7 @@ public class CastleEventChara : MonoBehaviour
 	// キャラデータの解放
 	public void ReleaseChara()
 	{
-		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eNum; i++)
+		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eMax; i++)
 		{
 			if(m_EmissionHandle[i] != uint.MaxValue)
 			{
@@ -173,7 +173,7 @@ public class CastleEventChara : MonoBehaviour
 	// キャラデータが読み込まれ終了か
 	public bool IsEndChara()
 	{
-		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eNum; i++)
+		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eMax; i++)
 		{
 			//喜びの感情とパニックとデメリットの感情場合は一緒
 			if(i == (uint)CharaMessageParam.eEmission.eJoy)
@@ -198,7 +198,7 @@ public class CastleEventChara : MonoBehaviour
 	// アトラスの作成
 	public void CreateAtlas()
 	{
-		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eNum; i++)
+		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eMax; i++)
 		{
 			//喜びの感情とパニックとデメリットの感情場合は一緒
 			if(i == (uint)CharaMessageParam.eEmission.eJoy)
@@ -242,7 +242,7 @@ public class CastleEventChara : MonoBehaviour
 		// ダイアログへのアトラスの適用
 		UISprite[] spriteEventChara = CastleCharaWindowController.Instance.m_Chara.m_SpriteEventCharaArray;
 		
-		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eNum; i++)
+		for(uint i=0; i<(uint)CharaMessageParam.eEmission.eMax; i++)
 		{
 			int num = 0;
 

@@ -994,7 +994,7 @@ public partial class CastleMainManager : MonoBehaviour {
         }
     }
 
-    public static void PlayTween(GameObject go, bool forward, int tweenGroup)
+    public static void PlayTween(GameObject go, bool forward, int tweenGroup = 0)
     {
         UITweener.PlaySetting setting = new UITweener.PlaySetting();
         setting.forward = forward;
@@ -1020,7 +1020,7 @@ public partial class CastleMainManager : MonoBehaviour {
         go.BroadcastMessage("Stop", tweenGroup, SendMessageOptions.DontRequireReceiver);
     }
 
-    public static void ResetTween(GameObject go, bool forward, int tweenGroup)
+    public static void ResetTween(GameObject go, bool forward, int tweenGroup = 0)
     {
         UITweener.PlaySetting setting = new UITweener.PlaySetting();
         setting.forward = forward;
@@ -1029,7 +1029,7 @@ public partial class CastleMainManager : MonoBehaviour {
         go.BroadcastMessage("ForceReset", setting, SendMessageOptions.DontRequireReceiver);
     }
 
-    public static void ForceEndTween(GameObject go, int tweenGroup)
+    public static void ForceEndTween(GameObject go, int tweenGroup = 0)
     {
         go.BroadcastMessage("ForceEnd", tweenGroup, SendMessageOptions.DontRequireReceiver);
     }

@@ -213,7 +213,7 @@ public class CastleProfileManager : MonoBehaviour
 				m_State = eState.eWaitPlayerSet;
 			}
 
-			if( m_NameInputWindow.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( m_NameInputWindow.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_TouchBlocker.SetActive(false);
 				m_State = eState.eMain;
@@ -265,7 +265,7 @@ public class CastleProfileManager : MonoBehaviour
 			}
 
 
-			if( m_SexSelectWindow.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( m_SexSelectWindow.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_TouchBlocker.SetActive(false);
 				m_State = eState.eMain;
@@ -291,7 +291,7 @@ public class CastleProfileManager : MonoBehaviour
 				m_State = eState.eWaitPlayerSet;
 			}
 
-			if( m_PrefSelectWindow.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( m_PrefSelectWindow.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_TouchBlocker.SetActive(false);
 				m_State = eState.eMain;
@@ -311,7 +311,7 @@ public class CastleProfileManager : MonoBehaviour
 				CommonBlackBoardController.Instance.Hide();
 			}
 
-			if( ErrorWindow.Instance.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_TouchBlocker.SetActive(false);
 				m_State = eState.eMain;
@@ -363,7 +363,7 @@ public class CastleProfileManager : MonoBehaviour
 				}
 			}
 
-			if( m_CorpsSelectWindow.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( m_CorpsSelectWindow.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				if( m_NextState == eState.eMain )
 				{
@@ -446,7 +446,7 @@ public class CastleProfileManager : MonoBehaviour
 				ErrorWindow.Instance.Close();
 			}
 
-			if( ErrorWindow.Instance.GetWindowState() == TornadoTweenScaleMainBase.eWindowState.Hide )
+			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 			{
 				m_TouchBlocker.SetActive(false);
 				m_State = eState.eMain;

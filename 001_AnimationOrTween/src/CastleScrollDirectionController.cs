@@ -657,7 +657,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 				{
 					m_CharaWindow.Hide();
 					// 依頼ボイスカット
-					clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+					clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 					castle.GetEventChara().ReleaseChara();
 
 					ScrollDirectionController.Instance.PauseOff();
@@ -720,7 +720,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 			if (m_TwitterAccess.GetState() == TwitterAccess.eState.eSuccess)
 			{
 				// 依頼ボイスカット
-				clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];   //城壁紙を取得
+				clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];   //城壁紙を取得
 				castle.GetEventChara().ReleaseChara(); //城壁紙を破棄	
 	
 				m_TwitterAccess.End();
@@ -2230,7 +2230,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 	private void loadClearMissionEventChara(int eventCharaId)
 	{
 		// 特別演出で使用するキャラクター読み込み.
-		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 
 		// Both the normal and happy expressions are loaded, because the clear flow shows both.
 		castle.GetEventChara().LoadChara(CharaMessageParam.eEmission.eNormal, eventCharaId);
@@ -2243,7 +2243,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 
 	private void waitLoadClearMissionEventChara()
 	{
-		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 
 		if (castle.GetEventChara().IsEndChara())
 		{
@@ -2282,7 +2282,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 	private void missionEnd()
 	{
 		// 依頼ボイスカット
-		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 		castle.GetEventChara().ReleaseChara();
 		
 		m_CharaWindow.Hide();
@@ -2296,7 +2296,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 	private void loadEventChara(int eventCharaId)
 	{
 		// 特別演出で使用するキャラクター読み込み.
-		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 		// New event missions load only the normal expression.
 		castle.GetEventChara().LoadChara(CharaMessageParam.eEmission.eNormal, eventCharaId);
 
@@ -2308,7 +2308,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 	/// </summary>
 	private void waitLoadEventChara()
 	{
-		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+		clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 
 		if (castle.GetEventChara().IsEndChara())
 		{
@@ -2372,13 +2372,13 @@ public class CastleScrollDirectionController : MonoBehaviour
 		{
 			// The wallpaper message IDs come in pairs for each character, with _00 as the title
 			// and _01 as the closing line. Character 3 uses the base ID + 4.
-			missionText += "\n" + GameMessage.Get(GameMessage.eID.CastleWallpaperText_01 + 2 * (m_EventCharaId - 1));
+			missionText += "\n" + GameMessage.Get(GameMessage.eID.AddedEventMission01_Bottom + 2 * (m_EventCharaId - 1));
 		}
 
 		m_CharaWindow.SetMessage(missionText, CharaMessageParam.eEmission.eNormal, isEvent());
 		// The middle text is set after the loop, because it depends on m_EventCharaId. Begin has
 		// already run with no middle text.
-		ScrollDirectionController.Instance.SetMiddleText(GameMessage.Get(GameMessage.eID.CastleWallpaperText_00 + 2 * (m_EventCharaId - 1)), -190f);
+		ScrollDirectionController.Instance.SetMiddleText(GameMessage.Get(GameMessage.eID.AddedEventMission01_Title + 2 * (m_EventCharaId - 1)), -190f);
 		
 		// SE 演出開始時に再生
 		SoundManager.Instance.PlaySe((int)SoundManager.eSE.SE_037_GET_MISSON, 1f, 1f);
@@ -2421,7 +2421,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 				string mission = m_MissionStringList[m_CurrentIndex];
 				if (m_CurrentIndex == m_MissionStringList.Count - 1)
 				{
-					mission += "\n" + GameMessage.Get(GameMessage.eID.CastleWallpaperText_01 + 2 * (m_EventCharaId - 1));
+					mission += "\n" + GameMessage.Get(GameMessage.eID.AddedEventMission01_Bottom + 2 * (m_EventCharaId - 1));
 				}
 
 				m_CharaWindow.SetMessage(mission, CharaMessageParam.eEmission.eNormal, isEvent());
@@ -2439,7 +2439,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 		if (ScrollDirectionController.Instance.IsPlay() == false &&
 					(m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose))
 		{
-			clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eMCManage.CASTLE_WALLPAPER];
+			clsCastleManage castle = (clsCastleManage)clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Castle];
 			// The character is released before Judge, so a chained announcement does not start
 			// with it still loaded.
 			castle.GetEventChara().ReleaseChara(); //城壁紙を破棄	

@@ -766,7 +766,7 @@ public class CastleSelectManager : MonoBehaviour
             Scale *= 1.2f;
 
             // 1.2 times the device horizontal scale; z stays 1 so depth is not scaled.
-            Scale *= HorizontalScaleAdjuster.CalcScale();  //Nexus7=0.9f
+            Scale *= HorizontalScaleAdjuster.CalcScale(false);  //Nexus7=0.9f
             Scale.z = 1.0f;
             m_DragIconCastle.transform.localScale = Scale;
 

@@ -168,16 +168,16 @@ public class CommanderDetailController : MonoBehaviour
     if( data.limitBreakNum > 0 )
     {
       //限界突破してるならカードの1ランク上の背景画像データを得る
-      m_BGTextureData = ABVersionParam.Get( (ABVersionParam.eID)( (int)ABVersionParam.eID.eBG_01 + cardParamData.m_Rarity ) );
+      m_BGTextureData = ABVersionParam.Get( (ABVersionParam.eID)( (int)ABVersionParam.eID.eABVersion_CommanderBG001 + cardParamData.m_Rarity ) );
     }
     else
     {
       //キャラのレアリティに対応した背景画像を得る
-      m_BGTextureData = ABVersionParam.Get(  (ABVersionParam.eID)( (int)ABVersionParam.eID.eBG_00 + cardParamData.m_Rarity ) );
+      m_BGTextureData = ABVersionParam.Get(  (ABVersionParam.eID)( (int)ABVersionParam.eID.eABVersion_CommanderBG000 + cardParamData.m_Rarity ) );
     }
     // Frames always start from eFrame_01. Unlike the background, they do not change with limit
     // break.
-    m_FrameTextureData = ABVersionParam.Get( (ABVersionParam.eID)( (int)ABVersionParam.eID.eFrame_01 + cardParamData.m_Rarity ) );
+    m_FrameTextureData = ABVersionParam.Get( (ABVersionParam.eID)( (int)ABVersionParam.eID.eABVersion_CommanderFrame001 + cardParamData.m_Rarity ) );
 
     m_LabelCardExplainTitle.text     = cardParamData.m_Title;
     m_LabelCardExplain.text         = cardParamData.m_Explanation;

@@ -63,6 +63,7 @@ public class EffectCurvedLine : EffectBase {
 	//----------------------------------.
 	//	Transは最低4つ以上制御ができる状態にしておくこと.
 	//----------------------------------.
+	[SerializeField]
 	protected Transform[] m_transLocator;
 
 

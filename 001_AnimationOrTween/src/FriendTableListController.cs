@@ -18,6 +18,12 @@ using Mail        = RDHTypes.Mail;
 public class FriendTableListController : CastleMenuListController
 {
 	/// <summary>
+	/// 運営（管理人さん）のプレイヤーID: mail from it opens the admin balloon. (Ids below 10 are
+	/// the admin's; FriendTableCellController shows them with the admin icon.)
+	/// </summary>
+	private const int PLAYER_ADMIN = 1;
+
+	/// <summary>
 	/// ボタン情報用　戻り値（親クラスの同名変数と似たつくりになっている）
 	/// </summary>
 	public enum eAnswer
@@ -1821,7 +1827,7 @@ public class FriendTableListController : CastleMenuListController
 					m_Balloon.Open();
 					// Mail from the admin player id uses a separate balloon state. A long tap on
 					// such mail shows no commander detail.
-					if(m_MailArray[m_SelectedDataIndex].playerId == RDHTypes.Player.PLAYER_ADMIN)
+					if(m_MailArray[m_SelectedDataIndex].playerId == PLAYER_ADMIN)
 					{
 						m_Balloon.SetDispState(FriendTableBalloonController.eDispState.eMailReceiveAdmin);
 					}
@@ -1923,7 +1929,7 @@ public class FriendTableListController : CastleMenuListController
 					break;
 				case CastleListManager.eState.eFriendMailReceive:
 					var mailData = this.m_MailArray[m_SelectedDataIndex];
-					if(mailData.playerId == Player.PLAYER_ADMIN)
+					if(mailData.playerId == PLAYER_ADMIN)
 					{
 						return;
 					}

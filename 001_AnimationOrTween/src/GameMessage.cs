@@ -404,6 +404,7 @@ public static class GameMessage 									// クラス(静的)
 		DailyBattleMissionKillVerb = 20053,					// デイリーバトルミッションの最後文字（殲滅する）
 		DailyBattleMissionUseSkillVerb = 20054,				// デイリーバトルミッションの最後文字（奥義を使う）
 		ScoutAreaSkillCannotUse = 20055,					// 斥候不可エリアの検索でスキル発動
+		BattleCPUConfirm06 = 20056,							// CPU戦確認文言（行動できるユニットが残っていない時のターン終了確認）
 		LocalPushBattleEnd = 30001,							// プッシュ通知：スキャン終了時:%s秒後に端末のスキャンが終了しました。
 		LocalPushBattleStart = 30002,						// プッシュ通知：スキャン終了時:%s秒後に端末のスキャンが終了しました。
 		LocalPushTurnStart = 30003,							// プッシュ通知：対戦中自ターン開始時。

@@ -341,6 +341,12 @@ public class GlobalData {
 		return m_PlayerLogin.param[ (int)LoginGeneralParams.eSearchContinue ];
 	}
 
+	// 大名家勢力 (Player.side の値)
+	public enum ePlayerSide {
+		East = 1,
+		West = 2,
+	}
+
 	// 自分の大名家勢力を返す.(1:東　2:西)
 	public PrefParam.eCorps GetBattleCorps() {
 		// Side 1 maps to east and 2 to west; any other value, including zero, gives e_Invalid.

@@ -38,7 +38,7 @@ public class ListControler : MonoBehaviour
 	/// <summary>
 	/// Sets the list up for dataNum items shown in cellNum cells, cellMaxPerLine to a row of
 	/// cellHeight. The scroll position is kept (ResetLoop returns it to the top); the loop number
-	/// is brought within the new range.
+	/// is brought within the new range. The cells are not drawn here.
 	/// </summary>
 	protected void SetupRoop( int dataNum, int cellNum, int cellHeight, int cellMaxPerLine, int cellChangeOffset, Vector4 clipRange, ScrollType scrollType )
 	{
@@ -70,7 +70,9 @@ public class ListControler : MonoBehaviour
 		}
 		m_bSetupRoop = true;
 
-		setLoopNum( Mathf.Clamp( m_CurrentLoopNum, 0, m_MaxLoopNum ) );
+		// The caller draws the cells (UpdateCell) once its data is ready.
+		m_CurrentLoopNum = Mathf.Clamp( m_CurrentLoopNum, 0, m_MaxLoopNum );
+		moveGrid();
 	}
 
 	/// <summary>

@@ -2370,6 +2370,14 @@ public class MissionParam
 	}
 
 	/// <summary>
+	/// サーバーのミッション報酬受け取りステータス (RDHTypes.Mission.reward)
+	/// </summary>
+	public enum eRewardStatus
+	{
+		RECEIVE_COMPLETE = 1,
+	}
+
+	/// <summary>
 	/// 達成条件 (Element.m_ConditionID). The numbers are those the display rows in QuestTopDispData
 	/// and the jumps in QuestTopListController switch on: 1-35 buildings standing in the town, 41
 	/// demolitions, 51-78 buildings built since the start, 1xx currency, 2xx cards, 3xx friends,

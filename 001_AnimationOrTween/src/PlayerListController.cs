@@ -14,6 +14,7 @@ public class PlayerListController : ListControlerLight
     public TweenPosition m_tweenPos;
     public TweenAlpha m_tweenAlpha;
     public PlayerListCellController[] m_ButtonArray;
+    public UIScrollBar m_ScrollBar; // shown while the list is longer than four rows
 
     public enum eSortState
     {

@@ -138,7 +138,7 @@ public class PlayerListWindow : MonoBehaviour
 				m_spriteWestTitle.transform.localScale = new Vector3(64,36,0);
 				m_spriteWestTitle.color = Color.white;
 			}
-			else if (BattleMainManager.Instance.ownCorps == BattleOverlay.eCorp.EAST)
+			else if (BattleMainManager.Instance.ownCorps == BattleUtil.eCorps.East)
 			{
 				m_spriteEastTitle.gameObject.SetActive(true);
 				m_spriteEastTitle.spriteName = "UI_main_text_738";	// 東軍
@@ -258,7 +258,7 @@ public class PlayerListWindow : MonoBehaviour
 		if (m_mode == eMode.Max)
 		{
 			this.m_bInitTabLabel = false;
-			if (BattleMainManager.Instance.ownCorps == BattleOverlay.eCorp.EAST)
+			if (BattleMainManager.Instance.ownCorps == BattleUtil.eCorps.East)
 			{
 				DispList(eMode.EastList);
 			}
@@ -357,7 +357,7 @@ public class PlayerListWindow : MonoBehaviour
 			if(!m_touchBlocker.isEnabled)
 			{
 				m_touchBlocker.EnableCollider();
-				if(BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.NONE)
+				if(BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.None)
 				{
 					BattleMainManager.Instance.PushProc_UnSelectUnit(true);
 				}
@@ -374,7 +374,7 @@ public class PlayerListWindow : MonoBehaviour
 			if(m_touchBlocker.isEnabled)
 			{
 				m_touchBlocker.DisableCollider();
-				if(BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.NONE)
+				if(BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.None)
 				{
 					BattleMainManager.Instance.ChooseUnitToSelectUnit();
 				}

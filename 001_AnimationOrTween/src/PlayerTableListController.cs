@@ -46,7 +46,7 @@ public class PlayerTableListController : BattleMenuListController
 	/// </summary>
 	protected override void AfterSetup(BattleInfoWindow.eState state)
 	{
-		if (state != BattleInfoWindow.eState.eSquadMembers)
+		if (state != BattleInfoWindow.eState.SquadInfo)
 		{
 			this.gameObject.SetActive(false);
 			return;
@@ -124,7 +124,7 @@ public class PlayerTableListController : BattleMenuListController
 				// example, offset 12 and cell 2 give unit 14.
 				this.m_SelectedDataIndex = currentLoopNum + i;
 				BattleInfoWindow.eState parentState = this.m_ParentState;
-				if (parentState == BattleInfoWindow.eState.eSquadMembers)
+				if (parentState == BattleInfoWindow.eState.SquadInfo)
 				{
 					this.m_Balloon.Set(this.m_unitList[this.m_SelectedDataIndex]);
 					this.m_Balloon.Open();
@@ -159,7 +159,7 @@ public class PlayerTableListController : BattleMenuListController
 	{
 		int currentLoopNum = this.GetCurrentLoopNum();
 		BattleInfoWindow.eState parentState = this.m_ParentState;
-		if (parentState != BattleInfoWindow.eState.eSquadMembers)
+		if (parentState != BattleInfoWindow.eState.SquadInfo)
 		{
 			return;
 		}

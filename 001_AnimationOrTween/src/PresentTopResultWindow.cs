@@ -274,7 +274,7 @@ public class PresentTopResultWindow : CommonWindowController
     }
     public void UpdateDataSpeciality(SpecialityParam.eID id)
     {
-        if (id != SpecialityParam.eID.NONE)
+        if (id != SpecialityParam.eID.eInvalid)
         {
             SpecialityParam.Element param = SpecialityParam.Get(id);
 

@@ -89,7 +89,7 @@ public class QuestTopListController : CastleMenuListController
 	private int m_SpecialMissionNum							= 0;
 	private List<MissionParam.eID> m_MissionIDList				= new List<MissionParam.eID>();
 	private Dictionary<int, QuestTopDispData> m_MissionDataDictionary	= new Dictionary<int, QuestTopDispData>();
-	private MissionParam.eID m_SelectedMissionID			= MissionParam.eID.NONE;
+	private MissionParam.eID m_SelectedMissionID			= MissionParam.eID.eInvalid;
 
 	private readonly float WAIT_TWITTER_INIT = 0.25f;
 	private float m_waitCnt = 0f;

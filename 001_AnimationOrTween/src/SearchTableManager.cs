@@ -635,7 +635,7 @@ public class SearchTableManager : MonoBehaviour
 
 		// The window may still be animating shut, so the retry waits for the Close state instead
 		// of firing on the button press itself.
-		if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindowLight.WindowState.Close ) 
+		if( ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose ) 
 		{
 			LoadingIndicater.Instance.Activate( true );
 
@@ -652,7 +652,7 @@ public class SearchTableManager : MonoBehaviour
 			ErrorWindow.Instance.Close();
 		}
 
-		if( ErrorWindow.Instance.GetWindowState() == ConfirmWindowLight.WindowState.Close )
+		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 		{
 			LoadingIndicater.Instance.Activate( true );
 			
@@ -1082,7 +1082,7 @@ public class SearchTableManager : MonoBehaviour
 			ErrorWindow.Instance.Close();
 		}
 
-		if( ErrorWindow.Instance.GetWindowState() == ConfirmWindowLight.WindowState.Close )
+		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 		{
 			// This releases the same blocker that EnableTouch releases.
 			m_TouchBlocker.SetActive( false );
@@ -1335,7 +1335,7 @@ public class SearchTableManager : MonoBehaviour
 				CastleCharaWindowController.Instance.UpdateMain();	// ここでしか毎フレーム呼ばないので、ここで呼んでおく
 
 				// ダイアログ出てたら無視
-				if( ConfirmWindow.Instance.GetWindowState() == ConfirmWindowLight.WindowState.Close )
+				if( ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 				{
 					CastleCharaWindowController.Instance.m_Window.CloseImmediate();
 					m_State = eState.eCommonError;
@@ -1383,7 +1383,7 @@ public class SearchTableManager : MonoBehaviour
 			CommonBlackBoardController.Instance.Hide();
 		}
 
-		if( ErrorWindow.Instance.GetWindowState() == ConfirmWindowLight.WindowState.Close )
+		if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 		{
 			Debug.Log("entryError() EnableTouch()");
 			EnableTouch();

@@ -69,7 +69,7 @@ public class ShopBuildingListControler : CastleMenuListController
     bool m_bEffect = false;
 
     //ミッションで必要な建物を判定する際に使用
-    static MissionParam.eID m_SelectedMissionID = MissionParam.eID.eMission1;
+    static MissionParam.eID m_SelectedMissionID = MissionParam.eID.eMission_00001;
     static int m_MissionConditionIndex = 0;
 
     void Start()

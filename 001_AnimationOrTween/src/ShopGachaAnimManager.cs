@@ -143,7 +143,7 @@ public class ShopGachaAnimManager : MonoBehaviour
                         if (m_TextureDataQueue.Count > 0 && m_TextureIDQueue.Count < TEXTURE_CASH_NUM)
                         {
                             ABVersionParam.Element param = m_TextureDataQueue.Dequeue();
-                            m_LargeCharaHandle = DynamicAssetMaker.Instance.CreateAtlas(param.m_FolderName + param.m_FileName, param.m_Version);
+                            m_LargeCharaHandle = DynamicAssetMaker.Instance.CreateAtlas(param.m_FolderName + param.m_FileName, param.m_Version, AtlasDynamicMaker.eLoadType.ABundle, clsCommonDefine.eRenderOrder.BackGround, 512f, 512f, 0, AtlasDynamicMaker.eShader.ZOff);
 
                             // アセット読み込み中待ち表示を出す。
                             LoadingIndicater.Instance.Activate(true);
@@ -248,7 +248,7 @@ public class ShopGachaAnimManager : MonoBehaviour
                             else
                             {
                                 //\~english Special bushi tutorial
-                                if (TutorialMainManager.IsStartSpecialBushoTutorial(m_CurrentCardData.cardID))
+                                if (TutorialMainManager.IsStartSpecialBushoTutorial(new CardParam.eID[] { m_CurrentCardData.cardID }))
                                 {
                                     TutorialMainManager.RestartTutorial();
                                     TutorialMainManager.Instance.gameObject.SetActive(true);
@@ -473,7 +473,7 @@ public class ShopGachaAnimManager : MonoBehaviour
                 m_TextureDataQueue.Count > 0 && m_TextureIDQueue.Count < 1)
             {
                 ABVersionParam.Element param = m_TextureDataQueue.Dequeue();
-                uint handle = DynamicAssetMaker.Instance.CreateAtlas(param.m_FolderName + param.m_FileName, param.m_Version);
+                uint handle = DynamicAssetMaker.Instance.CreateAtlas(param.m_FolderName + param.m_FileName, param.m_Version, AtlasDynamicMaker.eLoadType.ABundle, clsCommonDefine.eRenderOrder.BackGround, 512f, 512f, 0, AtlasDynamicMaker.eShader.ZOff);
                 m_TextureIDQueue.Enqueue(handle);
             }
         }

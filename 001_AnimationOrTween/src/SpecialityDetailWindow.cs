@@ -1,5 +1,5 @@
 using UnityEngine;
-using Master = MasterDataManager;
+using Master = DataBaseManager;
 using Data = UserDataManager;
 
 /// <summary>

@@ -510,9 +510,9 @@ public class TitleMainManager : MonoBehaviour
                     int genderRange =UnityEngine.Random.Range(0,2);
                     if(genderRange == 0)
                     {
-                        newName = GameMessage.Get(GameMessage.eID.NAME_FIRST_MALE);
+                        newName = GameMessage.Get(GameMessage.eID.DefaultName1);
                     }else{
-                        newName = GameMessage.Get(GameMessage.eID.NAME_FIRST_FEMALE);
+                        newName = GameMessage.Get(GameMessage.eID.DefaultName2);
                     }
 					m_SignupParam.name = newName;
 					m_SignupParam.location = -1;
@@ -531,9 +531,9 @@ public class TitleMainManager : MonoBehaviour
            	    int gender =UnityEngine.Random.Range(0,2);
                 if(gender == 0)
                 {
-                    changeName = GameMessage.Get(GameMessage.eID.NAME_FIRST_MALE);
+                    changeName = GameMessage.Get(GameMessage.eID.DefaultName1);
                 }else{
-                    changeName = GameMessage.Get(GameMessage.eID.NAME_FIRST_FEMALE);
+                    changeName = GameMessage.Get(GameMessage.eID.DefaultName2);
                 }
 				m_SignupParam.name = changeName;
 				m_SexSelectWindow.Open();

@@ -891,7 +891,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			{
                 // The friend list controller is reached through the BATTLE_LOG slot of the castle
                 // list's controller array and cast to FriendTableListController.
-                FriendTableListController ctrl = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)Global.eCASTLE_STATE.BATTLE_LOG];
+                FriendTableListController ctrl = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eFriendTable];
 				ctrl.m_Balloon.Open();
 				InitState(true,15);
 			}
@@ -951,7 +951,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 
 		case eState.eUnitEnpower_04_Explanation:
 			{
-                ShopAndBattleTopListController ctrl = (ShopAndBattleTopListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)Global.eCASTLE_STATE.BATTLE_TABLE];
+                ShopAndBattleTopListController ctrl = (ShopAndBattleTopListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop];
 				ctrl.OpenEnpowerScene();
 				InitState(true,30);
 			}
@@ -1001,7 +1001,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			break;
 		case eState.eCastleSelect_03_TouchUpdate:
 			{
-				nextTouchablePos = CastleSelectManager.Instance.m_PreviewManager.m_BGSprite.gameObject.transform.position;
+				nextTouchablePos = CastleSelectManager.Instance.m_PreviewManager.m_GridManager.gameObject.transform.position;
 				nextTouchableSize = new Vector2(SCOPE_END_SIZE[(int)m_State],SCOPE_END_SIZE[(int)m_State]);
 				StartCircleScope();
 			}
@@ -1078,7 +1078,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 
 		case eState.eUnitEdit_003_Explanation:
 			{
-                ShopAndBattleTopListController ctrl = (ShopAndBattleTopListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)Global.eCASTLE_STATE.BATTLE_TABLE];
+                ShopAndBattleTopListController ctrl = (ShopAndBattleTopListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleTop];
 				ctrl.OpenBattleTableScene();
 				HideCircleScope(true);
 				InitState(true,30);
@@ -1244,7 +1244,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			break;
 		case eState.eHelperSelect_03_TouchYes:
 			{
-                FriendTableListController ctrl = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)Global.eCASTLE_STATE.BATTLE_LOG];
+                FriendTableListController ctrl = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleHelperList];
 				InitState(true,5);
 				this.SetObjectColor(ctrl.m_UnitDetailWindow.m_buttonNo.gameObject,Color.gray);
 			}

@@ -9,6 +9,8 @@ public partial class TutorialMainManager : MonoBehaviour
 {
 	// 実行中のチュートリアル（なければnull）
 	private static TutorialMainManager mInstance = null;
+	// シーンのチュートリアル（終わっても消さずに、次のチュートリアルで使う）
+	private static TutorialMainManager mStock = null;
 	public static TutorialMainManager Instance
 	{
 		get { return mInstance; }
@@ -17,12 +19,16 @@ public partial class TutorialMainManager : MonoBehaviour
 	void Awake()
 	{
 		mInstance = this;
+		mStock = this;
 	}
 
 	void OnDestroy()
 	{
 		if( mInstance == this ) {
 			mInstance = null;
+		}
+		if( mStock == this ) {
+			mStock = null;
 		}
 	}
 
@@ -32,15 +38,16 @@ public partial class TutorialMainManager : MonoBehaviour
 	public void Setup()
 	{
 		this.gameObject.SetActive( true );
+		m_bStopTutorial = false;
 	}
 
-	// チュートリアル終了：オブジェクトごと消す
+	// チュートリアル終了：隠して、実行中のものをなくす（シーンの参照を持つオブジェクトは RestartTutorial で使い直す）
 	public static void EndTutorial()
 	{
 		if( mInstance == null ) {
 			return;
 		}
-		Object.Destroy( mInstance.gameObject );
+		mInstance.gameObject.SetActive( false );
 		mInstance = null;
 	}
 

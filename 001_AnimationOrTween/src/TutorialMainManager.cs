@@ -12,7 +12,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			// Only runs when no tutorial instance exists, and only for states from the prologue
 			// through the reduce-time steps. Any other state, including eEnd, returns false
 			// without writing anything.
-			if(state >= eState.ePrologue_00_Explanation && state <= eState.eReduceTime_01_Explanation ){
+			if(state >= eState.ePrologue_00_Explanation && state <= eState.eReduceTime_01_TouchFarm ){
 				// A player who stopped during the gacha steps is marked eEnd and saved, so the
 				// next chapter can be reached without repeating the free draw.
 				if(state >= eState.eGacha_00_Explanation && state <= eState.eGacha_03_Explanation ){
@@ -57,9 +57,9 @@ public partial class TutorialMainManager : MonoBehaviour {
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState;
 			// State 0 means not started and is moved to the first map step. States at or past step
 			// 05 are written as eEnd, so later calls return false.
-			if(state < eState.eMapTutorial_05){
+			if(state < eState.eGPS_05_GetSpecial){
 				if(UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState == 0){
-					UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = (int)eState.eMapTutorial_01;
+					UserDataManager.Instance.GetPlayerDataManager().gpsTutorialState = (int)eState.eGPS_01_Explanation;
 				}
 				bRet = true;
 			}
@@ -77,9 +77,9 @@ public partial class TutorialMainManager : MonoBehaviour {
 		if(mInstance == null){
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState;
 			// State 0 starts at step 02, not step 01. States at or past step 06 become eEnd.
-			if(state < eState.eMakeUnionTutorial_06){
+			if(state < eState.eMakeJointly_06_TouchSelect){
 				if(UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState == 0){
-					UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState = (int)eState.eMakeUnionTutorial_02;
+					UserDataManager.Instance.GetPlayerDataManager().makeJointlyTutorialState = (int)eState.eMakeJointly_02_TouchCommerce;
 				}
 				bRet = true;
 			}
@@ -97,9 +97,9 @@ public partial class TutorialMainManager : MonoBehaviour {
 		if(mInstance == null){
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState;
 			// State 0 starts at step 01. States at or past step 08 become eEnd.
-			if(state < eState.eFriendCastleTutorial_08){
+			if(state < eState.eFriendCastle_08_TouchClose){
 				if(UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState == 0){
-					UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = (int)eState.eFriendCastleTutorial_01;
+					UserDataManager.Instance.GetPlayerDataManager().friendCastleTutorialState = (int)eState.eFriendCastle_01_TouchFriendIcon;
 				}
 				bRet = true;
 			}
@@ -118,8 +118,8 @@ public partial class TutorialMainManager : MonoBehaviour {
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState;
 			// Any state up to step 07, including 0, is set to step 07. Later values are closed as
 			// eEnd.
-			if(state <= eState.eEnpowerTutorial_07){
-				UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = (int)eState.eEnpowerTutorial_07;
+			if(state <= eState.eUnitEnpower_04_Explanation){
+				UserDataManager.Instance.GetPlayerDataManager().enpowerTutorialState = (int)eState.eUnitEnpower_04_Explanation;
 				bRet = true;
 			}
 			else{
@@ -136,9 +136,9 @@ public partial class TutorialMainManager : MonoBehaviour {
 		if(mInstance == null){
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState;
 			// State 0 starts at step 00. States at or past step 07 become eEnd.
-			if(state < eState.eNewCastleTutorial_07){
+			if(state < eState.eCastleSelect_07_Explanation){
 				if(UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState == 0){
-					UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = (int)eState.eNewCastleTutorial_00;
+					UserDataManager.Instance.GetPlayerDataManager().newCastleTutorialState = (int)eState.eCastleSelect_00_Explanation;
 				}
 				bRet = true;
 			}
@@ -158,7 +158,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			// States at or past step 06 are closed as eEnd. Below that, the tutorial starts only
 			// if a cleared story mission lists a CPU battle whose special commanders include one
 			// of cardID. An empty cardID never starts it.
-			if(state < eState.eSpecialBushoTutorial_06){
+			if(state <= eState.eSpecialBusho_01_Explanation){
 				bool isExistClearCPUBattle = false;
 				System.Collections.Generic.List<int> clearCPUBattleIDList = new System.Collections.Generic.List<int>();
 				MissionManager missionManager = UserDataManager.Instance.GetMissionManager();
@@ -170,10 +170,10 @@ public partial class TutorialMainManager : MonoBehaviour {
 					MissionParam.eID missionID = (MissionParam.eID)missionArray[i];
 					MissionParam.Element missionParam = MissionParam.Get( missionID );
 					if(missionParam != null){
-						if(missionParam.m_ConditionID == (int)MissionParam.eConditionID.eSTORY_PROGRESS){
+						if(missionParam.m_ConditionID == (int)MissionParam.eCondition.eID_cleardCPU){
 							MissionManager.eSuccessState successState = missionManager.GetSuccessState(missionID);
-							if(successState >= MissionManager.eSuccessState.eCLEAR){
-								for(int j = 0; j < missionParam.m_ClearCPUBattleIDList.Length; j++){
+							if(successState >= MissionManager.eSuccessState.eWaitComplete){
+								for(int j = 0; j < missionParam.m_ClearCPUBattleIDList.Count; j++){
 									int cpuBattleID = missionParam.m_ClearCPUBattleIDList[j];
 									// IDs of 0 or less are not battles and are left out of the
 									// search.
@@ -207,7 +207,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 					// The step moves to 01 only from 0, so a partly finished tutorial resumes
 					// where it stopped.
 					if(UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState == 0){
-						UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = (int)eState.eSpecialBushoTutorial_01;
+						UserDataManager.Instance.GetPlayerDataManager().specialBushoTutorialState = (int)eState.eSpecialBusho_01_Explanation;
 					}
 					bRet = true;
 				}
@@ -227,7 +227,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState;
 			// Any state before eEnd, including 0, restarts at step 02.
 			if(state < eState.eEnd){
-				UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = (int)eState.eWarehouseTutorial_02;
+				UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = (int)eState.eWareHouse_00_Explanation;
 				bRet = true;
 			}
 			else{
@@ -245,7 +245,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			eState state = (eState)UserDataManager.Instance.GetPlayerDataManager().searchTutorialState;
 			// Any state before eEnd, including 0, restarts at step 01.
 			if(state < eState.eEnd){
-				UserDataManager.Instance.GetPlayerDataManager().searchTutorialState = (int)eState.eSearchTutorial_01;
+				UserDataManager.Instance.GetPlayerDataManager().searchTutorialState = (int)eState.eSearch_00_Explanation;
 				bRet = true;
 			}
 			else{

@@ -629,7 +629,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 					// The cast assumes the list at the eIcon_Tutorial_Friend slot is a
 					// FriendTableListController. A different controller type there would throw
 					// here.
-					FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend];
+					FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopBuildingCooper];
 					// While the partner list is shown, the sort controls and the back and close
 					// buttons are greyed and their colliders disabled, so only list entries can be
 					// touched. These controls are restored in the next state once the balloon
@@ -649,7 +649,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			}
 			break;
 		case eState.eMakeJointly_06_TouchSelect:
-			FriendTableListController friendListController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend];
+			FriendTableListController friendListController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eShopBuildingCooper];
 			if (this.isInitializeInProc && friendListController.m_Balloon.GetWindowState() == CommonWindowController.eWindowState.eOpen) {
 				this.nextTouchablePos = friendListController.m_Balloon.m_Button1.transform.position;
 				this.nextTouchableSize = new Vector2(
@@ -1063,10 +1063,10 @@ public partial class TutorialMainManager : MonoBehaviour {
 				int randIndex = UnityEngine.Random.Range(0, 2);
 				switch(randIndex){
 				case 0:
-					placeHolderText = GameMessage.Get(GameMessage.eID.eUser_RandomPlayerName0);
+					placeHolderText = GameMessage.Get(GameMessage.eID.DefaultName1);
 					break;
 				case 1:
-					placeHolderText = GameMessage.Get(GameMessage.eID.eUser_RandomPlayerName1);
+					placeHolderText = GameMessage.Get(GameMessage.eID.DefaultName2);
 					break;
 				}
 
@@ -1297,7 +1297,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 		case eState.eFriendCastle_011_TouchFriendList:
 			break;
 		case eState.eFriendCastle_02_TouchFriend:
-			FriendTableListController listController7 = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend2];
+			FriendTableListController listController7 = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eFriendTable];
 			if (this.isInitializeInProc && LoadAnimManager.Instance.IsEndFadeOut()) {
 				this.nextTouchablePos = listController7.m_ButtonArray[0].transform.position;
 				this.nextTouchableSize = new Vector2(
@@ -1312,7 +1312,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			}
 			break;
 		case eState.eFriendCastle_03_TouchGoOnTrip:
-			FriendTableListController listController6 = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend2];
+			FriendTableListController listController6 = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eFriendTable];
 			if (this.isInitializeInProc && listController6.m_Balloon.GetWindowState() == CommonWindowController.eWindowState.eOpen) {
 				this.nextTouchablePos = listController6.m_Balloon.m_Button1.transform.position;
 				this.nextTouchableSize = new Vector2(
@@ -1685,7 +1685,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			this.WaitCallAPIProc();
 			if (this.isInitializeInProc && LoadAnimManager.Instance.IsEndFadeOut()) {
 
-				FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend];
+				FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleHelperList];
 				SetObjectColor(listController.m_SortObject, Color.gray);
 				foreach (var collider in listController.m_SortObject.GetComponentsInChildren<BoxCollider>()) {
 					collider.enabled = false;
@@ -1717,7 +1717,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			break;
 		case eState.eHelperSelect_03_TouchYes:
 			if (this.isInitializeInProc) {
-				FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eListIcon.eIcon_Tutorial_Friend2];
+				FriendTableListController listController = (FriendTableListController)CastleMainManager.Instance.m_List.m_ListControllerArray[(int)CastleListManager.eState.eBattleHelperList];
 				this.nextTouchablePos = listController.m_UnitDetailWindow.m_buttonYes.transform.position;
 				this.nextTouchableSize = new Vector2(
 					SCOPE_END_SIZE[(int)this.m_State], SCOPE_END_SIZE[(int)this.m_State]
@@ -2003,7 +2003,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 			// and battle processing finished.
 			if (isInitializeInProc &&
 				BattleMainManager.Instance.isMyTurn &&
-				BattleMainManager.Instance.replayMode == BattleDefine.eBattlePracticeMode.OFF &&
+				BattleMainManager.Instance.replayMode == BattleMainManager.eReplayMode.None &&
 				BattleMainManager.Instance.isEndProc) {
 
 				DispBlackEffect();
@@ -2116,7 +2116,7 @@ public partial class TutorialMainManager : MonoBehaviour {
 				{
 					HideCircleScope( false );
 				}
-				else if (BattleMainManager.Instance.m_resultWindow.dispState == BattleResultWindow.eDispState.eOwnCorpsResult) {
+				else if (BattleMainManager.Instance.m_resultWindow.dispState == BattleResultWindow.eDispState.ePersonal) {
 					this.nextTouchablePos = BattleMainManager.Instance.m_resultWindow.m_buttonReturn.transform.position;
 					this.nextTouchableSize = new Vector2(
 						SCOPE_END_SIZE[(int)this.m_State], SCOPE_END_SIZE[(int)this.m_State]

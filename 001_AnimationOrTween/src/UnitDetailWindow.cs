@@ -262,7 +262,7 @@ public class UnitDetailWindow : MonoBehaviour
         string skillName = "なし";
         string skillExplanation = string.Empty;
 
-        CardParam.Element ParamPtr = CardParam.Get(m_unit.unitID);
+        CardParam.Element ParamPtr = CardParam.Get((CardParam.eID)m_unit.unitID);
         if (ParamPtr != null)
         {
             // The battle skill level is picked by the unit's intelligence, so the same card can
@@ -305,11 +305,11 @@ public class UnitDetailWindow : MonoBehaviour
                             m_LordCardData = UserDataManager.Instance.GetCardManager().GetCardDataByManageId(CardManageID);
                             if (m_LordCardData != null)
                             {
-                                CardParam.Element CardParam = CardParam.Get(m_LordCardData.cardID);
+                                CardParam.Element CardParam = global::CardParam.Get(m_LordCardData.cardID);
                                 LordName = CardParam.m_Name + " " + CardUtil.RARITY_NAME[CardParam.m_Rarity] + " Lv." + m_LordCardData.lv;
                                 // Politics skill IDs below INFLACTION are not treated as city
                                 // battle skills, so those commanders show a name but no skill.
-                                if (CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.INFLACTION)
+                                if ((int)CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.eCitySkill_10001_001)
                                 {
                                     CitySkillParam_Battle.Element CitySkillParam = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)CardParam.m_PoliticsSkill1, m_LordCardData.inteligence);
                                     if (CitySkillParam != null)
@@ -330,9 +330,9 @@ public class UnitDetailWindow : MonoBehaviour
                             m_LordCardData = new CardData((CardParam.eID)CommanderFriendInfo.town_commanderId, CommanderFriendInfo.town_commanderLevel, CommanderFriendInfo.town_commanderBreakCount);
                             if (m_LordCardData != null)
                             {
-                                CardParam.Element CardParam = CardParam.Get(m_LordCardData.cardID);
+                                CardParam.Element CardParam = global::CardParam.Get(m_LordCardData.cardID);
                                 LordName = CardParam.m_Name + " " + CardUtil.RARITY_NAME[CardParam.m_Rarity] + " Lv." + m_LordCardData.lv;
-                                if (CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.INFLACTION)
+                                if ((int)CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.eCitySkill_10001_001)
                                 {
                                     CitySkillParam_Battle.Element CitySkillParam = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)CardParam.m_PoliticsSkill1, m_LordCardData.inteligence);
                                     if (CitySkillParam != null)
@@ -359,9 +359,9 @@ public class UnitDetailWindow : MonoBehaviour
                     m_LordCardData = new CardData((CardParam.eID)CommanderInfo[0], CommanderInfo[1], CommanderInfo[2]);
                     if (m_LordCardData != null)
                     {
-                        CardParam.Element CardParam = CardParam.Get(m_LordCardData.cardID);
+                        CardParam.Element CardParam = global::CardParam.Get(m_LordCardData.cardID);
                         LordName = CardParam.m_Name + " " + CardUtil.RARITY_NAME[CardParam.m_Rarity] + " Lv." + m_LordCardData.lv;
-                        if (CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.INFLACTION)
+                        if ((int)CardParam.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.eCitySkill_10001_001)
                         {
                             CitySkillParam_Battle.Element CitySkillParam = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)CardParam.m_PoliticsSkill1, m_LordCardData.inteligence);
                             if (CitySkillParam != null)
@@ -465,7 +465,7 @@ public class UnitDetailWindow : MonoBehaviour
             if (ParamPtr != null)
             {
                 LordName = ParamPtr.m_Name + " " + CardUtil.RARITY_NAME[ParamPtr.m_Rarity] + " Lv." + m_LordCardData.lv;
-                if (ParamPtr.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.INFLACTION)
+                if ((int)ParamPtr.m_PoliticsSkill1 >= (int)CitySkillParam_Battle.eID.eCitySkill_10001_001)
                 {
                     CitySkillParam_Battle.Element CitySkillParam = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)ParamPtr.m_PoliticsSkill1, m_LordCardData.inteligence);
                     if (CitySkillParam != null)

@@ -126,7 +126,7 @@ public class UnitIcon : MonoBehaviour
 		}
 
 		//パラメータセットの実行
-		if( id != CardParam.eID.eNone )
+		if( id != CardParam.eID.eInvalid )
 		{
 			// 別なカードをセットするときCardData更新.
 			if(m_cardData.cardID != cardID){

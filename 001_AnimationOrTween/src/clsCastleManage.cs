@@ -411,7 +411,7 @@ public class clsCastleManage : clsManageInheritance
 
             // Ends a pending tutorial only when it is stopped at the cancel advice and neither
             // checkTutorial nor isStartTutorial is set. The opposite case is handled in InitMain.
-            if ( TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eAdvise_Cancel &&
+            if ( TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eLoad &&
                 !TutorialMainManager.Instance.checkTutorial && !TutorialMainManager.Instance.isStartTutorial)
             {
                 TutorialMainManager.EndTutorial();
@@ -434,7 +434,7 @@ public class clsCastleManage : clsManageInheritance
             // A tutorial waiting at the cancel advice restarts only for players below state 136
             // and at level 1 or lower. Higher-level players get every tutorial flag marked
             // complete instead, with the battle entry cleared and saved locally.
-            if ( TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eAdvise_Cancel &&
+            if ( TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eLoad &&
                 (TutorialMainManager.Instance.checkTutorial || TutorialMainManager.Instance.isStartTutorial))
             {              
                 TutorialMainManager.Instance.checkTutorial    = false;
@@ -693,7 +693,7 @@ public class clsCastleManage : clsManageInheritance
                 bool waitTutorialStart =
                     ( ( CastleMainManager.Instance.GetState() == CastleMainManager.eState.eMain ) ||
                       ( CastleMainManager.Instance.GetState() == CastleMainManager.eState.eList ) ) &&
-                    TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eAdvise_Cancel &&
+                    TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eLoad &&
                     ( TutorialMainManager.Instance.checkTutorial || TutorialMainManager.Instance.isStartTutorial );
 
                 if (waitTutorialStart)
@@ -989,10 +989,10 @@ public class clsCastleManage : clsManageInheritance
             // The tutorial is stepped only inside the two gacha explanation ranges. These ranges
             // depend on the declaration order of TutorialMainManager.eState.
             if (TutorialMainManager.Instance != null &&
-                ((TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eGachaWin_002_Explanation &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eGachaResult_001_Explanation) ||
-                (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.ePrologueGacha_00_ExplainButton &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.ePrologueGacha_02_ExplainGachaResult)))
+                ((TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eGacha_03_Explanation &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eGacha_07_Explanation) ||
+                (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eGacha_03_Explanation &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eGacha_07_Explanation)))
             {
                 TutorialMainManager.Instance.UpdateMain();
                 if (TutorialMainManager.Instance.IsEndTutorial())
@@ -1036,8 +1036,8 @@ public class clsCastleManage : clsManageInheritance
 
             if( TutorialMainManager.Instance != null )
             {
-                if (    ( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eUnitEdit_001_Explanation    && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eUnitEdit_004_Limet ) ||
-                        ( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.ePrologueUnitEdit_01_Explanation   && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.ePrologueUnitEdit_04_Limet ) )
+                if (    ( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eUnitEdit_03_Explanation    && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eUnitEdit_05_TouchReturn ) ||
+                        ( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eUnitEdit_03_Explanation   && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eUnitEdit_05_TouchReturn ) )
                 {
                     TutorialMainManager.Instance.UpdateMain();
                 }
@@ -1103,7 +1103,7 @@ public class clsCastleManage : clsManageInheritance
 
             if (TutorialMainManager.Instance != null)
             {
-                if (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eUnitEdit_007_Explanation && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eUnitEdit_018_NextExplanation)
+                if (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eUnitEnpower_04_Explanation && TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eUnitEnpower_07_Explanation)
                 {
                     TutorialMainManager.Instance.UpdateMain();
                 }
@@ -1320,8 +1320,8 @@ public class clsCastleManage : clsManageInheritance
             break;
         case eState.LordSelect:
 
-            if (TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.ePrologueBushoPunch_00_Explanation &&
-                TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.ePrologueBushoPunch_09_FukidashiExplanation)
+            if (TutorialMainManager.Instance != null && TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eIAffairs_04_Explanation &&
+                TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eIAffairs_08_TouchYes)
             {
                 TutorialMainManager.Instance.UpdateMain();
             }
@@ -1374,8 +1374,8 @@ public class clsCastleManage : clsManageInheritance
         case eState.CastleSelect:
             if (TutorialMainManager.Instance != null)
             {
-                if( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.ePrologueVorkshop_00_ExplanationCastle &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.ePrologueVorkshop_07_ExplainCharge
+                if( TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eCastleSelect_01_TouchCastleIcon &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eCastleSelect_06_TouchYes
                     )
                 {
                    TutorialMainManager.Instance.UpdateMain();
@@ -1426,8 +1426,8 @@ public class clsCastleManage : clsManageInheritance
         case eState.SpecialityTable:
 
             if (TutorialMainManager.Instance != null &&
-                TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eSpecialityBuilding_002_Explanation &&
-                TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eSpecialityBuilding_003_ExplanationEnd)
+                TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eFriendCastle_06_TouchItem &&
+                TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eFriendCastle_07_TouchConfirm)
             {
                 TutorialMainManager.Instance.UpdateMain();
             }
@@ -1476,8 +1476,8 @@ public class clsCastleManage : clsManageInheritance
                 // eUnitEdit_003_Explanation is also stepped here because that tutorial step takes
                 // place on the battle table.
                 if ((
-                    TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eCastleJoint_001_Explanation &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eCastleJoint_003_ExplanationFriendSelect
+                    TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eBattleTable_03_Explanation &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eBattleTable_05_TouchCorps
                     )
                     || TutorialMainManager.Instance.GetState() == TutorialMainManager.eState.eUnitEdit_003_Explanation //城防衛チュートリアル
                     )
@@ -1584,10 +1584,10 @@ public class clsCastleManage : clsManageInheritance
         case eState.BattleUnitSelect:
 
             if (TutorialMainManager.Instance != null &&
-                ((TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.ePrologueCastleJoint_17_ExplanationSortieUnitSet &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.ePrologueCastleJoint_22_ExplanationSetEnd) ||
-                (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eCastleJoint_010_Explanation &&
-                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eCastleJoint_014_RegistKeyInput)))
+                ((TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eBUnitSelect_00_Explanation &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eBUnitSelect_03_TouchYes) ||
+                (TutorialMainManager.Instance.GetState() >= TutorialMainManager.eState.eHelperSelect_00_Explanation &&
+                    TutorialMainManager.Instance.GetState() <= TutorialMainManager.eState.eHelperSelect_03_TouchYes)))
             {
                 TutorialMainManager.Instance.UpdateMain();
             }
@@ -1808,7 +1808,7 @@ public class clsCastleManage : clsManageInheritance
                 {
                     CardData card = new CardData ();
                     card.managementID = rDHDebugAdd.manageIds [i];
-                    card.SetParameterByLevel (CardParam.eID.eCommander_00009_002);
+                    card.SetParameterByLevel (CardParam.eID.eCommander_00009_002, 1, 0);
                     UserDataManager.Instance.GetCardManager ().Add (card);
                 }
             }
@@ -1888,7 +1888,8 @@ public class clsCastleManage : clsManageInheritance
     {
         LoadingIndicater.Instance.Deactivate();
 
-        UserDataManager.Instance.GetPlayerDataManager().pref = (int)RDHTypes.Prefectures.Kyushu;
+        // 都道府県は PrefParam.eID の並び。九州は福岡とする
+        UserDataManager.Instance.GetPlayerDataManager().pref = (int)PrefParam.eID.ePref_Fukuoka;
         LocalSaveDataManager.Instance.Save();
 
         CheckABloadProcess_TutorialSkipProc();

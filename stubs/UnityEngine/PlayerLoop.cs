@@ -162,7 +162,7 @@ namespace UnityEngine
 		{
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = asm.GetType(name, false);
+				Type t = asm.GetType(name, false) ?? asm.GetType("UnityEngine." + name, false);
 				if (t != null && typeof(Component).IsAssignableFrom(t))
 					return t;
 			}

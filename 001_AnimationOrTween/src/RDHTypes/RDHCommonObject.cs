@@ -1448,6 +1448,23 @@ namespace RDHTypes
 	public class PresentBox
 	{
 		/// <summary>
+		/// 種別 (kind) の値: the numbers the present rows (PresentTopCellController) and the
+		/// serial code reward window switch on.
+		/// </summary>
+		public enum eItemKind
+		{
+			Zeni = 1,
+			Kome = 2,
+			Ryo = 3,
+			FriendPoint = 4,
+			Building = 5,
+			AddSpeciality = 6,
+			Card = 7,
+			BG = 9,
+			Effect = 10,
+		}
+
+		/// <summary>
 		/// ID
 		/// </summary>
 		public int id;
