@@ -493,7 +493,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateAreaRushAttackEffect(Vector3 pos, float zoom_scale, BattleSkillParam.Element elem, BattleUnit unit, Vector2 t_pos, BattleUnit[] targets, int idx, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.AreaRushAttack ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Fall ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 
 		BattleUnitEffect eff = new_obj.GetComponent<BattleUnitEffect>();
@@ -507,7 +507,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateAreaArrowAttackEffect(Vector3 pos, float zoom_scale, BattleSkillParam.Element elem, BattleUnit unit, Vector2 t_pos, BattleUnit[] targets, int idx, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.AreaArrow ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Arrow ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleUnitEffect eff = new_obj.GetComponent<BattleUnitEffect>();
@@ -521,7 +521,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateAreaGunAttackEffect(Vector3 pos, float zoom_scale, BattleSkillParam.Element elem, BattleUnit unit, Vector2 t_pos, BattleUnit[] targets, int idx, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.AreaGun ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Gun ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleUnitEffect eff = new_obj.GetComponent<BattleUnitEffect>();
@@ -535,7 +535,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateCuttingAttackEffect(Vector3 pos, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Cutting ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_3Rush ]) as GameObject;
         new_obj.transform.parent = this.gameObject.transform;
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
         eff.SetParams(pos, elem, atk_num, true, null, 0f);
@@ -549,7 +549,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateThroughArrowEffect(Vector3 pos, float zoom_scale, BattleSkillParam.Element elem, BattleUnit attacker)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.ThroughArrow ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Simplex_PenetrateArrow ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleBowSkillEffect eff = new_obj.GetComponent<BattleBowSkillEffect>();
 		eff.SetParam(pos, zoom_scale, elem, attacker);
@@ -563,7 +563,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateThrustRushEffect(Vector3 pos, BattleUnit attacker, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.ThrustRush ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_ThrustRush ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillThrustRush eff = new_obj.GetComponent<BattleSkillThrustRush>();
 		// The direction is taken from the attacker at spawn time, so attacker must not be null.
@@ -578,7 +578,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateTornadoEffect(Vector3 pos, BattleUnit attacker, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Tornado ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Tornado ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
         eff.SetParams(pos, elem, atk_num, true, null, 0f);
@@ -592,7 +592,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateRiseLineEffect(Vector3 pos, GridableObject.eDirection dir, int len, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.RiseLine ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_RiseLine ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillRiseLine eff = new_obj.GetComponent<BattleSkillRiseLine>();
 		eff.SetParam(pos, dir, len, elem, atk_num);
@@ -606,7 +606,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateWaveLineEffect(Vector3 pos, GridableObject.eDirection dir, int areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.WaveLine ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_WaveLine ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillWaveLine eff = new_obj.GetComponent<BattleSkillWaveLine>();
 		eff.SetParam(pos, dir, areaID, elem, atk_num);
@@ -619,7 +619,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateCannonEffect( Vector3 pos ,BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Cannon ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Cannon ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
@@ -634,7 +634,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateMultiWayEffect(Vector3 pos, int attackNum, float wait, BattleSkillParam.Element elem)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.MultiWay ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_MultiWay ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillMultiWay eff = new_obj.GetComponent<BattleSkillMultiWay>();
 		eff.SetParam(pos, attackNum, wait, elem);
@@ -647,7 +647,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateThunderBoltEffect(int areaID, Vector2 t_pos, BattleUnit[] targets, int sp_areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.ThunderBolt ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_ThunderBolt ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillThunderBolt eff = new_obj.GetComponent<BattleSkillThunderBolt>();
 		eff.SetParam(areaID, t_pos, targets, sp_areaID, elem, atk_num);
@@ -661,9 +661,9 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateFourDirShotEffect(BattleSkillParam.eAttackSkillEffectID effectID, int areaID, Vector2 t_pos, BattleUnit[] targets, int sp_areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		// The prefab slot is always FourDirShot; effectID is passed on to SetParam only and does
+		// The prefab slot is always Area_MultiShoot_fUnder; effectID is passed on to SetParam only and does
 		// not pick the prefab.
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.FourDirShot ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_MultiShoot_fUnder ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillFourDirShot eff = new_obj.GetComponent<BattleSkillFourDirShot>();
 		eff.SetParam(effectID, areaID, t_pos, targets, sp_areaID, elem, atk_num);
@@ -676,7 +676,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateRicochetEffect(Vector3 centerPos, Vector3 pos, BattleUnit target, float wait)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Ricochet ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Ricochet ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillRicochet eff = new_obj.GetComponent<BattleSkillRicochet>();
 		eff.SetParam(centerPos, pos, target, wait);
@@ -690,7 +690,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateFireSnareEffect(Vector3 pos, int areaID, Vector2 t_pos, BattleUnit[] targets, int sp_areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.FireSnare ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_FireSnare ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		BattleSkillFireSnare eff = new_obj.GetComponent<BattleSkillFireSnare>();
 		eff.SetParam(pos, areaID, t_pos, targets, sp_areaID, elem, atk_num);
@@ -703,7 +703,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateMeteorEffect(Vector3 pos, int areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Meteor ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_Meteor ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
@@ -718,7 +718,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <returns></returns>
 	public int ActivateFireArrowsEffect(Vector3 pos, int areaID, BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.FireArrows ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_FireArrows ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
@@ -732,7 +732,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateDimSlashEffect(BattleUnit unit, Vector3 pos, BattleUnit[] targets, int[] attack_num, bool[] deadlyBlow, BattleSkillParam.Element elem)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.AreaDimSlash ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_DimSlash ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleSkillDimSlash eff = new_obj.GetComponent<BattleSkillDimSlash>();
@@ -746,7 +746,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateTidalWaveEffect(BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.TidalWave ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_TidalWave ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleSkillTidalWave eff = new_obj.GetComponent<BattleSkillTidalWave>();
@@ -760,7 +760,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// </summary>
 	public int ActivateEarthQuakeEffect(BattleSkillParam.Element elem, int atk_num)
 	{
-		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.EarthQuake ]) as GameObject;
+		GameObject new_obj = Instantiate(m_battleSkillAttackEffectPrefab[ (int)BattleSkillParam.eAttackSkillEffectID.Area_EarthQuake ]) as GameObject;
 		new_obj.transform.parent = this.gameObject.transform;
 		
 		BattleAttackSkillEffectBase eff = new_obj.GetComponent<BattleAttackSkillEffectBase>();
@@ -792,7 +792,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 		//beforeIcon == initIcon == None のやつを除く
 		int idx=0;
 		foreach( BattleUnitIcon.eChangeStatus type in ch_st ){
-			if(type != BattleUnitIcon.eChangeStatus.None)
+			if(type != BattleUnitIcon.eChangeStatus.NONE)
 				idx++;
 		}
 		if(idx == 0){
@@ -903,7 +903,7 @@ public class BattleAnimEffectManager : AnimEffectManager
 	/// <param name="parent">表示するオブジェクトの親</param>
 	/// <returns></returns>
 	public int ActivateUnitMessageEffect(Vector3 position, GameObject parent, string text, Color color, float delay, bool unDispAtTime, 
-										BattleUnitMessage.eMoveType moveType = BattleUnitMessage.eMoveType.NONE)
+										BattleUnitMessage.eMoveType moveType = BattleUnitMessage.eMoveType.NoMove)
 	{
 		GameObject new_obj = Instantiate(m_UnitMessagePrefab) as GameObject;
 		new_obj.transform.parent = parent.transform;
@@ -1027,18 +1027,18 @@ public class BattleAnimEffectManager : AnimEffectManager
 		// Only AreaRushAttack, ThroughArrow and Cannon have atlases set here; the other skill
 		// prefabs are left as they are.
 		if(m_battleSkillAttackEffectPrefab != null){
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.AreaRushAttack] != null){
-				BattleUnitEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.AreaRushAttack].GetComponent<BattleUnitEffect>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Fall] != null){
+				BattleUnitEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Fall].GetComponent<BattleUnitEffect>();
 				eff.m_Sprites[0].atlas = battleHi;
 			}
 			
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.ThroughArrow] != null){
-				BattleBowSkillEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.ThroughArrow].GetComponent<BattleBowSkillEffect>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Simplex_PenetrateArrow] != null){
+				BattleBowSkillEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Simplex_PenetrateArrow].GetComponent<BattleBowSkillEffect>();
 				eff.m_ArrowSprite.GetComponent<UISprite>().atlas = battleHi;
 			}
 
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Cannon] != null){
-				AnimEffectBase eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Cannon].GetComponent<AnimEffectBase>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Cannon] != null){
+				AnimEffectBase eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Cannon].GetComponent<AnimEffectBase>();
 				eff.m_Sprites[0].atlas = battleLow;
 			}
 		}
@@ -1137,18 +1137,18 @@ public class BattleAnimEffectManager : AnimEffectManager
 		}
 		
 		if(m_battleSkillAttackEffectPrefab != null){
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.AreaRushAttack] != null){
-				BattleUnitEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.AreaRushAttack].GetComponent<BattleUnitEffect>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Fall] != null){
+				BattleUnitEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Fall].GetComponent<BattleUnitEffect>();
 				eff.m_Sprites[0].atlas = null;
 			}
 			
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.ThroughArrow] != null){
-				BattleBowSkillEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.ThroughArrow].GetComponent<BattleBowSkillEffect>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Simplex_PenetrateArrow] != null){
+				BattleBowSkillEffect eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Simplex_PenetrateArrow].GetComponent<BattleBowSkillEffect>();
 				eff.m_ArrowSprite.GetComponent<UISprite>().atlas = null;
 			}
 			
-			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Cannon] != null){
-				AnimEffectBase eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Cannon].GetComponent<AnimEffectBase>();
+			if(m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Cannon] != null){
+				AnimEffectBase eff = m_battleSkillAttackEffectPrefab[(int)BattleSkillParam.eAttackSkillEffectID.Area_Cannon].GetComponent<AnimEffectBase>();
 				eff.m_Sprites[0].atlas = null;
 			}
 		}

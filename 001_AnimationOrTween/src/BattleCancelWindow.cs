@@ -22,7 +22,7 @@ public class BattleCancelWindow : AnimEffectBase
 		List<GameObject> child = new List<GameObject>();
 		for (int i = 0; i < ch_st.Length; i++)
 		{
-			if (ch_st[i] == BattleUnitIcon.eChangeStatus.None)
+			if (ch_st[i] == BattleUnitIcon.eChangeStatus.NONE)
 				continue;
 			var obj = Instantiate(m_prefabSkillIcon) as GameObject;
 			obj.transform.parent = m_root.transform;

@@ -5,6 +5,15 @@ using UnityEngine;
 /// </summary>
 public class BattleMapChipManager : MonoBehaviour
 {
+	// 建物の下のチップ (BattleBuildingObject.UpdateMapChip がテクスチャ名 "BattleMapChip_0000NN" に使う)
+	// The values are BattleMapObject.eID chips: a cell taken by a building shows the tower chip,
+	// a freed cell plain ground.
+	public enum eMapChip
+	{
+		Usable = BattleMapObject.eID.ePlain1,
+		UnUsable = BattleMapObject.eID.eTower1,
+	}
+
 	// 配列
 	BattleObject[][] m_ObjectArray;
 

@@ -88,7 +88,7 @@ public class BattleResultScrollController : AnimEffectBase {
         }
         else
         {
-            if (corps == BattleUtil.eCorps.eFirst)
+            if (corps == BattleUtil.eCorps.East)
             {
                 foreach (UISprite sprite in m_OwnCorps)
                 {

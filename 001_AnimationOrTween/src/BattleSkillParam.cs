@@ -2953,7 +2953,7 @@ public class BattleSkillParam{
 	/// <summary>
 	/// Any colour not listed, including None, returns opaque white and ignores alpha.
 	/// </summary>
-	public static Color32 GetEffectColor(eEffectColor color, byte alpha){
+	public static Color32 GetEffectColor(eEffectColor color, byte alpha = 255){
 		Color32 retColor = new Color32(255,255,255,255);
 		switch(color){
 		case eEffectColor.Red:

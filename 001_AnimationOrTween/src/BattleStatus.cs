@@ -189,7 +189,7 @@ public class BattleStatus : MonoBehaviour
 		if( turn > 0 )
 		{
             //前に出るアニメを再生してない時に再生してあげる
-			if( gameObject.transform.localPosition.y == 300f && BattleMainManager.Instance.hiddenUIMode < clsBATTLE_PARAM.eHIDDEN_UI_MODE.Mid )
+			if( gameObject.transform.localPosition.y == 300f && BattleMainManager.Instance.hiddenUIMode < BattleMainManager.ehiddenUIType.ThreeWayDL )
             {
 				BattleMainManager.PlayTween( gameObject, true, 153 );
             }
@@ -397,7 +397,7 @@ public class BattleStatus : MonoBehaviour
             {
                 UpdateTime( tMgr.turnChangeTime );
             }
-            else  if ( tMgr.replayMode != clsBATTLE_PARAM.eREPLAY_MODE.None || BattleEntryInfo.vsCPU )
+            else  if ( tMgr.replayMode != BattleMainManager.eReplayMode.None || BattleEntryInfo.vsCPU )
             {
                 //IsTurnBeingとIsMyBeingを見た方がいい気がする
                 UpdateBlankTime();

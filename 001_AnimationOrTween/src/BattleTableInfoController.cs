@@ -115,7 +115,7 @@ public class BattleTableInfoController : MonoBehaviour {
 			{
 				listText += "■味方部隊";
 				
-				if( GlobalData.GetInstance().GetBattleCorps() == ENUM_PREF.EAST_BATTLE )
+				if( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					listText += "　" + data.east_unit_max.ToString() + "部隊";
 				}
@@ -189,7 +189,7 @@ public class BattleTableInfoController : MonoBehaviour {
 				listText += "■敵部隊数";
 				// The enemy count is the opposite side's entries: west entries when the player is
 				// on the east.
-				if( GlobalData.GetInstance().GetBattleCorps() == ENUM_PREF.EAST_BATTLE )
+				if( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					listText += "　" + data.west_entries.ToString() + "部隊";
 				}
@@ -326,7 +326,7 @@ public class BattleTableInfoController : MonoBehaviour {
 			else
 			{
 				
-				if( GlobalData.GetInstance().GetBattleCorps() == ENUM_PREF.EAST_BATTLE )
+				if( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					m_ButtonEntry.gameObject.SetActive(false);
 					m_ButtonEast.gameObject.SetActive(true);					

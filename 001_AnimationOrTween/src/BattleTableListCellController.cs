@@ -87,7 +87,7 @@ public class BattleTableListCellController : MonoBehaviour
 			}
 		} else if( nowTime < data.end_date ) {
 			bool fullFlg = false;
-			if( GlobalData.GetInstance().GetBattleCorps() == ENUM_PREF.EAST_BATTLE ) {
+			if( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East ) {
 				if(data.east_entries >= data.east_entries_max) {
 					fullFlg = true;
 				}

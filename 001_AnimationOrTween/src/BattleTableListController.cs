@@ -239,7 +239,7 @@ public class BattleTableListController : ListControler
 				if (element.m_ConditionID == 0x259 || element.m_ConditionID == 0x25A)
 				{
 					MissionManager.eSuccessState successState = missionManager.GetSuccessState(eID);
-					if (successState >= MissionManager.eSuccessState.eNowCleared)
+					if (successState >= MissionManager.eSuccessState.eWaitComplete)
 					{
 						foreach (int num in element.m_ClearCPUBattleIDList)
 						{

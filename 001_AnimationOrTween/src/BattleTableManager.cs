@@ -399,7 +399,7 @@ public class BattleTableManager : MonoBehaviour
 
 		// 1 stands for the east corps and 2 for the west, the same coding used for battleEntrySide
 		// in entry.
-		BattleEntryInfo.battleEntrySide = ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East ) ? 1 : 2;
+		BattleEntryInfo.battleEntrySide = ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East ) ? 1 : 2;
 		BattleEntryInfo.regulation = rdh.info;
 		BattleEntryInfo.vsCPU = false;
 		BattleEntryInfo.settingBGMnumber = 7;
@@ -507,7 +507,7 @@ public class BattleTableManager : MonoBehaviour
 			{
 				bool bFullEntry = false;
 
-				if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+				if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					if ( regulation.east_entries >= regulation.east_entries_max )
 					{
@@ -936,7 +936,7 @@ public class BattleTableManager : MonoBehaviour
 
 		GlobalData.GetInstance().tempBattleEntryInfo = new GlobalData.TempBattleEntryInfo();
 		GlobalData.GetInstance().tempBattleEntryInfo.regulation = m_SelectedData;
-		if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+		if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 		{
 			GlobalData.GetInstance().tempBattleEntryInfo.battleEntrySide = 1;
 		}
@@ -1097,7 +1097,7 @@ public class BattleTableManager : MonoBehaviour
 			//クランセッティング(1)はプレイヤーを後攻＝順番を逆にする
 			if ( cpuBattleParamArray[ i ].m_SideFirst == 3 )
 			{
-				if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+				if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					result[ i ].side_first = 1;
 				}
@@ -1108,7 +1108,7 @@ public class BattleTableManager : MonoBehaviour
 			}
 			else if ( cpuBattleParamArray[ i ].m_SideFirst == 4 )
 			{
-				if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+				if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 				{
 					result[ i ].side_first = 2;
 				}
@@ -1135,7 +1135,7 @@ public class BattleTableManager : MonoBehaviour
 				}
 			}
 
-			if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+			if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 			{
 				result[ i ].east_unit_max = cpuBattleParamArray[ i ].m_UnitMax;
 				// The player's side allows unit max + 1 entries, for example 3 units gives 4
@@ -1190,7 +1190,7 @@ public class BattleTableManager : MonoBehaviour
 		//クランセッティング(1)はプレイヤーを後攻＝順番を逆にする
 		if ( param.m_SideFirst == 3 )
 		{
-			if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+			if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 			{
 				result.side_first = 1;
 			}
@@ -1201,7 +1201,7 @@ public class BattleTableManager : MonoBehaviour
 		}
 		else if ( param.m_SideFirst == 4 )
 		{
-			if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+			if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 			{
 				result.side_first = 2;
 			}
@@ -1229,7 +1229,7 @@ public class BattleTableManager : MonoBehaviour
 			}
 		}
 
-		if ( GlobalData.GetInstance().GetBattleCorps() == GlobalData.eBattleCorps.eBattleCorps_East )
+		if ( GlobalData.GetInstance().GetBattleCorps() == PrefParam.eCorps.e_East )
 		{
 			result.east_unit_max = param.m_UnitMax;
 			result.east_entries_max = result.east_unit_max + 1;

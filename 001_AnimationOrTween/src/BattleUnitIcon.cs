@@ -10,6 +10,9 @@ public class BattleUnitIcon : MonoBehaviour
 	private const float ICON_END_RADIAN = 0.0f;						//アイコンの円運動の終了ラジアン
 	public const float MIN_GAGE_DISP = 0.02f;						//HPゲージ最小表示の値
 	private const float m_pingpongChangeCnt = 0.15f;              //ダメージ確定してるときのゲージ点滅間隔
+	// Layer of the up/down icons (NguiLowGame). SkillRecordWindow lifts them by four layers, to
+	// NguiFrontGame, while its popup is open and puts them back here when it closes.
+	public const int LAYER_NUM = (int)clsCommonDefine.eLayer.NguiLowGame;
 
 	private readonly Color TARGET_COLOR = new Color( 1,1,0,1 );				//ターゲットカーソルの色
 	private readonly Color EAST_COLOR = new Color(1.0f, 0.39215686274509803921568627450f, 0.23529411764705882352941176470f);			//東の色
@@ -330,7 +333,7 @@ public class BattleUnitIcon : MonoBehaviour
 		{
 			// Units whose normal attack range is 1 drop any range change, so no range icon is
 			// shown for them. Note that this writes into the caller's object.
-			BattleJobParam.Element param = BattleJobParam.Get(m_unit.jobType);
+			BattleJobParam.Element param = BattleJobParam.Get(m_unit.jobType, (m_unit.corps == BattleMainManager.Instance.ownCorps) ? BattleEntryInfo.playerFactorTypeID : BattleEntryInfo.enemyFactorTypeID);
 			if(param.m_normalAttackRange == 1 && sc.range != 0) sc.range = 0;
 	}
 
@@ -585,8 +588,8 @@ public class BattleUnitIcon : MonoBehaviour
 				{
 					// Cancelling zeroes the local copy, so the following IsSCRoughTypeExist pass
 					// sees the icon as gone.
-					if( cancelArray[i] == (int)BattleSkillParam.eCancelType.Plus || 
-						cancelArray[i] == (int)BattleSkillParam.eCancelType.All )
+					if( cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.Up || 
+						cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.All )
 					{
 						scArray[i] = 0;
 						changeCancelArray[i] = eChangeStatus.UP;
@@ -596,8 +599,8 @@ public class BattleUnitIcon : MonoBehaviour
 				// DOWNしている場合は
 				if( scArray[i] < 0 )
 				{
-					if( cancelArray[i] == (int)BattleSkillParam.eCancelType.Minus || 
-					   cancelArray[i] == (int)BattleSkillParam.eCancelType.All )
+					if( cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.Down || 
+					   cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.All )
 					{
 						scArray[i] = 0;
 						changeCancelArray[i] = eChangeStatus.DOWN;
@@ -611,8 +614,8 @@ public class BattleUnitIcon : MonoBehaviour
 				// DOWNしている場合はキャンセルか
 				if( scArray[i] < 0 )
 				{
-					if( cancelArray[i] == (int)BattleSkillParam.eCancelType.Plus || 
-					   cancelArray[i] == (int)BattleSkillParam.eCancelType.All )
+					if( cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.Up || 
+					   cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.All )
 					{
 						scArray[i] = 0;
 						changeCancelArray[i] = eChangeStatus.UP;
@@ -621,8 +624,8 @@ public class BattleUnitIcon : MonoBehaviour
 				}
 				if( scArray[i] > 0 )
 				{
-					if( cancelArray[i] == (int)BattleSkillParam.eCancelType.Minus || 
-					   cancelArray[i] == (int)BattleSkillParam.eCancelType.All )
+					if( cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.Down || 
+					   cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.All )
 					{
 						scArray[i] = 0;
 						changeCancelArray[i] = eChangeStatus.DOWN;
@@ -634,8 +637,8 @@ public class BattleUnitIcon : MonoBehaviour
 			{
 				if( scArray[i] == 1 )
 				{
-					if( cancelArray[i] == (int)BattleSkillParam.eCancelType.Minus || 
-						cancelArray[i] == (int)BattleSkillParam.eCancelType.All )
+					if( cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.Down || 
+						cancelArray[i] == (int)BattleSkillParam.eChangeCancelState.All )
 					{
 						scArray[i] = 0;
 						changeCancelArray[i] = eChangeStatus.DOWN;

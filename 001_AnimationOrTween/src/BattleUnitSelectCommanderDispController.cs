@@ -21,6 +21,14 @@ public class BattleUnitSelectCommanderDispController : MonoBehaviour
 		eOverCost,			// コスト越え
 	}
 
+	// 待機武将ステータスの行 (m_StandByParams の並び: 兵数, 武力, 防御, 知力, コスト)
+	// The cost row is the last one and is shown only under a cost limit; its label turns red
+	// when the deck is over cost.
+	public enum eStandByState
+	{
+		eCostFail = 4,		// コスト
+	}
+
 	public UILabel m_LabelUnitName;									// ユニット名
 	public UISprite m_SpriteChara;									// キャラ画像
 	public UISprite m_SpriteFrame;									// 枠画像

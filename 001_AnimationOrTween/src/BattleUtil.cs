@@ -247,7 +247,7 @@ public class BattleUtil
         for(int i = 0; i < skill_restrict.Length; i++)
         {
             //家系がnoneだったら配列数はカウントしない
-            if (skill_restrict[i] != CardParam.eFamily.none)
+            if (skill_restrict[i] != CardParam.eFamily.None)
             {
                 skillRestrictNum ++;
             }
@@ -261,7 +261,7 @@ public class BattleUtil
             {
                 for(int k = 0; k < unit_family.Length; k++)
                 {
-                    if (skill_restrict[i] != CardParam.eFamily.none && unit_family[k] != CardParam.eFamily.none && skill_restrict[i] == unit_family[k])
+                    if (skill_restrict[i] != CardParam.eFamily.None && unit_family[k] != CardParam.eFamily.None && skill_restrict[i] == unit_family[k])
                     {
                         return true;
                     }

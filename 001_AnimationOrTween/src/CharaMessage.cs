@@ -699,7 +699,7 @@ public class CharaMessage : CommonWindowController
         m_WindowTweenAlpha.duration = BTALK_TWEEN_DURATION;
 
         // From the left, the window slides from -240 to 0. Otherwise it slides from 0 to -270.
-        if (cpu_talk.eAppearDir.eAppearDirLeft == dir)
+        if (cpu_talk.eAppearDir.Left == dir)
         {
             m_WindowTweenPos.from.x = BTALK_WINDOWFROM_POS_X_L;
             m_WindowTweenPos.to.x = 0.0f;
@@ -717,7 +717,7 @@ public class CharaMessage : CommonWindowController
         m_CharaTweenAlpha.forwardDelay = 0.0f;
         m_CharaTweenAlpha.reverceDelay = 0.0f;
 
-        if (cpu_talk.eAppearDir.eAppearDirLeft == dir)
+        if (cpu_talk.eAppearDir.Left == dir)
         {
             m_CharaTweenPos.from.x = BTALK_CHARAFROM_POS_X_L;
             m_CharaTweenPos.to.x = BTALK_CHARATO_POS_X_L;

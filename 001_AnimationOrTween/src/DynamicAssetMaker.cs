@@ -100,7 +100,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 		lNewAsset.mName			= lName;
 	
 		// 非同期データ読み込みと同様に
-		if( loadType == AtlasDynamicMaker.eLoadType.RS || loadType == AtlasDynamicMaker.eLoadType.RSWithTXT ) {
+		if( loadType == AtlasDynamicMaker.eLoadType.Resource || loadType == AtlasDynamicMaker.eLoadType.RSWithTXT ) {
 			// Resource loads are ready at once and never enter the load queue.
 			lNewAsset.mState		= eLoadState.End;
 			// リソースロード情報

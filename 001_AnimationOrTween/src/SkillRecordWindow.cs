@@ -25,7 +25,7 @@ public class SkillRecordWindow : CommonWindowController {
     private const float WINDOW_WIDTH = 460f;
     /// <summary>
     /// Index i here must match the vals arrays in CreateStr and CreateSCStr, and also
-    /// BattleSkillParam.UPDOWN_TYPE, ROUGH_TYPE, IconSpriteName and eChangeStatusType. Adding or
+    /// BattleSkillParam.UPDOWN_TYPE, ROUGH_TYPE, IconSpriteName and eValueType. Adding or
     /// reordering an entry in one place misaligns all the others.
     /// </summary>
     private readonly string[] ret_str = new string[] { "武力 ", "防御力 ", "移動力 ", "射程 ", "弓耐性 ", "槍耐性 ", "騎馬耐性 ", "鉄砲耐性 ", "忍耐性 ", "騎馬鉄砲耐性 ", "攻撃スキル耐性 ", "自然回復状態", "スキル封印状態\n", "反撃禁止状態\n", "攻撃禁止状態\n", "死の宣告状態\n", "伏兵状態\n", "回復禁止状態\n", "策敵範囲 ", "スキル射程 ", "スキル範囲 ", "スキル封印防止状態", "反撃禁止防止状態", "攻撃禁止防止状態", "撤退防止状態" };
@@ -174,7 +174,7 @@ public class SkillRecordWindow : CommonWindowController {
 		string str = string.Empty;
 		RDHTypes.StatusChange sc = m_unit.GetStatusChange();
         RDHTypes.StatusChangeRecord[] records = m_unit.statusChangeRecord;
-        BattleJobParam.Element job_elem = BattleJobParam.Get(m_unit.jobType);
+        BattleJobParam.Element job_elem = BattleJobParam.Get(m_unit.jobType, (m_unit.corps == BattleMainManager.Instance.ownCorps) ? BattleEntryInfo.playerFactorTypeID : BattleEntryInfo.enemyFactorTypeID);
 		float [] vals = new float[]{
 			sc.atk, sc.def, sc.mobility, sc.range, 
 			sc.archer, sc.spear, sc.horse, sc.gun, sc.ninja, sc.gun_horse, 
@@ -258,8 +258,8 @@ public class SkillRecordWindow : CommonWindowController {
                             if (BattleSkillParam.UPDOWN_TYPE[i] == 0) {
                                 // A multiplier at or above the job's cap is marked as maximum. The
                                 // shown value is still vals[i].
-                                if ((i == (int)BattleSkillParam.eChangeStatusType.AtkRate && vals[i] >= job_elem.m_MaxAtkRate)
-                                    || (i == (int)BattleSkillParam.eChangeStatusType.DefRate && vals[i] >= job_elem.m_MaxDefRate)) {
+                                if ((i == (int)BattleSkillParam.eValueType.Atk && vals[i] >= job_elem.m_MaxAtkRate)
+                                    || (i == (int)BattleSkillParam.eValueType.Def && vals[i] >= job_elem.m_MaxDefRate)) {
                                     str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "アップ中(×" + vals[i].ToString("F2") + " 最大)[ffff00]\n";
                                 } else {
                                     str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "アップ中(×" + vals[i].ToString("F2") + ")[ffff00]\n";
@@ -270,9 +270,9 @@ public class SkillRecordWindow : CommonWindowController {
                             } else {
                                 // An additive increase is clamped to the job's cap in the text.
                                 // Example: base range 2, +3, cap 4 gives "＋2 最大".
-                                if (i == (int)BattleSkillParam.eChangeStatusType.Range && (job_elem.m_normalAttackRange + vals[i]) >= job_elem.m_MaxRange) {
+                                if (i == (int)BattleSkillParam.eValueType.Range && (job_elem.m_normalAttackRange + vals[i]) >= job_elem.m_MaxRange) {
                                     str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "アップ中(＋" + (job_elem.m_MaxRange - job_elem.m_normalAttackRange) + " 最大)[ffff00]\n";
-                                } else if (i == (int)BattleSkillParam.eChangeStatusType.Move && (job_elem.m_defMovement + vals[i]) >= job_elem.m_MaxMove) {
+                                } else if (i == (int)BattleSkillParam.eValueType.Move && (job_elem.m_defMovement + vals[i]) >= job_elem.m_MaxMove) {
                                     str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "アップ中(＋" + (job_elem.m_MaxMove - job_elem.m_defMovement) + " 最大)[ffff00]\n";
                                 } else {
                                     str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "アップ中(＋" + vals[i] + ")[ffff00]\n";
@@ -296,9 +296,9 @@ public class SkillRecordWindow : CommonWindowController {
                             } else {
                                 // The result cannot go below 1, so the text shows the largest
                                 // possible loss. Example: move 3 with -5 is shown as "－2 最大".
-                                if (i == (int)BattleSkillParam.eChangeStatusType.Range && (job_elem.m_normalAttackRange + vals[i]) <= 1f) {
+                                if (i == (int)BattleSkillParam.eValueType.Range && (job_elem.m_normalAttackRange + vals[i]) <= 1f) {
                                     str += BattleUtil.TEXTCOLOR_DOWN + ret_str[i] + "ダウン中(－" + (job_elem.m_normalAttackRange - 1) + " 最大)[00ffff]\n";
-                                } else if (i == (int)BattleSkillParam.eChangeStatusType.Move && (job_elem.m_defMovement + vals[i]) <= 1f) {
+                                } else if (i == (int)BattleSkillParam.eValueType.Move && (job_elem.m_defMovement + vals[i]) <= 1f) {
                                     str += BattleUtil.TEXTCOLOR_DOWN + ret_str[i] + "ダウン中(－" + (job_elem.m_defMovement - 1) + " 最大)[00ffff]\n";
                                 } else {
                                     str += BattleUtil.TEXTCOLOR_DOWN + ret_str[i] + "ダウン中(－" + vals[i] * -1f + ")[00ffff]\n";
@@ -335,7 +335,7 @@ public class SkillRecordWindow : CommonWindowController {
                             continue;
                         }
                     }
-                } else if (i == (int)BattleSkillParam.eChangeStatusType.Recover) {
+                } else if (i == (int)BattleSkillParam.eValueType.Recovery) {
                     if (m_dispType == BattleSkillParam.eStatusChangRoughType.ParamUp) {
                         str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "(" + vals[i].ToString("0%") + ")[ffff00]\n";
                         m_recordStr += "\n[ffff00]";
@@ -344,7 +344,7 @@ public class SkillRecordWindow : CommonWindowController {
                     } else {
                         continue;
                     }
-                } else if (i >= (int)BattleSkillParam.eChangeStatusType.PreventSealSkill && i <= (int)BattleSkillParam.eChangeStatusType.PreventDeadlyBlow) {
+                } else if (i >= (int)BattleSkillParam.eValueType.PSealSkill && i <= (int)BattleSkillParam.eValueType.PDeadlyBlow) {
                     if (m_dispType == BattleSkillParam.eStatusChangRoughType.ToleranceUp) {
                         // These entries are counts, shown as remaining uses.
                         str += BattleUtil.TEXTCOLOR_UP + ret_str[i] + "(あと" + vals[i] + "回)[ffff00]\n";
@@ -392,7 +392,7 @@ public class SkillRecordWindow : CommonWindowController {
 									if(cardElem != null){
 										// Only politics skill ids from EA_ATTACK upward are used
 										// as battle skills.
-										if((CitySkillParam_Battle.eID)cardElem.m_PoliticsSkill1 >= CitySkillParam_Battle.eID.EA_ATTACK){
+										if((CitySkillParam_Battle.eID)cardElem.m_PoliticsSkill1 >= CitySkillParam_Battle.eID.eCitySkill_10001_001){
 											city_elem = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)cardElem.m_PoliticsSkill1, cardData.inteligence);
 										}
 									}
@@ -407,7 +407,7 @@ public class SkillRecordWindow : CommonWindowController {
                             CardData card = new CardData((CardParam.eID)commander_info[0], commander_info[1], commander_info[2]);
                             if (card != null) {
                                 CardParam.Element card_elem = CardParam.Get(card.cardID);
-                                if ((CitySkillParam_Battle.eID)card_elem.m_PoliticsSkill1 >= CitySkillParam_Battle.eID.EA_ATTACK) {
+                                if ((CitySkillParam_Battle.eID)card_elem.m_PoliticsSkill1 >= CitySkillParam_Battle.eID.eCitySkill_10001_001) {
                                     city_elem = CitySkillParam_Battle.GetByIntelligence((CitySkillParam_Battle.eID)card_elem.m_PoliticsSkill1, card.inteligence);
                                 }
                             }
@@ -444,8 +444,8 @@ public class SkillRecordWindow : CommonWindowController {
 		float[] vals = new float[]{
 			elem.m_Attack, elem.m_Diffence, elem.m_Move, elem.m_Range, 
 			elem.m_Archer, elem.m_Lancer, elem.m_Cavalry, elem.m_Gunner, elem.m_Ninja, elem.m_GunCavalry, 
-			elem.m_Skill, elem.m_Cure, elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_SEAL_SKILL, elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_NO_COUNTER, elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_NO_ATTACK, 
-			elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_DOOM, elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_AMBUSH, elem.m_StateChange & (int)BattleSkillParam.eStateChange.EC_NO_RECOVERY, elem.m_ScoutArea, 
+			elem.m_Skill, elem.m_Cure, elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.SealSkill), elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.DisableCounter), elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.DisableAttack), 
+			elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.DoomCnt), elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.Ambush), elem.m_StateChange & (1 << (int)BattleSkillParam.eStateChange.DisableRecovery), elem.m_ScoutArea, 
 			elem.m_ChangeSRange, elem.m_ChangeSArea, elem.m_PreventSealSkill, elem.m_PreventDisCounter, elem.m_PreventDisAttack, elem.m_PreventDeadlyBlow
 		};
 		switch(disp_type){
