@@ -50,10 +50,10 @@ namespace TALVORA.Ios
 			}
 		}
 
-		// 放置リマインド（城主の性別で文言が変わる）
+		// 放置リマインド（城主の性別で文言が変わる）; a player not signed up yet has no lord to remind
 		public static void SetLocalPushRemind()
 		{
-			if( UserDataManager.Instance == null ) {
+			if( UserDataManager.Instance == null || SystemDataManager.Instance.playerID == 0 ) {
 				return;
 			}
 			PlayerDataManager player = UserDataManager.Instance.GetPlayerDataManager();
