@@ -1,80 +1,10 @@
-using System;
-
 /// <summary>
 /// Typed reply for the search of players by prefecture.
+/// Its reply has the same shape as the friend candidates' (a list of players).
 /// </summary>
-public class RDHFriendSearch_By_Location : RDHBase
+public class RDHFriendSearch_By_Location : RDHFriendGet_Candidates
 {
-	public RDHFriendSearch_By_Location.ResponseParam m_param;
-
 	public RDHFriendSearch_By_Location(string rdStr, string netErrorMsg) : base(rdStr, netErrorMsg)
 	{
-		if (base.IsErrorHappened())
-		{
-			this.m_param.resultCode = -1;
-		}
-	}
-
-	public RDHTypes.Friendship[] candidates
-	{
-		get
-		{
-			return this.m_param.candidates;
-		}
-	}
-
-	public DateTime serverTime
-	{
-		get
-		{
-			return this.m_param.serverTime;
-		}
-	}
-
-	public int serverVersion
-	{
-		get
-		{
-			return this.m_param.serverVersion;
-		}
-	}
-
-	public int resultCode
-	{
-		get
-		{
-			return this.m_param.resultCode;
-		}
-	}
-
-	protected override void Serialize(string json)
-	{
-		this.m_param.resultCode = -1;
-		try
-		{
-			this.m_param = JsonMapper.ToObject<RDHFriendSearch_By_Location.ResponseParam>(json);
-			this.m_result = (GameServer.eResult)this.resultCode;
-			global::UnityEngine.Debug.Log("candidates : " + this.candidates);
-			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
-			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
-			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-		}
-		catch (Exception ex)
-		{
-			global::UnityEngine.Debug.Log(ex.ToString());
-			global::UnityEngine.Debug.Log("json:" + json);
-			this.m_result = GameServer.eResult.ERROR;
-		}
-	}
-
-	public struct ResponseParam
-	{
-		public RDHTypes.Friendship[] candidates;
-
-		public DateTime serverTime;
-
-		public int serverVersion;
-
-		public int resultCode;
 	}
 }

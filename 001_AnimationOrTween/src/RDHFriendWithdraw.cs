@@ -1,69 +1,10 @@
-using System;
-
 /// <summary>
 /// Typed reply for withdrawing a friend request this player sent.
+/// Its reply has the same shape as a friend request's.
 /// </summary>
-public class RDHFriendWithdraw : RDHBase
+public class RDHFriendWithdraw : RDHFriendPropose
 {
-	public RDHFriendWithdraw.ResponseParam m_param;
-
 	public RDHFriendWithdraw(string rdStr, string netErrorMsg) : base(rdStr, netErrorMsg)
 	{
-		if (base.IsErrorHappened())
-		{
-			this.m_param.resultCode = -1;
-		}
-	}
-
-	public DateTime serverTime
-	{
-		get
-		{
-			return this.m_param.serverTime;
-		}
-	}
-
-	public int serverVersion
-	{
-		get
-		{
-			return this.m_param.serverVersion;
-		}
-	}
-
-	public int resultCode
-	{
-		get
-		{
-			return this.m_param.resultCode;
-		}
-	}
-
-	protected override void Serialize(string json)
-	{
-		this.m_param.resultCode = -1;
-		try
-		{
-			this.m_param = JsonMapper.ToObject<RDHFriendWithdraw.ResponseParam>(json);
-			this.m_result = (GameServer.eResult)this.resultCode;
-			global::UnityEngine.Debug.Log("serverTime : " + this.serverTime);
-			global::UnityEngine.Debug.Log("serverVersion : " + this.serverVersion);
-			global::UnityEngine.Debug.Log("resultCode : " + this.resultCode + " " + ((GameServer.eResult)this.resultCode).ToDebugString());
-		}
-		catch (Exception ex)
-		{
-			global::UnityEngine.Debug.Log(ex.ToString());
-			global::UnityEngine.Debug.Log("json:" + json);
-			this.m_result = GameServer.eResult.ERROR;
-		}
-	}
-
-	public struct ResponseParam
-	{
-		public DateTime serverTime;
-
-		public int serverVersion;
-
-		public int resultCode;
 	}
 }

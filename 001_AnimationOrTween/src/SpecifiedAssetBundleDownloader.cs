@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Downloads into the cache the asset bundles of the given ABVersionParam ids (the battle's card
 /// pictures). Setup counts those not cached at their version yet; Download queues them on
-/// CommonAssetBundle; GetAnswer is eDone when all have arrived, eError as soon as one fails.
+/// CommonAssetBundle; GetAnswer is eDone when all have arrived (all are in the cache then; the
+/// bundles themselves are not kept), eError as soon as one fails.
 /// </summary>
 public class SpecifiedAssetBundleDownloader : MonoBehaviour
 {

@@ -265,6 +265,7 @@ namespace GameServerStub
 				r["commanders"] = Arr(Enumerable.Range(0, count).Select(i => AddCard(me, CARD_POOL[m_Random.Next(CARD_POOL.Length)], 1)));
 				r["playersItems"] = new JsonArray();
 				Ryo(me, r);
+				r["friendPoint"] = I(me.P, "friendPoint");
 				break;
 			case "gacha/flyingget_list":
 				r["items"] = new JsonArray(CARD_POOL.Select(id => (JsonNode)new JsonArray(id, 10)).ToArray());
