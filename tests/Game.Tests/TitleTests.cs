@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The title's sign-up and the tutorial's saved progress, run through the game's own states on the
+/// engine stand-in. The sign-up talks to the server stand-in (stubs/GameServer), started here on a
+/// free port in a background thread.
+/// </summary>
+public class TitleTests
+{
+	/// <summary>Does what clsAddTitleManage and the common system do each frame.</summary>
+	public class TitleDriver : MonoBehaviour
+	{
+		void Update() { TitleMainManager.Instance.UpdateMain(); }
+		void LateUpdate() { GameServer.Update(); }
+	}
+
+	static T Make<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// TitleMainManager and TutorialMainManager keep their state private.
+	static readonly FieldInfo TitleState = typeof(TitleMainManager).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic);
+	static readonly FieldInfo TutorialState = typeof(TutorialMainManager).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	static void Forget(Type singleton, string field)
+	{
+		singleton.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+	}
+
+	static void NewSaveData()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "TitleTests_" + Guid.NewGuid().ToString("N")));
+		SystemDataManager.Create();
+		UserDataManager.Create();
+		LocalSaveDataManager.Create();
+	}
+
+	// A window of the scene: its open and close tween (group 90) calls OnTweenEnd when done.
+	static T MakeWindow<T>(string name) where T : CommonWindowController
+	{
+		T window = Make<T>(name);
+		TweenScale tween = window.gameObject.AddComponent<TweenScale>();
+		tween.to = Vector3.one;
+		tween.duration = 0.1f;
+		tween.tweenGroup = 90;
+		tween.eventReceiver = window.gameObject;
+		tween.callWhenFinished = "OnTweenEnd";
+		tween.enabled = false;
+		return window;
+	}
+
+	[Fact]
+	public void NameOfTwoLettersEnablesDecideAndOneLetterDoesNot()
+	{
+		PlayerLoop.Reset();
+		TitleNameInputWindow window = MakeWindow<TitleNameInputWindow>("NameInputWindow");
+		window.m_LabelInput = Child(window.gameObject, "Input").AddComponent<UIInput>();
+		// An NGUI button is enabled through its collider, as in the scene.
+		GameObject decide = Child(window.gameObject, "ButtonDecide");
+		decide.AddComponent<BoxCollider>();
+		window.m_ButtonDecide = decide.AddComponent<UIButton>();
+		PlayerLoop.RunFrame();
+
+		window.SetDefaultText("A");
+		window.Open();
+		PlayerLoop.RunFrames(3);
+		Assert.False(window.m_ButtonDecide.isEnabled);
+
+		window.m_LabelInput.text = "AB";
+		PlayerLoop.RunFrame();
+		Assert.True(window.m_ButtonDecide.isEnabled);
+
+		window.m_LabelInput.text = "B";
+		PlayerLoop.RunFrame();
+		Assert.False(window.m_ButtonDecide.isEnabled);
+	}
+
+	[Fact]
+	public void NewPlayerSignsUpAtTheServerStandIn()
+	{
+		PlayerLoop.Reset();
+		GameServerStub.Store store = new GameServerStub.Store();
+		int port = StartServer(store);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/api/");
+		Version.IsApplying = false;
+		NewSaveData();
+		Frame.Create();
+
+		// The common scene's parts the title uses. BBwww, LobiAccess and LoadingIndicater keep their first
+		// instance, which may be one an earlier test left behind.
+		Forget(typeof(BBwww), "m_Instance");
+		Make<BBwww>("BBwww");
+		GameServer.ClearAllRequest();
+		LobiAccess.mInstance = null;
+		Make<LobiAccess>("LobiAccess");
+		Make<SoundManager>("SoundManager");
+		Make<ErrorWindow>("ErrorWindow");
+		Make<ConfirmWindow>("ConfirmWindow");
+
+		// CharaMessage's Awake reads its two panels: they are set while its object is inactive.
+		GameObject chara = new GameObject("CharaMessage");
+		chara.SetActive(false);
+		chara.AddComponent<CharaMessage>().m_Panel = new[] { Child(chara, "Chara").AddComponent<UIPanel>(), Child(chara, "Window").AddComponent<UIPanel>() };
+		chara.SetActive(true);
+
+		Forget(typeof(LoadingIndicater), "mInstance");
+		LoadingIndicater indicater = Make<LoadingIndicater>("LoadingIndicater");
+		indicater.m_sprite = Child(indicater.gameObject, "Sprite").AddComponent<UISprite>();
+
+		CommonBlackBoardController board = Make<CommonBlackBoardController>("BlackBoard");
+		board.m_LowObject = Child(board.gameObject, "Low");
+		board.m_HeightObject = Child(board.gameObject, "Height");
+		board.m_FrontObject = Child(board.gameObject, "Front");
+		foreach (GameObject go in new[] { board.m_LowObject, board.m_HeightObject, board.m_FrontObject })
+		{
+			go.AddComponent<UIPanel>();
+			go.AddComponent<TweenAlpha>().enabled = false;
+		}
+
+		// The load animation's clip runs past the point where FadeIn holds.
+		LoadAnimManager loadAnim = Make<LoadAnimManager>("LoadAnim");
+		loadAnim.m_AnimCamera = Child(loadAnim.gameObject, "AnimCamera");
+		loadAnim.m_AnimCamera.AddComponent<Camera>();
+		loadAnim.m_TouchBlocker = Child(loadAnim.gameObject, "TouchBlocker");
+		loadAnim.m_Anim = Child(loadAnim.gameObject, "Anim").AddComponent<LoadAnimController>();
+		AnimationClip clip = new AnimationClip();
+		clip.length = 3.0f;
+		Child(loadAnim.m_Anim.gameObject, "Model").AddComponent<Animation>().AddClip(clip, "00");
+
+		// The title scene.
+		TitleMainManager title = Make<TitleMainManager>("TitleMainManager");
+		TitleDispController disp = Make<TitleDispController>("TitleDisp");
+		disp.m_TapObject = Child(disp.gameObject, "Tap");
+		disp.m_LoadingObject = Child(disp.gameObject, "Loading");
+		disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
+		GameObject buttonNew = Child(disp.m_FirstSelectObject, "ButtonNew");
+		disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
+		title.m_TitleDispController = disp;
+		title.m_SexSelectWindow = MakeWindow<TitleSexSelectWindow>("SexSelectWindow");
+		GameObject buttonMale = Child(title.m_SexSelectWindow.gameObject, "ButtonMale");
+		title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
+		Make<TitleDriver>("TitleDriver");
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+
+		// As eFirstDBLoading leaves it once the master data is there: new game or transfer.
+		TitleState.SetValue(title, TitleMainManager.eState.eTransferSelect);
+		disp.SetDispState(TitleDispController.eDispState.eFirstSelect);
+		disp.SendMessage("OnClickButton", buttonNew);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(TitleMainManager.eState.eSexSelect, TitleState.GetValue(title));
+
+		for (int i = 0; i < 60 && title.m_SexSelectWindow.GetWindowState() != CommonWindowController.eWindowState.eOpen; i++)
+		{
+			PlayerLoop.RunFrame();
+		}
+		title.m_SexSelectWindow.SendMessage("OnClickButton", buttonMale);
+
+		// The window closes and the load animation fades in before the sign-up is sent; its reply
+		// comes over HTTP in real time.
+		for (int i = 0; i < 1000 && SystemDataManager.Instance.playerID == 0; i++)
+		{
+			PlayerLoop.RunFrame();
+			Thread.Sleep(5);
+		}
+		Assert.Equal(TitleMainManager.eState.eWaitPlayerLogin, TitleState.GetValue(title));
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+		Assert.Equal((int)GameServer.eGender.Male, UserDataManager.Instance.GetPlayerDataManager().gender);
+
+		// The server stand-in keeps the player the title signed up.
+		lock (store)
+		{
+			string session;
+			JsonObject login = store.Handle("player/login", new JsonObject { ["uuid"] = SystemDataManager.Instance.uuid }, null, out session);
+			Assert.Equal(SystemDataManager.Instance.playerID, (int)login["playerId"]);
+			JsonNode player = store.Handle("player/get", new JsonObject(), session, out session)["player"];
+			Assert.Equal((int)GameServer.eGender.Male, (int)player["gender"]);
+		}
+	}
+
+	[Fact]
+	public void TutorialProgressIsSavedAndReadBack()
+	{
+		PlayerLoop.Reset();
+		NewSaveData();
+		TutorialMainManager tutorial = Make<TutorialMainManager>("TutorialMainManager");
+		Assert.Same(tutorial, TutorialMainManager.Instance);
+
+		// The main tutorial, and the GPS tutorial in its own field.
+		tutorial.startState = TutorialMainManager.eState.eLoad;
+		TutorialState.SetValue(tutorial, TutorialMainManager.eState.eInputInfo_03_AskInviteID);
+		tutorial.OnAppricationPauseProc(true);
+		tutorial.startState = TutorialMainManager.eState.eGPS_01_Explanation;
+		TutorialState.SetValue(tutorial, TutorialMainManager.eState.eGPS_031_Explanation);
+		tutorial.OnAppricationPauseProc(true);
+
+		// Read back from the save files into fresh user data.
+		UserDataManager.Create();
+		Assert.Equal(0, UserDataManager.Instance.GetPlayerDataManager().tutorialState);
+		LocalSaveDataManager.Create();
+		Assert.Equal((int)TutorialMainManager.eState.eInputInfo_03_AskInviteID, UserDataManager.Instance.GetPlayerDataManager().tutorialState);
+		Assert.Equal(TutorialMainManager.eState.eGPS_031_Explanation, tutorial.GetPlayerDataState());
+		tutorial.startState = TutorialMainManager.eState.eLoad;
+		Assert.Equal(TutorialMainManager.eState.eInputInfo_03_AskInviteID, tutorial.GetPlayerDataState());
+	}
+
+	// The server stand-in on a free port; ready once it takes a connection.
+	static int StartServer(GameServerStub.Store store)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+
+		Thread thread = new Thread(() => GameServerStub.Program.Serve(port, store));
+		thread.IsBackground = true;
+		thread.Start();
+		for (int i = 0; i < 100; i++)
+		{
+			try
+			{
+				new TcpClient("127.0.0.1", port).Dispose();
+				return port;
+			}
+			catch (SocketException)
+			{
+				Thread.Sleep(50);
+			}
+		}
+		throw new InvalidOperationException("server stand-in did not start");
+	}
+}
