@@ -355,6 +355,13 @@ namespace GameServerStub
 				if (I(found, "clear") == 0) { code = MISSION_NOT_CLEARED; break; }
 				if (I(found, "reward") != 0) { code = MISSION_REWARD_ALREADY_COLLECTED; break; }
 				found["reward"] = 1;
+				// The rewards come from master data this stand-in does not hold: nothing is gained or opened.
+				r["gainedRyo"] = 0;
+				r["gainedKome"] = 0;
+				r["gainedZeni"] = 0;
+				r["buildingId"] = -1;
+				r["bgId"] = -1;
+				r["effectId"] = -1;
 				r["commander"] = new JsonArray();
 				break;
 			case "mission/post":

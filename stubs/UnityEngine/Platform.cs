@@ -1,6 +1,7 @@
 // Unity engine stand-in: device and platform facts (SystemInfo, SystemLanguage, ThreadPriority), the Android bridge
 // (never reached: Application.platform is not Android here), Caching and UnityEngine.SocialPlatforms.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -35,9 +36,27 @@ namespace UnityEngine
 		public static bool ready { get { return true; } }
 		public static bool enabled = true;
 
-		// Nothing is cached here (downloads are never kept), so cleaning always succeeds.
-		public static bool CleanCache() { return true; }
-		public static bool IsVersionCached(string url, int version) { return false; }
+		static readonly Dictionary<string, Object[]> s_bundles = new Dictionary<string, Object[]>();
+
+		// Test hook standing in for the editor's bundle build (as Input.SetTouches stands in for the screen): Unity
+		// builds bundles in the editor from prefab objects, and there is no editor here. Afterwards the bundle for
+		// url and version is in the cache, holding these objects as its assets by name, and
+		// WWW.LoadFromCacheOrDownload(url, version) returns it without a download. The objects are handed out as they
+		// are, not copied: keep them out of the running scene (e.g. under an inactive holder).
+		public static void AddBuiltBundle(string url, int version, params Object[] assets)
+		{
+			s_bundles[url + "#" + version] = assets;
+		}
+
+		internal static Object[] CachedBundle(string url, int version)
+		{
+			Object[] assets;
+			return s_bundles.TryGetValue(url + "#" + version, out assets) ? assets : null;
+		}
+
+		// Downloads are never kept; only bundles added through AddBuiltBundle are in the cache.
+		public static bool CleanCache() { s_bundles.Clear(); return true; }
+		public static bool IsVersionCached(string url, int version) { return CachedBundle(url, version) != null; }
 	}
 
 	public class AndroidJavaObject : IDisposable

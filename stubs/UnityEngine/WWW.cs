@@ -1,6 +1,7 @@
 // Unity engine stand-in: WWW (real HTTP through HttpClient, run on a background task), WWWForm, AssetBundle and
 // AssetBundleRequest. An asset bundle here is a zip archive whose entries are the assets, named by file name without
 // extension (.png/.jpg entries load as Texture2D, any other as TextAsset); other downloads hold no assets.
+// LoadFromCacheOrDownload returns a bundle put in the cache by Caching.AddBuiltBundle (a test hook) without a download.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +62,14 @@ namespace UnityEngine
 				}
 			}
 			Task.Run(() => Send(request));
+		}
+
+		// A request served from the cache: done at once, holding the cached bundle.
+		WWW(string url, AssetBundle bundle)
+		{
+			this.url = url;
+			m_assetBundle = bundle;
+			m_done = true;
 		}
 
 		static Dictionary<string, string> ToDictionary(Hashtable headers)
@@ -155,9 +164,14 @@ namespace UnityEngine
 				m_cancel.Cancel();
 		}
 
-		// Nothing is cached: each call downloads.
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+		// Downloads are not kept in the cache: only a bundle added by Caching.AddBuiltBundle is found there.
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			Object[] assets = Caching.CachedBundle(url, version);
+			return assets != null ? new WWW(url, AssetBundle.FromAssets(assets)) : new WWW(url);
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return LoadFromCacheOrDownload(url, version); }
 
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return System.Net.WebUtility.UrlDecode(s); }
@@ -258,6 +272,14 @@ namespace UnityEngine
 			{
 				return null;
 			}
+		}
+
+		internal static AssetBundle FromAssets(Object[] assets)
+		{
+			AssetBundle bundle = new AssetBundle();
+			foreach (Object asset in assets)
+				bundle.m_assets[asset.name] = asset;
+			return bundle;
 		}
 
 		// The asset named "mainAsset", if the bundle has one.

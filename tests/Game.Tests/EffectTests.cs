@@ -49,4 +49,54 @@ public class EffectTests
 		Assert.True(prefab != null);
 		Assert.Equal(0, PlayerLoop.ExceptionCount);
 	}
+
+	// The battle's EffectBase effects come from asset bundles: EffectManagerEx.Create queues the file, CommonAssetBundle
+	// loads it (WWW.LoadFromCacheOrDownload) and the manager instantiates the prefab. The bundle stands in the cache
+	// as the editor would have built it from the prefab (Caching.AddBuiltBundle); the battle creates its effects
+	// auto-played and auto-killed (BattleUnit, BattleSubUnit), so the manager deletes it once it has ended.
+	[Fact]
+	public void BattleEffectLoadsFromItsBundlePlaysAndIsRemovedWhenItEnds()
+	{
+		PlayerLoop.Reset();
+		SystemDataManager.Create();
+		new GameObject("CommonAssetBundle").AddComponent<CommonAssetBundle>();
+		EffectManagerEx manager = new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
+		Assert.Same(manager, EffectManagerEx.Instance);
+
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject prefab = new GameObject("BEffect_Grenade");
+		prefab.transform.parent = holder.transform;
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		EffectGrenadeBurst grenade = prefab.AddComponent<EffectGrenadeBurst>();
+		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
+		ColorSet[] color = { new ColorSet() };
+		grenade.m_rule = new EffectGrenadeBurstBuilder.Rule { size = 1, lifeSpanSec = 1, fireColor = color, fireUVRect = uv, smokeColor = color, smokeUVRect = uv, impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		string url = ABInfo.ASSETSERVER_URL + "AssetBundles_Android/Effect/BEffect_Grenade.mrabi";
+		Caching.AddBuiltBundle(CommonAssetBundle.CreateStampedURL(url, 3), 3, prefab);
+
+		uint ticket = EffectManagerEx.Instance.Create("BEffect_Grenade", 3, clsCommonDefine.eLayer.NguiLowGame, EffectManagerEx.eType.Particles, new Vector3(5, 0, 0), true, true);
+		GameObject effect = null;
+		bool alive = false;
+		int frames = 0;
+		while (EffectManagerEx.Instance.IsContain(ticket) && frames < 600)
+		{
+			PlayerLoop.RunFrame();
+			frames++;
+			if (effect == null && EffectManagerEx.Instance.IsContain(ticket) && EffectManagerEx.Instance.Sync(ticket))
+				effect = EffectManagerEx.Instance.GetEffect(ticket);
+			alive |= effect != null && effect.GetComponent<EffectGrenadeBurst>().IsAlive();
+		}
+		Assert.True(alive);
+		// 1 s at 60 frames a second, plus a frame or two to load and for the manager to see it end.
+		Assert.InRange(frames, 61, 64);
+		Assert.False(EffectManagerEx.Instance.IsContain(ticket));
+		PlayerLoop.RunFrame();
+		Assert.True(effect == null);
+		// The manager also destroys the loaded asset with its last effect.
+		Assert.True(prefab == null);
+		Assert.Equal(0, manager.transform.childCount);
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+	}
 }
