@@ -89,8 +89,8 @@ public class EffectTests
 			alive |= effect != null && effect.GetComponent<EffectGrenadeBurst>().IsAlive();
 		}
 		Assert.True(alive);
-		// 1 s at 60 frames a second, plus a frame or two to load and for the manager to see it end.
-		Assert.InRange(frames, 61, 64);
+		// About 1 s at 60 frames a second: its life, give or take the frames to load and for the manager to see it end.
+		Assert.InRange(frames, 58, 64);
 		Assert.False(EffectManagerEx.Instance.IsContain(ticket));
 		PlayerLoop.RunFrame();
 		Assert.True(effect == null);

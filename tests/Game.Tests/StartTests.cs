@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,8 @@ public class StartTests
 		string dir = Path.Combine(Path.GetTempPath(), "StartTests_" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		PlayerLoop.Reset();
+		// A new process: the common systems another test created are not there yet.
+		typeof(clsCommonSystem).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
 		UnityPlayerProgram.Open();
 		PlayerLoop.RunFrames(300);
