@@ -17,7 +17,7 @@ public static partial class GameServer
         /// This overload never forwards silent errors, so calls made through the param struct
         /// always pass null for that list. Every struct overload in this class works the same way.
         /// </summary>
-        public static void Check_Version(Callback callback, Check_VersionParam param, eRetry retry = eRetry.None)
+        public static void Check_Version(Callback callback, Check_VersionParam param, eRetry retry = eRetry.DialogCancel)
         {
             Check_Version(callback, param.appVersion, param.platform, retry);
         }
@@ -27,7 +27,7 @@ public static partial class GameServer
         /// gives {"appVersion":"...","platform":N}. The filled param struct is handed to Request
         /// along with the string, so any field added to one must be added to the other.
         /// </summary>
-        public static void Check_Version(Callback callback, string appVersion, int platform, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Check_Version(Callback callback, string appVersion, int platform, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             Check_VersionParam param = new Check_VersionParam();
             param.appVersion = appVersion;
@@ -162,12 +162,12 @@ public static partial class GameServer
             public int deckId;
         }
 
-        public static void Revive(Callback callback, ReviveParam param, eRetry retry = eRetry.None)
+        public static void Revive(Callback callback, ReviveParam param, eRetry retry = eRetry.DialogCancel)
         {
             Revive(callback, param.deckId, retry);
         }
 
-        public static void Revive(Callback callback, int deckId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Revive(Callback callback, int deckId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             ReviveParam param = new ReviveParam();
             param.deckId = deckId;
@@ -179,12 +179,12 @@ public static partial class GameServer
             Request(eWWWReqID.BattleRevive, path, param, callback, retry, silent_errors);
         }
 
-        public static void Config(Callback callback, ConfigParam param, eRetry retry = eRetry.None)
+        public static void Config(Callback callback, ConfigParam param, eRetry retry = eRetry.DialogCancel)
         {
             Config(callback, param.notification, param.autoplay, param.dummy_candidate, retry);
         }
 
-        public static void Config(Callback callback, int notification, int autoplay, int dummy_candidate, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Config(Callback callback, int notification, int autoplay, int dummy_candidate, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             ConfigParam param = new ConfigParam();
             param.notification = notification;
@@ -207,7 +207,7 @@ public static partial class GameServer
         /// empty GetlistParam travels with the request. Cancel, Getconfig, Getresult,
         /// Getentrystatus, Getrecord and the Commander getters follow the same pattern.
         /// </summary>
-        public static void Getlist(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getlist(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetlistParam param = new GetlistParam();
             string path = String.Empty;
@@ -218,7 +218,7 @@ public static partial class GameServer
         /// silent_errors is dropped here, as in every struct overload, so error silencing is only
         /// available through the long form.
         /// </summary>
-        public static void Hitenemy(Callback callback, HitenemyParam param, eRetry retry = eRetry.None)
+        public static void Hitenemy(Callback callback, HitenemyParam param, eRetry retry = eRetry.DialogCancel)
         {
             Hitenemy(callback, param.deckID, param.fieldId, param.userID, retry);
         }
@@ -227,7 +227,7 @@ public static partial class GameServer
         /// The key order follows the parameter order: deckID, fieldId, userID. Note the mixed
         /// casing of the keys, which must match the server's names.
         /// </summary>
-        public static void Hitenemy(Callback callback, int deckID, int fieldId, int userID, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Hitenemy(Callback callback, int deckID, int fieldId, int userID, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             HitenemyParam param = new HitenemyParam();
             param.deckID = deckID;
@@ -245,7 +245,7 @@ public static partial class GameServer
             Request(eWWWReqID.BattleHitenemy, path, param, callback, retry, silent_errors);
         }
 
-        public static void Setact(Callback callback, SetactParam param, eRetry retry = eRetry.None)
+        public static void Setact(Callback callback, SetactParam param, eRetry retry = eRetry.DialogCancel)
         {
             Setact(callback, param.deckId, param.fieldId, param.tracks, param.act, param.turn, retry);
         }
@@ -255,7 +255,7 @@ public static partial class GameServer
         /// act object are produced by JsonMapper.ToJson and then spliced in unquoted, because that
         /// call already returns JSON text. An empty tracks array is written as [].
         /// </summary>
-        public static void Setact(Callback callback, int deckId, int fieldId, RDHTypes.TrackData[] tracks, RDHTypes.ActData act, int turn, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Setact(Callback callback, int deckId, int fieldId, RDHTypes.TrackData[] tracks, RDHTypes.ActData act, int turn, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SetactParam param = new SetactParam();
             param.deckId = deckId;
@@ -280,7 +280,7 @@ public static partial class GameServer
             Request(eWWWReqID.BattleSetact, path, param, callback, retry, silent_errors);
         }
 
-        public static void Entryfield(Callback callback, EntryfieldParam param, eRetry retry = eRetry.None)
+        public static void Entryfield(Callback callback, EntryfieldParam param, eRetry retry = eRetry.DialogCancel)
         {
             Entryfield(callback, param.fieldId, param.deckIds, param.entrySide, retry);
         }
@@ -289,7 +289,7 @@ public static partial class GameServer
         /// deckIds is written as a JSON array by LitJson. For example, the values 3 and 7 become
         /// "deckIds":[3,7].
         /// </summary>
-        public static void Entryfield(Callback callback, int fieldId, int[] deckIds, int entrySide, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Entryfield(Callback callback, int fieldId, int[] deckIds, int entrySide, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             EntryfieldParam param = new EntryfieldParam();
             param.fieldId = fieldId;
@@ -307,12 +307,12 @@ public static partial class GameServer
             Request(eWWWReqID.BattleEntryfield, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getmap(Callback callback, GetmapParam param, eRetry retry = eRetry.None)
+        public static void Getmap(Callback callback, GetmapParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getmap(callback, param.battlemapId, retry);
         }
 
-        public static void Getmap(Callback callback, int battlemapId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getmap(Callback callback, int battlemapId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetmapParam param = new GetmapParam();
             param.battlemapId = battlemapId;
@@ -324,12 +324,12 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGetmap, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getfieldinfo(Callback callback, GetfieldinfoParam param, eRetry retry = eRetry.None)
+        public static void Getfieldinfo(Callback callback, GetfieldinfoParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getfieldinfo(callback, param.fieldId, retry);
         }
 
-        public static void Getfieldinfo(Callback callback, int fieldId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getfieldinfo(Callback callback, int fieldId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetfieldinfoParam param = new GetfieldinfoParam();
             param.fieldId = fieldId;
@@ -341,12 +341,12 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGetfieldinfo, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getfieldcondition(Callback callback, GetfieldconditionParam param, eRetry retry = eRetry.None)
+        public static void Getfieldcondition(Callback callback, GetfieldconditionParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getfieldcondition(callback, param.fieldId, retry);
         }
 
-        public static void Getfieldcondition(Callback callback, int fieldId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getfieldcondition(Callback callback, int fieldId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetfieldconditionParam param = new GetfieldconditionParam();
             param.fieldId = fieldId;
@@ -358,19 +358,19 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGetfieldcondition, path, param, callback, retry, silent_errors);
         }
 
-        public static void Cancel(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Cancel(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             CancelParam param = new CancelParam();
             string path = String.Empty;
             Request(eWWWReqID.BattleCancel, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getfieldunits(Callback callback, GetfieldunitsParam param, eRetry retry = eRetry.None)
+        public static void Getfieldunits(Callback callback, GetfieldunitsParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getfieldunits(callback, param.fieldId, retry);
         }
 
-        public static void Getfieldunits(Callback callback, int fieldId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getfieldunits(Callback callback, int fieldId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetfieldunitsParam param = new GetfieldunitsParam();
             param.fieldId = fieldId;
@@ -382,26 +382,26 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGetfieldunits, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getconfig(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getconfig(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetconfigParam param = new GetconfigParam();
             string path = String.Empty;
             Request(eWWWReqID.BattleGetconfig, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getresult(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getresult(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetresultParam param = new GetresultParam();
             string path = String.Empty;
             Request(eWWWReqID.BattleGetresult, path, param, callback, retry, silent_errors);
         }
 
-        public static void Gethistory(Callback callback, GethistoryParam param, eRetry retry = eRetry.None)
+        public static void Gethistory(Callback callback, GethistoryParam param, eRetry retry = eRetry.DialogCancel)
         {
             Gethistory(callback, param.fieldId, param.turn, retry);
         }
 
-        public static void Gethistory(Callback callback, int fieldId, int turn, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Gethistory(Callback callback, int fieldId, int turn, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GethistoryParam param = new GethistoryParam();
             param.fieldId = fieldId;
@@ -416,7 +416,7 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGethistory, path, param, callback, retry, silent_errors);
         }
 
-        public static void Search(Callback callback, SearchParam param, eRetry retry = eRetry.None)
+        public static void Search(Callback callback, SearchParam param, eRetry retry = eRetry.DialogCancel)
         {
             Search(callback, param.startAfter, param.startBefore, param.offset, param.limit, retry);
         }
@@ -426,7 +426,7 @@ public static partial class GameServer
         /// 24-hour clock. No time zone or offset is written, so DateTime.Kind is lost and the
         /// server has to interpret the values in its own zone.
         /// </summary>
-        public static void Search(Callback callback, DateTime startAfter, DateTime startBefore, int offset, int limit, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Search(Callback callback, DateTime startAfter, DateTime startBefore, int offset, int limit, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SearchParam param = new SearchParam();
             param.startAfter = startAfter;
@@ -452,12 +452,12 @@ public static partial class GameServer
             Request(eWWWReqID.BattleSearch, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getturninfo(Callback callback, GetturninfoParam param, eRetry retry = eRetry.None)
+        public static void Getturninfo(Callback callback, GetturninfoParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getturninfo(callback, param.fieldId, retry);
         }
 
-        public static void Getturninfo(Callback callback, int fieldId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getturninfo(Callback callback, int fieldId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetturninfoParam param = new GetturninfoParam();
             param.fieldId = fieldId;
@@ -469,14 +469,14 @@ public static partial class GameServer
             Request(eWWWReqID.BattleGetturninfo, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getentrystatus(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getentrystatus(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetentrystatusParam param = new GetentrystatusParam();
             string path = String.Empty;
             Request(eWWWReqID.BattleGetentrystatus, path, param, callback, retry, silent_errors);
         }
 
-        public static void Setmessage(Callback callback, SetmessageParam param, eRetry retry = eRetry.None)
+        public static void Setmessage(Callback callback, SetmessageParam param, eRetry retry = eRetry.DialogCancel)
         {
             Setmessage(callback, param.message, param.deckId, retry);
         }
@@ -485,7 +485,7 @@ public static partial class GameServer
         /// The message is free user text, so it goes through escapeSpecialChars. Quotes,
         /// backslashes or line breaks would otherwise break the hand-built JSON.
         /// </summary>
-        public static void Setmessage(Callback callback, string message, int deckId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Setmessage(Callback callback, string message, int deckId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SetmessageParam param = new SetmessageParam();
             param.message = message;
@@ -500,7 +500,7 @@ public static partial class GameServer
             Request(eWWWReqID.BattleSetmessage, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getrecord(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getrecord(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetrecordParam param = new GetrecordParam();
             string path = String.Empty;
@@ -544,7 +544,7 @@ public static partial class GameServer
             public int[] buildingIds;
         }
 
-        public static void Put(Callback callback, PutParam param, eRetry retry = eRetry.None)
+        public static void Put(Callback callback, PutParam param, eRetry retry = eRetry.DialogCancel)
         {
             Put(callback, param.name, param.gridData, param.townCd, param.playersCommanderId, param.slotIds, param.selectedTownCd, param.buildingIds, retry);
         }
@@ -554,7 +554,7 @@ public static partial class GameServer
         /// even if its content is structured, so the server receives it as text. slotIds and
         /// buildingIds are spliced in as LitJson arrays.
         /// </summary>
-        public static void Put(Callback callback, string name, string gridData, int townCd, int playersCommanderId, int[] slotIds, int selectedTownCd, int[] buildingIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Put(Callback callback, string name, string gridData, int townCd, int playersCommanderId, int[] slotIds, int selectedTownCd, int[] buildingIds, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             PutParam param = new PutParam();
             param.name = name;
@@ -586,7 +586,7 @@ public static partial class GameServer
             Request(eWWWReqID.Building_StoragePut, path, param, callback, retry, silent_errors);
         }
 
-        public static void Delete(Callback callback, DeleteParam param, eRetry retry = eRetry.None)
+        public static void Delete(Callback callback, DeleteParam param, eRetry retry = eRetry.DialogCancel)
         {
             Delete(callback, param.slotIds, retry);
         }
@@ -595,7 +595,7 @@ public static partial class GameServer
         /// This body holds only the slot array. An empty array is sent as {"slotIds":[]}, and
         /// whether that is accepted depends on the server.
         /// </summary>
-        public static void Delete(Callback callback, int[] slotIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Delete(Callback callback, int[] slotIds, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             DeleteParam param = new DeleteParam();
             param.slotIds = slotIds;
@@ -607,7 +607,7 @@ public static partial class GameServer
             Request(eWWWReqID.Building_StorageDelete, path, param, callback, retry, silent_errors);
         }
 
-        public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.None)
+        public static void Get_List(Callback callback, Get_ListParam param, eRetry retry = eRetry.DialogCancel)
         {
             Get_List(callback, param.limit, param.offset, retry);
         }
@@ -617,7 +617,7 @@ public static partial class GameServer
         /// names, not their order, are what JSON consumers rely on, but the hand-built order is
         /// kept here to match the parameters.
         /// </summary>
-        public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Get_List(Callback callback, int limit, int offset, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             Get_ListParam param = new Get_ListParam();
             param.limit = limit;
@@ -632,7 +632,7 @@ public static partial class GameServer
             Request(eWWWReqID.Building_StorageGet_List, path, param, callback, retry, silent_errors);
         }
 
-        public static void Take(Callback callback, TakeParam param, eRetry retry = eRetry.None)
+        public static void Take(Callback callback, TakeParam param, eRetry retry = eRetry.DialogCancel)
         {
             Take(callback, param.name, param.gridData, param.townCd, param.playersCommanderId, param.slotIds, param.selectedTownCd, param.buildingIds, retry);
         }
@@ -641,7 +641,7 @@ public static partial class GameServer
         /// This builds the same body as Put, field for field. Only eWWWReqID.Building_StorageTake
         /// differs.
         /// </summary>
-        public static void Take(Callback callback, string name, string gridData, int townCd, int playersCommanderId, int[] slotIds, int selectedTownCd, int[] buildingIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Take(Callback callback, string name, string gridData, int townCd, int playersCommanderId, int[] slotIds, int selectedTownCd, int[] buildingIds, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             TakeParam param = new TakeParam();
             param.name = name;
@@ -716,28 +716,28 @@ public static partial class GameServer
             public RDHTypes.Deck[] decks;
         }
 
-        public static void Getdeck(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getdeck(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetdeckParam param = new GetdeckParam();
             string path = String.Empty;
             Request(eWWWReqID.CommanderGetdeck, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getlist(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getlist(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetlistParam param = new GetlistParam();
             string path = String.Empty;
             Request(eWWWReqID.CommanderGetlist, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getdeckstatus(Callback callback, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getdeckstatus(Callback callback, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetdeckstatusParam param = new GetdeckstatusParam();
             string path = String.Empty;
             Request(eWWWReqID.CommanderGetdeckstatus, path, param, callback, retry, silent_errors);
         }
 
-        public static void Sell(Callback callback, SellParam param, eRetry retry = eRetry.None)
+        public static void Sell(Callback callback, SellParam param, eRetry retry = eRetry.DialogCancel)
         {
             Sell(callback, param.manageIds, param.foodTotal, retry);
         }
@@ -746,7 +746,7 @@ public static partial class GameServer
         /// manageIds is sent as an array and foodTotal as a number. foodTotal is whatever the
         /// caller computed, and nothing here derives or checks it from the ids.
         /// </summary>
-        public static void Sell(Callback callback, int[] manageIds, int foodTotal, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Sell(Callback callback, int[] manageIds, int foodTotal, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SellParam param = new SellParam();
             param.manageIds = manageIds;
@@ -761,7 +761,7 @@ public static partial class GameServer
             Request(eWWWReqID.CommanderSell, path, param, callback, retry, silent_errors);
         }
 
-        public static void Setdeck(Callback callback, SetdeckParam param, eRetry retry = eRetry.None)
+        public static void Setdeck(Callback callback, SetdeckParam param, eRetry retry = eRetry.DialogCancel)
         {
             Setdeck(callback, param.deckId, param.deck, retry);
         }
@@ -770,7 +770,7 @@ public static partial class GameServer
         /// The single deck object is serialized by LitJson, so the public members of RDHTypes.Deck
         /// define the nested keys. deckId is sent next to it rather than inside it.
         /// </summary>
-        public static void Setdeck(Callback callback, int deckId, RDHTypes.Deck deck, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Setdeck(Callback callback, int deckId, RDHTypes.Deck deck, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SetdeckParam param = new SetdeckParam();
             param.deckId = deckId;
@@ -785,7 +785,7 @@ public static partial class GameServer
             Request(eWWWReqID.CommanderSetdeck, path, param, callback, retry, silent_errors);
         }
 
-        public static void Favorite(Callback callback, FavoriteParam param, eRetry retry = eRetry.None)
+        public static void Favorite(Callback callback, FavoriteParam param, eRetry retry = eRetry.DialogCancel)
         {
             Favorite(callback, param.enable, param.manageId, retry);
         }
@@ -794,7 +794,7 @@ public static partial class GameServer
         /// enable is sent as an int, not a JSON boolean, so the server receives 0 or 1 style
         /// numbers rather than true or false.
         /// </summary>
-        public static void Favorite(Callback callback, int enable, int manageId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Favorite(Callback callback, int enable, int manageId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             FavoriteParam param = new FavoriteParam();
             param.enable = enable;
@@ -809,7 +809,7 @@ public static partial class GameServer
             Request(eWWWReqID.CommanderFavorite, path, param, callback, retry, silent_errors);
         }
 
-        public static void Setdecks(Callback callback, SetdecksParam param, eRetry retry = eRetry.None)
+        public static void Setdecks(Callback callback, SetdecksParam param, eRetry retry = eRetry.DialogCancel)
         {
             Setdecks(callback, param.decks, retry);
         }
@@ -818,7 +818,7 @@ public static partial class GameServer
         /// This sends the whole deck array in one body, {"decks":[...]}. Each element is serialized
         /// the same way as in Setdeck, but without a separate deckId key.
         /// </summary>
-        public static void Setdecks(Callback callback, RDHTypes.Deck[] decks, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Setdecks(Callback callback, RDHTypes.Deck[] decks, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             SetdecksParam param = new SetdecksParam();
             param.decks = decks;
@@ -830,7 +830,7 @@ public static partial class GameServer
             Request(eWWWReqID.CommanderSetdecks, path, param, callback, retry, silent_errors);
         }
 
-        public static void Powerup(Callback callback, PowerupParam param, eRetry retry = eRetry.None)
+        public static void Powerup(Callback callback, PowerupParam param, eRetry retry = eRetry.DialogCancel)
         {
             Powerup(callback, param.foodTotal, param.baseCommander, param.manageIds, retry);
         }
@@ -840,7 +840,7 @@ public static partial class GameServer
         /// baseCommander is a single id, while manageIds is the array of the other ids sent with
         /// it.
         /// </summary>
-        public static void Powerup(Callback callback, int foodTotal, int baseCommander, int[] manageIds, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Powerup(Callback callback, int foodTotal, int baseCommander, int[] manageIds, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             PowerupParam param = new PowerupParam();
             param.foodTotal = foodTotal;
@@ -858,12 +858,12 @@ public static partial class GameServer
             Request(eWWWReqID.CommanderPowerup, path, param, callback, retry, silent_errors);
         }
 
-        public static void Getparam(Callback callback, GetparamParam param, eRetry retry = eRetry.None)
+        public static void Getparam(Callback callback, GetparamParam param, eRetry retry = eRetry.DialogCancel)
         {
             Getparam(callback, param.manageId, retry);
         }
 
-        public static void Getparam(Callback callback, int manageId, eRetry retry = eRetry.None, List<eResult> silent_errors = null)
+        public static void Getparam(Callback callback, int manageId, eRetry retry = eRetry.DialogCancel, List<eResult> silent_errors = null)
         {
             GetparamParam param = new GetparamParam();
             param.manageId = manageId;
@@ -882,7 +882,7 @@ public static partial class GameServer
         /// Only playerId is forwarded, and silent_errors is not passed, so this call always uses
         /// the long overload's default for that list.
         /// </summary>
-        public static void Build(Callback callback, BuildParam param, eRetry retry = eRetry.None)
+        public static void Build(Callback callback, BuildParam param, eRetry retry = eRetry.DialogCancel)
         {
             Build(callback, param.playerId, retry);
         }

@@ -18,7 +18,7 @@ public static partial class GameServer
 		/// Sends playerId as the only field of the body; the param record carries the same value
 		/// alongside the JSON text.
 		/// </summary>
-		public static void Build(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Build(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			BuildParam param = new BuildParam();
 			param.playerId = playerId;
@@ -153,7 +153,7 @@ public static partial class GameServer
 		/// <summary>
 		/// Forwards to the expanded overload. silent_errors is fixed to null here.
 		/// </summary>
-		public static void Turn_Advance(GameServer.Callback callback, Turn_AdvanceParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Turn_Advance(GameServer.Callback callback, Turn_AdvanceParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Turn_Advance(callback, param.fieldId, retry: retry, silent_errors: null);
 		}
@@ -162,7 +162,7 @@ public static partial class GameServer
 		/// An int's ToString never contains quotes or commas, so it can be spliced into the JSON as
 		/// a bare number without escaping.
 		/// </summary>
-		public static void Turn_Advance(GameServer.Callback callback, int fieldId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Turn_Advance(GameServer.Callback callback, int fieldId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Turn_AdvanceParam param = new Turn_AdvanceParam();
 			param.fieldId = fieldId;
@@ -179,12 +179,12 @@ public static partial class GameServer
 		/// count, so swapping the call between these two overloads without renaming arguments would
 		/// swap side and count.
 		/// </summary>
-		public static void Battle_Add_Dummy_With_Deck(GameServer.Callback callback, Battle_Add_Dummy_With_DeckParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Add_Dummy_With_Deck(GameServer.Callback callback, Battle_Add_Dummy_With_DeckParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Battle_Add_Dummy_With_Deck(callback, param.autoplay, param.fieldId, param.count, param.side, param.deckcards, retry: retry, silent_errors: null);
 		}
 
-		public static void Battle_Add_Dummy_With_Deck(GameServer.Callback callback, int autoplay, int fieldId, int count, int side, int[] deckcards, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Add_Dummy_With_Deck(GameServer.Callback callback, int autoplay, int fieldId, int count, int side, int[] deckcards, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_Add_Dummy_With_DeckParam param = new Battle_Add_Dummy_With_DeckParam();
 			param.autoplay = autoplay;
@@ -212,7 +212,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugBattle_Add_Dummy_With_Deck, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Add_Commanders(GameServer.Callback callback, Add_CommandersParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Add_Commanders(GameServer.Callback callback, Add_CommandersParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Add_Commanders(callback, param.playerId, param.cardIds, retry: retry, silent_errors: null);
 		}
@@ -220,7 +220,7 @@ public static partial class GameServer
 		/// <summary>
 		/// Sends one request for the whole cardIds array rather than one request per card.
 		/// </summary>
-		public static void Add_Commanders(GameServer.Callback callback, int playerId, int[] cardIds, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Add_Commanders(GameServer.Callback callback, int playerId, int[] cardIds, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Add_CommandersParam param = new Add_CommandersParam();
 			param.playerId = playerId;
@@ -235,12 +235,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugAdd_Commanders, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Add_Commander(GameServer.Callback callback, Add_CommanderParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Add_Commander(GameServer.Callback callback, Add_CommanderParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Add_Commander(callback, param.playerId, param.cardId, retry: retry, silent_errors: null);
 		}
 
-		public static void Add_Commander(GameServer.Callback callback, int playerId, int cardId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Add_Commander(GameServer.Callback callback, int playerId, int cardId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Add_CommanderParam param = new Add_CommanderParam();
 			param.playerId = playerId;
@@ -258,12 +258,12 @@ public static partial class GameServer
 		/// <summary>
 		/// Forwards to the expanded overload, passing tracks and act unchanged.
 		/// </summary>
-		public static void Battle_Setact(GameServer.Callback callback, Battle_SetactParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Setact(GameServer.Callback callback, Battle_SetactParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Battle_Setact(callback, param.playerId, param.deckId, param.fieldId, param.tracks, param.act, retry: retry, silent_errors: null);
 		}
 
-		public static void Battle_Setact(GameServer.Callback callback, int playerId, int deckId, int fieldId, RDHTypes.TrackData[] tracks, RDHTypes.ActData act, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Setact(GameServer.Callback callback, int playerId, int deckId, int fieldId, RDHTypes.TrackData[] tracks, RDHTypes.ActData act, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_SetactParam param = new Battle_SetactParam();
 			param.playerId = playerId;
@@ -290,12 +290,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugBattle_Setact, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Battle_Sync(GameServer.Callback callback, Battle_SyncParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Sync(GameServer.Callback callback, Battle_SyncParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Battle_Sync(callback, param.fieldId, retry: retry, silent_errors: null);
 		}
 
-		public static void Battle_Sync(GameServer.Callback callback, int fieldId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Sync(GameServer.Callback callback, int fieldId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_SyncParam param = new Battle_SyncParam();
 			param.fieldId = fieldId;
@@ -307,7 +307,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugBattle_Sync, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Add_Ryo(GameServer.Callback callback, Add_RyoParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Add_Ryo(GameServer.Callback callback, Add_RyoParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Add_Ryo(callback, param.playerId, param.limited_ryo, param.unlimited_ryo, retry: retry, silent_errors: null);
 		}
@@ -316,7 +316,7 @@ public static partial class GameServer
 		/// Both amounts are always sent, even when one of them is zero. The caller passes 0 for a
 		/// kind it does not want to change.
 		/// </summary>
-		public static void Add_Ryo(GameServer.Callback callback, int playerId, int limited_ryo, int unlimited_ryo, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Add_Ryo(GameServer.Callback callback, int playerId, int limited_ryo, int unlimited_ryo, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Add_RyoParam param = new Add_RyoParam();
 			param.playerId = playerId;
@@ -334,7 +334,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugAdd_Ryo, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Add_Commanders_With_Level(GameServer.Callback callback, Add_Commanders_With_LevelParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Add_Commanders_With_Level(GameServer.Callback callback, Add_Commanders_With_LevelParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Add_Commanders_With_Level(callback, param.playerId, param.cardIds, param.cardLvs, retry: retry, silent_errors: null);
 		}
@@ -343,7 +343,7 @@ public static partial class GameServer
 		/// cardIds and cardLvs are sent as two separate arrays. Nothing here checks that their
 		/// lengths match, so position i in one is meant to pair with position i in the other.
 		/// </summary>
-		public static void Add_Commanders_With_Level(GameServer.Callback callback, int playerId, int[] cardIds, int[] cardLvs, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Add_Commanders_With_Level(GameServer.Callback callback, int playerId, int[] cardIds, int[] cardLvs, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Add_Commanders_With_LevelParam param = new Add_Commanders_With_LevelParam();
 			param.playerId = playerId;
@@ -361,14 +361,14 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugAdd_Commanders_With_Level, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Battle_Add_Dummy(GameServer.Callback callback, Battle_Add_DummyParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Add_Dummy(GameServer.Callback callback, Battle_Add_DummyParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// Positional order here is autoplay, fieldId, side, count. This differs from
 			// Battle_Add_Dummy_With_Deck.
 			Battle_Add_Dummy(callback, param.autoplay, param.fieldId, param.side, param.count, retry: retry, silent_errors: null);
 		}
 
-		public static void Battle_Add_Dummy(GameServer.Callback callback, int autoplay, int fieldId, int side, int count, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Add_Dummy(GameServer.Callback callback, int autoplay, int fieldId, int side, int count, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_Add_DummyParam param = new Battle_Add_DummyParam();
 			param.autoplay = autoplay;
@@ -389,7 +389,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugBattle_Add_Dummy, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Battle_Add_Dummy_With_Decks(GameServer.Callback callback, Battle_Add_Dummy_With_DecksParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Add_Dummy_With_Decks(GameServer.Callback callback, Battle_Add_Dummy_With_DecksParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Battle_Add_Dummy_With_Decks(callback, param.autoplay, param.fieldId, param.side, param.decks, param.count, retry: retry, silent_errors: null);
 		}
@@ -399,7 +399,7 @@ public static partial class GameServer
 		/// {{1,2},{3}} becomes [[1,2],[3]]. count is written after decks, which matches the
 		/// parameter order.
 		/// </summary>
-		public static void Battle_Add_Dummy_With_Decks(GameServer.Callback callback, int autoplay, int fieldId, int side, int[][] decks, int count, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Add_Dummy_With_Decks(GameServer.Callback callback, int autoplay, int fieldId, int side, int[][] decks, int count, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_Add_Dummy_With_DecksParam param = new Battle_Add_Dummy_With_DecksParam();
 			param.autoplay = autoplay;
@@ -423,12 +423,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugBattle_Add_Dummy_With_Decks, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Force_Friend_Accept(GameServer.Callback callback, Force_Friend_AcceptParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Force_Friend_Accept(GameServer.Callback callback, Force_Friend_AcceptParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Force_Friend_Accept(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Force_Friend_Accept(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Force_Friend_Accept(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Force_Friend_AcceptParam param = new Force_Friend_AcceptParam();
 			param.playerId = playerId;
@@ -440,12 +440,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugForce_Friend_Accept, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Reset_Last_Checkin_At(GameServer.Callback callback, Reset_Last_Checkin_AtParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Reset_Last_Checkin_At(GameServer.Callback callback, Reset_Last_Checkin_AtParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Reset_Last_Checkin_At(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Reset_Last_Checkin_At(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Reset_Last_Checkin_At(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Reset_Last_Checkin_AtParam param = new Reset_Last_Checkin_AtParam();
 			param.playerId = playerId;
@@ -457,12 +457,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugReset_Last_Checkin_At, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Levelup(GameServer.Callback callback, LevelupParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Levelup(GameServer.Callback callback, LevelupParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Levelup(callback, param.playerId, param.level, retry: retry, silent_errors: null);
 		}
 
-		public static void Levelup(GameServer.Callback callback, int playerId, int level, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Levelup(GameServer.Callback callback, int playerId, int level, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			LevelupParam param = new LevelupParam();
 			param.playerId = playerId;
@@ -477,12 +477,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugLevelup, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Search_Skip(GameServer.Callback callback, Search_SkipParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Search_Skip(GameServer.Callback callback, Search_SkipParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Search_Skip(callback, param.playerId, param.forceResult, param.startData, retry: retry, silent_errors: null);
 		}
 
-		public static void Search_Skip(GameServer.Callback callback, int playerId, int forceResult, RDHTypes.SearchStartData startData, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search_Skip(GameServer.Callback callback, int playerId, int forceResult, RDHTypes.SearchStartData startData, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Search_SkipParam param = new Search_SkipParam();
 			param.playerId = playerId;
@@ -502,12 +502,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugSearch_Skip, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Put_Specialities(GameServer.Callback callback, Put_SpecialitiesParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Put_Specialities(GameServer.Callback callback, Put_SpecialitiesParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Put_Specialities(callback, param.playerId, param.specialityIds, retry: retry, silent_errors: null);
 		}
 
-		public static void Put_Specialities(GameServer.Callback callback, int playerId, int[] specialityIds, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Put_Specialities(GameServer.Callback callback, int playerId, int[] specialityIds, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Put_SpecialitiesParam param = new Put_SpecialitiesParam();
 			param.playerId = playerId;
@@ -522,7 +522,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.DebugPut_Specialities, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Battle_Getlist(GameServer.Callback callback, Battle_GetlistParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Battle_Getlist(GameServer.Callback callback, Battle_GetlistParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Battle_Getlist(callback, param.startAfter, param.startBefore, retry: retry, silent_errors: null);
 		}
@@ -531,7 +531,7 @@ public static partial class GameServer
 		/// DateTime is not handled by the hand-built numeric path. Each bound is formatted to text
 		/// and wrapped in quotes instead.
 		/// </summary>
-		public static void Battle_Getlist(GameServer.Callback callback, DateTime startAfter, DateTime startBefore, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Battle_Getlist(GameServer.Callback callback, DateTime startAfter, DateTime startBefore, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Battle_GetlistParam param = new Battle_GetlistParam();
 			param.startAfter = startAfter;
@@ -620,12 +620,12 @@ public static partial class GameServer
 			public int playerId;
 		}
 
-		public static void Search_By_Building(GameServer.Callback callback, Search_By_BuildingParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Search_By_Building(GameServer.Callback callback, Search_By_BuildingParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Search_By_Building(callback, param.buildingId, retry: retry, silent_errors: null);
 		}
 
-		public static void Search_By_Building(GameServer.Callback callback, int buildingId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search_By_Building(GameServer.Callback callback, int buildingId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Search_By_BuildingParam param = new Search_By_BuildingParam();
 			param.buildingId = buildingId;
@@ -641,19 +641,19 @@ public static partial class GameServer
 		/// The body is an empty string rather than "{}". Calls that take no arguments send no JSON
 		/// object at all.
 		/// </summary>
-		public static void Get_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Get_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Get_ListParam param = new Get_ListParam();
 			string json = String.Empty;
 			Request(GameServer.eWWWReqID.FriendGet_List, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Withdraw(GameServer.Callback callback, WithdrawParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Withdraw(GameServer.Callback callback, WithdrawParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Withdraw(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Withdraw(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Withdraw(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			WithdrawParam param = new WithdrawParam();
 			param.playerId = playerId;
@@ -665,7 +665,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendWithdraw, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Propose(GameServer.Callback callback, ProposeParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Propose(GameServer.Callback callback, ProposeParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Propose(callback, param.playerId, retry: retry, silent_errors: null);
 		}
@@ -674,7 +674,7 @@ public static partial class GameServer
 		/// Propose, Accept, Decline, Cancel, Withdraw and Search all send the same single-field
 		/// body and differ only in their request id.
 		/// </summary>
-		public static void Propose(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Propose(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			ProposeParam param = new ProposeParam();
 			param.playerId = playerId;
@@ -686,12 +686,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendPropose, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Decline(GameServer.Callback callback, DeclineParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Decline(GameServer.Callback callback, DeclineParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Decline(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Decline(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Decline(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			DeclineParam param = new DeclineParam();
 			param.playerId = playerId;
@@ -703,7 +703,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendDecline, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Search_By_Location(GameServer.Callback callback, Search_By_LocationParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Search_By_Location(GameServer.Callback callback, Search_By_LocationParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Search_By_Location(callback, param.location, retry: retry, silent_errors: null);
 		}
@@ -711,7 +711,7 @@ public static partial class GameServer
 		/// <summary>
 		/// location is sent as a bare int, and its meaning is decided by the server.
 		/// </summary>
-		public static void Search_By_Location(GameServer.Callback callback, int location, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search_By_Location(GameServer.Callback callback, int location, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Search_By_LocationParam param = new Search_By_LocationParam();
 			param.location = location;
@@ -723,12 +723,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendSearch_By_Location, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Search_By_Speciality(GameServer.Callback callback, Search_By_SpecialityParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Search_By_Speciality(GameServer.Callback callback, Search_By_SpecialityParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Search_By_Speciality(callback, param.specialityId, retry: retry, silent_errors: null);
 		}
 
-		public static void Search_By_Speciality(GameServer.Callback callback, int specialityId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search_By_Speciality(GameServer.Callback callback, int specialityId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Search_By_SpecialityParam param = new Search_By_SpecialityParam();
 			param.specialityId = specialityId;
@@ -740,12 +740,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendSearch_By_Speciality, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Search(GameServer.Callback callback, SearchParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Search(GameServer.Callback callback, SearchParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Search(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Search(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			SearchParam param = new SearchParam();
 			param.playerId = playerId;
@@ -757,12 +757,12 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendSearch, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Accept(GameServer.Callback callback, AcceptParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Accept(GameServer.Callback callback, AcceptParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Accept(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Accept(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Accept(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			AcceptParam param = new AcceptParam();
 			param.playerId = playerId;
@@ -778,19 +778,19 @@ public static partial class GameServer
 		/// Like Get_List, this sends an empty body and a param record whose dummy field is never
 		/// set.
 		/// </summary>
-		public static void Get_Candidates(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Get_Candidates(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Get_CandidatesParam param = new Get_CandidatesParam();
 			string json = String.Empty;
 			Request(GameServer.eWWWReqID.FriendGet_Candidates, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Cancel(GameServer.Callback callback, CancelParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Cancel(GameServer.Callback callback, CancelParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Cancel(callback, param.playerId, retry: retry, silent_errors: null);
 		}
 
-		public static void Cancel(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Cancel(GameServer.Callback callback, int playerId, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			CancelParam param = new CancelParam();
 			param.playerId = playerId;
@@ -802,7 +802,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.FriendCancel, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Search_By_Recently_Logined(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Search_By_Recently_Logined(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			Search_By_Recently_LoginedParam param = new Search_By_Recently_LoginedParam();
 			string json = String.Empty;
@@ -816,14 +816,14 @@ public static partial class GameServer
 		/// The param types for Gacha come from another part of this partial class. An empty body is
 		/// sent, as with the other calls that take no arguments.
 		/// </summary>
-		public static void Flyingget_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Flyingget_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			GameServer.Gacha.Flyingget_ListParam param = new GameServer.Gacha.Flyingget_ListParam();
 			string json = String.Empty;
 			Request(GameServer.eWWWReqID.GachaFlyingget_List, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Play(GameServer.Callback callback, PlayParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Play(GameServer.Callback callback, PlayParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Play(callback, param.id, param.cnt, retry: retry, silent_errors: null);
 		}
@@ -831,7 +831,7 @@ public static partial class GameServer
 		/// <summary>
 		/// cnt is sent as given. Nothing here limits its range or rejects zero or negative values.
 		/// </summary>
-		public static void Play(GameServer.Callback callback, int id, int cnt, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Play(GameServer.Callback callback, int id, int cnt, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			GameServer.Gacha.PlayParam param = new GameServer.Gacha.PlayParam();
 			param.id = id;
@@ -846,7 +846,7 @@ public static partial class GameServer
 			Request(GameServer.eWWWReqID.GachaPlay, json, param, callback, retry, silent_errors);
 		}
 
-		public static void Get_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.None, List<GameServer.eResult> silent_errors = null)
+		public static void Get_List(GameServer.Callback callback, GameServer.eRetry retry = GameServer.eRetry.DialogCancel, List<GameServer.eResult> silent_errors = null)
 		{
 			GameServer.Gacha.Get_ListParam param = new GameServer.Gacha.Get_ListParam();
 			string json = String.Empty;
@@ -856,7 +856,7 @@ public static partial class GameServer
 		/// <summary>
 		/// Forwards only cardIds to the expanded overload, with silent_errors fixed to null.
 		/// </summary>
-		public static void Flyingget(GameServer.Callback callback, FlyinggetParam param, GameServer.eRetry retry = GameServer.eRetry.None)
+		public static void Flyingget(GameServer.Callback callback, FlyinggetParam param, GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Flyingget(callback, param.cardIds, retry: retry, silent_errors: null);
 		}

@@ -5,7 +5,7 @@ public static partial class GameServer
 	public static partial class Player
 	{
 		public static void Increase_Commander_Capacity(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			// The body stays empty because this endpoint takes no input. The param record still
@@ -20,7 +20,7 @@ public static partial class GameServer
 		}
 
 		public static void Increase_Building_Storage_Capacity(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Increase_Building_Storage_CapacityParam param = new Increase_Building_Storage_CapacityParam ();
@@ -31,7 +31,7 @@ public static partial class GameServer
 
 		public static void Signup(GameServer.Callback callback,
 		                     SignupParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// This overload takes no silent_errors, so the call it forwards to gets the default
 			// null. Callers that need to silence particular results must use the field-by-field
@@ -49,7 +49,7 @@ public static partial class GameServer
 		                     string invitationId,
 		                     string pushRegistrationId,
 		                     int gender,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			SignupParam param = new SignupParam ();
@@ -110,7 +110,7 @@ public static partial class GameServer
 			public int gender;
 		}
 		public static void Get_All(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			// The body is empty here. Request still receives a Get_AllParam, whose only field is
@@ -123,7 +123,7 @@ public static partial class GameServer
 
 		public static void Change_Side(GameServer.Callback callback,
 		                     Change_SideParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// This is a convenience overload that unpacks the record into the explicit-argument
 			// call. Like the other record overloads, it cannot pass silent_errors.
@@ -132,7 +132,7 @@ public static partial class GameServer
 
 		public static void Change_Side(GameServer.Callback callback,
 		                     int side,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Change_SideParam param = new Change_SideParam ();
@@ -151,14 +151,14 @@ public static partial class GameServer
 		}
 		public static void Set_Push_Notification(GameServer.Callback callback,
 		                     Set_Push_NotificationParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Set_Push_Notification (callback, param.pushRegistrationId, retry);
 		}
 
 		public static void Set_Push_Notification(GameServer.Callback callback,
 		                     string pushRegistrationId,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Set_Push_NotificationParam param = new Set_Push_NotificationParam ();
@@ -178,14 +178,14 @@ public static partial class GameServer
 		}
 		public static void Save(GameServer.Callback callback,
 		                     SaveParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Save (callback, param.data, retry);
 		}
 
 		public static void Save(GameServer.Callback callback,
 		                     string data,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			SaveParam param = new SaveParam ();
@@ -206,7 +206,7 @@ public static partial class GameServer
 		}
 		public static void Set_All(GameServer.Callback callback,
 		                     Set_AllParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// Arguments are forwarded in declaration order. selectedTownCd, gender, zeni,
 			// bldgStorage, food, location and town all line up with the overload below, and
@@ -222,7 +222,7 @@ public static partial class GameServer
 		                     int food,
 		                     int location,
 		                     TownData[] town,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Set_AllParam param = new Set_AllParam ();
@@ -273,7 +273,7 @@ public static partial class GameServer
 			public TownData[] town;
 		}
 		public static void Increase_Town_Capacity(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Increase_Town_CapacityParam param = new Increase_Town_CapacityParam ();
@@ -283,7 +283,7 @@ public static partial class GameServer
 		}
 
 		public static void Load(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			// The body is empty here. The LoadParam record is still needed as Request's parameter
@@ -296,7 +296,7 @@ public static partial class GameServer
 
 		public static void Increase_Building_Storage_Capacity_Multi(GameServer.Callback callback,
 		                     Increase_Building_Storage_Capacity_MultiParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// extraCapacity is forwarded unchanged and written as a bare number.
 			Increase_Building_Storage_Capacity_Multi (callback, param.extraCapacity, retry);
@@ -304,7 +304,7 @@ public static partial class GameServer
 
 		public static void Increase_Building_Storage_Capacity_Multi(GameServer.Callback callback,
 		                     int extraCapacity,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Increase_Building_Storage_Capacity_MultiParam param = new Increase_Building_Storage_Capacity_MultiParam ();
@@ -323,7 +323,7 @@ public static partial class GameServer
 		}
 		public static void Change_Kind(GameServer.Callback callback,
 		                     Change_KindParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// Arguments are passed as ralbenorId first and then accessToken. Both are strings, so
 			// their order has to match the overload below or the values are silently swapped.
@@ -333,7 +333,7 @@ public static partial class GameServer
 		public static void Change_Kind(GameServer.Callback callback,
 		                     string ralbenorId,
 		                     string accessToken,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Change_KindParam param = new Change_KindParam ();
@@ -442,7 +442,7 @@ public static partial class GameServer
 	{
 		public static void Get_List(GameServer.Callback callback,
 		                     Get_ListParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_List (callback, param.kind, param.limit, param.offset, retry);
 		}
@@ -451,7 +451,7 @@ public static partial class GameServer
 		                     int kind,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_ListParam param = new Get_ListParam ();
@@ -480,14 +480,14 @@ public static partial class GameServer
 		}
 		public static void Take_Many(GameServer.Callback callback,
 		                     Take_ManyParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Take_Many (callback, param.ids, retry);
 		}
 
 		public static void Take_Many(GameServer.Callback callback,
 		                     int[] ids,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Take_ManyParam param = new Take_ManyParam ();
@@ -508,14 +508,14 @@ public static partial class GameServer
 		}
 		public static void Take(GameServer.Callback callback,
 		                     TakeParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Take (callback, param.id, retry);
 		}
 
 		public static void Take(GameServer.Callback callback,
 		                     int id,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			TakeParam param = new TakeParam ();
@@ -540,14 +540,14 @@ public static partial class GameServer
 	{
 		public static void Enter_Code(GameServer.Callback callback,
 		                     Enter_CodeParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Enter_Code (callback, param.code, retry);
 		}
 
 		public static void Enter_Code(GameServer.Callback callback,
 		                     string code,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Enter_CodeParam param = new Enter_CodeParam ();
@@ -575,7 +575,7 @@ public static partial class GameServer
 	{
 		public static void Get_Daily_Visitor_Ranking(GameServer.Callback callback,
 		                     Get_Daily_Visitor_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Daily_Visitor_Ranking (callback, param.limit, param.offset, retry);
 		}
@@ -583,7 +583,7 @@ public static partial class GameServer
 		public static void Get_Daily_Visitor_Ranking(GameServer.Callback callback,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Daily_Visitor_RankingParam param = new Get_Daily_Visitor_RankingParam ();
@@ -606,7 +606,7 @@ public static partial class GameServer
 		}
 		public static void Get_Daily_Speciality_Ranking(GameServer.Callback callback,
 		                     Get_Daily_Speciality_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Daily_Speciality_Ranking (callback, param.limit, param.offset, retry);
 		}
@@ -614,7 +614,7 @@ public static partial class GameServer
 		public static void Get_Daily_Speciality_Ranking(GameServer.Callback callback,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Daily_Speciality_RankingParam param = new Get_Daily_Speciality_RankingParam ();
@@ -637,7 +637,7 @@ public static partial class GameServer
 		}
 		public static void Get_Daily_Movement_Ranking(GameServer.Callback callback,
 		                     Get_Daily_Movement_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Daily_Movement_Ranking (callback, param.limit, param.offset, retry);
 		}
@@ -645,7 +645,7 @@ public static partial class GameServer
 		public static void Get_Daily_Movement_Ranking(GameServer.Callback callback,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Daily_Movement_RankingParam param = new Get_Daily_Movement_RankingParam ();
@@ -668,7 +668,7 @@ public static partial class GameServer
 		}
 		public static void Get_Total_Movement_Ranking(GameServer.Callback callback,
 		                     Get_Total_Movement_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Total_Movement_Ranking (callback, param.limit, param.offset, retry);
 		}
@@ -676,7 +676,7 @@ public static partial class GameServer
 		public static void Get_Total_Movement_Ranking(GameServer.Callback callback,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Total_Movement_RankingParam param = new Get_Total_Movement_RankingParam ();
@@ -699,7 +699,7 @@ public static partial class GameServer
 		}
 		public static void Get_Daily_Battle_Ranking(GameServer.Callback callback,
 		                     Get_Daily_Battle_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Daily_Battle_Ranking (callback, param.type, param.limit, param.offset, retry);
 		}
@@ -708,7 +708,7 @@ public static partial class GameServer
 		                     int type,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Daily_Battle_RankingParam param = new Get_Daily_Battle_RankingParam ();
@@ -737,7 +737,7 @@ public static partial class GameServer
 		}
 		public static void Get_Daily_Like_Ranking(GameServer.Callback callback,
 		                     Get_Daily_Like_RankingParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Daily_Like_Ranking (callback, param.limit, param.offset, retry);
 		}
@@ -745,7 +745,7 @@ public static partial class GameServer
 		public static void Get_Daily_Like_Ranking(GameServer.Callback callback,
 		                     int limit,
 		                     int offset,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_Daily_Like_RankingParam param = new Get_Daily_Like_RankingParam ();
@@ -775,14 +775,14 @@ public static partial class GameServer
 	{
 		public static void Echo_Message(GameServer.Callback callback,
 		                     Echo_MessageParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Echo_Message (callback, param.message, retry);
 		}
 
 		public static void Echo_Message(GameServer.Callback callback,
 		                     string message,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Echo_MessageParam param = new Echo_MessageParam ();
@@ -802,7 +802,7 @@ public static partial class GameServer
 		}
 		public static void Whereis(GameServer.Callback callback,
 		                     WhereisParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Whereis (callback, param.lat, param.lng, retry);
 		}
@@ -810,7 +810,7 @@ public static partial class GameServer
 		public static void Whereis(GameServer.Callback callback,
 		                     float lat,
 		                     float lng,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			WhereisParam param = new WhereisParam ();
@@ -842,14 +842,14 @@ public static partial class GameServer
 		/// </summary>
 		public static void Start(GameServer.Callback callback,
 		                     StartParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Start (callback, param.startData, retry);
 		}
 
 		public static void Start(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			StartParam param = new StartParam ();
@@ -868,14 +868,14 @@ public static partial class GameServer
 		}
 		public static void Get_Status(GameServer.Callback callback,
 		                     Get_StatusParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Status (callback, param.startData, retry);
 		}
 
 		public static void Get_Status(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_StatusParam param = new Get_StatusParam ();
@@ -891,14 +891,14 @@ public static partial class GameServer
 		}
 		public static void Force_Clear(GameServer.Callback callback,
 		                     Force_ClearParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Force_Clear (callback, param.startData, retry);
 		}
 
 		public static void Force_Clear(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Force_ClearParam param = new Force_ClearParam ();
@@ -913,7 +913,7 @@ public static partial class GameServer
 			GameServer.Request (GameServer.eWWWReqID.SearchForce_Clear, request, param, callback, retry, silent_errors);
 		}
 		public static void Get_Status_List(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			// No input is sent for this call, so the body is empty and the record is only a
@@ -925,7 +925,7 @@ public static partial class GameServer
 		}
 
 		public static void Get_Histories(GameServer.Callback callback,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			// No input is sent for this call, so the body is empty and the record is only a
@@ -938,14 +938,14 @@ public static partial class GameServer
 
 		public static void Get_Reward(GameServer.Callback callback,
 		                     Get_RewardParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Get_Reward (callback, param.startData, retry);
 		}
 
 		public static void Get_Reward(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			Get_RewardParam param = new Get_RewardParam ();
@@ -961,14 +961,14 @@ public static partial class GameServer
 		}
 		public static void Cont(GameServer.Callback callback,
 		                     ContParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Cont (callback, param.startData, retry);
 		}
 
 		public static void Cont(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			ContParam param = new ContParam ();
@@ -984,14 +984,14 @@ public static partial class GameServer
 		}
 		public static void Proceed(GameServer.Callback callback,
 		                     ProceedParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			Proceed (callback, param.startData, retry);
 		}
 
 		public static void Proceed(GameServer.Callback callback,
 		                     RDHTypes.SearchStartData startData,
-		                     GameServer.eRetry retry = GameServer.eRetry.None,
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel,
 		                     System.Collections.Generic.List<GameServer.eResult> silent_errors = null)
 		{
 			ProceedParam param = new ProceedParam ();
@@ -1007,7 +1007,7 @@ public static partial class GameServer
 		}
 		public static void Abort(GameServer.Callback callback,
 		                     AbortParam param,
-		                     GameServer.eRetry retry = GameServer.eRetry.None)
+		                     GameServer.eRetry retry = GameServer.eRetry.DialogCancel)
 		{
 			// This overload unpacks startData from the record.
 			Abort (callback, param.startData, retry);
