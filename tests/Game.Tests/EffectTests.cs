@@ -89,8 +89,9 @@ public class EffectTests
 			alive |= effect != null && effect.GetComponent<EffectGrenadeBurst>().IsAlive();
 		}
 		Assert.True(alive);
-		// About 1 s at 60 frames a second: its life, give or take the frames to load and for the manager to see it end.
-		Assert.InRange(frames, 58, 64);
+		// Its longest part, the smoke, lives 0.8 to 1 s (60 frames a second), plus the frames to load and for the
+		// manager to see it end.
+		Assert.InRange(frames, 48, 64);
 		Assert.False(EffectManagerEx.Instance.IsContain(ticket));
 		PlayerLoop.RunFrame();
 		Assert.True(effect == null);
