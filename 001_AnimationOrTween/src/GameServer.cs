@@ -462,7 +462,7 @@ public static partial class GameServer
 		{
 			return true;
 		}
-		if( requestStatus == eRequestStatus.Wating )
+		if( requestStatus == eRequestStatus.InProgress )
 		{
 			return true;
 		}
