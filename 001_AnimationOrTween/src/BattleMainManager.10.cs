@@ -489,9 +489,9 @@ public partial class BattleMainManager : MonoBehaviour {
 		}
 
 		ClearProc();
-		// Save runs after ClearProc and before the fade so the cleared turn count is what gets
-		// stored.
-		Save( false );
+		// Save runs after ClearProc and before the fade; a cleared entry is always stored, so the
+		// next sortie does not read the old one back.
+		Save( clear );
 
 		// ウィンドウ閉じる
 		if( ConfirmWindow.Instance.isOpen ) {

@@ -431,11 +431,11 @@ public partial class BattleMainManager : MonoBehaviour
 		}
 
 		// Detail view opens only while a normal replay is paused, and only for Normal-type units.
-		// Otherwise, in normal mode, the tap is handled as turn input below.
+		// Otherwise, in live play (not a replay), the tap is handled as turn input below.
 		if(replayMode == eReplayMode.Normal && m_replayWindow.pause && battleUnit != null && battleUnit.UnitType == BattleUnit.eUnitType.Normal) {
 			CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 			DispUnitDetailWindow(battleUnit, true);
-		} else if(replayMode == eReplayMode.Normal) {
+		} else if(replayMode == eReplayMode.None) {
 			if(m_mode != eMode.EastTurn && m_mode != eMode.WestTurn) return;
 			m_touchedPos = UICamera.currentTouch.pos;
 			Vector2 gpos0 = m_GridManager.ScreenPosToGridPos(m_touchedPos);
@@ -565,6 +565,10 @@ public partial class BattleMainManager : MonoBehaviour
 				}
 				break;
 			case eState.WaitSelectUnit:
+				break;
+			case eState.WaitTentativeMove:
+				// A tap on the map while the movable area shows picks the destination cell.
+				PushProc(new PROC_OnClickDestGrid());
 				break;
 			default:
 				if(battleUnit != null && isEndProc) {
