@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServerStub
 {
-	public class Store
+	public partial class Store
 	{
 		// GameServer.eResult
 		const int SUCCESS = 0, PLAYER_NOT_FOUND = 202, INVALID_TARGET_PLAYER = 205, TOWN_NOT_FOUND = 206,
@@ -479,11 +479,11 @@ namespace GameServerStub
 				code = GOOGLE_PLAY_INVALID_STATUS;
 				break;
 
-			// ---- battles against other players are not held here: lists are empty
+			// ---- battles (StoreBattle.cs)
 			case "battle/getlist":
 			case "battle/search":
 			case "debug/battle_getlist":
-				r["fields"] = new JsonArray();
+				code = BattleList(me, r);
 				break;
 			case "battle/config":
 				foreach (string k in new[] { "notification", "autoplay", "dummy_candidate" }) me.BattleConfig[k] = I(q, k);
@@ -492,19 +492,42 @@ namespace GameServerStub
 				foreach (var kv in me.BattleConfig) r[kv.Key] = kv.Value.DeepClone();
 				break;
 			case "battle/getrecord":
-				r["record"] = Record();
+				r["record"] = BattleRecord(me).DeepClone();
 				break;
 			case "battle/getentrystatus":
-				r["entries"] = new JsonArray();
+				code = BattleEntryStatus(me, r);
+				break;
+			case "battle/getfieldinfo":
+				code = BattleFieldInfo(me, q, r);
 				break;
 			case "battle/getfieldunits":
-				r["units"] = new JsonArray();
+				code = BattleFieldUnits(me, q, r);
+				break;
+			case "battle/entryfield":
+				code = BattleEntry(me, q);
+				break;
+			case "battle/getfieldcondition":
+				code = BattleCondition(me, q, r);
+				break;
+			case "battle/getmap":
+				code = BattleMap(r);
+				break;
+			case "battle/setact":
+				code = BattleSetAct(me, q, r);
+				break;
+			case "battle/getturninfo":
+				code = BattleTurnInfo(me, q, r);
+				break;
+			case "battle/gethistory":
+				code = BattleHistory(me, q, r);
+				break;
+			case "battle/getresult":
+				code = BattleResult(me, r);
 				break;
 			case "local_battle/getcard":
 			case "local_battle/getcard_with_level":
 			case "local_battle/getbattlecard":
-				List<int> levels = Ids(q, "cardLvs");
-				r["commanders"] = Arr(Ids(q, "cardIds").Select((id, i) => NewCard(-(i + 1), id, i < levels.Count ? levels[i] : 1)));
+				r["commanders"] = WonCards(me, q);
 				break;
 
 			case "ranking/get_daily_visitor_ranking":
