@@ -41,6 +41,7 @@ public class DataBaseManager
 		new Table( "BuildingAnimParam",			BuildingAnimParam.Load ),
 		new Table( "BuildingDirectionParam",	BuildingDirectionParam.Load ),
 		new Table( "CastleEffectParam",			CastleEffectParam.Load ),
+		new Table( "BGParam",					BGParam.Load ),
 		new Table( "CharaMessageParam",			CharaMessageParam.Load ),
 		new Table( "CitySkillParam",			CitySkillParam.Load ),
 		new Table( "CitySkillParam_Battle",		CitySkillParam_Battle.Load ),
