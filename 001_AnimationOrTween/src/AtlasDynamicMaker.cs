@@ -490,7 +490,7 @@ public class AtlasDynamicMaker : MonoBehaviour
 		// ticket is left at the head.
 		if(mLoadTicket.Count > 0)
 		{
-			if(mAtlasDic[mLoadTicket[0]].mState <= DynamicAssetMaker.eLoadState.Idle)
+			if(mAtlasDic[mLoadTicket[0]].mState <= DynamicAssetMaker.eLoadState.Load)
 			{//Loadの指示を出す
 				mAtlasDic[mLoadTicket[0]].mState = DynamicAssetMaker.eLoadState.Wait;
 				mHandleDic[mLoadTicket[0]] = CommonAssetBundle.Instance.mDownLoad(mAtlasDic[mLoadTicket[0]].mFilePath, mAtlasDic[mLoadTicket[0]].mAssetVersion);

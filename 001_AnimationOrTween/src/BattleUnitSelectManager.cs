@@ -1328,7 +1328,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 		
 		// While the character window is opening or closing it only updates; answers are read once
 		// it is open.
-		if( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose || m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing ){
+		if( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eOpening || m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing ){
 			m_CharaWindow.UpdateMain();
 			return;
 		}

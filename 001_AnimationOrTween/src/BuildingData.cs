@@ -7,7 +7,7 @@ public struct BuildingDataStructure
 	/// <summary>
 	/// Save files store times as whole seconds from this base as an int32.
 	/// </summary>
-	public static readonly DateTime		STANDARD_TIME = new DateTime(2014, 1, 1, 0, 0, 0);	// 時間保存の基準日付
+	internal static readonly DateTime		STANDARD_TIME = new DateTime(2014, 1, 1, 0, 0, 0);	// 時間保存の基準日付
 
 	/// <summary>
 	/// データ種別

@@ -88,8 +88,8 @@ public partial class CastleMainManager : MonoBehaviour
 
 					if (!bo.IsSelectable()) return;
 
-					// Buildings under construction or already selected ignore a new tap here.
-					if (bo.GetState() == BuildingObject.eState.eWaitBuild || bo.GetState() == BuildingObject.eState.eSelected) return;
+					// A building being placed or already selected ignores a new tap here.
+					if (bo.GetState() == BuildingObject.eState.eMove || bo.GetState() == BuildingObject.eState.eSelected) return;
 
 					if (TutorialMainManager.Instance == null)
 					CastleStorehouse.Instance.Hide();
@@ -395,7 +395,7 @@ public partial class CastleMainManager : MonoBehaviour
 				
 				if (!bo.IsSelectable()) return;
 
-				if (bo.GetState() == BuildingObject.eState.eWaitBuild || bo.GetState() == BuildingObject.eState.eSelected) return;
+				if (bo.GetState() == BuildingObject.eState.eMove || bo.GetState() == BuildingObject.eState.eSelected) return;
 
 				if (TutorialMainManager.Instance == null)
 				CastleStorehouse.Instance.Hide();

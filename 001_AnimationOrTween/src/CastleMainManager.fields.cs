@@ -63,7 +63,7 @@ public partial class CastleMainManager : MonoBehaviour
 	public GridManager						m_GridManager;
 	public BuildingObjectManager			m_BuildingObjectManager;
 	public BuildingObjectBuilder			m_BuildingObjectBuilder;
-	public BuildingObjectList				m_BuildingObjectList;
+	public BuildingObjectList				m_BuildingObjectList = new BuildingObjectList();
 	public CastleListManager				m_List;
 	public CastleBuildingMenuController		m_BuildingMenu;
 	public CastleBuildingRotationList		m_BuildingRotationList;
@@ -246,9 +246,12 @@ public partial class CastleMainManager : MonoBehaviour
 
 		m_GridManager.Setup();
 		m_GridManager.ChangeGridSize( LevelParam.Get( (int)UserDataManager.Instance.GetPlayerDataManager().level ).grid_num );
+		UserDataManager.Instance.GetBuildingLockManager().Initialize();
+		UserDataManager.Instance.GetBGManager().Initialize();
 
 		m_BuildingObjectManager.DestroyAll();
 		m_BuildingObjectManager.Setup( TWEEN_BUILDING_ROTATION_IN );
+		m_BuildingObjectList.Setup( GridManager.GRID_NUM_MAX );
 		m_GridManager.SetupBGManager( UserDataManager.Instance.GetSelectedCastleDataManager() );
 		m_GridManager.GetBGManager().SetEffectID( UserDataManager.Instance.GetSelectedCastleDataManager().effectID );
 

@@ -330,7 +330,7 @@ public class QuestTopListController : CastleMenuListController
 			{
 				// While the character window is not showing an answer yet, it is only ticked. Its
 				// answers are read once it has opened.
-				if ( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose ||
+				if ( m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eOpening ||
 					 m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing )
 				{
 					m_CharaWindow.UpdateMain();

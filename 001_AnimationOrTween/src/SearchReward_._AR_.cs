@@ -804,7 +804,7 @@ public class SearchReward
 	{
 		// While the window is opening or closing it is only advanced, and answers are read only
 		// once it is in another state. A stale answer is therefore not acted on mid-transition.
-		if (this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClose ||
+		if (this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eOpening ||
 			this.m_CharaWindow.GetWindowState() == CastleCharaWindowController.eWindowState.eClosing)
 		{
 			this.m_CharaWindow.UpdateMain();

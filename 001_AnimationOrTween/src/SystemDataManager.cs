@@ -86,13 +86,13 @@ public class SystemDataManager
 	public uint getScrambledPlayerID()
 	{
 		uint id = (uint)m_SystemData.playerID ^ SCRAMBLE_KEY;
-		return ( id << SCRAMBLE_SHIFT ) | ( id >> ( 32 - SCRAMBLE_SHIFT ) );
+		return ( ( id << SCRAMBLE_SHIFT ) | ( id >> ( 31 - SCRAMBLE_SHIFT ) ) ) & 0x7FFFFFFF;
 	}
 
 	// 表示用IDから内部IDに戻す
 	public uint DescramblePlayerID( uint scrambledID )
 	{
-		uint id = ( scrambledID >> SCRAMBLE_SHIFT ) | ( scrambledID << ( 32 - SCRAMBLE_SHIFT ) );
+		uint id = ( ( scrambledID >> SCRAMBLE_SHIFT ) | ( scrambledID << ( 31 - SCRAMBLE_SHIFT ) ) ) & 0x7FFFFFFF;
 		return id ^ SCRAMBLE_KEY;
 	}
 
