@@ -21,6 +21,7 @@ public class LocationManager : MonoBehaviour
 		eBuilding,			// 建物開放
 		eRewardConfirm,		// 報酬受け取り
 		eTweetConfirm,		// つぶやき確認
+		eError,			// エラー表示
 		eEnd,
 	}
 
@@ -71,6 +72,14 @@ public class LocationManager : MonoBehaviour
 				Input.location.Stop();
 				ErrorWindow.Instance.SetText( "位置情報が取得できませんでした。" );
 				ErrorWindow.Instance.Open();
+				m_State = eState.eError;
+			}
+			break;
+		case eState.eError:
+			if( ErrorWindow.Instance.IsPushButton() ) {
+				ErrorWindow.Instance.Close();
+			}
+			if( ErrorWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose ) {
 				m_State = eState.eEnd;
 			}
 			break;
@@ -79,6 +88,7 @@ public class LocationManager : MonoBehaviour
 			{
 			case LocationInfoWindow.eAnsworState.eOK:
 				m_InfoWindow.Close();
+				m_Checkin = null;
 				LoadingIndicater.Instance.Activate( true );
 				GameServer.Location.Checkin( CallbackCheckin, m_Latitude, m_Longitude, GameServer.eRetry.DialogCancel );
 				m_State = eState.eWaitCheckin;
@@ -89,9 +99,21 @@ public class LocationManager : MonoBehaviour
 				break;
 			}
 			break;
+		// 次の窓は前の窓が閉じきってから開く（Open は閉じた窓にしか効かない）
+		case eState.eWaitCheckin:
+			if( m_Checkin != null && m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose ) {
+				m_InfoWindow.SetDispState( LocationInfoWindow.eDispState.eMoney );
+				m_InfoWindow.m_LabelMoney.text = m_Checkin.zeni.ToString();
+				m_InfoWindow.m_LabelGachaP.text = m_Checkin.gainedFriendPoint.ToString();
+				m_InfoWindow.Open();
+				m_State = eState.eMoney;
+			}
+			break;
 		case eState.eMoney:
 			if( m_InfoWindow.GetAnswor() == LocationInfoWindow.eAnsworState.eClose ) {
 				m_InfoWindow.Close();
+			}
+			if( m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose ) {
 				m_SPItemIndex = 0;
 				NextSPItem();
 			}
@@ -99,6 +121,8 @@ public class LocationManager : MonoBehaviour
 		case eState.eSPItem:
 			if( m_InfoWindow.GetAnswor() != LocationInfoWindow.eAnsworState.eNone ) {
 				m_InfoWindow.Close();
+			}
+			if( m_InfoWindow.GetWindowState() == CommonWindowController.eWindowState.eClose ) {
 				m_SPItemIndex++;
 				NextSPItem();
 			}
@@ -156,12 +180,6 @@ public class LocationManager : MonoBehaviour
 			}
 		}
 		UserDataManager.Instance.GetPlayerDataManager().zeni += m_Checkin.zeni;
-
-		m_InfoWindow.SetDispState( LocationInfoWindow.eDispState.eMoney );
-		m_InfoWindow.m_LabelMoney.text = m_Checkin.zeni.ToString();
-		m_InfoWindow.m_LabelGachaP.text = m_Checkin.gainedFriendPoint.ToString();
-		m_InfoWindow.Open();
-		m_State = eState.eMoney;
 	}
 
 	private void NextSPItem() {

@@ -366,6 +366,9 @@ public class OtherTopListController : CastleMenuListController
 			break;
 		case "Button7":
 		{
+			this.m_State = OtherTopListController.eState.eSerialCode;
+			this.m_SerialCodeController.Begin();
+			CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiFrontGame);
 			break;
 		}
 		case "Button8":
