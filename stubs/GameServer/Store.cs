@@ -1,10 +1,15 @@
 // Stands in for the game's server: what it keeps in memory of each player (sign-up, login session, town, deck and
 // cards, mail, friend requests, likes, missions, searches, specialities, the saved data) and the reply each API
-// sends, in the shape its RDH* class reads. Result codes are those of GameServer.eResult. Purchases are not
-// verified here: a purchase is answered with the store's "invalid receipt" code, as for an unpaid one.
+// sends, in the shape its RDH* class reads. Result codes are those of GameServer.eResult; an API it does not know is
+// answered UNKNOWN_ERROR. Prices, costs and rewards come from the game's own master data (Resources/xlsDB), read
+// as the game's UnicodeCSVReader reads it. Purchases are not verified here: a purchase is answered with the store's
+// "invalid receipt" code, as for an unpaid one.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServerStub
@@ -12,17 +17,39 @@ namespace GameServerStub
 	public class Store
 	{
 		// GameServer.eResult
-		const int SUCCESS = 0, PLAYER_NOT_FOUND = 202, INVALID_TARGET_PLAYER = 205, TOWN_NOT_FOUND = 206,
-			RYO_SHORTAGE = 209, FRIEND_POINT_SHORTAGE = 212, COMMANDER_NOT_EXIST = 214, GACHA_NOT_AVAILABLE = 218,
-			PRESENT_BOX_ENTRY_NOT_FOUND = 251, INVALID_FRIENDSHIP_STATE = 501, MAIL_NOT_FOUND = 504,
-			LIKE_ALREADY_SENT = 505, FRIEND_NOT_FOUND = 508, APP_STORE_INVALID_RECEIPT = 605,
-			GOOGLE_PLAY_INVALID_STATUS = 606, MISSION_NOT_CLEARED = 702, MISSION_REWARD_ALREADY_COLLECTED = 706,
-			PROMOTION_CODE_NOT_FOUND = 761, SEARCH_NOT_EXIST = 785;
+		const int SUCCESS = 0, INVALID_PARAMETERS = 102, PLAYER_NOT_FOUND = 202, INVALID_TARGET_PLAYER = 205,
+			TOWN_NOT_FOUND = 206, RYO_SHORTAGE = 209, FRIEND_POINT_SHORTAGE = 212, COMMANDER_NOT_EXIST = 214,
+			GACHA_NOT_AVAILABLE = 218, FOOD_SHORTAGE = 220, EXTRA_TOWN_CAPACITY_MAX_EXCEEDED = 225,
+			INVITATION_CODE_ALREADY_USED = 226, EXTRA_BLDGSTORAGE_CAPACITY_MAX_EXCEEDED = 228,
+			PRESENT_BOX_ENTRY_NOT_FOUND = 251, COMMANDER_MANAGEID_NOT_EXIST = 401,
+			EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED = 411, EXTRA_DECK_CAPACITY_MAX_EXCEEDED = 419,
+			INVALID_FRIENDSHIP_STATE = 501, MAIL_NOT_FOUND = 504, LIKE_ALREADY_SENT = 505,
+			EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED = 507, FRIEND_NOT_FOUND = 508, APP_STORE_INVALID_RECEIPT = 605,
+			GOOGLE_PLAY_INVALID_STATUS = 606, SHOP_ITEM_NOT_FOUND = 607, RALBENOR_ERROR = 608, MISSION_NOT_CLEARED = 702,
+			MISSION_NOT_EXIST = 705, MISSION_REWARD_ALREADY_COLLECTED = 706, MERCHANT_NOT_AVAILABLE = 750,
+			PROMOTION_CODE_NOT_FOUND = 761, PROMOTION_CODE_ALREADY_USED = 762, SEARCH_NOT_EXIST = 785,
+			UNKNOWN_ERROR = 999;
 		// GameServer.eFriendState, as seen by the first player of a pair
 		const int NONE = 0, PROPOSING = 1, PROPOSED = 2, ACCEPTED = 3, DECLINED = 4;
 		const int FRIEND_POINT_PER_LIKE = 10;
 		const int SEARCH_SECONDS = 60;
 		static readonly int[] CARD_POOL = { 1000, 1003, 2001, 2002, 3001, 4002, 5001, 6000, 7001, 8001, 9002, 10001 };
+		// The login's cost arrays (cost in ryo, amount added, limit), and "param": the ryo a side change, a search
+		// skip and a search continue cost (GlobalData.GetCorpsChangeCost, GetSearchSkipCost, GetSearchContinueCost).
+		static readonly int[] TOWN_EXTRA = { 100, 1, 5 }, FRIEND_EXTRA = { 100, 5, 50 }, COMMANDER_EXTRA = { 100, 10, 300 },
+			DECK_EXTRA = { 100, 1, 10 }, BLDG_STORAGE = { 100, 10, 100 }, PARAM = { 100, 10, 10 };
+		// Login flag bits (RankingTopMenuListController.isEnableButton, GlobalData.IsSearchOpen): the rankings this
+		// stand-in computes (likes, visitors, specialities), and search.
+		const int FLAG_LIKE_RANKING = 1, FLAG_VISITOR_RANKING = 2, FLAG_SPECIALITY_RANKING = 8, FLAG_SEARCH = 1024;
+		// The one serial code this stand-in holds, and the present it puts in the box (RDHTypes.PresentBox, kind 3: ryo).
+		public const string SERIAL_CODE = "STANDIN-0001";
+		const int SERIAL_PRESENT_KIND = 3, SERIAL_PRESENT_AMOUNT = 50;
+		// Products of the gem shop (RDHTypes.ShopItem), each offered for iOS (platform 1) and Android (platform 2).
+		static readonly (string productId, int quantity, int price)[] PRODUCTS = { ("ryo_0060", 60, 120), ("ryo_0300", 300, 600), ("ryo_1500", 1500, 3000) };
+		// The two other lords' towns: buildings of the seed town (CastleDataManager.Initialize), as
+		// (buildingId, gridX, gridY, direction, chipState).
+		static readonly (int, int, int, int, int)[] LORD_TOWN = { (1001, 13, 13, 3, 0), (200001, 10, 10, 3, 0), (201001, 10, 14, 3, 0),
+			(2502001, 14, 12, 2, 1), (2201001, 14, 11, 3, 0), (2201001, 14, 10, 3, 0) };
 
 		class PlayerRec
 		{
@@ -40,6 +67,10 @@ namespace GameServerStub
 			public List<JsonObject> Histories = new List<JsonObject>();	// RDHTypes.SearchHistory
 			public List<JsonObject> Storage = new List<JsonObject>();		// RDHTypes.BuildingStorageData
 			public JsonObject BattleConfig = new JsonObject { ["notification"] = 1, ["autoplay"] = 0, ["dummy_candidate"] = 0 };
+			public List<JsonObject> Presents = new List<JsonObject>();		// RDHTypes.PresentBox
+			public List<string> Codes = new List<string>();				// serial codes entered
+			public string InvitedBy, PushRegistrationId;
+			public JsonObject Tutorial = new JsonObject();					// player/tutorial_progress flags
 		}
 
 		readonly Dictionary<int, PlayerRec> m_Players = new Dictionary<int, PlayerRec>();
@@ -47,8 +78,9 @@ namespace GameServerStub
 		readonly Dictionary<(int, int), int> m_Friend = new Dictionary<(int, int), int>();
 		readonly List<JsonObject> m_Mails = new List<JsonObject>();
 		readonly List<JsonObject> m_Likes = new List<JsonObject>();
+		readonly List<JsonObject> m_Visits = new List<JsonObject>();
 		readonly Random m_Random = new Random();
-		int m_NextPlayerId = 1001, m_NextMailId = 1, m_LastPlayerId;
+		int m_NextPlayerId = 1001, m_NextMailId = 1, m_NextPresentId = 1, m_LastPlayerId;
 
 		public Store()
 		{
@@ -58,7 +90,7 @@ namespace GameServerStub
 				PlayerRec p = NewPlayer(name, 1, location);
 				JsonObject card = AddCard(p, cardId, 5);
 				p.Decks.Add(new JsonObject { ["id"] = 1, ["name"] = "第一部隊", ["battle_entry"] = 0, ["manageIds"] = new JsonArray((int)card["manageId"]) });
-				p.Towns[1] = new JsonObject { ["townCd"] = 1, ["name"] = name + "の城", ["playersCommanderId"] = cardId, ["gridData"] = "" };
+				p.Towns[1] = new JsonObject { ["townCd"] = 1, ["name"] = name + "の城", ["playersCommanderId"] = cardId, ["gridData"] = LordTown((int)card["manageId"]) };
 			}
 			m_LastPlayerId = 0;
 		}
@@ -82,7 +114,6 @@ namespace GameServerStub
 				me = NewPlayer(S(q, "name"), I(q, "gender"), I(q, "location"));
 				me.AccessToken = S(q, "accessToken");
 				me.Uuid = S(q, "uuid");
-				me.P["invitationId"] = S(q, "invitationId");
 				r["playerId"] = me.Id;
 				break;
 			case "player/login":
@@ -96,17 +127,17 @@ namespace GameServerStub
 				m_Sessions[newSessionId] = me.Id;
 				r["playerId"] = me.Id;
 				r["sessionId"] = newSessionId;
-				r["flag"] = 1024;									// search is open
+				r["flag"] = FLAG_SEARCH | FLAG_LIKE_RANKING | FLAG_VISITOR_RANKING | FLAG_SPECIALITY_RANKING;
 				r["infomsg"] = "";
 				r["mailCount"] = m_Mails.Count(m => I(m, "to") == me.Id && !(bool)m["isRead"]);
 				// extra-capacity arrays: cost, amount added, limit
-				r["townExtra"] = new JsonArray(100, 1, 5);
-				r["friendExtra"] = new JsonArray(100, 5, 50);
-				r["commanderExtra"] = new JsonArray(100, 10, 300);
-				r["deckExtra"] = new JsonArray(100, 1, 10);
-				r["bldgStorage"] = new JsonArray(100, 10, 100);
+				r["townExtra"] = Ints(TOWN_EXTRA);
+				r["friendExtra"] = Ints(FRIEND_EXTRA);
+				r["commanderExtra"] = Ints(COMMANDER_EXTRA);
+				r["deckExtra"] = Ints(DECK_EXTRA);
+				r["bldgStorage"] = Ints(BLDG_STORAGE);
 				r["exchangeRate"] = new JsonArray(1, 1000, 600);
-				r["param"] = new JsonArray(100, 10, 10);
+				r["param"] = Ints(PARAM);
 				r["limited_params"] = new JsonArray();
 				r["lvup_commanders"] = new JsonArray();
 				r["socialBonus"] = new JsonObject { ["likeCnt"] = 0, ["likeFriendPt"] = 0, ["buildCnt"] = 0, ["buildFriendPt"] = 0, ["supportCnt"] = 0, ["supportFriendPt"] = 0 };
@@ -122,8 +153,8 @@ namespace GameServerStub
 				r["commanders"] = Arr(me.Cards);
 				r["friendships"] = Arr(Friendships(me, false));
 				r["commander_opens"] = new JsonArray();
-				r["present_cnt"] = 0;
-				r["presents"] = new JsonArray();
+				r["present_cnt"] = me.Presents.Count;
+				r["presents"] = Arr(me.Presents);
 				r["specialityIds"] = Ints(me.Specialities);
 				r["friendSpecialityIds"] = Ints(me.FriendSpecialities);
 				r["battlerecord"] = Record();
@@ -141,6 +172,11 @@ namespace GameServerStub
 					{
 						if (t is JsonObject town) me.Towns[I(town, "townCd")] = (JsonObject)town.DeepClone();
 					}
+				}
+				// The storehouse: the building ids in it, one slot each.
+				if (q["bldgStorage"] is JsonArray)
+				{
+					me.Storage = Ids(q, "bldgStorage").Select((id, i) => new JsonObject { ["id"] = i + 1, ["buildingId"] = id }).ToList();
 				}
 				break;
 			case "player/save":
@@ -166,12 +202,53 @@ namespace GameServerStub
 				Ryo(me, r);
 				break;
 			case "player/exchange":
+				// The gems the game says the purchase (or speed-up) costs are paid first.
+				if (!PayRyo(me, I(q, "ryo"))) { code = RYO_SHORTAGE; break; }
 				me.P["food"] = I(me.P, "food") + I(q, "kome");
 				me.P["zeni"] = I(me.P, "zeni") + I(q, "zeni");
 				Ryo(me, r);
 				r["zeni"] = I(me.P, "zeni");
 				r["kome"] = I(me.P, "food");
 				r["time"] = I(q, "sec");
+				break;
+			case "player/enter_invitation_code":
+				other = m_Players.Values.FirstOrDefault(p => p != me && S(p.P, "invitationId") == S(q, "code"));
+				if (me.InvitedBy != null) { code = INVITATION_CODE_ALREADY_USED; break; }
+				if (other == null) { code = INVALID_PARAMETERS; break; }
+				me.InvitedBy = S(q, "code");
+				break;
+			case "player/set_push_notification":
+				me.PushRegistrationId = S(q, "pushRegistrationId");
+				break;
+			case "player/tutorial_progress":
+				foreach (var kv in q) me.Tutorial[kv.Key] = kv.Value?.DeepClone();
+				break;
+			case "player/change_kind":
+				// The publisher's account sign-in cannot be checked here (its stand-in always refuses).
+				code = RALBENOR_ERROR;
+				break;
+			case "player/increase_town_capacity":
+				code = Increase(me, "extraTownCapacity", TOWN_EXTRA, TOWN_EXTRA[1], EXTRA_TOWN_CAPACITY_MAX_EXCEEDED, r);
+				r["townExtra"] = Ints(TOWN_EXTRA);
+				break;
+			case "player/increase_friend_capacity":
+				code = Increase(me, "extraFriendCapacity", FRIEND_EXTRA, FRIEND_EXTRA[1], EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED, r);
+				r["friendExtra"] = Ints(FRIEND_EXTRA);
+				break;
+			case "player/increase_commander_capacity":
+				code = Increase(me, "extraCommanderCapacity", COMMANDER_EXTRA, COMMANDER_EXTRA[1], EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED, r);
+				r["commanderExtra"] = Ints(COMMANDER_EXTRA);
+				break;
+			case "player/increase_deck_capacity":
+				code = Increase(me, "extraDeckCapacity", DECK_EXTRA, DECK_EXTRA[1], EXTRA_DECK_CAPACITY_MAX_EXCEEDED, r);
+				r["deckExtra"] = Ints(DECK_EXTRA);
+				break;
+			case "player/increase_building_storage_capacity":
+			case "player/increase_building_storage_capacity_multi":
+				// The multiple one adds extraCapacity slots, a whole number of steps (CastleMainManager.getRangeSelectStoreBuildingNum).
+				code = Increase(me, "extraBldgStorCapacity", BLDG_STORAGE, api.EndsWith("_multi") ? I(q, "extraCapacity") : BLDG_STORAGE[1],
+					EXTRA_BLDGSTORAGE_CAPACITY_MAX_EXCEEDED, r);
+				r["bldgStorage"] = Ints(BLDG_STORAGE);
 				break;
 
 			// ---- town
@@ -195,6 +272,7 @@ namespace GameServerStub
 				r["commanderBreakCount"] = 0;
 				r["liked"] = m_Likes.Count(l => I(l, "to") == other.Id && I(l, "townCd") == I(found, "townCd"));
 				r["isLiked"] = LikedToday(me, other);
+				m_Visits.Add(new JsonObject { ["from"] = me.Id, ["to"] = other.Id, ["createdAt"] = Now() });
 				r["addedFriendSpecialityIds"] = new JsonArray();
 				break;
 			case "town/reducetime":
@@ -228,22 +306,30 @@ namespace GameServerStub
 				found["protect"] = I(q, "enable");
 				break;
 			case "commander/sell":
-				me.Cards.RemoveAll(c => Ids(q, "manageIds").Contains(I(c, "manageId")));
-				me.P["food"] = I(me.P, "food") + I(q, "foodTotal");
-				r["food"] = I(me.P, "food");
-				r["foodTotal"] = I(q, "foodTotal");
+				// The game sends the rice it holds; the sale adds each card's price (CardData.GetSellPrice).
+				List<JsonObject> sold = Ids(q, "manageIds").Select(id => Card(me, id)).ToList();
+				if (sold.Contains(null)) { code = COMMANDER_MANAGEID_NOT_EXIST; break; }
+				me.Cards.RemoveAll(c => sold.Contains(c));
+				r["food"] = sold.Sum(c => SellPrice(c));
+				me.P["food"] = I(q, "foodTotal") + I(r, "food");
+				r["foodTotal"] = I(me.P, "food");
 				break;
 			case "commander/powerup":
 				found = Card(me, I(q, "baseCommander"));
 				if (found == null) { code = COMMANDER_NOT_EXIST; break; }
-				me.Cards.RemoveAll(c => Ids(q, "manageIds").Contains(I(c, "manageId")));
-				found["level"] = I(found, "level") + Ids(q, "manageIds").Count;
-				me.P["food"] = I(me.P, "food") - I(q, "foodTotal");
+				List<JsonObject> materials = Ids(q, "manageIds").Select(id => Card(me, id)).ToList();
+				if (materials.Contains(null)) { code = COMMANDER_MANAGEID_NOT_EXIST; break; }
+				// The cost and exp the game shows (CardData.GetEnpowerCost, GetEnpowerExp), paid from the rice it sends.
+				int foodCost = EnpowerCost(found, materials.Count);
+				if (foodCost > I(q, "foodTotal")) { code = FOOD_SHORTAGE; break; }
+				me.Cards.RemoveAll(c => materials.Contains(c));
+				AddCardExp(found, materials.Sum(c => EnpowerExp(c, ColI(CardRow(I(found, "cardId")), CARD_JOB_TYPE))));
+				me.P["food"] = I(q, "foodTotal") - foodCost;
 				r["card"] = found.DeepClone();
 				r["success"] = 1;
 				r["limitbreak"] = 0;
-				r["food"] = I(me.P, "food");
-				r["foodTotal"] = I(q, "foodTotal");
+				r["food"] = foodCost;
+				r["foodTotal"] = I(me.P, "food");
 				break;
 
 			// ---- gacha
@@ -354,15 +440,19 @@ namespace GameServerStub
 				found = Mission(me, I(q, "missionId"));
 				if (I(found, "clear") == 0) { code = MISSION_NOT_CLEARED; break; }
 				if (I(found, "reward") != 0) { code = MISSION_REWARD_ALREADY_COLLECTED; break; }
+				// The mission's reward (MissionParam's reward columns), added to the player's totals.
+				string[] mission = Row("MissionParam", 1, I(q, "missionId"));
+				if (mission == null) { code = MISSION_NOT_EXIST; break; }
 				found["reward"] = 1;
-				// The rewards come from master data this stand-in does not hold: nothing is gained or opened.
-				r["gainedRyo"] = 0;
-				r["gainedKome"] = 0;
-				r["gainedZeni"] = 0;
-				r["buildingId"] = -1;
-				r["bgId"] = -1;
-				r["effectId"] = -1;
-				r["commander"] = new JsonArray();
+				r["gainedRyo"] = ColI(mission, MISSION_REWARD + 8);
+				r["gainedKome"] = ColI(mission, MISSION_REWARD + 1);
+				r["gainedZeni"] = ColI(mission, MISSION_REWARD);
+				Gain(me, I(r, "gainedZeni"), I(r, "gainedKome"), ColI(mission, MISSION_REWARD + 2), I(r, "gainedRyo"), ColI(mission, MISSION_REWARD + 3));
+				r["buildingId"] = IdOrNone(mission, MISSION_REWARD + 5);
+				r["bgId"] = IdOrNone(mission, MISSION_REWARD + 6);
+				r["effectId"] = IdOrNone(mission, MISSION_REWARD + 7);
+				r["cardId"] = ColI(mission, MISSION_REWARD + 4);
+				r["commander"] = I(r, "cardId") > 0 ? new JsonArray(AddCard(me, I(r, "cardId"), 1).DeepClone()) : new JsonArray();
 				break;
 			case "mission/post":
 				Mission(me, I(q, "missionId"))["sns_post"] = 1;
@@ -372,7 +462,8 @@ namespace GameServerStub
 
 			// ---- searches (exploration)
 			case "search/start":
-				found = new JsonObject { ["battle_id"] = 0, ["search_id"] = I(Start(q), "search_id"), ["deck_id"] = I(Start(q), "deck_id"), ["count"] = 0, ["return_time"] = Now(SEARCH_SECONDS) };
+				// count is the stage, from 1 (SearchManager.GetReturnStr reads stage count - 1).
+				found = new JsonObject { ["battle_id"] = 0, ["search_id"] = I(Start(q), "search_id"), ["deck_id"] = I(Start(q), "deck_id"), ["count"] = 1, ["return_time"] = Now(SEARCH_SECONDS) };
 				me.Searches.RemoveAll(s => I(s, "deck_id") == I(found, "deck_id"));
 				me.Searches.Add(found);
 				r["startResult"] = found.DeepClone();
@@ -389,9 +480,10 @@ namespace GameServerStub
 			case "search/cont":
 			case "search/proceed":
 			case "search/skip":
+			case "debug/search_skip":
 				found = me.Searches.FirstOrDefault(s => I(s, "deck_id") == I(Start(q), "deck_id") && I(s, "search_id") == I(Start(q), "search_id"));
 				if (found == null) { code = SEARCH_NOT_EXIST; break; }
-				SearchAction(me, api.Substring(7), found, r);
+				code = SearchAction(me, api.Substring(api.IndexOf('/') + 1), found, r);
 				break;
 			case "search/get_histories":
 				r["histories"] = Arr(me.Histories);
@@ -403,32 +495,53 @@ namespace GameServerStub
 
 			// ---- presents, notices, places
 			case "present_box/get_list":
-				r["entries"] = new JsonArray();
-				r["entryCount"] = 0;
+				List<JsonObject> presents = me.Presents.Where(e => I(q, "kind") == 0 || I(e, "kind") == I(q, "kind")).ToList();
+				r["entries"] = Arr(Page(presents, q));
+				r["entryCount"] = presents.Count;
 				break;
 			case "present_box/take":
 			case "present_box/take_many":
-				code = PRESENT_BOX_ENTRY_NOT_FOUND;
+				List<int> taken = api == "present_box/take" ? new List<int> { I(q, "id") } : Ids(q, "ids");
+				if (!taken.All(id => me.Presents.Any(e => I(e, "id") == id))) { code = PRESENT_BOX_ENTRY_NOT_FOUND; break; }
+				TakePresents(me, me.Presents.Where(e => taken.Contains(I(e, "id"))).ToList(), api == "present_box/take_many", r);
 				break;
 			case "notice/get_list":
 				r["notices"] = new JsonArray();
 				break;
 			case "notice/set_read":
-			case "promotion/enter_code":
 				r["players_present_box_entries"] = new JsonArray();
-				if (api == "promotion/enter_code") code = PROMOTION_CODE_NOT_FOUND;
+				break;
+			case "promotion/enter_code":
+				// The one code this stand-in holds puts its present in the box, once per player.
+				if (S(q, "code") != SERIAL_CODE) { code = PROMOTION_CODE_NOT_FOUND; break; }
+				if (me.Codes.Contains(SERIAL_CODE)) { code = PROMOTION_CODE_ALREADY_USED; break; }
+				me.Codes.Add(SERIAL_CODE);
+				found = new JsonObject { ["id"] = m_NextPresentId++, ["kind"] = SERIAL_PRESENT_KIND, ["title"] = "シリアルコード特典", ["message"] = "", ["itemId"] = 0, ["amount"] = SERIAL_PRESENT_AMOUNT, ["createdAt"] = Now() };
+				me.Presents.Add(found);
+				r["players_present_box_entries"] = new JsonArray(found.DeepClone());
 				break;
 			case "location/checkin":
-				r["specialityIds"] = new JsonArray();
+				// The area whose point (area_points) is nearest, and its speciality (AreaParam), kept as the player's.
+				found = Area(q);
+				if (found == null) { code = INVALID_PARAMETERS; break; }
+				CopyArea(found, r);
+				me.P["latestAreaId"] = I(found, "areaId");
+				me.P["lastCheckedInAt"] = Now();
+				me.Specialities.AddRange(Ids(found, "specialityIds").Except(me.Specialities));
+				r["specialityIds"] = found["specialityIds"].DeepClone();
 				r["buildingIds"] = new JsonArray();
-				r["areaName"] = "";
 				r["sns_otp"] = "";
 				r["friendPoint"] = I(me.P, "friendPoint");
-				r["zeni"] = I(me.P, "zeni");
+				r["zeni"] = 0;
 				r["totalMovement"] = I(me.P, "totalMovement");
 				break;
 			case "location/get_area":
-				r["areaName"] = "";
+			case "sample/whereis":
+				found = Area(q);
+				if (found == null) { code = INVALID_PARAMETERS; break; }
+				CopyArea(found, r);
+				r["area"] = S(found, "areaName");
+				r["lastCheckinAt"] = me.P["lastCheckedInAt"]?.DeepClone();
 				break;
 			case "location/getrecords":
 				r["records"] = new JsonArray();
@@ -458,9 +571,12 @@ namespace GameServerStub
 				me.Towns[I(q, "townCd")] = new JsonObject { ["townCd"] = I(q, "townCd"), ["name"] = S(q, "name"), ["gridData"] = S(q, "gridData"), ["playersCommanderId"] = I(q, "playersCommanderId") };
 				break;
 
-			// ---- shop: nothing is sold here
+			// ---- shop: products are listed, and a purchase is never paid
 			case "shop/get_list":
-				r["shopItems"] = new JsonArray();
+				r["shopItems"] = Arr(ShopItems());
+				break;
+			case "shop/prepare_purchase":
+				if (!ShopItems().Any(i => S(i, "productId") == S(q, "productId") && I(i, "platform") == I(q, "platform"))) code = SHOP_ITEM_NOT_FOUND;
 				break;
 			case "shop/get_payload":
 				r["payload"] = "";
@@ -507,14 +623,29 @@ namespace GameServerStub
 				r["commanders"] = Arr(Ids(q, "cardIds").Select((id, i) => NewCard(-(i + 1), id, i < levels.Count ? levels[i] : 1)));
 				break;
 
+			// Today's likes and visits received, and the specialities held, of the players kept here.
+			case "ranking/get_daily_like_ranking":
+				Ranking(me, "like", p => m_Likes.Count(l => I(l, "to") == p.Id && S(l, "createdAt").StartsWith(Now().Substring(0, 10))), q, r);
+				break;
 			case "ranking/get_daily_visitor_ranking":
+				Ranking(me, "visitor", p => m_Visits.Count(v => I(v, "to") == p.Id && S(v, "createdAt").StartsWith(Now().Substring(0, 10))), q, r);
+				break;
 			case "ranking/get_daily_speciality_ranking":
+				Ranking(me, "speciality", p => p.Specialities.Count, q, r);
+				break;
+			// Not computed here (no movement or battle scores are kept), so the login flag does not open them.
 			case "ranking/get_daily_movement_ranking":
 			case "ranking/get_total_movement_ranking":
 			case "ranking/get_daily_battle_ranking":
-			case "ranking/get_daily_like_ranking":
 				r["rankings"] = new JsonArray();
 				r["rank"] = 0;
+				break;
+			case "coop_building/build":
+				if (Find(I(q, "playerId")) == null) code = PLAYER_NOT_FOUND;
+				break;
+			case "merchant/exchange":
+				// No merchant is listed here (merchant/getlist), so none can be traded with.
+				code = MERCHANT_NOT_AVAILABLE;
 				break;
 			case "merchant/getlist":
 				r["merchants"] = new JsonArray();
@@ -550,6 +681,21 @@ namespace GameServerStub
 				me.Specialities.AddRange(Ids(q, "specialityIds").Except(me.Specialities));
 				r["specialityIds"] = Ints(me.Specialities);
 				break;
+			case "debug/force_friend_accept":
+				other = Find(I(q, "playerId"));
+				if (other == null || other == me) { code = FRIEND_NOT_FOUND; break; }
+				SetState(me, other, ACCEPTED, ACCEPTED);
+				r["addedFriendSpecialityIds"] = new JsonArray(Ints(other.Specialities.Except(me.FriendSpecialities)));
+				me.FriendSpecialities.AddRange(other.Specialities.Except(me.FriendSpecialities));
+				other.FriendSpecialities.AddRange(me.Specialities.Except(other.FriendSpecialities));
+				break;
+			case "debug/reset_last_checkin_at":
+				me.P["lastCheckedInAt"] = null;
+				break;
+
+			default:
+				code = UNKNOWN_ERROR;
+				break;
 			}
 			r["resultCode"] = code;
 			r["serverTime"] = Now();
@@ -572,6 +718,8 @@ namespace GameServerStub
 				["invitationId"] = "", ["extraFriendCapacity"] = 0, ["extraTownCapacity"] = 0, ["extraDeckCapacity"] = 0,
 				["extraBldgStorCapacity"] = 0, ["extraCommanderCapacity"] = 0, ["like"] = 0,
 			};
+			p.P["invitationId"] = p.Id.ToString();						// the code this player hands to those it invites
+
 			m_Players[p.Id] = p;
 			m_LastPlayerId = p.Id;
 			return p;
@@ -812,14 +960,19 @@ namespace GameServerStub
 			return q["startData"] as JsonObject ?? new JsonObject();
 		}
 
-		void SearchAction(PlayerRec me, string action, JsonObject search, JsonObject r)
+		int SearchAction(PlayerRec me, string action, JsonObject search, JsonObject r)
 		{
 			bool finished = string.CompareOrdinal(Now(), S(search, "return_time")) >= 0;
+			// The rewards of the stages reached so far (SearchParam's reward columns, ten to a stage).
+			string[] row = Row("SearchParam", 1, I(search, "search_id"));
+			Func<int, int> reward = col => Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Sum(j => ColI(row, col + SEARCH_REWARD_STEP * j));
+			Func<int, JsonArray> opened = col => Ints(Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Select(j => ColI(row, col + SEARCH_REWARD_STEP * j)).Where(id => id > 0));
 			JsonObject result = new JsonObject
 			{
 				["search_id"] = I(search, "search_id"), ["deck_id"] = I(search, "deck_id"), ["count"] = I(search, "count"),
-				["result_status"] = finished ? 1 : 0, ["exp"] = 0, ["card_exp"] = 0, ["ryo"] = 0, ["zeni"] = 0, ["food"] = 0, ["gacha_point"] = 0,
-				["commanders"] = new JsonArray(), ["commanderIds"] = new JsonArray(), ["buildingIds"] = new JsonArray(), ["bgIds"] = new JsonArray(), ["effectIds"] = new JsonArray(),
+				["result_status"] = finished ? 1 : 0, ["exp"] = reward(SEARCH_REWARD + 2), ["card_exp"] = reward(SEARCH_REWARD + 9), ["ryo"] = reward(SEARCH_REWARD + 8),
+				["zeni"] = reward(SEARCH_REWARD), ["food"] = reward(SEARCH_REWARD + 1), ["gacha_point"] = reward(SEARCH_REWARD + 3),
+				["commanders"] = new JsonArray(), ["commanderIds"] = opened(SEARCH_REWARD + 4), ["buildingIds"] = opened(SEARCH_REWARD + 5), ["bgIds"] = opened(SEARCH_REWARD + 6), ["effectIds"] = opened(SEARCH_REWARD + 7),
 			};
 			switch (action)
 			{
@@ -829,7 +982,12 @@ namespace GameServerStub
 			case "get_reward":
 				me.Searches.Remove(search);
 				me.Histories.Add(new JsonObject { ["search_id"] = I(search, "search_id"), ["depth"] = I(search, "count") + 1 });
-				foreach (string k in new[] { "exp_total", "ryo_total", "gacha_point_total", "lv" }) result[k] = k == "lv" ? I(me.P, "level") : 0;
+				Gain(me, I(result, "zeni"), I(result, "food"), I(result, "exp"), I(result, "ryo"), I(result, "gacha_point"));
+				result["commanders"] = Arr(Ids(result, "commanderIds").Select(id => AddCard(me, id, 1)));
+				result["exp_total"] = I(me.P, "exp");
+				result["ryo_total"] = I(me.P, "limitedRyo") + I(me.P, "unlimitedRyo");
+				result["gacha_point_total"] = I(me.P, "friendPoint");
+				result["lv"] = I(me.P, "level");
 				result["deckcards"] = new JsonArray();
 				r["rewardData"] = result;
 				break;
@@ -850,10 +1008,269 @@ namespace GameServerStub
 				Ryo(me, r);
 				break;
 			case "skip":
+				if (!PayRyo(me, PARAM[1])) return RYO_SHORTAGE;
 				search["return_time"] = Now();
 				Ryo(me, r);
 				break;
+			case "search_skip":
+				search["return_time"] = Now();
+				r["resultData"] = result;
+				break;
 			}
+			return SUCCESS;
+		}
+
+		/// <summary>Pays cost[0] ryo for each step of cost[1] slots added to the player's extra capacity, up to cost[2].</summary>
+		static int Increase(PlayerRec me, string key, int[] cost, int added, int maxExceeded, JsonObject r)
+		{
+			if (added <= 0 || I(me.P, key) + added > cost[2]) return maxExceeded;
+			if (!PayRyo(me, cost[0] * ((added + cost[1] - 1) / cost[1]))) return RYO_SHORTAGE;
+			me.P[key] = I(me.P, key) + added;
+			r[key] = I(me.P, key);
+			Ryo(me, r);
+			return SUCCESS;
+		}
+
+		/// <summary>Adds a reward to the player's totals (reward ryo is limited ryo, gacha points are friend points).</summary>
+		static void Gain(PlayerRec me, int zeni, int food, int exp, int ryo, int friendPoint)
+		{
+			me.P["zeni"] = I(me.P, "zeni") + zeni;
+			me.P["food"] = I(me.P, "food") + food;
+			me.P["exp"] = I(me.P, "exp") + exp;
+			me.P["limitedRyo"] = I(me.P, "limitedRyo") + ryo;
+			me.P["friendPoint"] = I(me.P, "friendPoint") + friendPoint;
+		}
+
+		/// <summary>Hands presents over (PresentTopListController reads zeni and food as gains, ryo and friend points as totals).</summary>
+		void TakePresents(PlayerRec me, List<JsonObject> presents, bool many, JsonObject r)
+		{
+			List<int> buildingIds = new List<int>(), bgIds = new List<int>(), effectIds = new List<int>(), specialityIds = new List<int>();
+			List<JsonObject> cards = new List<JsonObject>();
+			JsonObject results = new JsonObject();
+			int zeni = 0, food = 0;
+			foreach (JsonObject e in presents)
+			{
+				int amount = I(e, "amount"), itemId = I(e, "itemId");
+				switch (I(e, "kind"))
+				{
+				case 1: zeni += amount; break;
+				case 2: food += amount; break;
+				case 3: Gain(me, 0, 0, 0, amount, 0); break;
+				case 4: Gain(me, 0, 0, 0, 0, amount); break;
+				case 5: buildingIds.Add(itemId); break;
+				case 6: specialityIds.Add(itemId); me.Specialities.AddRange(new[] { itemId }.Except(me.Specialities)); break;
+				case 7: cards.AddRange(Enumerable.Range(0, Math.Max(1, amount)).Select(i => AddCard(me, itemId, 1))); break;
+				case 9: bgIds.Add(itemId); break;
+				case 10: effectIds.Add(itemId); break;
+				}
+				me.Presents.Remove(e);
+				results[I(e, "id").ToString()] = SUCCESS;
+			}
+			Gain(me, zeni, food, 0, 0, 0);
+			r["zeni"] = zeni;
+			r["food"] = food;
+			r["friendPoint"] = I(me.P, "friendPoint");
+			r["commanders"] = Arr(cards);
+			Ryo(me, r);
+			if (many)
+			{
+				r["buildingIds"] = Ints(buildingIds);
+				r["bgIds"] = Ints(bgIds);
+				r["effectIds"] = Ints(effectIds);
+				r["specialityIds"] = Ints(specialityIds);
+				r["items"] = new JsonArray();
+				r["results"] = results;
+				return;
+			}
+			r["buildingId"] = buildingIds.DefaultIfEmpty(-1).First();
+			r["bgId"] = bgIds.DefaultIfEmpty(-1).First();
+			r["effectId"] = effectIds.DefaultIfEmpty(-1).First();
+			r["specialityId"] = specialityIds.DefaultIfEmpty(-1).First();
+		}
+
+		/// <summary>A ranking of every player kept here by the given score, in the shape of RDHTypes.LikeRanking and its like.</summary>
+		void Ranking(PlayerRec me, string score, Func<PlayerRec, int> scoreOf, JsonObject q, JsonObject r)
+		{
+			List<PlayerRec> ranked = m_Players.Values.OrderByDescending(scoreOf).ThenBy(p => p.Id).ToList();
+			r["rankings"] = Arr(Page(ranked.Select((p, i) =>
+			{
+				JsonObject e = Friendship(p, State(me, p));
+				e["rank"] = i + 1;
+				e[score] = scoreOf(p);
+				return e;
+			}), q));
+			r["rank"] = ranked.IndexOf(me) + 1;
+			r[score] = scoreOf(me);
+		}
+
+		static List<JsonObject> ShopItems()
+		{
+			return PRODUCTS.SelectMany((p, i) => new[] { 1, 2 }.Select(platform => new JsonObject
+			{
+				["id"] = i * 2 + platform, ["productId"] = p.productId, ["priceTier"] = i + 1, ["quantity"] = p.quantity, ["price"] = p.price,
+				["platform"] = platform, ["name"] = "宝玉" + p.quantity + "個",
+			})).ToList();
+		}
+
+		/// <summary>
+		/// A town in the form CastleDataManager.ExportBinary writes (Base64 of its BinaryWriter stream): the buildings
+		/// (BuildingData.Export: id, grid x and y, direction, chip state, state 2 (built), build end and next product
+		/// time in seconds from 2014-01-01), then rice, zeni, background 1, no effect (-1) and the lord's manage id.
+		/// </summary>
+		static string LordTown(int lordManageId)
+		{
+			using (MemoryStream stream = new MemoryStream())
+			{
+				BinaryWriter writer = new BinaryWriter(stream, Encoding.Unicode);
+				writer.Write(LORD_TOWN.Length);
+				foreach (var (id, x, y, direction, chip) in LORD_TOWN)
+				{
+					writer.Write(id);
+					foreach (int b in new[] { x, y, direction, chip, 2 }) writer.Write((byte)b);
+					writer.Write(0);
+					writer.Write(0);
+				}
+				writer.Write(0L);
+				writer.Write(0L);
+				writer.Write(1);
+				writer.Write(-1);
+				writer.Write(lordManageId);
+				writer.Flush();
+				return Convert.ToBase64String(stream.ToArray());
+			}
+		}
+
+		// ---- master data: the game's Resources/xlsDB tables, read as UnicodeCSVReader reads them (lines split at
+		// commas and tabs), with the columns of each table's Load
+
+		// ItemParam (CardParam), commander_evolution (CardEvolutionParam), commander_level (CardLevelParam),
+		// MissionParam, SearchParam, AreaParam and area_points (AreaGPSParam) columns
+		const int CARD_RARITY = 5, CARD_JOB_TYPE = 27, CARD_SYNTH_EXP = 37, CARD_SALE_MONEY = 38,
+			EVOLUTION_ID = 2, EVOLUTION_SELL_FACTOR = 12, EVOLUTION_NEEDS_FOOD = 13, EVOLUTION_LEVEL_TABLE = 14,
+			LEVEL_EXP = 1, LEVEL_EXP_NEXT = 2, LEVEL_TABLE = 3, LEVEL_LV = 4,
+			MISSION_REWARD = 151, SEARCH_REWARD = 70, SEARCH_REWARD_STEP = 10, SEARCH_STAGES = 5,
+			AREA_INDEX = 5, AREA_NAME = 4, AREA_SPECIALITY = 8, POINT_LATITUDE = 2, POINT_LONGITUDE = 3;
+
+		/// <summary>
+		/// The folder Resources/xlsDB: beside the running assembly (the tests' build copies the game's Resources
+		/// there), else in the nearest folder above it that holds one (dotnet run from the project's source tree).
+		/// </summary>
+		static string DataFolder()
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				string folder = Path.Combine(dir.FullName, "Resources", "xlsDB");
+				if (Directory.Exists(folder)) return folder;
+			}
+			return null;
+		}
+
+		static List<string[]> Table(string name)
+		{
+			string file = DataFolder() == null ? null : Path.Combine(DataFolder(), name + ".txt");
+			if (file == null || !File.Exists(file)) return new List<string[]>();
+			return File.ReadAllText(file).Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(',', '\t')).ToList();
+		}
+
+		/// <summary>The last row whose key column holds id; skipped, as the game's Load skips them, are rows whose first column is empty.</summary>
+		static string[] Row(string table, int keyColumn, int id, bool skipEmptyFirst = true)
+		{
+			return Table(table).LastOrDefault(row => (!skipEmptyFirst || Col(row, 0) != "") && ColI(row, keyColumn) == id);
+		}
+
+		static string Col(string[] row, int column)
+		{
+			return row != null && column < row.Length ? row[column] : "";
+		}
+
+		static int ColI(string[] row, int column)
+		{
+			int value;
+			return int.TryParse(Col(row, column), out value) ? value : 0;
+		}
+
+		static float ColF(string[] row, int column)
+		{
+			float value;
+			return float.TryParse(Col(row, column), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
+		}
+
+		static int IdOrNone(string[] row, int column)
+		{
+			return ColI(row, column) > 0 ? ColI(row, column) : -1;
+		}
+
+		static string[] CardRow(int cardId)
+		{
+			return Row("ItemParam", 1, cardId);
+		}
+
+		/// <summary>A card's evolution row is keyed by its rarity + 1.</summary>
+		static string[] EvolutionRow(int cardId)
+		{
+			return Row("commander_evolution", EVOLUTION_ID, ColI(CardRow(cardId), CARD_RARITY) + 1, false);
+		}
+
+		/// <summary>CardData.GetSellPrice: the base price, plus factor * lv * 10 above level 1.</summary>
+		static int SellPrice(JsonObject card)
+		{
+			int lv = I(card, "level");
+			int bonus = lv > 1 ? (int)(ColF(EvolutionRow(I(card, "cardId")), EVOLUTION_SELL_FACTOR) * lv * 10) : 0;
+			return ColI(CardRow(I(card, "cardId")), CARD_SALE_MONEY) + bonus;
+		}
+
+		/// <summary>CardData.GetEnpowerCost: the base card's rice per material, 20% more per level above 1.</summary>
+		static int EnpowerCost(JsonObject baseCard, int materials)
+		{
+			int food = ColI(EvolutionRow(I(baseCard, "cardId")), EVOLUTION_NEEDS_FOOD);
+			return (int)(food + (food * (I(baseCard, "level") - 1) * 0.2f)) * materials;
+		}
+
+		/// <summary>CardData.GetEnpowerExp: the material's exp per level, 10% more when its job is the base card's.</summary>
+		static int EnpowerExp(JsonObject material, int baseJob)
+		{
+			string[] card = CardRow(I(material, "cardId"));
+			int exp = ColI(card, CARD_SYNTH_EXP) * I(material, "level");
+			return ColI(card, CARD_JOB_TYPE) == baseJob ? (int)(exp * 1.1f) : exp;
+		}
+
+		/// <summary>Adds exp to a card, and raises its level while its level table (commander_level) has a next level reached.</summary>
+		static void AddCardExp(JsonObject card, int exp)
+		{
+			card["exp"] = I(card, "exp") + exp;
+			int table = ColI(EvolutionRow(I(card, "cardId")), EVOLUTION_LEVEL_TABLE);
+			Func<int, string[]> level = lv => Table("commander_level").LastOrDefault(row => ColI(row, LEVEL_TABLE) == table && ColI(row, LEVEL_LV) == lv);
+			for (string[] now = level(I(card, "level")); now != null && level(I(card, "level") + 1) != null
+				&& I(card, "exp") >= ColI(now, LEVEL_EXP) + ColI(now, LEVEL_EXP_NEXT); now = level(I(card, "level")))
+			{
+				card["level"] = I(card, "level") + 1;
+			}
+		}
+
+		/// <summary>
+		/// The area of the point (area_points) nearest to the request's lat and lng, with its AreaParam row's name,
+		/// area number and speciality; null when no point is shipped.
+		/// </summary>
+		static JsonObject Area(JsonObject q)
+		{
+			double lat = Num(q, "lat"), lng = Num(q, "lng");
+			string[] point = Table("area_points").Where(row => Col(row, 0) != "")
+				.OrderBy(row => Math.Pow(ColF(row, POINT_LATITUDE) - lat, 2) + Math.Pow(ColF(row, POINT_LONGITUDE) - lng, 2)).FirstOrDefault();
+			if (point == null) return null;
+			string[] area = Row("AreaParam", 1, ColI(point, 0));
+			return new JsonObject
+			{
+				["areaId"] = ColI(point, 0), ["areaCode"] = ColI(area, AREA_INDEX), ["areaName"] = area == null ? Col(point, 1) : Col(area, AREA_NAME),
+				["specialityIds"] = ColI(area, AREA_SPECIALITY) > 0 ? new JsonArray(ColI(area, AREA_SPECIALITY)) : new JsonArray(),
+			};
+		}
+
+		static void CopyArea(JsonObject area, JsonObject r)
+		{
+			r["areaId"] = I(area, "areaId");
+			r["areaCode"] = I(area, "areaCode");
+			r["areaName"] = S(area, "areaName");
+			r["movement"] = 0;
 		}
 
 		// ---- JSON helpers
@@ -879,6 +1296,12 @@ namespace GameServerStub
 				if (v.TryGetValue(out string s) && int.TryParse(s, out i)) return i;
 			}
 			return 0;
+		}
+
+		static double Num(JsonObject o, string key)
+		{
+			JsonNode n = o?[key];
+			return n is JsonValue v && v.TryGetValue(out double d) ? d : 0;
 		}
 
 		static string S(JsonObject o, string key)

@@ -431,6 +431,7 @@ public class ScreenTests
 
 		// skipped to its end, the status list (SearchTableManager) brings the return time; the castle sees it back
 		RDHBase skipped = null;
+		GameServer.Debug.Add_Ryo( rd => { }, 0, 100, 0 );	// gems to pay the skip
 		GameServer.Search.Skip( rd => skipped = rd, start, GameServer.eRetry.None );
 		RDHSearchGet_Status_List status = null;
 		GameServer.Search.Get_Status_List( rd => status = (RDHSearchGet_Status_List)rd );
