@@ -21,6 +21,12 @@ public class ABInfo
 		// requests to the other server.
 		get
 		{
+			// GAME_ASSET_URL (e.g. http://127.0.0.1:8931/assets/) points the game at an asset server on this machine.
+			string envAssetUrl = System.Environment.GetEnvironmentVariable("GAME_ASSET_URL");
+			if (!string.IsNullOrEmpty(envAssetUrl))
+			{
+				return envAssetUrl.EndsWith("/") ? envAssetUrl : envAssetUrl + "/";
+			}
 			// Both base URLs end in "/", so callers append folder and file names directly without
 			// adding a separator.
 			return (Version.IsApplying)? _ASSETSERVER_APPLYING_URL : _ASSETSERVER_URL;

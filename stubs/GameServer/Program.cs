@@ -3,6 +3,7 @@
 // JSON reply of the shape its RDH* class reads (resultCode 0), and keeps in memory what the game sends it, so
 // what the game reads back is what it wrote. Start: dotnet run --project stubs/GameServer [-- --port N]
 // (or GAME_SERVER_PORT; default 8931), then start the game with GAME_SERVER_URL=http://127.0.0.1:8931/api/
+// (and GAME_ASSET_URL=http://127.0.0.1:8931/assets/ for the asset bundles, answered by Bundles.cs).
 using System;
 using System.IO;
 using System.Net;
@@ -57,6 +58,11 @@ namespace GameServerStub
 
 		static void Answer(HttpListenerContext ctx, Store store)
 		{
+			// Asset bundles: see Bundles.cs.
+			if (Bundles.Answer(ctx))
+			{
+				return;
+			}
 			string body;
 			using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
 			{

@@ -1,6 +1,7 @@
 // Unity engine stand-in: WWW (real HTTP through HttpClient, run on a background task), WWWForm, AssetBundle and
 // AssetBundleRequest. An asset bundle here is a zip archive whose entries are the assets, named by file name without
-// extension (.png/.jpg entries load as Texture2D, any other as TextAsset); other downloads hold no assets.
+// extension (.png/.jpg entries load as Texture2D, any other as TextAsset; a texture and a text may share a name, as in a
+// bundle Unity builds); other downloads hold no assets.
 // LoadFromCacheOrDownload returns a bundle put in the cache by Caching.AddBuiltBundle (a test hook) without a download.
 using System;
 using System.Collections;
@@ -234,7 +235,7 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
+		readonly List<Object> m_assets = new List<Object>();
 
 		internal static AssetBundle FromBytes(byte[] bytes)
 		{
@@ -263,7 +264,7 @@ namespace UnityEngine
 							asset = new TextAsset(ms.ToArray());
 						}
 						asset.name = Path.GetFileNameWithoutExtension(entry.Name);
-						bundle.m_assets[asset.name] = asset;
+						bundle.m_assets.Add(asset);
 					}
 				}
 				return bundle;
@@ -277,35 +278,30 @@ namespace UnityEngine
 		internal static AssetBundle FromAssets(Object[] assets)
 		{
 			AssetBundle bundle = new AssetBundle();
-			foreach (Object asset in assets)
-				bundle.m_assets[asset.name] = asset;
+			bundle.m_assets.AddRange(assets);
 			return bundle;
 		}
 
 		// The asset named "mainAsset", if the bundle has one.
 		public Object mainAsset { get { return Load("mainAsset"); } }
 
-		public bool Contains(string name) { return m_assets.ContainsKey(name); }
+		public bool Contains(string name) { return Load(name) != null; }
 
-		public Object Load(string name)
-		{
-			Object asset;
-			return name != null && m_assets.TryGetValue(name, out asset) ? asset : null;
-		}
+		public Object Load(string name) { return Load(name, typeof(Object)); }
 
+		// The first asset of that name and type.
 		public Object Load(string name, Type type)
 		{
-			Object asset = Load(name);
-			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+			return name != null ? m_assets.Find(a => a.name == name && type.IsInstanceOfType(a)) : null;
 		}
 
 		public T Load<T>(string name) where T : Object { return Load(name, typeof(T)) as T; }
 
-		public Object[] LoadAll() { return new List<Object>(m_assets.Values).ToArray(); }
+		public Object[] LoadAll() { return m_assets.ToArray(); }
 
 		public Object[] LoadAll(Type type)
 		{
-			return new List<Object>(m_assets.Values).FindAll(a => type.IsInstanceOfType(a)).ToArray();
+			return m_assets.FindAll(a => type.IsInstanceOfType(a)).ToArray();
 		}
 
 		public AssetBundleRequest LoadAsync(string name, Type type)

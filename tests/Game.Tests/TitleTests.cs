@@ -221,7 +221,7 @@ public class TitleTests
 	}
 
 	// The server stand-in on a free port; ready once it takes a connection.
-	static int StartServer(GameServerStub.Store store)
+	internal static int StartServer(GameServerStub.Store store)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
