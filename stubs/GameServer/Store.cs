@@ -640,6 +640,18 @@ namespace GameServerStub
 			case "battle/getresult":
 				code = BattleResult(me, r);
 				break;
+			case "battle/cancel":
+				code = BattleCancel(me, r);
+				break;
+			case "battle/revive":
+				code = BattleRevive(me, q);
+				break;
+			case "battle/setmessage":
+				code = BattleMessage(me, q);
+				break;
+			case "local_battle/set_support_bonus":
+				code = SupportBonus(q);
+				break;
 			case "local_battle/getcard":
 			case "local_battle/getcard_with_level":
 			case "local_battle/getbattlecard":

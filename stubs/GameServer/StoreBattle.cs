@@ -3,10 +3,11 @@
 // field against the first lord made in Store's constructor; the field runs by the clock from when it was offered
 // (turn_time seconds a turn, the side in turn from side_first). The player's entry (side, decks) and every act sent
 // are kept; the lord's decks stand on the other side, and at the start of each of the lord's turns its units attack
-// a player's unit beside them, else wait. The map is the stand-in's own: W x H plain cells (chip 0). The stand-in holds
-// no card table, so its own plain rules stand for the server's sums: a unit has 100 soldiers a card level over its
-// deck's cards, and an attack takes half the attacker's soldiers left (at least 1). The field ends when a side has no
-// unit left or at battle_end_date; the result pays the regulation's rewards on a win, once.
+// a player's unit beside them, else wait. The map is the stand-in's own: W x H plain cells (chip 0). Plain rules from
+// the cards' master rows (ItemParam) stand for the server's sums: a unit has its deck's cards' soldiers and its
+// leader's job, and an attack takes the attacker's leader's attack less the target's leader's defence, at least
+// DAMAGE_MIN. The field ends when a side has no unit left or at battle_end_date; the result pays the regulation's
+// rewards on a win, once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,13 +21,15 @@ namespace GameServerStub
 		const int BATTLE_FIELD_NOT_EXIST = 301, BATTLE_FIELD_ENTRY_CLOSEED = 304, BATTLE_FIELD_NOT_STARTED = 307,
 			BATTLE_FIELD_CLOSED = 308, BATTLE_NOT_MY_TURN = 309, BATTLE_UNIT_MOVE_FAILED = 310, BATTLE_TARGET_NOT_EXIST = 311,
 			BATTLE_NOT_ENTRY = 312, BATTLE_NOT_FINISHED = 314, BATTLE_REWARD_ALREADY_COLLECTED = 315,
-			BATTLE_TURN_ENDED = 334, BATTLE_ENTRY_DECK_NOT_EXIST = 338, BATTLE_UNIT_INVALID_ID = 340,
+			BATTLE_ENTRY_CANNOT_CANCEL = 333, BATTLE_TURN_ENDED = 334, BATTLE_ENTRY_DECK_NOT_EXIST = 338, BATTLE_UNIT_INVALID_ID = 340,
 			BATTLE_REWARD_NOT_COLLECTED = 342;
 		// GameServer.eAct
-		const int ACT_WAIT = 0, ACT_ATTACK = 1;
+		const int ACT_WAIT = 0, ACT_ATTACK = 1, ACT_REVIVE = 4;
 		const int EAST = 1, WEST = 2;
 		const int MAP_W = 7, MAP_H = 5, MAP_ID = 1;
-		const int TURN_SECONDS = 60, TURN_MAX = 10, WAIT_SECONDS = 10;
+		const int TURN_SECONDS = 60, TURN_MAX = 10, WAIT_SECONDS = 10, DAMAGE_MIN = 80;
+		// ItemParam (CardParam) columns
+		const int CARD_SOLDIER = 12, CARD_ATTACK = 13, CARD_DEFENCE = 14;
 
 		class BattleRec
 		{
@@ -45,6 +48,7 @@ namespace GameServerStub
 
 		readonly Dictionary<int, BattleRec> m_Battles = new Dictionary<int, BattleRec>();
 		readonly Dictionary<int, JsonObject> m_BattleRecords = new Dictionary<int, JsonObject>();
+		readonly Dictionary<int, int> m_Supports = new Dictionary<int, int>();		// supports given, by helper
 		int m_NextFieldId = 1;
 
 		/// <summary>The player's field: the one entered, else one offered now (a new one after a result was taken).</summary>
@@ -139,13 +143,13 @@ namespace GameServerStub
 		JsonObject NewUnit(PlayerRec p, JsonObject deck, int side, int index)
 		{
 			List<JsonObject> cards = Ids(deck, "manageIds").Select(m => Card(p, m)).Where(c => c != null).ToList();
-			int hp = cards.Sum(c => 100 * Math.Max(1, I(c, "level")));
+			int hp = cards.Sum(c => ColI(CardRow(I(c, "cardId")), CARD_SOLDIER));
 			return new JsonObject
 			{
 				["playerId"] = p.Id, ["deck_id"] = I(deck, "id"), ["deck_name"] = S(deck, "name") ?? "", ["name"] = S(p.P, "name"),
 				["playerLv"] = I(p.P, "level"), ["side"] = side, ["x"] = side == EAST ? 0 : MAP_W - 1, ["y"] = side == EAST ? index : MAP_H - 1 - index,
 				["hp"] = hp, ["sp"] = 0, ["buildingType"] = 0, ["dummy_player_unit"] = false, ["revive_turn"] = 0, ["hp_beforeRecovery"] = 0,
-				["job_type"] = 0,
+				["job_type"] = cards.Count > 0 ? ColI(CardRow(I(cards[0], "cardId")), CARD_JOB_TYPE) : 0,
 				["deck_cards"] = new JsonArray(cards.Select(c => (JsonNode)new JsonObject { ["cardId"] = I(c, "cardId"), ["lv"] = I(c, "level"), ["breakcnt"] = I(c, "break_count") }).ToArray()),
 			};
 		}
@@ -203,7 +207,7 @@ namespace GameServerStub
 			JsonArray results = new JsonArray();
 			if (target != null)
 			{
-				int damage = Math.Min(I(target, "hp"), Math.Max(1, I(unit, "hp") / 2));
+				int damage = Math.Min(I(target, "hp"), Math.Max(DAMAGE_MIN, LeaderStat(unit, CARD_ATTACK) - LeaderStat(target, CARD_DEFENCE)));
 				results.Add(new JsonObject { ["playerId"] = I(target, "playerId"), ["deckId"] = I(target, "deck_id"), ["damage"] = damage,
 					["hp"] = I(target, "hp"), ["remainHp"] = I(target, "hp") - damage });
 				target["hp"] = I(target, "hp") - damage;
@@ -216,6 +220,12 @@ namespace GameServerStub
 			if (!b.History.ContainsKey(b.Turn)) b.History[b.Turn] = new List<JsonObject>();
 			b.History[b.Turn].Add(history);
 			return history;
+		}
+
+		static int LeaderStat(JsonObject unit, int column)
+		{
+			JsonArray cards = unit["deck_cards"] as JsonArray;
+			return cards == null || cards.Count == 0 ? 0 : ColI(CardRow(I((JsonObject)cards[0], "cardId")), column);
 		}
 
 		int BattleSetAct(PlayerRec me, JsonObject q, JsonObject r)
@@ -377,6 +387,47 @@ namespace GameServerStub
 			JsonObject record;
 			if (!m_BattleRecords.TryGetValue(me.Id, out record)) m_BattleRecords[me.Id] = record = Record();
 			return record;
+		}
+
+		/// <summary>The entry stands once made: the field runs from when it was offered.</summary>
+		int BattleCancel(PlayerRec me, JsonObject r)
+		{
+			BattleRec b;
+			if (!m_Battles.TryGetValue(me.Id, out b) || b.Side == 0 || b.Rewarded) return BATTLE_NOT_ENTRY;
+			r["fieldId"] = I(b.Regulation, "id");
+			return BATTLE_ENTRY_CANNOT_CANCEL;
+		}
+
+		/// <summary>A fallen unit of the player's comes back with the soldiers it began with, kept as a revive act.</summary>
+		int BattleRevive(PlayerRec me, JsonObject q)
+		{
+			BattleRec b;
+			if (!m_Battles.TryGetValue(me.Id, out b) || b.Side == 0) return BATTLE_NOT_ENTRY;
+			if (Advance(b) != 0) return BATTLE_FIELD_CLOSED;
+			JsonObject unit = b.Units.FirstOrDefault(u => I(u, "playerId") == me.Id && I(u, "deck_id") == I(q, "deckId") && I(u, "hp") <= 0);
+			if (unit == null) return BATTLE_UNIT_INVALID_ID;
+			unit["hp"] = b.InitialUnits[1].OfType<JsonObject>().Where(u => I(u, "playerId") == me.Id && I(u, "deck_id") == I(q, "deckId")).Select(u => I(u, "hp")).First();
+			Act(b, unit, new JsonArray(), new JsonObject { ["act"] = ACT_REVIVE, ["actParam"] = 0, ["deckCardId"] = 0, ["x"] = I(unit, "x"), ["y"] = I(unit, "y") }, null);
+			return SUCCESS;
+		}
+
+		int BattleMessage(PlayerRec me, JsonObject q)
+		{
+			BattleRec b;
+			if (!m_Battles.TryGetValue(me.Id, out b) || b.Side == 0) return BATTLE_NOT_ENTRY;
+			if (Advance(b) != 0) return BATTLE_FIELD_CLOSED;
+			JsonObject unit = b.Units.FirstOrDefault(u => I(u, "playerId") == me.Id && I(u, "deck_id") == I(q, "deckId"));
+			if (unit == null) return BATTLE_UNIT_INVALID_ID;
+			Act(b, unit, new JsonArray(), new JsonObject { ["act"] = ACT_WAIT, ["actParam"] = 0, ["deckCardId"] = 0, ["x"] = I(unit, "x"), ["y"] = I(unit, "y") }, null)["message"] = S(q, "message") ?? "";
+			return SUCCESS;
+		}
+
+		/// <summary>A helper who fought beside a player in a CPU battle is counted a support.</summary>
+		int SupportBonus(JsonObject q)
+		{
+			if (Find(I(q, "playerId")) == null) return PLAYER_NOT_FOUND;
+			m_Supports[I(q, "playerId")] = m_Supports.TryGetValue(I(q, "playerId"), out int n) ? n + 1 : 1;
+			return SUCCESS;
 		}
 
 		/// <summary>local_battle/getcard*, getbattlecard: the cards a CPU battle dropped or rewarded, added to the player.</summary>
