@@ -51,11 +51,12 @@ namespace GameServerStub
 		readonly Dictionary<int, int> m_Supports = new Dictionary<int, int>();		// supports given, by helper
 		int m_NextFieldId = 1;
 
-		/// <summary>The player's field: the one entered, else one offered now (a new one after a result was taken).</summary>
+		/// <summary>The player's field: the one entered, else one offered now (a new one after a result was taken or
+		/// once an offered one's entry has closed).</summary>
 		BattleRec Field(PlayerRec me)
 		{
 			BattleRec b;
-			if (m_Battles.TryGetValue(me.Id, out b) && !b.Rewarded) return b;
+			if (m_Battles.TryGetValue(me.Id, out b) && !b.Rewarded && (b.Side != 0 || DateTime.UtcNow < b.StartUtc.AddSeconds(TURN_SECONDS * TURN_MAX))) return b;
 			PlayerRec lord = m_Players.Values.First(p => p != me);
 			DateTime start = DateTime.UtcNow;
 			b = new BattleRec { StartUtc = start, LordId = lord.Id };
