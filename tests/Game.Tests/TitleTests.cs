@@ -10,18 +10,11 @@ using Xunit;
 
 /// <summary>
 /// The title's sign-up and the tutorial's saved progress, run through the game's own states on the
-/// engine stand-in. The sign-up talks to the server stand-in (stubs/GameServer), started here on a
-/// free port in a background thread.
+/// engine stand-in. The sign-up runs from the start (GameMaster) and talks to the server stand-in
+/// (stubs/GameServer), started here on a free port in a background thread.
 /// </summary>
 public class TitleTests
 {
-	/// <summary>Does what clsAddTitleManage and the common system do each frame.</summary>
-	public class TitleDriver : MonoBehaviour
-	{
-		void Update() { TitleMainManager.Instance.UpdateMain(); }
-		void LateUpdate() { GameServer.Update(); }
-	}
-
 	static T Make<T>(string name) where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();
@@ -98,12 +91,104 @@ public class TitleTests
 		GameServerStub.Store store = new GameServerStub.Store();
 		int port = StartServer(store);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/api/");
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "TitleTests_" + Guid.NewGuid().ToString("N")));
 		Version.IsApplying = false;
-		NewSaveData();
-		Frame.Create();
+		Version.IsOutdated = false;
+		// A new process: the common systems and the player login an earlier test left are not there.
+		Forget(typeof(clsCommonSystem), "mInstance");
+		GlobalData.GetInstance().playerLogin = null;
 
-		// The common scene's parts the title uses. BBwww, LobiAccess and LoadingIndicater keep their first
-		// instance, which may be one an earlier test left behind.
+		// The scenes the game loads, built when their load takes effect (no scene files exist).
+		TitleMainManager title = null;
+		GameObject buttonNew = null, buttonMale = null, buttonAgree = null;
+		Action<string, bool> build = (level, additive) =>
+		{
+			if (level == "CommonSet")
+			{
+				BuildCommonSet();
+			}
+			else if (level == "TitleMaster")
+			{
+				Make<TitleManager>("TitleManager");
+			}
+			else if (level == "AddTitle")
+			{
+				title = Make<TitleMainManager>("TitleMainManager");
+				title.gameObject.AddComponent<FirstAssetBundleManager>();
+				title.m_CautionObject = Child(title.gameObject, "Caution");
+				title.m_AgreementObject = Child(title.gameObject, "Agreement");
+				buttonAgree = Child(title.m_AgreementObject, "ButtonAgree");
+				title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
+				TitleDispController disp = Make<TitleDispController>("TitleDisp");
+				disp.m_TapObject = Child(disp.gameObject, "Tap");
+				disp.m_LoadingObject = Child(disp.gameObject, "Loading");
+				disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
+				buttonNew = Child(disp.m_FirstSelectObject, "ButtonNew");
+				disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
+				disp.m_LabelVersion = Child(disp.gameObject, "LabelVersion").AddComponent<UILabel>();
+				title.m_TitleDispController = disp;
+				title.m_SexSelectWindow = MakeWindow<TitleSexSelectWindow>("SexSelectWindow");
+				buttonMale = Child(title.m_SexSelectWindow.gameObject, "ButtonMale");
+			}
+		};
+		PlayerLoop.LevelLoading += build;
+		try
+		{
+			UnityPlayerProgram.Open();
+			// The version check goes on by itself, past the device token and the caution, to the agreement.
+			for (int i = 0; i < 1000 && (title == null || !TitleMainManager.eState.eAgreement.Equals(TitleState.GetValue(title))); i++)
+			{
+				PlayerLoop.RunFrame();
+				Thread.Sleep(5);
+			}
+			Assert.Equal(0, PlayerLoop.ExceptionCount);
+			Assert.Equal(TitleMainManager.eState.eAgreement, TitleState.GetValue(title));
+			title.SendMessage("OnClickAgreementButton", buttonAgree);
+
+			// The first master-data load, then new game or transfer.
+			for (int i = 0; i < 100 && !buttonNew.activeInHierarchy; i++)
+			{
+				PlayerLoop.RunFrame();
+			}
+			Assert.Equal(TitleMainManager.eState.eTransferSelect, TitleState.GetValue(title));
+			title.m_TitleDispController.SendMessage("OnClickButton", buttonNew);
+			for (int i = 0; i < 60 && title.m_SexSelectWindow.GetWindowState() != CommonWindowController.eWindowState.eOpen; i++)
+			{
+				PlayerLoop.RunFrame();
+			}
+			title.m_SexSelectWindow.SendMessage("OnClickButton", buttonMale);
+
+			// The sign-up and login replies come over HTTP in real time; then the title leaves for the castle.
+			for (int i = 0; i < 2000 && clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Castle; i++)
+			{
+				PlayerLoop.RunFrame();
+				Thread.Sleep(5);
+			}
+		}
+		finally
+		{
+			PlayerLoop.LevelLoading -= build;
+		}
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+		Assert.Equal(clsGameMaster.eGameMasterMode.Castle, clsGameMaster.GetMasterMode());
+		Assert.Contains("CastleMaster", PlayerLoop.LevelsLoaded);
+		Assert.Equal((int)GameServer.eGender.Male, UserDataManager.Instance.GetPlayerDataManager().gender);
+
+		// The server stand-in keeps the player the title signed up.
+		lock (store)
+		{
+			string session;
+			JsonObject login = store.Handle("player/login", new JsonObject { ["uuid"] = SystemDataManager.Instance.uuid }, null, out session);
+			Assert.Equal(SystemDataManager.Instance.playerID, (int)login["playerId"]);
+			JsonNode player = store.Handle("player/get", new JsonObject(), session, out session)["player"];
+			Assert.Equal((int)GameServer.eGender.Male, (int)player["gender"]);
+		}
+	}
+
+	// The common scene's parts the title uses. BBwww, LobiAccess and LoadingIndicater keep their first
+	// instance, which may be one an earlier test left behind.
+	static void BuildCommonSet()
+	{
 		Forget(typeof(BBwww), "m_Instance");
 		Make<BBwww>("BBwww");
 		GameServer.ClearAllRequest();
@@ -142,56 +227,6 @@ public class TitleTests
 		AnimationClip clip = new AnimationClip();
 		clip.length = 3.0f;
 		Child(loadAnim.m_Anim.gameObject, "Model").AddComponent<Animation>().AddClip(clip, "00");
-
-		// The title scene.
-		TitleMainManager title = Make<TitleMainManager>("TitleMainManager");
-		TitleDispController disp = Make<TitleDispController>("TitleDisp");
-		disp.m_TapObject = Child(disp.gameObject, "Tap");
-		disp.m_LoadingObject = Child(disp.gameObject, "Loading");
-		disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
-		GameObject buttonNew = Child(disp.m_FirstSelectObject, "ButtonNew");
-		disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
-		title.m_TitleDispController = disp;
-		title.m_SexSelectWindow = MakeWindow<TitleSexSelectWindow>("SexSelectWindow");
-		GameObject buttonMale = Child(title.m_SexSelectWindow.gameObject, "ButtonMale");
-		title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
-		Make<TitleDriver>("TitleDriver");
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(0, PlayerLoop.ExceptionCount);
-
-		// As eFirstDBLoading leaves it once the master data is there: new game or transfer.
-		TitleState.SetValue(title, TitleMainManager.eState.eTransferSelect);
-		disp.SetDispState(TitleDispController.eDispState.eFirstSelect);
-		disp.SendMessage("OnClickButton", buttonNew);
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(TitleMainManager.eState.eSexSelect, TitleState.GetValue(title));
-
-		for (int i = 0; i < 60 && title.m_SexSelectWindow.GetWindowState() != CommonWindowController.eWindowState.eOpen; i++)
-		{
-			PlayerLoop.RunFrame();
-		}
-		title.m_SexSelectWindow.SendMessage("OnClickButton", buttonMale);
-
-		// The window closes and the load animation fades in before the sign-up is sent; its reply
-		// comes over HTTP in real time.
-		for (int i = 0; i < 1000 && SystemDataManager.Instance.playerID == 0; i++)
-		{
-			PlayerLoop.RunFrame();
-			Thread.Sleep(5);
-		}
-		Assert.Equal(TitleMainManager.eState.eWaitPlayerLogin, TitleState.GetValue(title));
-		Assert.Equal(0, PlayerLoop.ExceptionCount);
-		Assert.Equal((int)GameServer.eGender.Male, UserDataManager.Instance.GetPlayerDataManager().gender);
-
-		// The server stand-in keeps the player the title signed up.
-		lock (store)
-		{
-			string session;
-			JsonObject login = store.Handle("player/login", new JsonObject { ["uuid"] = SystemDataManager.Instance.uuid }, null, out session);
-			Assert.Equal(SystemDataManager.Instance.playerID, (int)login["playerId"]);
-			JsonNode player = store.Handle("player/get", new JsonObject(), session, out session)["player"];
-			Assert.Equal((int)GameServer.eGender.Male, (int)player["gender"]);
-		}
 	}
 
 	[Fact]
