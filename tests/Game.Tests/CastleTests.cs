@@ -42,9 +42,11 @@ public class CastleTests
 		return obj;
 	}
 
-	const int HOUSE_ID = 1001;
+	// A paddy and a merchant's house of the shipped building table, both 2x2 (m_GridNum 4)
+	const int HOUSE_ID = 5001;
+	const int SHOP_ID = 3001;
 
-	// A built (idle) 2x2 building, its data made from a one-row building table
+	// A built (idle) 2x2 building, its data made from the shipped building table
 	static Building MakeBuilding( Vector2 gridPos )
 	{
 		Building building = Make<Building>( gridPos, new Vector2( 2, 2 ) );
@@ -57,7 +59,7 @@ public class CastleTests
 
 	static BuildingObjectManager MakeObjectManager()
 	{
-		BuildingParam.Load( "eHouse\t" + HOUSE_ID + "\t家" );
+		DataBaseManager.instanse.Load();
 		UserDataManager.Create();
 		BuildingObjectManager manager = new GameObject( "BuildingObjectManager" ).AddComponent<BuildingObjectManager>();
 		manager.Setup( GridManager.GRID_NUM_MAX );
@@ -68,6 +70,37 @@ public class CastleTests
 	static bool IsPuttable( GridManager grid, BuildingObjectManager manager, Vector2 pos, Vector2 size, GridableObject.eDirection dir )
 	{
 		return grid.IsInBounds( pos, size, dir ) && manager.IsPuttable( pos, size, dir );
+	}
+
+	// A new player's town (CastleDataManager.Initialize): the seed layout, each building a row of the shipped table,
+	// its producers timed, its stores' capacity (CastleStorehouse.UpdateStoreMax) and background (CastleBGManager.Setup)
+	// found in the shipped tables.
+	[Fact]
+	public void ANewPlayersTownIsSeededFromTheShippedTables()
+	{
+		PlayerLoop.Reset();
+		DataBaseManager.instanse.Load();
+		UserDataManager.Create();
+		CastleDataManager town = UserDataManager.Instance.GetSelectedCastleDataManager();
+		town.Initialize();
+
+		BuildingData[] buildings = town.GetBuildingDataArray();
+		Assert.Equal( 27, buildings.Length );
+		foreach( BuildingData data in buildings )
+		{
+			BuildingParam.Element param = BuildingParam.Get( data.GetID() );
+			Assert.NotNull( param );
+			if( param.m_Meal > 0 || param.m_Commerce > 0 ) {
+				Assert.Equal( LocalClock.now.AddSeconds( param.m_ProductTime ), data.NextProductTime );
+			}
+			if( param.m_Class == BuildingParam.eBuildingClass.eMoneyStore || param.m_Class == BuildingParam.eBuildingClass.eRiceStore ) {
+				Assert.True( StoreParam.Get( param.m_BuildingLv, param.m_Class ).m_StoreMax > 0 );
+			}
+		}
+		Assert.Contains( buildings, data => BuildingParam.Get( data.GetID() ).m_ProductTime > 0 );
+
+		Assert.Equal( BGParam.eID.eBG_00000_001, town.bgID );
+		Assert.NotNull( ABVersionParam.Get( BGParam.Get( town.bgID ).m_AtlasABID_Day ) );
 	}
 
 	[Fact]
@@ -198,11 +231,11 @@ public class CastleTests
 		Assert.True( manager.IsPuttable( new Vector2( 8, 8 ), new Vector2( 2, 2 ), GridableObject.eDirection.eRB ) );
 
 		// editBuildingStore: a storage entry with the next id
-		RDHTypes.BuildingStorageData first = store.CreateStorageData( (BuildingParam.eID)1001 );
+		RDHTypes.BuildingStorageData first = store.CreateStorageData( (BuildingParam.eID)HOUSE_ID );
 		store.Add( first );
 		Assert.Equal( 1, first.id );
-		Assert.Equal( 1001, first.buildingId );
-		RDHTypes.BuildingStorageData second = store.CreateStorageData( (BuildingParam.eID)1002 );
+		Assert.Equal( HOUSE_ID, first.buildingId );
+		RDHTypes.BuildingStorageData second = store.CreateStorageData( (BuildingParam.eID)SHOP_ID );
 		store.Add( second );
 		Assert.Equal( 2, second.id );
 		Assert.Equal( 2, store.GetDataCount() );
@@ -210,7 +243,7 @@ public class CastleTests
 		// 8 places plus what the player bought; when full, editBuildingStore refuses
 		Assert.Equal( 8, store.GetCapacity() );
 		for( int i = store.GetDataCount(); i < store.GetCapacity(); i++ ) {
-			store.Add( store.CreateStorageData( (BuildingParam.eID)1001 ) );
+			store.Add( store.CreateStorageData( (BuildingParam.eID)HOUSE_ID ) );
 		}
 		Assert.True( store.GetDataCount() >= store.GetCapacity() );
 		GlobalData.GetInstance().playerGet.extraBldgStorCapacity = 2;
@@ -219,6 +252,6 @@ public class CastleTests
 		// taking one out of the storehouse (building it back) frees its place; ids are not reused
 		store.Delete( first );
 		Assert.Equal( 7, store.GetDataCount() );
-		Assert.Equal( 9, store.CreateStorageData( (BuildingParam.eID)1001 ).id );
+		Assert.Equal( 9, store.CreateStorageData( (BuildingParam.eID)HOUSE_ID ).id );
 	}
 }

@@ -187,24 +187,21 @@ public class ScreenTests
 		PlayerLoop.Reset();
 		NewSaveData();
 		MakeCommonScene();
-		// a spearman base and two level-5 materials, one of its job and one not; rarity 0 uses evolution row 1
-		CardParam.Load( Row( typeof( CardParam ), "e_CardEnum", "eBase", "e_CardEnumValue", 101, "e_MaxLv", 40, "e_JobType", 1, "e_SynthBaseEXP", 10 ) + "\n"
-			+ Row( typeof( CardParam ), "e_CardEnum", "eSame", "e_CardEnumValue", 102, "e_MaxLv", 40, "e_JobType", 1, "e_SynthBaseEXP", 10 ) + "\n"
-			+ Row( typeof( CardParam ), "e_CardEnum", "eOther", "e_CardEnumValue", 103, "e_MaxLv", 40, "e_JobType", 2, "e_SynthBaseEXP", 10 ) );
-		CardEvolutionParam.Load( Row( typeof( CardEvolutionParam ), "e_Name", "N", "e_Id", 1, "e_LvRequire", 40, "e_LvMax", 50, "e_needs_food", 100 ) );
-		CardParamCurveParam.Load( "" );		// no growth: stats stay at their base
-		CardData baseCard = new CardData( (CardParam.eID)101, 6, 1, 0 );
-		CardData same = new CardData( (CardParam.eID)102, 5, 2, 0 );
-		CardData other = new CardData( (CardParam.eID)103, 5, 3, 0 );
+		// the shipped cards: a spearman base (rarity 0, evolution row 1, up to level 10) and two level-5 materials,
+		// a spearman (10 exp a level) and an archer (20 exp a level)
+		DataBaseManager.instanse.Load();
+		CardData baseCard = new CardData( (CardParam.eID)1000, 6, 1, 0 );
+		CardData same = new CardData( (CardParam.eID)6000, 5, 2, 0 );
+		CardData other = new CardData( (CardParam.eID)5001, 5, 3, 0 );
 
-		// what CardEnpowerManager.UpdateMaterialDisp sums and charges: 10 x lv 5, a tenth more for the same job;
-		// rice 100 per material, a fifth more for each base level above 1
+		// what CardEnpowerManager.UpdateMaterialDisp sums and charges: 10 x lv 5, a tenth more for the same job,
+		// 20 x lv 5 for the other; rice 100 per material, a fifth more for each base level above 1
 		CardParam.eJobType job = CardParam.Get( baseCard.cardID ).m_JobType;
 		Assert.Equal( 55, same.GetEnpowerExp( job ) );
-		Assert.Equal( 50, other.GetEnpowerExp( job ) );
+		Assert.Equal( 100, other.GetEnpowerExp( job ) );
 		Assert.Equal( 400, baseCard.GetEnpowerCost( 2 ) );
 		Assert.False( CardUtil.JudgeMaxLevel( baseCard ) );
-		Assert.True( CardUtil.JudgeMaxLevel( new CardData( (CardParam.eID)101, 40, 4, 0 ) ) );
+		Assert.True( CardUtil.JudgeMaxLevel( new CardData( (CardParam.eID)1000, 10, 4, 0 ) ) );
 
 		// deciding with less rice than the cost: the screen says so and sends nothing
 		CardEnpowerManager screen = Make<CardEnpowerManager>( "CardEnpowerManager" );
@@ -225,13 +222,14 @@ public class ScreenTests
 		PlayerLoop.Reset();
 		NewSaveData();
 		MakeCommonScene();
-		LevelParam.Load( "1\t0\t100\t1000\t1000\t1\t20\t10" );		// level 1: deck cost up to 10
+		DataBaseManager.instanse.Load();
+		int costMax = LevelParam.Get( 1 ).cost_max;		// the deck cost allowed at level 1
 		UserDataManager.Instance.GetPlayerDataManager().level = 1;
 		UnitEditManager.SetFriendUnitArray( null );
 		UnitEditManager screen = Make<UnitEditManager>( "UnitEditManager" );
 		screen.m_TouchBlocker = Child( screen, "TouchBlocker" ).AddComponent<BoxCollider>();
-		CardData leader = new CardData( new CardDataStructure { managementID = 7, cardID = (CardParam.eID)101, lv = 3, cost = 4 } );
-		CardData second = new CardData( new CardDataStructure { managementID = 8, cardID = (CardParam.eID)102, lv = 2, cost = 5 } );
+		CardData leader = new CardData( new CardDataStructure { managementID = 7, cardID = (CardParam.eID)1000, lv = 3, cost = 4 } );
+		CardData second = new CardData( new CardDataStructure { managementID = 8, cardID = (CardParam.eID)2001, lv = 2, cost = 5 } );
 		CardData[][] deck = { new CardData[ 5 ] };
 		Set( screen, "m_UnitFilledArray", deck );
 		Set( screen, "m_UnitFilledBackup", new CardData[][] { new CardData[ 5 ] } );
@@ -246,7 +244,7 @@ public class ScreenTests
 		ErrorWindow.Instance.CloseImmediate();
 
 		// over the level's cost limit: refused
-		deck[ 0 ][ 0 ] = new CardData( new CardDataStructure { managementID = 9, cardID = (CardParam.eID)103, lv = 1, cost = 6 } );
+		deck[ 0 ][ 0 ] = new CardData( new CardDataStructure { managementID = 9, cardID = (CardParam.eID)3001, lv = 1, cost = costMax - second.cost + 1 } );
 		screen.SendMessage( "OnClickReturnButton" );
 		Assert.Equal( -1, screen.GetMoveState() );
 		Assert.Null( UserDataManager.Instance.GetPlayerDataManager().unitDataArray );
@@ -261,7 +259,7 @@ public class ScreenTests
 		Assert.Equal( 7, kept[ 0 ][ 0 ].managementID );
 		Assert.Equal( 4, kept[ 0 ][ 0 ].cost );
 		Assert.Equal( 8, kept[ 0 ][ 1 ].managementID );
-		Assert.Equal( (CardParam.eID)102, kept[ 0 ][ 1 ].cardID );
+		Assert.Equal( (CardParam.eID)2001, kept[ 0 ][ 1 ].cardID );
 	}
 
 	[Fact]
@@ -271,16 +269,7 @@ public class ScreenTests
 		NewSaveData();
 		MakeCommonScene();
 		GameServerStub.Store store = Connect();
-		// the cards the stand-in's gacha deals
-		StringBuilder cards = new StringBuilder();
-		foreach( int id in new[] { 1000, 1003, 2001, 2002, 3001, 4002, 5001, 6000, 7001, 8001, 9002, 10001 } )
-		{
-			cards.AppendLine( Row( typeof( CardParam ), "e_CardEnum", "e" + id, "e_CardEnumValue", id, "e_MaxLv", 40 ) );
-		}
-		CardParam.Load( cards.ToString() );
-		CardParamCurveParam.Load( "" );
-		ABVersionParam.Load( "" );		// no card art
-		LevelParam.Load( "1\t0\t100\t1000\t1000\t1\t20\t10" );		// the estate display's limits at level 1
+		DataBaseManager.instanse.Load();		// the cards the stand-in's gacha deals, and the estate display's limits at level 1
 		UserDataManager.Instance.GetPlayerDataManager().level = 1;
 
 		ShopGachaManager screen = Make<ShopGachaManager>( "ShopGachaManager" );
