@@ -13,7 +13,8 @@ using Xunit;
 /// <summary>
 /// Each screen's own rules, through the screen's manager or the data class it works on: a card
 /// enhancement, a deck edit, a gacha draw, a mail, a mission, a search, a speciality. Master data
-/// is a few rows loaded from text; the server is the stand-in (stubs/GameServer), started here.
+/// is the shipped tables (missions, searches, specialities) or a few rows loaded from text; the server
+/// is the stand-in (stubs/GameServer), started here.
 /// </summary>
 public class ScreenTests
 {
@@ -365,17 +366,16 @@ public class ScreenTests
 	{
 		PlayerLoop.Reset();
 		NewSaveData();
-		const MissionParam.eID LIKES = (MissionParam.eID)9001;
-		// two likes in all, from level 1, shown in the list, no time limit
-		MissionParam.Load( Row( typeof( MissionParam ), "e_Enum", "eLikes", "e_EnumValue", (int)LIKES, "e_Name", "いいね",
-			"e_ConditionID", (int)MissionParam.eCondition.eID_totalFriendNum, "e_ConditionLv", 1, "e_DispFlg", 1,
-			"e_FriendGood", 2, "e_TimeLimit", -1 ) );
+		// the shipped likes mission: two likes in all, from level 1, shown in the list, no time limit
+		DataBaseManager.instanse.Load();
+		const MissionParam.eID LIKES = MissionParam.eID.eMission_00002;
+		Assert.Equal( (int)MissionParam.eCondition.eID_totalFriendNum, MissionParam.Get( LIKES ).m_ConditionID );
 		UserDataManager.Instance.GetPlayerDataManager().level = 1;
 		MissionManager missions = UserDataManager.Instance.GetMissionManager();
 
 		missions.CreateMissionList();
 		Assert.Equal( MissionManager.eSuccessState.eStarted, missions.GetSuccessState( LIKES ) );
-		Assert.Equal( 1, missions.GetListedMissionNum() );
+		int listed = missions.GetListedMissionNum();
 
 		missions.OnUseIIneButton();
 		Assert.Equal( MissionManager.eSuccessState.eStarted, missions.GetSuccessState( LIKES ) );
@@ -389,7 +389,7 @@ public class ScreenTests
 		Assert.Equal( MissionManager.eSuccessState.eConplete, missions.GetSuccessState( LIKES ) );
 		missions.GetReward( LIKES );
 		Assert.Equal( MissionManager.eSuccessState.eWaitSNS, missions.GetSuccessState( LIKES ) );
-		Assert.Equal( 0, missions.GetListedMissionNum() );
+		Assert.Equal( listed - 1, missions.GetListedMissionNum() );
 		missions.UseTwitter( LIKES );
 		Assert.Equal( MissionManager.eSuccessState.eWaitFaceBook, missions.GetSuccessState( LIKES ) );
 		missions.UseFaceBook( LIKES );
@@ -409,8 +409,8 @@ public class ScreenTests
 		NewSaveData();
 		MakeCommonScene();
 		Connect();
-		const SearchParam.eID SEARCH = (SearchParam.eID)3;
-		SearchParam.Load( Row( typeof( SearchParam ), "e_Enum", "eSearch3", "e_EnumValue", (int)SEARCH, "e_Name", "探索", "e_DispFlg", 1, "e_TimeLimit", -1 ) );
+		DataBaseManager.instanse.Load();
+		const SearchParam.eID SEARCH = SearchParam.eID.eSearch_00024;
 		GlobalData.GetInstance().playerLogin = new RDHPlayerLogin( "{\"resultCode\":0,\"flag\":1024}", null );	// search opened at login
 		SearchManager searches = UserDataManager.Instance.GetSearchManager();
 		searches.CreateSearchDataList();
@@ -462,25 +462,28 @@ public class ScreenTests
 	{
 		PlayerLoop.Reset();
 		NewSaveData();
-		const SpecialityParam.eID RICE = (SpecialityParam.eID)5;
+		// the shipped first area's speciality, which a check-in there brings
+		DataBaseManager.instanse.Load();
+		SpecialityParam.eID SPECIALITY = AreaParam.Get( AreaParam.eID.eArea_000001 ).m_SpecialityID;
+		Assert.NotNull( SpecialityParam.Get( SPECIALITY ) );
 		LocationSaveManager location = UserDataManager.Instance.GetLocationManager();
-		Assert.False( location.IsGotSpeciality( RICE ) );
+		Assert.False( location.IsGotSpeciality( SPECIALITY ) );
 
-		location.AddSpecialityID( RICE );
-		location.AddSpecialityID( RICE );
-		Assert.True( location.IsGotSpeciality( RICE ) );
+		location.AddSpecialityID( SPECIALITY );
+		location.AddSpecialityID( SPECIALITY );
+		Assert.True( location.IsGotSpeciality( SPECIALITY ) );
 		Assert.Single( location.GetSpecialityIDList() );
 		Assert.Equal( 1, location.GetNewSpecialityNum() );
-		Assert.False( location.IsOldSpeciality( RICE ) );
+		Assert.False( location.IsOldSpeciality( SPECIALITY ) );
 
 		// seen in the collection list (SpecialityCollectListController)
-		location.MarkOldSpeciality( RICE );
-		Assert.True( location.IsOldSpeciality( RICE ) );
+		location.MarkOldSpeciality( SPECIALITY );
+		Assert.True( location.IsOldSpeciality( SPECIALITY ) );
 		Assert.Equal( 0, location.GetNewSpecialityNum() );
 
 		LocalSaveDataManager.Instance.Save( 0 );
 		Reload();
-		Assert.True( UserDataManager.Instance.GetLocationManager().IsGotSpeciality( RICE ) );
+		Assert.True( UserDataManager.Instance.GetLocationManager().IsGotSpeciality( SPECIALITY ) );
 		Assert.Equal( 0, UserDataManager.Instance.GetLocationManager().GetNewSpecialityNum() );
 	}
 }
