@@ -465,26 +465,26 @@ public class ScreenTests
 		NewSaveData();
 		// the shipped first area's speciality, which a check-in there brings
 		DataBaseManager.instanse.Load();
-		SpecialityParam.eID SPECIALITY = AreaParam.Get( AreaParam.eID.eArea_000001 ).m_SpecialityID;
-		Assert.NotNull( SpecialityParam.Get( SPECIALITY ) );
+		SpecialityParam.eID speciality = AreaParam.Get( AreaParam.eID.eArea_000001 ).m_SpecialityID;
+		Assert.NotNull( SpecialityParam.Get( speciality ) );
 		LocationSaveManager location = UserDataManager.Instance.GetLocationManager();
-		Assert.False( location.IsGotSpeciality( SPECIALITY ) );
+		Assert.False( location.IsGotSpeciality( speciality ) );
 
-		location.AddSpecialityID( SPECIALITY );
-		location.AddSpecialityID( SPECIALITY );
-		Assert.True( location.IsGotSpeciality( SPECIALITY ) );
+		location.AddSpecialityID( speciality );
+		location.AddSpecialityID( speciality );
+		Assert.True( location.IsGotSpeciality( speciality ) );
 		Assert.Single( location.GetSpecialityIDList() );
 		Assert.Equal( 1, location.GetNewSpecialityNum() );
-		Assert.False( location.IsOldSpeciality( SPECIALITY ) );
+		Assert.False( location.IsOldSpeciality( speciality ) );
 
 		// seen in the collection list (SpecialityCollectListController)
-		location.MarkOldSpeciality( SPECIALITY );
-		Assert.True( location.IsOldSpeciality( SPECIALITY ) );
+		location.MarkOldSpeciality( speciality );
+		Assert.True( location.IsOldSpeciality( speciality ) );
 		Assert.Equal( 0, location.GetNewSpecialityNum() );
 
 		LocalSaveDataManager.Instance.Save( 0 );
 		Reload();
-		Assert.True( UserDataManager.Instance.GetLocationManager().IsGotSpeciality( SPECIALITY ) );
+		Assert.True( UserDataManager.Instance.GetLocationManager().IsGotSpeciality( speciality ) );
 		Assert.Equal( 0, UserDataManager.Instance.GetLocationManager().GetNewSpecialityNum() );
 	}
 }
