@@ -167,6 +167,108 @@ public class ServerTests
 		Assert.Equal(exceptions, PlayerLoop.ExceptionCount);
 	}
 
+	// ---- what the stand-in computes, asked as the screens ask -----------------------------------------------------
+
+	// A new game against a new stand-in: its first request makes a guest player, whom the later ones reach.
+	static void StartAgainstNewServer()
+	{
+		PlayerLoop.Reset();
+		int port = FreePort();
+		StartServer(port);
+		StartGame("http://127.0.0.1:" + port + "/api/");
+	}
+
+	static T Reply<T>(Action<GameServer.Callback> request) where T : RDHBase
+	{
+		RDHBase reply = null;
+		request(rd => reply = rd);
+		RunUntil(() => reply != null);
+		return (T)reply;
+	}
+
+	[Fact]
+	public void SpeedUpPaysTheGemsItCostsOrIsRefused()
+	{
+		StartAgainstNewServer();
+		// CastleMainManager.KickPlayerExchangeForReduceTime: 60 s for 5 gems
+		RDHPlayerExchange refused = Reply<RDHPlayerExchange>(cb => GameServer.Player.Exchange(cb, 0, 60, 0, 5));
+		Assert.Equal(GameServer.eResult.RYO_SHORTAGE, refused.GetResult());
+		Reply<RDHBase>(cb => GameServer.Debug.Add_Ryo(cb, 0, 8, 0));
+		RDHPlayerExchange paid = Reply<RDHPlayerExchange>(cb => GameServer.Player.Exchange(cb, 0, 60, 0, 5));
+		Assert.Equal(GameServer.eResult.SUCCESS, paid.GetResult());
+		Assert.Equal(3, paid.limitedRyo + paid.unlimitedRyo);
+	}
+
+	[Fact]
+	public void SerialCodeFillsThePresentBoxAndTakeHandsThePresentOver()
+	{
+		StartAgainstNewServer();
+		RDHPromotionEnter_Code wrong = Reply<RDHPromotionEnter_Code>(cb => GameServer.Promotion.Enter_Code(cb, "NO-SUCH-CODE", GameServer.eRetry.None));
+		Assert.Equal(GameServer.eResult.PROMOTION_CODE_NOT_FOUND, wrong.GetResult());
+		RDHPromotionEnter_Code entered = Reply<RDHPromotionEnter_Code>(cb => GameServer.Promotion.Enter_Code(cb, GameServerStub.Store.SERIAL_CODE, GameServer.eRetry.None));
+		RDHTypes.PresentBox present = Assert.Single(entered.players_present_box_entries);
+		Assert.Equal((int)RDHTypes.PresentBox.eItemKind.Ryo, present.kind);
+		Assert.Single(Reply<RDHPlayerGet_All>(cb => GameServer.Player.Get_All(cb)).presents);
+
+		RDHPresent_BoxTake taken = Reply<RDHPresent_BoxTake>(cb => GameServer.Present_Box.Take(cb, present.id, GameServer.eRetry.None));
+		Assert.Equal(GameServer.eResult.SUCCESS, taken.GetResult());
+		Assert.Equal(present.amount, taken.limitedRyo + taken.unlimitedRyo);
+		Assert.Empty(Reply<RDHPlayerGet_All>(cb => GameServer.Player.Get_All(cb)).presents);
+		RDHPresent_BoxTake again = Reply<RDHPresent_BoxTake>(cb => GameServer.Present_Box.Take(cb, present.id, GameServer.eRetry.None));
+		Assert.Equal(GameServer.eResult.PRESENT_BOX_ENTRY_NOT_FOUND, again.GetResult());
+	}
+
+	[Fact]
+	public void LoginOpensTheRankingsTheServerComputesAndALikeCountsInIt()
+	{
+		StartAgainstNewServer();
+		string uuid = Guid.NewGuid().ToString();
+		Reply<RDHBase>(cb => GameServer.Player.Signup(cb, "token", "城主", 13, 2, uuid, "", "", "", 1));
+		GlobalData.GetInstance().playerLogin = Reply<RDHPlayerLogin>(cb => GameServer.Player.Login(cb, uuid, "token", "", ""));
+		Assert.True(GlobalData.GetInstance().IsOpenRanking());
+
+		const int OTHER_LORD = 1001;
+		Reply<RDHBase>(cb => GameServer.Like.Send(cb, OTHER_LORD, 1));
+		RDHRankingGet_Daily_Like_Ranking ranking = Reply<RDHRankingGet_Daily_Like_Ranking>(cb => GameServer.Ranking.Get_Daily_Like_Ranking(cb, 10, 0));
+		Assert.Equal(OTHER_LORD, ranking.rankings[0].playerId);
+		Assert.Equal(1, ranking.rankings[0].like);
+		Assert.Equal(0, ranking.like);
+	}
+
+	[Fact]
+	public void StorehouseSentWithTheWholePlayerIsKept()
+	{
+		StartAgainstNewServer();
+		int[] stored = { 2401001, 2402001 };
+		Reply<RDHBase>(cb => GameServer.Player.Set_All(cb, 1, 1, 0, stored, 0, 13, new RDHTypes.TownData[0]));
+		RDHPlayerGet_All all = Reply<RDHPlayerGet_All>(cb => GameServer.Player.Get_All(cb));
+		Assert.Equal(stored, Array.ConvertAll(all.bldgStorage, s => s.buildingId));
+	}
+
+	[Fact]
+	public void GemShopOffersProductsForTheGamesPlatform()
+	{
+		StartAgainstNewServer();
+		RDHShopGet_List list = Reply<RDHShopGet_List>(cb => GameServer.Shop.Get_List(cb));
+		// ShopRyoListControler.SetItemList keeps platform 2 (Android)
+		RDHTypes.ShopItem product = Array.Find(list.shopItems, i => i.platform == 2);
+		Assert.NotNull(product);
+		Assert.Equal(GameServer.eResult.SUCCESS, Reply<RDHBase>(cb => GameServer.Shop.Prepare_Purchase(cb, product.productId, 2)).GetResult());
+	}
+
+	[Fact]
+	public void TheGamesOwnApisAreAnsweredAndAnUnknownOneIsAnError()
+	{
+		StartAgainstNewServer();
+		Assert.Equal(GameServer.eResult.SUCCESS, Reply<RDHBase>(cb => GameServer.Player.Tutorial_Progress(cb, 1, 0, 0, 0, 0, 0, 0, 0)).GetResult());
+		Assert.Equal(GameServer.eResult.SUCCESS, Reply<RDHBase>(cb => GameServer.Player.Set_Push_Notification(cb, "push-id")).GetResult());
+		using (HttpClient http = new HttpClient())
+		{
+			string reply = http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "no/such_api", new StringContent("{}", Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
+			Assert.Contains("\"resultCode\":999", reply);
+		}
+	}
+
 	// ---- the server stand-in --------------------------------------------------------------------------------------
 
 	// A port nothing listens on: bound, then let go.
