@@ -986,10 +986,11 @@ namespace GameServerStub
 		int SearchAction(PlayerRec me, string action, JsonObject search, JsonObject r)
 		{
 			bool finished = string.CompareOrdinal(Now(), S(search, "return_time")) >= 0;
-			// The rewards of the stages reached so far (SearchParam's reward columns, ten to a stage).
+			// The reward of the stage reached (SearchParam's reward columns, ten to a stage; count is from 1).
 			string[] row = Row("SearchParam", 1, I(search, "search_id"));
-			Func<int, int> reward = col => Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Sum(j => ColI(row, col + SEARCH_REWARD_STEP * j));
-			Func<int, JsonArray> opened = col => Ints(Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Select(j => ColI(row, col + SEARCH_REWARD_STEP * j)).Where(id => id > 0));
+			int stage = SEARCH_REWARD_STEP * (Math.Min(Math.Max(I(search, "count"), 1), SEARCH_STAGES) - 1);
+			Func<int, int> reward = col => ColI(row, col + stage);
+			Func<int, JsonArray> opened = col => reward(col) > 0 ? new JsonArray(reward(col)) : new JsonArray();
 			JsonObject result = new JsonObject
 			{
 				["search_id"] = I(search, "search_id"), ["deck_id"] = I(search, "deck_id"), ["count"] = I(search, "count"),

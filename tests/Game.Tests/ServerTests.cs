@@ -178,6 +178,14 @@ public class ServerTests
 		StartGame("http://127.0.0.1:" + port + "/api/");
 	}
 
+	// Signed up and logged in, as the title does; the login reply is kept as GlobalData keeps it.
+	static void LogIn()
+	{
+		string uuid = Guid.NewGuid().ToString();
+		Reply<RDHBase>(cb => GameServer.Player.Signup(cb, "token", "城主", 13, 2, uuid, "", "", "", 1));
+		GlobalData.GetInstance().playerLogin = Reply<RDHPlayerLogin>(cb => GameServer.Player.Login(cb, uuid, "token", "", ""));
+	}
+
 	static T Reply<T>(Action<GameServer.Callback> request) where T : RDHBase
 	{
 		RDHBase reply = null;
@@ -222,9 +230,7 @@ public class ServerTests
 	public void LoginOpensTheRankingsTheServerComputesAndALikeCountsInIt()
 	{
 		StartAgainstNewServer();
-		string uuid = Guid.NewGuid().ToString();
-		Reply<RDHBase>(cb => GameServer.Player.Signup(cb, "token", "城主", 13, 2, uuid, "", "", "", 1));
-		GlobalData.GetInstance().playerLogin = Reply<RDHPlayerLogin>(cb => GameServer.Player.Login(cb, uuid, "token", "", ""));
+		LogIn();
 		Assert.True(GlobalData.GetInstance().IsOpenRanking());
 
 		const int OTHER_LORD = 1001;
@@ -254,6 +260,96 @@ public class ServerTests
 		RDHTypes.ShopItem product = Array.Find(list.shopItems, i => i.platform == 2);
 		Assert.NotNull(product);
 		Assert.Equal(GameServer.eResult.SUCCESS, Reply<RDHBase>(cb => GameServer.Shop.Prepare_Purchase(cb, product.productId, 2)).GetResult());
+	}
+
+	[Fact]
+	public void SalePaysTheCardsPriceAndEnhancingCostsRiceAndGivesTheBaseCardExp()
+	{
+		StartAgainstNewServer();
+		DataBaseManager.instanse.Load();
+		int[] ids = Reply<RDHDebugAdd_Commanders_With_Level>(cb => GameServer.Debug.Add_Commanders_With_Level(cb, 0, new[] { 1000, 1003, 1000 }, new[] { 2, 3, 1 })).manageIds;
+		RDHTypes.DeckCard[] cards = Reply<RDHCommanderGetlist>(cb => GameServer.Commander.Getlist(cb)).commanders;
+		CardData sold = new CardData(cards[0]), baseCard = new CardData(cards[1]), material = new CardData(cards[2]);
+
+		// CardSaleManager sends the rice it holds; the sale pays CardData.GetSellPrice
+		RDHCommanderSell sale = Reply<RDHCommanderSell>(cb => GameServer.Commander.Sell(cb, new[] { ids[0] }, 500, GameServer.eRetry.None));
+		Assert.Equal(500 + sold.GetSellPrice(), sale.foodTotal);
+		Assert.True(sold.GetSellPrice() > 0);
+
+		// CardEnpowerManager: the cost of CardData.GetEnpowerCost, refused when the rice sent is short
+		int cost = baseCard.GetEnpowerCost(1);
+		RDHCommanderPowerup shortOfRice = Reply<RDHCommanderPowerup>(cb => GameServer.Commander.Powerup(cb, cost - 1, ids[1], new[] { ids[2] }, GameServer.eRetry.None));
+		Assert.Equal(GameServer.eResult.FOOD_SHORTAGE, shortOfRice.GetResult());
+		RDHCommanderPowerup enhanced = Reply<RDHCommanderPowerup>(cb => GameServer.Commander.Powerup(cb, 1000, ids[1], new[] { ids[2] }, GameServer.eRetry.None));
+		Assert.Equal(1000 - cost, enhanced.foodTotal);
+		Assert.Equal(baseCard.exp + material.GetEnpowerExp(CardParam.Get(baseCard.cardID).m_JobType), enhanced.card.exp);
+		Assert.Single(Reply<RDHCommanderGetlist>(cb => GameServer.Commander.Getlist(cb)).commanders);
+	}
+
+	[Fact]
+	public void AnotherLordsTownIsSentInTheFormTheCastleImports()
+	{
+		StartAgainstNewServer();
+		DataBaseManager.instanse.Load();
+		RDHTownVisit visit = Reply<RDHTownVisit>(cb => GameServer.Town.Visit(cb, 1001, 1));
+		CastleDataManager town = new CastleDataManager();
+		town.ImportBinary(visit.gridData);
+		BuildingData[] buildings = town.GetBuildingDataArray();
+		Assert.NotEmpty(buildings);
+		Assert.All(buildings, b => Assert.NotNull(BuildingParam.Get(b.GetID())));
+	}
+
+	[Fact]
+	public void CheckInFindsTheAreaOfTheNearestPointAndKeepsItsSpeciality()
+	{
+		StartAgainstNewServer();
+		DataBaseManager.instanse.Load();
+		const int AREA = 1;
+		AreaGPSParam.Element point = AreaGPSParam.Get(AREA);
+		RDHLocationCheckin checkin = Reply<RDHLocationCheckin>(cb => GameServer.Location.Checkin(cb, point.m_Latitude + 0.01f, point.m_Longitude - 0.01f));
+		Assert.Equal(AREA, checkin.areaId);
+		Assert.Equal(AreaParam.Get((AreaParam.eID)AREA).m_Name, checkin.areaName);
+		int speciality = (int)AreaParam.Get((AreaParam.eID)AREA).m_SpecialityID;
+		Assert.Equal(new[] { speciality }, checkin.specialityIds);
+		Assert.Contains(speciality, Reply<RDHPlayerGet_Specialities>(cb => GameServer.Player.Get_Specialities(cb, 0)).specialityIds);
+	}
+
+	[Fact]
+	public void SearchCountsStagesFromOneChargesItsSkipAndPaysTheStagesReward()
+	{
+		StartAgainstNewServer();
+		DataBaseManager.instanse.Load();
+		LogIn();
+		RDHTypes.SearchStartData start = new RDHTypes.SearchStartData { search_id = 24, deck_id = 0 };
+		RDHSearchStart started = Reply<RDHSearchStart>(cb => GameServer.Search.Start(cb, start));
+		Assert.Equal(1, started.startResult.count);
+		UserDataManager.Instance.GetSearchManager().GetReturnStr((SearchParam.eID)start.search_id, started.startResult.count);
+
+		Assert.Equal(GameServer.eResult.RYO_SHORTAGE, Reply<RDHBase>(cb => GameServer.Search.Skip(cb, start)).GetResult());
+		Reply<RDHBase>(cb => GameServer.Debug.Add_Ryo(cb, 0, 100, 0));
+		RDHSearchSkip skipped = Reply<RDHSearchSkip>(cb => GameServer.Search.Skip(cb, start));
+		Assert.Equal(100 - GlobalData.GetInstance().GetSearchSkipCost(), skipped.limitedRyo + skipped.unlimitedRyo);
+
+		// the first stage's reward (SearchParam's first reward columns), and the player's real totals
+		RDHTypes.SearchRewardData reward = Reply<RDHSearchGet_Reward>(cb => GameServer.Search.Get_Reward(cb, start)).rewardData;
+		SearchParam.RootData stage = SearchParam.Get((SearchParam.eID)start.search_id).m_RootDataList[0];
+		Assert.Equal(stage.m_RewardZeni, reward.zeni);
+		Assert.Equal(stage.m_RewardEXP, reward.exp_total);
+		Assert.Equal(skipped.limitedRyo + skipped.unlimitedRyo + stage.m_RewardRyo, reward.ryo_total);
+	}
+
+	[Fact]
+	public void MissionRewardIsTheMissionsRow()
+	{
+		StartAgainstNewServer();
+		DataBaseManager.instanse.Load();
+		const MissionParam.eID MISSION = (MissionParam.eID)1;
+		Reply<RDHBase>(cb => GameServer.Mission.Clear(cb, (int)MISSION));
+		RDHMissionGetreward reward = Reply<RDHMissionGetreward>(cb => GameServer.Mission.Getreward(cb, (int)MISSION));
+		Assert.Equal(MissionParam.Get(MISSION).m_RewardZeni, reward.gainedZeni);
+		Assert.Equal(MissionParam.Get(MISSION).m_RewardRice, reward.gainedKome);
+		Assert.True(reward.gainedZeni > 0);
+		Assert.Equal(reward.gainedZeni, Reply<RDHPlayerGet>(cb => GameServer.Player.Get(cb, "0")).player.zeni);
 	}
 
 	[Fact]
