@@ -228,27 +228,22 @@ namespace GameServerStub
 				code = RALBENOR_ERROR;
 				break;
 			case "player/increase_town_capacity":
-				code = Increase(me, "extraTownCapacity", TOWN_EXTRA, TOWN_EXTRA[1], EXTRA_TOWN_CAPACITY_MAX_EXCEEDED, r);
-				r["townExtra"] = Ints(TOWN_EXTRA);
+				code = Increase(me, "extraTownCapacity", "townExtra", TOWN_EXTRA, TOWN_EXTRA[1], EXTRA_TOWN_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_friend_capacity":
-				code = Increase(me, "extraFriendCapacity", FRIEND_EXTRA, FRIEND_EXTRA[1], EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED, r);
-				r["friendExtra"] = Ints(FRIEND_EXTRA);
+				code = Increase(me, "extraFriendCapacity", "friendExtra", FRIEND_EXTRA, FRIEND_EXTRA[1], EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_commander_capacity":
-				code = Increase(me, "extraCommanderCapacity", COMMANDER_EXTRA, COMMANDER_EXTRA[1], EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED, r);
-				r["commanderExtra"] = Ints(COMMANDER_EXTRA);
+				code = Increase(me, "extraCommanderCapacity", "commanderExtra", COMMANDER_EXTRA, COMMANDER_EXTRA[1], EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_deck_capacity":
-				code = Increase(me, "extraDeckCapacity", DECK_EXTRA, DECK_EXTRA[1], EXTRA_DECK_CAPACITY_MAX_EXCEEDED, r);
-				r["deckExtra"] = Ints(DECK_EXTRA);
+				code = Increase(me, "extraDeckCapacity", "deckExtra", DECK_EXTRA, DECK_EXTRA[1], EXTRA_DECK_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_building_storage_capacity":
 			case "player/increase_building_storage_capacity_multi":
 				// The multiple one adds extraCapacity slots, a whole number of steps (CastleMainManager.getRangeSelectStoreBuildingNum).
-				code = Increase(me, "extraBldgStorCapacity", BLDG_STORAGE, api.EndsWith("_multi") ? I(q, "extraCapacity") : BLDG_STORAGE[1],
+				code = Increase(me, "extraBldgStorCapacity", "bldgStorage", BLDG_STORAGE, api.EndsWith("_multi") ? I(q, "extraCapacity") : BLDG_STORAGE[1],
 					EXTRA_BLDGSTORAGE_CAPACITY_MAX_EXCEEDED, r);
-				r["bldgStorage"] = Ints(BLDG_STORAGE);
 				break;
 
 			// ---- town
@@ -1044,9 +1039,13 @@ namespace GameServerStub
 			return SUCCESS;
 		}
 
-		/// <summary>Pays cost[0] ryo for each step of cost[1] slots added to the player's extra capacity, up to cost[2].</summary>
-		static int Increase(PlayerRec me, string key, int[] cost, int added, int maxExceeded, JsonObject r)
+		/// <summary>
+		/// Pays cost[0] ryo for each step of cost[1] slots added to the player's extra capacity, up to cost[2]; the
+		/// reply carries the cost array as the login does.
+		/// </summary>
+		static int Increase(PlayerRec me, string key, string costKey, int[] cost, int added, int maxExceeded, JsonObject r)
 		{
+			r[costKey] = Ints(cost);
 			if (added <= 0 || I(me.P, key) + added > cost[2]) return maxExceeded;
 			if (!PayRyo(me, cost[0] * ((added + cost[1] - 1) / cost[1]))) return RYO_SHORTAGE;
 			me.P[key] = I(me.P, key) + added;
