@@ -1033,6 +1033,7 @@ namespace GameServerStub
 				break;
 			case "search_skip":
 				search["return_time"] = Now();
+				result["result_status"] = 1;
 				r["resultData"] = result;
 				break;
 			}

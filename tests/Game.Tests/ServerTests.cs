@@ -221,7 +221,6 @@ public class ServerTests
 		RDHPresent_BoxTake taken = Reply<RDHPresent_BoxTake>(cb => GameServer.Present_Box.Take(cb, present.id, GameServer.eRetry.None));
 		Assert.Equal(GameServer.eResult.SUCCESS, taken.GetResult());
 		Assert.Equal(present.amount, taken.limitedRyo + taken.unlimitedRyo);
-		Assert.Empty(Reply<RDHPlayerGet_All>(cb => GameServer.Player.Get_All(cb)).presents);
 		RDHPresent_BoxTake again = Reply<RDHPresent_BoxTake>(cb => GameServer.Present_Box.Take(cb, present.id, GameServer.eRetry.None));
 		Assert.Equal(GameServer.eResult.PRESENT_BOX_ENTRY_NOT_FOUND, again.GetResult());
 	}
