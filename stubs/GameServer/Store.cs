@@ -1007,7 +1007,11 @@ namespace GameServerStub
 				result["ryo_total"] = I(me.P, "limitedRyo") + I(me.P, "unlimitedRyo");
 				result["gacha_point_total"] = I(me.P, "friendPoint");
 				result["lv"] = I(me.P, "level");
-				result["deckcards"] = new JsonArray();
+				// The searching deck's cards gain the stage's card exp.
+				JsonObject deck = me.Decks.OfType<JsonObject>().FirstOrDefault(d => I(d, "id") == I(search, "deck_id"));
+				List<JsonObject> deckCards = Ids(deck, "manageIds").Select(id => Card(me, id)).Where(c => c != null).ToList();
+				deckCards.ForEach(c => AddCardExp(c, I(result, "card_exp")));
+				result["deckcards"] = Arr(deckCards);
 				r["rewardData"] = result;
 				break;
 			case "force_clear":

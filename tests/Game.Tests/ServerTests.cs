@@ -319,6 +319,8 @@ public class ServerTests
 		StartAgainstNewServer();
 		DataBaseManager.instanse.Load();
 		LogIn();
+		int[] ids = Reply<RDHDebugAdd_Commanders>(cb => GameServer.Debug.Add_Commanders(cb, 0, new[] { 1000 })).manageIds;
+		Reply<RDHBase>(cb => GameServer.Commander.Setdecks(cb, new[] { new RDHTypes.Deck { id = 0, name = "", manageIds = ids } }));
 		RDHTypes.SearchStartData start = new RDHTypes.SearchStartData { search_id = 24, deck_id = 0 };
 		RDHSearchStart started = Reply<RDHSearchStart>(cb => GameServer.Search.Start(cb, start));
 		Assert.Equal(1, started.startResult.count);
@@ -335,6 +337,7 @@ public class ServerTests
 		Assert.Equal(stage.m_RewardZeni, reward.zeni);
 		Assert.Equal(stage.m_RewardEXP, reward.exp_total);
 		Assert.Equal(skipped.limitedRyo + skipped.unlimitedRyo + stage.m_RewardRyo, reward.ryo_total);
+		Assert.Equal(stage.m_CardExp, Assert.Single(reward.deckcards).exp);
 	}
 
 	[Fact]
