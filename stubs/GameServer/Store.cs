@@ -228,27 +228,22 @@ namespace GameServerStub
 				code = RALBENOR_ERROR;
 				break;
 			case "player/increase_town_capacity":
-				code = Increase(me, "extraTownCapacity", TOWN_EXTRA, TOWN_EXTRA[1], EXTRA_TOWN_CAPACITY_MAX_EXCEEDED, r);
-				r["townExtra"] = Ints(TOWN_EXTRA);
+				code = Increase(me, "extraTownCapacity", "townExtra", TOWN_EXTRA, TOWN_EXTRA[1], EXTRA_TOWN_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_friend_capacity":
-				code = Increase(me, "extraFriendCapacity", FRIEND_EXTRA, FRIEND_EXTRA[1], EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED, r);
-				r["friendExtra"] = Ints(FRIEND_EXTRA);
+				code = Increase(me, "extraFriendCapacity", "friendExtra", FRIEND_EXTRA, FRIEND_EXTRA[1], EXTRA_FRIEND_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_commander_capacity":
-				code = Increase(me, "extraCommanderCapacity", COMMANDER_EXTRA, COMMANDER_EXTRA[1], EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED, r);
-				r["commanderExtra"] = Ints(COMMANDER_EXTRA);
+				code = Increase(me, "extraCommanderCapacity", "commanderExtra", COMMANDER_EXTRA, COMMANDER_EXTRA[1], EXTRA_COMMANDER_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_deck_capacity":
-				code = Increase(me, "extraDeckCapacity", DECK_EXTRA, DECK_EXTRA[1], EXTRA_DECK_CAPACITY_MAX_EXCEEDED, r);
-				r["deckExtra"] = Ints(DECK_EXTRA);
+				code = Increase(me, "extraDeckCapacity", "deckExtra", DECK_EXTRA, DECK_EXTRA[1], EXTRA_DECK_CAPACITY_MAX_EXCEEDED, r);
 				break;
 			case "player/increase_building_storage_capacity":
 			case "player/increase_building_storage_capacity_multi":
 				// The multiple one adds extraCapacity slots, a whole number of steps (CastleMainManager.getRangeSelectStoreBuildingNum).
-				code = Increase(me, "extraBldgStorCapacity", BLDG_STORAGE, api.EndsWith("_multi") ? I(q, "extraCapacity") : BLDG_STORAGE[1],
+				code = Increase(me, "extraBldgStorCapacity", "bldgStorage", BLDG_STORAGE, api.EndsWith("_multi") ? I(q, "extraCapacity") : BLDG_STORAGE[1],
 					EXTRA_BLDGSTORAGE_CAPACITY_MAX_EXCEEDED, r);
-				r["bldgStorage"] = Ints(BLDG_STORAGE);
 				break;
 
 			// ---- town
@@ -998,10 +993,11 @@ namespace GameServerStub
 		int SearchAction(PlayerRec me, string action, JsonObject search, JsonObject r)
 		{
 			bool finished = string.CompareOrdinal(Now(), S(search, "return_time")) >= 0;
-			// The rewards of the stages reached so far (SearchParam's reward columns, ten to a stage).
+			// The reward of the stage reached (SearchParam's reward columns, ten to a stage; count is from 1).
 			string[] row = Row("SearchParam", 1, I(search, "search_id"));
-			Func<int, int> reward = col => Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Sum(j => ColI(row, col + SEARCH_REWARD_STEP * j));
-			Func<int, JsonArray> opened = col => Ints(Enumerable.Range(0, Math.Min(I(search, "count"), SEARCH_STAGES)).Select(j => ColI(row, col + SEARCH_REWARD_STEP * j)).Where(id => id > 0));
+			int stage = SEARCH_REWARD_STEP * (Math.Min(Math.Max(I(search, "count"), 1), SEARCH_STAGES) - 1);
+			Func<int, int> reward = col => ColI(row, col + stage);
+			Func<int, JsonArray> opened = col => reward(col) > 0 ? new JsonArray(reward(col)) : new JsonArray();
 			JsonObject result = new JsonObject
 			{
 				["search_id"] = I(search, "search_id"), ["deck_id"] = I(search, "deck_id"), ["count"] = I(search, "count"),
@@ -1023,7 +1019,11 @@ namespace GameServerStub
 				result["ryo_total"] = I(me.P, "limitedRyo") + I(me.P, "unlimitedRyo");
 				result["gacha_point_total"] = I(me.P, "friendPoint");
 				result["lv"] = I(me.P, "level");
-				result["deckcards"] = new JsonArray();
+				// The searching deck's cards gain the stage's card exp.
+				JsonObject deck = me.Decks.OfType<JsonObject>().FirstOrDefault(d => I(d, "id") == I(search, "deck_id"));
+				List<JsonObject> deckCards = Ids(deck, "manageIds").Select(id => Card(me, id)).Where(c => c != null).ToList();
+				deckCards.ForEach(c => AddCardExp(c, I(result, "card_exp")));
+				result["deckcards"] = Arr(deckCards);
 				r["rewardData"] = result;
 				break;
 			case "force_clear":
@@ -1049,15 +1049,20 @@ namespace GameServerStub
 				break;
 			case "search_skip":
 				search["return_time"] = Now();
+				result["result_status"] = 1;
 				r["resultData"] = result;
 				break;
 			}
 			return SUCCESS;
 		}
 
-		/// <summary>Pays cost[0] ryo for each step of cost[1] slots added to the player's extra capacity, up to cost[2].</summary>
-		static int Increase(PlayerRec me, string key, int[] cost, int added, int maxExceeded, JsonObject r)
+		/// <summary>
+		/// Pays cost[0] ryo for each step of cost[1] slots added to the player's extra capacity, up to cost[2]; the
+		/// reply carries the cost array as the login does.
+		/// </summary>
+		static int Increase(PlayerRec me, string key, string costKey, int[] cost, int added, int maxExceeded, JsonObject r)
 		{
+			r[costKey] = Ints(cost);
 			if (added <= 0 || I(me.P, key) + added > cost[2]) return maxExceeded;
 			if (!PayRyo(me, cost[0] * ((added + cost[1] - 1) / cost[1]))) return RYO_SHORTAGE;
 			me.P[key] = I(me.P, key) + added;
