@@ -3,7 +3,7 @@
 // field against the first lord made in Store's constructor; the field runs by the clock from when it was offered
 // (turn_time seconds a turn, the side in turn from side_first). The player's entry (side, decks) and every act sent
 // are kept; the lord's decks stand on the other side, and at the start of each of the lord's turns its units attack
-// a player's unit beside them, else wait. The map is the stand-in's own: W x H plain cells (chip 0). Plain rules from
+// a player's unit beside them, else wait. The map is the stand-in's own: MAP_W x MAP_H plain cells (chip 0). Plain rules from
 // the cards' master rows (ItemParam) stand for the server's sums: a unit has its deck's cards' soldiers and its
 // leader's job, and an attack takes the attacker's leader's attack less the target's leader's defence, at least
 // DAMAGE_MIN. The field ends when a side has no unit left or at battle_end_date; the result pays the regulation's
@@ -43,7 +43,6 @@ namespace GameServerStub
 			public int Turn;												// the last turn started
 			public int EndTurn;												// the turn the field ended in; 0 while it runs
 			public bool Rewarded;
-			public List<JsonObject> DropCards = new List<JsonObject>();
 		}
 
 		readonly Dictionary<int, BattleRec> m_Battles = new Dictionary<int, BattleRec>();

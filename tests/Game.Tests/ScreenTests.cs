@@ -149,6 +149,8 @@ public class ScreenTests
 		{
 			for( int i = 0; ; i++ )
 			{
+				// A connection that reaches HttpListener while its Start is still setting up crashes the process.
+				Thread.Sleep( 50 );
 				try
 				{
 					http.Send( new HttpRequestMessage( HttpMethod.Post, "http://127.0.0.1:" + port + "/api/app/check_version" ) { Content = new StringContent( "{}", Encoding.UTF8 ) } );

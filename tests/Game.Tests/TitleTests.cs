@@ -255,7 +255,8 @@ public class TitleTests
 		Assert.Equal(TutorialMainManager.eState.eInputInfo_03_AskInviteID, tutorial.GetPlayerDataState());
 	}
 
-	// The server stand-in on a free port; ready once it takes a connection.
+	// The server stand-in on a free port; ready once it takes a connection. Each try waits first: a connection
+	// that reaches HttpListener while its Start is still setting up crashes the process.
 	internal static int StartServer(GameServerStub.Store store)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -268,6 +269,7 @@ public class TitleTests
 		thread.Start();
 		for (int i = 0; i < 100; i++)
 		{
+			Thread.Sleep(50);
 			try
 			{
 				new TcpClient("127.0.0.1", port).Dispose();
@@ -275,7 +277,6 @@ public class TitleTests
 			}
 			catch (SocketException)
 			{
-				Thread.Sleep(50);
 			}
 		}
 		throw new InvalidOperationException("server stand-in did not start");
