@@ -22,12 +22,12 @@ public class TitleTests
 		void LateUpdate() { GameServer.Update(); }
 	}
 
-	static T Make<T>(string name) where T : Component
+	internal static T Make<T>(string name) where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
@@ -38,12 +38,12 @@ public class TitleTests
 	static readonly FieldInfo TitleState = typeof(TitleMainManager).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic);
 	static readonly FieldInfo TutorialState = typeof(TutorialMainManager).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic);
 
-	static void Forget(Type singleton, string field)
+	internal static void Forget(Type singleton, string field)
 	{
 		singleton.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
-	static void NewSaveData()
+	internal static void NewSaveData()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "TitleTests_" + Guid.NewGuid().ToString("N")));
 		SystemDataManager.Create();
@@ -52,7 +52,7 @@ public class TitleTests
 	}
 
 	// A window of the scene: its open and close tween (group 90) calls OnTweenEnd when done.
-	static T MakeWindow<T>(string name) where T : CommonWindowController
+	internal static T MakeWindow<T>(string name) where T : CommonWindowController
 	{
 		T window = Make<T>(name);
 		TweenScale tween = window.gameObject.AddComponent<TweenScale>();
@@ -221,7 +221,7 @@ public class TitleTests
 	}
 
 	// The server stand-in on a free port; ready once it takes a connection.
-	static int StartServer(GameServerStub.Store store)
+	internal static int StartServer(GameServerStub.Store store)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();

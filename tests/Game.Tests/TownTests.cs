@@ -1,0 +1,207 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The town's jobs through the castle's own parts on the shipped master data and the server stand-in:
+/// check-ins at two areas, and the check-in with the device's location off. The scene's parts are
+/// built here (Fill), the common ones as in TitleTests.
+/// </summary>
+public class TownTests
+{
+	/// <summary>What the castle main does each frame for the part it runs, and the common system for the server.</summary>
+	public class Driver : MonoBehaviour
+	{
+		public Action m_Tick;
+		void Update() { if( m_Tick != null ) m_Tick(); }
+		void LateUpdate() { GameServer.Update(); }
+	}
+
+	/// <summary>A tween of the scene: its group plays on the object and calls the receiver when it ends.</summary>
+	internal static void Tween( GameObject go, int group, GameObject receiver, string call )
+	{
+		TweenScale tween = go.AddComponent<TweenScale>();
+		tween.to = Vector3.one;
+		tween.duration = 0.1f;
+		tween.tweenGroup = group;
+		tween.eventReceiver = receiver;
+		tween.callWhenFinished = call;
+		tween.enabled = false;
+	}
+
+	/// <summary>
+	/// The scene's parts of a component: each public object field left unset gets an object of its own
+	/// (a window with its open and close tween; a list, none), `depth` levels down.
+	/// </summary>
+	internal static T Fill<T>( T component, int depth = 2 ) where T : Component
+	{
+		foreach( FieldInfo field in component.GetType().GetFields( BindingFlags.Public | BindingFlags.Instance ) )
+		{
+			Type type = field.FieldType;
+			if( depth <= 0 || field.GetValue( component ) != null || type == typeof( Transform ) ) continue;
+			if( type.IsArray && typeof( UnityEngine.Object ).IsAssignableFrom( type.GetElementType() ) )
+			{
+				field.SetValue( component, Array.CreateInstance( type.GetElementType(), 0 ) );
+			}
+			else if( type == typeof( GameObject ) )
+			{
+				field.SetValue( component, TitleTests.Child( component.gameObject, field.Name ) );
+			}
+			else if( typeof( Component ).IsAssignableFrom( type ) && !type.IsAbstract )
+			{
+				GameObject go = TitleTests.Child( component.gameObject, field.Name );
+				Component part = go.AddComponent( type );
+				if( part is CommonWindowController ) Tween( go, 90, go, "OnTweenEnd" );
+				if( part is UIDraggablePanel ) go.AddComponent<UIPanel>();	// as NGUI asks of it
+				field.SetValue( component, Fill( part, depth - 1 ) );
+			}
+		}
+		return component;
+	}
+
+	/// <summary>The castle's character window, with the tweens its opening waits for.</summary>
+	internal static CastleCharaWindowController CharaWindow()
+	{
+		CastleCharaWindowController chara = Fill( TitleTests.Make<CastleCharaWindowController>( "CharaWindow" ), 3 );
+		Tween( chara.m_Chara.gameObject, 51, chara.gameObject, "OnTweenEndJiJi" );
+		Tween( chara.m_ButtonLeft.gameObject, 51, chara.gameObject, "OnTweenEndLeftButton" );
+		Tween( chara.m_ButtonRight.gameObject, 51, chara.gameObject, "OnTweenEndRightButton" );
+		chara.m_ButtonLeft.gameObject.AddComponent<UIButtonSound>();
+		chara.m_ButtonRight.gameObject.AddComponent<UIButtonSound>();
+		return chara;
+	}
+
+	/// <summary>
+	/// A new player signed up and logged in at a new server stand-in, the shipped master data, and the
+	/// common scene's windows, indicator and blackboard; `tick` runs each frame.
+	/// </summary>
+	internal static GameServerStub.Store Stage( Action tick )
+	{
+		PlayerLoop.Reset();
+		TitleTests.NewSaveData();
+		DataBaseManager.instanse.Load();
+		GameServerStub.Store store = new GameServerStub.Store();
+		Environment.SetEnvironmentVariable( "GAME_SERVER_URL", "http://127.0.0.1:" + TitleTests.StartServer( store ) + "/api/" );
+		Version.IsApplying = false;
+		TitleTests.Forget( typeof( BBwww ), "m_Instance" );
+		TitleTests.Make<BBwww>( "BBwww" );
+		GameServer.ClearAllRequest();
+		GameServer.ClearError();
+		TitleTests.Forget( typeof( LoadingIndicater ), "mInstance" );
+		Fill( TitleTests.Make<LoadingIndicater>( "LoadingIndicater" ) );
+		Fill( TitleTests.MakeWindow<ErrorWindow>( "ErrorWindow" ) );
+		Fill( TitleTests.MakeWindow<ConfirmWindow>( "ConfirmWindow" ) );
+		TitleTests.Make<SoundManager>( "SoundManager" );
+		CommonBlackBoardController board = Fill( TitleTests.Make<CommonBlackBoardController>( "BlackBoard" ) );
+		foreach( GameObject go in new[] { board.m_LowObject, board.m_HeightObject, board.m_FrontObject } )
+		{
+			go.AddComponent<UIPanel>();
+			go.AddComponent<TweenAlpha>().enabled = false;
+		}
+		Driver driver = TitleTests.Make<Driver>( "Driver" );
+
+		string uuid = Guid.NewGuid().ToString();
+		RDHBase login = null;
+		GameServer.Player.Signup( rd => { }, "", "城主", 13, 0, uuid, "", "", "", (int)GameServer.eGender.Male );
+		GameServer.Player.Login( rd => login = rd, uuid, "", "", "" );
+		Assert.True( RunUntil( () => login != null ) );
+		SystemDataManager.Instance.playerID = ( (RDHPlayerLogin)login ).playerId;
+		driver.m_Tick = tick;
+		return store;
+	}
+
+	/// <summary>Runs frames, in real time for the HTTP replies, until the condition holds.</summary>
+	internal static bool RunUntil( Func<bool> done )
+	{
+		for( int i = 0; i < 1000 && !done(); i++ )
+		{
+			PlayerLoop.RunFrame();
+			Thread.Sleep( 2 );
+		}
+		return done();
+	}
+
+	static bool IsOpen( CommonWindowController window )
+	{
+		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
+	}
+
+	// ---- check-in -----------------------------------------------------------------------------------------------------
+
+	static LocationManager s_Location;
+
+	static void MakeLocation()
+	{
+		s_Location = TitleTests.Make<LocationManager>( "LocationManager" );
+		s_Location.m_CharaWindow = CharaWindow();
+		s_Location.m_InfoWindow = Fill( TitleTests.MakeWindow<LocationInfoWindow>( "LocationInfoWindow" ) );
+		PlayerLoop.RunFrames( 2 );
+	}
+
+	// The device's location service as the player left it: off until a position is set.
+	static void LocationOff()
+	{
+		typeof( LocationService ).GetField( "m_fed", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( Input.location, false );
+	}
+
+	[Fact( Skip = "waits for the server stand-in's check-in reply with the area's speciality (server) and SpecialityParam (data2)" )]
+	public void TwoCheckInsEachGainTheirAreasSpeciality()
+	{
+		Stage( () => s_Location.UpdateMain() );
+		MakeLocation();
+		LocationInfoWindow info = s_Location.m_InfoWindow;
+		CastleCharaWindowController chara = s_Location.m_CharaWindow;
+
+		// area_points: Tokyo's and Osaka's positions; SpecialityParam: what each area gives
+		float[][] places = { new[] { 35.681f, 139.767f }, new[] { 34.702f, 135.496f } };
+		for( int i = 0; i < places.Length; i++ )
+		{
+			Input.location.SetLocation( places[ i ][ 0 ], places[ i ][ 1 ] );
+			s_Location.Disp();
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eConfirm && IsOpen( info ) ) );
+			info.SendMessage( "OnClickOKButton" );
+
+			// the money, then the speciality, each once the window before has closed
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eMoney && IsOpen( info ) ) );
+			info.SendMessage( "OnClickCloseButton" );
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eSPItem && IsOpen( info ) ) );
+			SpecialityParam.Element gained = SpecialityParam.Get( (SpecialityParam.eID)( i + 1 ) );
+			Assert.Equal( gained.m_Name, info.m_LabelName.text );
+			Assert.Contains( i + 1, UserDataManager.Instance.GetLocationManager().GetSpecialityIDList() );
+			info.SendMessage( "OnClickOKButton" );
+
+			// the reward, the tweet question, and the end
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eRewardConfirm && chara.GetWindowState() == CastleCharaWindowController.eWindowState.eOpen ) );
+			chara.OnClickRightButton();
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eTweetConfirm ) );
+			chara.OnClickLeftButton();
+			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eEnd ) );
+		}
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void LocationOffShowsItsErrorWhichClosesOnItsButton()
+	{
+		Stage( () => s_Location.UpdateMain() );
+		MakeLocation();
+		LocationOff();
+		s_Location.Disp();
+		Assert.True( RunUntil( () => IsOpen( ErrorWindow.Instance ) ) );
+		PlayerLoop.RunFrames( 5 );
+		Assert.NotEqual( LocationManager.eState.eEnd, s_Location.GetState() );
+
+		ErrorWindow.Instance.SendMessage( "OnClickButton" );
+		Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eEnd ) );
+		Assert.Equal( CommonWindowController.eWindowState.eClose, ErrorWindow.Instance.GetWindowState() );
+
+		// the server's replies are no longer held
+		RDHBase got = null;
+		GameServer.Player.Get( rd => got = rd, "0" );
+		Assert.True( RunUntil( () => got != null ) );
+		Assert.False( got.IsErrorHappened() );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+}
