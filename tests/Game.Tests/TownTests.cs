@@ -146,7 +146,7 @@ public class TownTests
 		typeof( LocationService ).GetField( "m_fed", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( Input.location, false );
 	}
 
-	[Fact( Skip = "waits for the server stand-in's check-in reply with the area's speciality (server) and SpecialityParam (data2)" )]
+	[Fact]
 	public void TwoCheckInsEachGainTheirAreasSpeciality()
 	{
 		Stage( () => s_Location.UpdateMain() );
