@@ -41,8 +41,8 @@ namespace GameServerStub
 		// Login flag bits (RankingTopMenuListController.isEnableButton, GlobalData.IsSearchOpen): the rankings this
 		// stand-in computes (likes, visitors, specialities), and search.
 		const int FLAG_LIKE_RANKING = 1, FLAG_VISITOR_RANKING = 2, FLAG_SPECIALITY_RANKING = 8, FLAG_SEARCH = 1024;
-		// The one serial code this stand-in holds, and the present it puts in the box (RDHTypes.PresentBox, kind 3: ryo).
-		public const string SERIAL_CODE = "STANDIN-0001";
+		// The one serial code this stand-in holds (16 characters, the only length the entry window takes), and the present it puts in the box (RDHTypes.PresentBox, kind 3: ryo).
+		public const string SERIAL_CODE = "STANDIN-00000001";
 		const int SERIAL_PRESENT_KIND = 3, SERIAL_PRESENT_AMOUNT = 50;
 		// Products of the gem shop (RDHTypes.ShopItem), each offered for iOS (platform 1) and Android (platform 2).
 		static readonly (string productId, int quantity, int price)[] PRODUCTS = { ("ryo_0060", 60, 120), ("ryo_0300", 300, 600), ("ryo_1500", 1500, 3000) };
