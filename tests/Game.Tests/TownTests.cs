@@ -74,7 +74,7 @@ public class TownTests
 	}
 
 	/// <summary>
-	/// A new player signed up and logged in at a new server stand-in, the shipped master data, and the
+	/// A new player signed up and logged in at a new server stand-in (also the asset server), the shipped master data, and the
 	/// common scene's windows, indicator and blackboard; `tick` runs each frame.
 	/// </summary>
 	internal static GameServerStub.Store Stage( Action tick )
@@ -83,7 +83,9 @@ public class TownTests
 		TitleTests.NewSaveData();
 		DataBaseManager.instanse.Load();
 		GameServerStub.Store store = new GameServerStub.Store();
-		Environment.SetEnvironmentVariable( "GAME_SERVER_URL", "http://127.0.0.1:" + TitleTests.StartServer( store ) + "/api/" );
+		string server = "http://127.0.0.1:" + TitleTests.StartServer( store );
+		Environment.SetEnvironmentVariable( "GAME_SERVER_URL", server + "/api/" );
+		Environment.SetEnvironmentVariable( "GAME_ASSET_URL", server + "/assets/" );
 		Version.IsApplying = false;
 		TitleTests.Forget( typeof( BBwww ), "m_Instance" );
 		TitleTests.Make<BBwww>( "BBwww" );
