@@ -61,6 +61,18 @@ public class TownTests
 		return component;
 	}
 
+	/// <summary>A part of the scene filled before it is enabled, as a scene's object is.</summary>
+	internal static T Build<T>( string name, Action<T> set = null, int depth = 2 ) where T : Component
+	{
+		GameObject go = new GameObject( name );
+		go.SetActive( false );
+		T component = go.AddComponent<T>();
+		if( set != null ) set( component );
+		Fill( component, depth );
+		go.SetActive( true );
+		return component;
+	}
+
 	/// <summary>The castle's character window, with the tweens its opening waits for.</summary>
 	internal static CastleCharaWindowController CharaWindow()
 	{
@@ -82,6 +94,7 @@ public class TownTests
 		PlayerLoop.Reset();
 		TitleTests.NewSaveData();
 		DataBaseManager.instanse.Load();
+		Frame.Create();
 		GameServerStub.Store store = new GameServerStub.Store();
 		string server = "http://127.0.0.1:" + TitleTests.StartServer( store );
 		Environment.SetEnvironmentVariable( "GAME_SERVER_URL", server + "/api/" );
@@ -102,6 +115,12 @@ public class TownTests
 			go.AddComponent<UIPanel>();
 			go.AddComponent<TweenAlpha>().enabled = false;
 		}
+		// the load animation, whose clip runs past the point where FadeIn holds
+		LoadAnimManager loadAnim = Fill( TitleTests.Make<LoadAnimManager>( "LoadAnim" ) );
+		loadAnim.m_AnimCamera.AddComponent<Camera>();
+		AnimationClip clip = new AnimationClip();
+		clip.length = 3.0f;
+		TitleTests.Child( loadAnim.m_Anim.gameObject, "Model" ).AddComponent<Animation>().AddClip( clip, "00" );
 		Driver driver = TitleTests.Make<Driver>( "Driver" );
 
 		string uuid = Guid.NewGuid().ToString();
@@ -110,6 +129,11 @@ public class TownTests
 		GameServer.Player.Login( rd => login = rd, uuid, "", "", "" );
 		Assert.True( RunUntil( () => login != null ) );
 		SystemDataManager.Instance.playerID = ( (RDHPlayerLogin)login ).playerId;
+		// the player's data, as the title takes it in after the login
+		RDHPlayerGet_All all = null;
+		GameServer.Player.Get_All( rd => all = (RDHPlayerGet_All)rd );
+		Assert.True( RunUntil( () => all != null ) );
+		GlobalData.GetInstance().playerGet = all.player;
 		driver.m_Tick = tick;
 		return store;
 	}
