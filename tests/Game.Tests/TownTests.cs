@@ -154,6 +154,26 @@ public class TownTests
 		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
 	}
 
+	// ---- the town's save ------------------------------------------------------------------------------------------------
+
+	[Fact]
+	public void TownWithABuildingIsSavedAndReadBack()
+	{
+		PlayerLoop.Reset();
+		TitleTests.NewSaveData();
+		DataBaseManager.instanse.Load();
+		BuildingData building = new BuildingData();
+		building.Make( (BuildingParam.eID)200001 );
+		UserDataManager.Instance.GetSelectedCastleDataManager().AddBuilding( building );
+		LocalSaveDataManager.Instance.Save();
+
+		// the next start reads it back
+		UserDataManager.Create();
+		LocalSaveDataManager.Create();
+		BuildingData kept = Assert.Single( UserDataManager.Instance.GetSelectedCastleDataManager().GetBuildingDataArray() );
+		Assert.Equal( (BuildingParam.eID)200001, kept.GetID() );
+	}
+
 	// ---- check-in -----------------------------------------------------------------------------------------------------
 
 	static LocationManager s_Location;
