@@ -697,8 +697,8 @@ public partial class BattleMainManager : MonoBehaviour
                 // tutorial.
                 if (!((BattleMainManager.PROC_MoveUnit)this.m_moveProc).IsForceStop())
                 {
-                    // The after-move prompt and colour blink happen only in normal play.
-                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.Normal)
+                    // The after-move prompt and colour blink happen only in live play (replayMode None).
+                    if (BattleMainManager.ProcessBase.s_battleMgr.replayMode == BattleMainManager.eReplayMode.None)
                     {
                         BattleMainManager.ProcessBase.s_battleMgr.PushProc(new BattleMainManager.PROC_WaitAfterMove());
                         this.m_unit.StartColorTween();

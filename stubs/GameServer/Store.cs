@@ -1195,7 +1195,7 @@ namespace GameServerStub
 		/// The folder Resources/xlsDB: beside the running assembly (the tests' build copies the game's Resources
 		/// there), else in the nearest folder above it that holds one (dotnet run from the project's source tree).
 		/// </summary>
-		static string DataFolder()
+		internal static string DataFolder()
 		{
 			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 			{

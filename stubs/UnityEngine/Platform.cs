@@ -42,20 +42,44 @@ namespace UnityEngine
 		// builds bundles in the editor from prefab objects, and there is no editor here. Afterwards the bundle for
 		// url and version is in the cache, holding these objects as its assets by name, and
 		// WWW.LoadFromCacheOrDownload(url, version) returns it without a download. The objects are handed out as they
-		// are, not copied: keep them out of the running scene (e.g. under an inactive holder).
+		// are, not copied: keep them out of the running scene (e.g. under an inactive holder). An asset that the game
+		// destroys (DestroyImmediate(asset, true)) is loaded afresh from the bundle next time, as in Unity: a copy of
+		// it kept beside it stands in for the bundle's stored asset.
 		public static void AddBuiltBundle(string url, int version, params Object[] assets)
 		{
 			s_bundles[url + "#" + version] = assets;
+			Object[] stored = new Object[assets.Length];
+			for (int i = 0; i < assets.Length; i++)
+			{
+				GameObject go = assets[i] as GameObject;
+				stored[i] = go != null && go.transform.parent != null ? Object.Instantiate(go, go.transform.parent) : assets[i];
+				stored[i].name = assets[i].name;
+			}
+			s_stored[url + "#" + version] = stored;
 		}
+
+		static readonly Dictionary<string, Object[]> s_stored = new Dictionary<string, Object[]>();
 
 		internal static Object[] CachedBundle(string url, int version)
 		{
 			Object[] assets;
-			return s_bundles.TryGetValue(url + "#" + version, out assets) ? assets : null;
+			if (!s_bundles.TryGetValue(url + "#" + version, out assets))
+				return null;
+			Object[] stored = s_stored[url + "#" + version];
+			for (int i = 0; i < assets.Length; i++)
+			{
+				GameObject go = stored[i] as GameObject;
+				if (assets[i] == null && go != null)
+				{
+					assets[i] = Object.Instantiate(go, go.transform.parent);
+					assets[i].name = go.name;
+				}
+			}
+			return assets;
 		}
 
 		// Downloads are never kept; only bundles added through AddBuiltBundle are in the cache.
-		public static bool CleanCache() { s_bundles.Clear(); return true; }
+		public static bool CleanCache() { s_bundles.Clear(); s_stored.Clear(); return true; }
 		public static bool IsVersionCached(string url, int version) { return CachedBundle(url, version) != null; }
 	}
 
