@@ -11,12 +11,7 @@ public class CardTests
 	public void CardsPortraitAndSmallIconsLoadFromTheirBundles()
 	{
 		TownTests.Stage( null );
-		foreach( System.Type loader in new[] { typeof( CommonAssetBundle ), typeof( DynamicAssetMaker ), typeof( AtlasDynamicMaker ) } )
-		{
-			TitleTests.Forget( loader, "mInstance" );
-			TownTests.Fill( new GameObject( loader.Name ).AddComponent( loader ) );
-		}
-		AtlasDynamicMaker.Instance.m_DynamicSyaderMaterialZOff = new Material( Shader.Find( "Unlit/Transparent Colored" ) );	// the scene's material
+		TownTests.AssetLoaders();
 		SmallIconLoader.m_Instance = null;
 		CommanderDetailController detail = TownTests.Fill( TitleTests.Make<CommanderDetailController>( "CommanderDetail" ) );
 		PlayerLoop.RunFrames( 2 );

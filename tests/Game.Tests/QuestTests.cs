@@ -40,4 +40,46 @@ public class QuestTests
 		Assert.True( chara.m_MissionDetailObject.activeSelf );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
+
+	static BattleUnitSelectManager s_Select;
+
+	[Fact]
+	public void SearchStartsFromTheDeckChoiceWithItsDeck()
+	{
+		// the castle runs the deck choice each frame
+		s_Select = null;
+		TownTests.Stage( () => { if( s_Select != null ) s_Select.UpdateMain(); } );
+		TownTests.AssetLoaders();
+		CastleCharaWindowController chara = TownTests.CharaWindow();
+		// the scroll's fade, roll and text tweens
+		ScrollDirectionController scroll = TownTests.Build<ScrollDirectionController>( "ScrollDirection" );
+		TownTests.Tween( scroll.gameObject, 40, scroll.gameObject, "OnFadeTweenEnd" );
+		TownTests.Tween( scroll.gameObject, 41, scroll.gameObject, "OnRollTweenEnd" );
+		TownTests.Tween( scroll.gameObject, 43, scroll.gameObject, "OnTextTweenEnd" );
+
+		// the search chosen on the search list (SearchTableManager), and the first deck, chosen before
+		const SearchParam.eID SEARCH = SearchParam.eID.eSearch_00024;
+		SearchManager searches = UserDataManager.Instance.GetSearchManager();
+		searches.CreateSearchDataList();
+		searches.SetSelectedData( searches.GetData( SEARCH ) );
+		UserDataManager.Instance.GetPlayerDataManager().selectedUnitIDArray = new[] { 0 };
+		// no battle entry: the castle's reset on its way back to the main (clsCastleManage)
+		GlobalData.GetInstance().tempBattleEntryInfo = new GlobalData.TempBattleEntryInfo();
+		GlobalData.GetInstance().tempBattleEntryInfo.regulation = new RDHTypes.BattleRegulation();
+
+		BattleUnitSelectManager select = TownTests.Build<BattleUnitSelectManager>( "BattleUnitSelect", c => c.m_List = TownTests.Build<BattleUnitSelectListController>( "List",
+			l => l.m_ButtonArray = System.Array.ConvertAll( new int[ 8 ], i => TownTests.Build<BattleUnitSelectCommanderDispController>( "Deck", d => d.gameObject.AddComponent<BoxCollider>() ) ) ), 3 );
+		PlayerLoop.RunFrames( 2 );
+		select.Setup();
+		s_Select = select;
+		// the deck's portrait loads, then the list is set up and the loading indicator hidden
+		Assert.True( TownTests.RunUntil( () => !LoadingIndicater.Instance.IsHide() ) );
+
+		select.SendMessage( "OnClickSearchButton" );
+		Assert.True( TownTests.RunUntil( () => chara.GetWindowState() == CastleCharaWindowController.eWindowState.eOpen ) );
+		chara.OnClickLeftButton();
+		Assert.True( TownTests.RunUntil( () => searches.IsSearching( 0 ) ) );
+		Assert.Equal( SearchData.State.Started, searches.GetData( SEARCH ).eState );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
 }

@@ -105,7 +105,8 @@ public class TownTests
 		GameServer.ClearAllRequest();
 		GameServer.ClearError();
 		TitleTests.Forget( typeof( LoadingIndicater ), "mInstance" );
-		Fill( TitleTests.Make<LoadingIndicater>( "LoadingIndicater" ) );
+		LoadingIndicater indicater = Fill( TitleTests.Make<LoadingIndicater>( "LoadingIndicater" ) );
+		Tween( indicater.gameObject, 70, indicater.gameObject, "OnTweenEnd" );
 		Fill( TitleTests.MakeWindow<ErrorWindow>( "ErrorWindow" ) );
 		Fill( TitleTests.MakeWindow<ConfirmWindow>( "ConfirmWindow" ) );
 		TitleTests.Make<SoundManager>( "SoundManager" );
@@ -129,13 +130,29 @@ public class TownTests
 		GameServer.Player.Login( rd => login = rd, uuid, "", "", "" );
 		Assert.True( RunUntil( () => login != null ) );
 		SystemDataManager.Instance.playerID = ( (RDHPlayerLogin)login ).playerId;
-		// the player's data, as the title takes it in after the login
+		GlobalData.GetInstance().playerLogin = (RDHPlayerLogin)login;
+		// the tutorial's first card, and the player's data, cards and first deck, as the title takes them in after the login
+		RDHBase card = null;
+		GameServer.Gacha.Flyingget( rd => card = rd, new[] { 1000 } );
 		RDHPlayerGet_All all = null;
 		GameServer.Player.Get_All( rd => all = (RDHPlayerGet_All)rd );
 		Assert.True( RunUntil( () => all != null ) );
 		GlobalData.GetInstance().playerGet = all.player;
+		UserDataManager.Instance.GetCardManager().Import( all );
+		UserDataManager.Instance.GetPlayerDataManager().unitDataArray = new[] { new[] { new CardData( all.commanders[ 0 ] ) } };
 		driver.m_Tick = tick;
 		return store;
+	}
+
+	/// <summary>The common scene's asset loaders, which download the art from the asset server stand-in.</summary>
+	internal static void AssetLoaders()
+	{
+		foreach( Type loader in new[] { typeof( CommonAssetBundle ), typeof( DynamicAssetMaker ), typeof( AtlasDynamicMaker ) } )
+		{
+			TitleTests.Forget( loader, "mInstance" );
+			Fill( new GameObject( loader.Name ).AddComponent( loader ) );
+		}
+		AtlasDynamicMaker.Instance.m_DynamicSyaderMaterialZOff = new Material( Shader.Find( "Unlit/Transparent Colored" ) );	// the scene's material
 	}
 
 	/// <summary>Runs frames, in real time for the HTTP replies, until the condition holds.</summary>
