@@ -171,6 +171,80 @@ public class TownTests
 		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
 	}
 
+	// ---- the castle -----------------------------------------------------------------------------------------------------
+
+	static CastleMainManager s_Castle;
+
+	/// <summary>
+	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
+	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
+	/// </summary>
+	static CastleMainManager Castle()
+	{
+		s_Castle = null;
+		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
+		AssetLoaders();
+		BuildingAtlasLoader.m_Instance = null;
+		BuildingAtlasLoader.GetInstance().Load( LocalClock.GetDayState() );
+		Assert.True( RunUntil( BuildingAtlasLoader.GetInstance().IsEnd ) );
+		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlas( size );
+		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlasUI( size );
+		UserDataManager.Instance.GetMissionManager().CreateMissionList();
+		Build<CastleStorehouse>( "Storehouse", null, 3 );
+		Build<BuildingColliderManager>( "Colliders" );
+		CharaWindow();
+
+		// the building prefab: its sprite's tweens and its touch object's listeners
+		BuildingObject prefab = Build<BuildingObject>( "BuildingPrefab" );
+		foreach( int group in new[] { 50, 55 } ) Tween( prefab.m_Sprite.gameObject, group, prefab.gameObject, "OnTweenEnd" );
+		prefab.m_Sprite.gameObject.AddComponent<TweenColor>().tweenGroup = 51;
+		GameObject touch = prefab.m_ColliderObject;
+		touch.AddComponent<BoxCollider>();
+		foreach( string call in new[] { "OnClickBuilding", "OnPressBuilding", "OnReleaseBuilding" } ) touch.AddComponent<UIButtonMessageLight>().functionName = call;
+		touch.AddComponent<DragEventListener>();
+		touch.AddComponent<UIDragPanelContents>();
+		touch.AddComponent<PinchEventListner>();
+		GameObject prefabs = new GameObject( "Prefabs" );	// a prefab, which no frame runs
+		prefabs.SetActive( false );
+		prefab.transform.parent = prefabs.transform;
+
+		CastleMainManager castle = Build<CastleMainManager>( "CastleMainManager", c => {
+			c.m_GridManager = Build<GridManager>( "GridManager", g => {
+				GameObject panel = TitleTests.Child( g.gameObject, "RistrictPanel" );
+				panel.AddComponent<BGPanelClipingSizeAdjuster>().m_Panel = panel.AddComponent<UIPanel>();
+				panel.AddComponent<UIDraggablePanel>();
+				g.m_RistrictPanel = panel.GetComponent<UIPanel>();
+				g.m_BGSprite = Build<CastleBGManager>( "BG" ).gameObject;
+				g.m_LineController = Build<GridLineController>( "Lines", l => { for( int i = 0; i < 2 * ( GridManager.GRID_NUM_MAX + 1 ); i++ ) TitleTests.Child( l.gameObject, "Line" ).AddComponent<UISprite>(); } );
+			} );
+			c.m_BuildingObjectBuilder = Build<BuildingObjectBuilder>( "Builder", b => b.m_Prefab = prefab.gameObject, 3 );
+			c.m_BGBarrier = Build<BGBarrierController>( "BGBarrier", b => b.gameObject.AddComponent<BoxCollider>() );
+		}, 4 );
+		castle.Setup();
+		s_Castle = castle;
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
+		return castle;
+	}
+
+	[Fact]
+	public void CastleSetsUpWithTheLevelsBuildingsOpenedAndItsPlacementList()
+	{
+		PlayerLoop.Reset();
+		TitleTests.NewSaveData();
+		Assert.False( UserDataManager.Instance.GetBuildingLockManager().IsOpend( (BuildingParam.eID)5001 ) );
+
+		CastleMainManager castle = Castle();
+		int level = UserDataManager.Instance.GetPlayerDataManager().level;
+		foreach( BuildingParam.eID id in BuildingParam.GetIDList() )
+		{
+			BuildingParam.Element building = BuildingParam.Get( id );
+			Assert.Equal( building.m_DispFlag && building.m_OpenLordLv >= 0 && building.m_OpenLordLv <= level, UserDataManager.Instance.GetBuildingLockManager().IsOpend( id ) );
+		}
+		Assert.True( castle.GetBuildingObjectList().IsBuildingListEmpty() );
+		Assert.NotEmpty( castle.GetObjectManager().GetObjectArray() );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
 	// ---- the town's save ------------------------------------------------------------------------------------------------
 
 	[Fact]
