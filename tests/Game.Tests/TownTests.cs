@@ -179,10 +179,11 @@ public class TownTests
 	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
 	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
 	/// </summary>
-	static CastleMainManager Castle()
+	static CastleMainManager Castle( Action<CastleDataManager> town = null )
 	{
 		s_Castle = null;
 		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
+		if( town != null ) town( UserDataManager.Instance.GetSelectedCastleDataManager() );
 		AssetLoaders();
 		BuildingAtlasLoader.m_Instance = null;
 		BuildingAtlasLoader.GetInstance().Load( LocalClock.GetDayState() );
@@ -218,8 +219,16 @@ public class TownTests
 				g.m_LineController = Build<GridLineController>( "Lines", l => { for( int i = 0; i < 2 * ( GridManager.GRID_NUM_MAX + 1 ); i++ ) TitleTests.Child( l.gameObject, "Line" ).AddComponent<UISprite>(); } );
 			} );
 			c.m_BuildingObjectBuilder = Build<BuildingObjectBuilder>( "Builder", b => b.m_Prefab = prefab.gameObject, 3 );
+			c.m_BuildingMenu = Build<CastleBuildingMenuController>( "BuildingMenu", m => m.m_ButtonArray = Array.ConvertAll( new int[ 5 ], i => Build<CastleBuildingMenuButtonController>( "MenuButton" ) ), 3 );
 			c.m_BGBarrier = Build<BGBarrierController>( "BGBarrier", b => b.gameObject.AddComponent<BoxCollider>() );
+			c.m_ButtonRanking = TitleTests.Child( c.gameObject, "ButtonRanking" );
+			c.m_ButtonRanking.AddComponent<TweenPosition>().enabled = false;
 		}, 4 );
+		// the main buttons' fades (group 11), each group's end told to the castle
+		Tween( castle.m_ButtonQuest, 11, castle.gameObject, "OnTweenEndLeftButton" );
+		Tween( castle.m_ButtonOther, 11, castle.gameObject, "OnTweenEndRightButton" );
+		Tween( castle.m_ButtonView, 11, castle.gameObject, "OnTweenEndViewButton" );
+		Tween( castle.m_TeropObject, 11, castle.gameObject, "OnTweenEndBottomButton" );
 		castle.Setup();
 		s_Castle = castle;
 		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
@@ -242,6 +251,27 @@ public class TownTests
 		}
 		Assert.True( castle.GetBuildingObjectList().IsBuildingListEmpty() );
 		Assert.NotEmpty( castle.GetObjectManager().GetObjectArray() );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void TapOnABuildingUnderConstructionOpensItsSpeedUp()
+	{
+		// the new player's town, with a paddy whose building goes on, as it was saved
+		CastleMainManager castle = Castle( town => {
+			town.Initialize();
+			BuildingData building = new BuildingData();
+			building.Make( (BuildingParam.eID)5001 );
+			building.SetPos( new Vector2( 6, 6 ) );
+			building.state = (int)BuildingObject.eState.eWaitBuild;
+			building.buildEndTime = LocalClock.now.AddHours( 1 );
+			town.AddBuilding( building );
+		} );
+		BuildingObject paddy = (BuildingObject)Array.Find( castle.GetObjectManager().GetObjectArray(), b => ( (BuildingObject)b ).GetState() == BuildingObject.eState.eWaitBuild );
+
+		// its touch object's message to the castle
+		castle.SendMessage( "OnClickBuilding", paddy.m_ColliderObject );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eReduceTime ) );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
