@@ -105,7 +105,8 @@ public class TownTests
 		GameServer.ClearAllRequest();
 		GameServer.ClearError();
 		TitleTests.Forget( typeof( LoadingIndicater ), "mInstance" );
-		Fill( TitleTests.Make<LoadingIndicater>( "LoadingIndicater" ) );
+		LoadingIndicater indicater = Fill( TitleTests.Make<LoadingIndicater>( "LoadingIndicater" ) );
+		Tween( indicater.gameObject, 70, indicater.gameObject, "OnTweenEnd" );
 		Fill( TitleTests.MakeWindow<ErrorWindow>( "ErrorWindow" ) );
 		Fill( TitleTests.MakeWindow<ConfirmWindow>( "ConfirmWindow" ) );
 		TitleTests.Make<SoundManager>( "SoundManager" );
@@ -129,13 +130,29 @@ public class TownTests
 		GameServer.Player.Login( rd => login = rd, uuid, "", "", "" );
 		Assert.True( RunUntil( () => login != null ) );
 		SystemDataManager.Instance.playerID = ( (RDHPlayerLogin)login ).playerId;
-		// the player's data, as the title takes it in after the login
+		GlobalData.GetInstance().playerLogin = (RDHPlayerLogin)login;
+		// the tutorial's first card, and the player's data, cards and first deck, as the title takes them in after the login
+		RDHBase card = null;
+		GameServer.Gacha.Flyingget( rd => card = rd, new[] { 1000 } );
 		RDHPlayerGet_All all = null;
 		GameServer.Player.Get_All( rd => all = (RDHPlayerGet_All)rd );
 		Assert.True( RunUntil( () => all != null ) );
 		GlobalData.GetInstance().playerGet = all.player;
+		UserDataManager.Instance.GetCardManager().Import( all );
+		UserDataManager.Instance.GetPlayerDataManager().unitDataArray = new[] { new[] { new CardData( all.commanders[ 0 ] ) } };
 		driver.m_Tick = tick;
 		return store;
+	}
+
+	/// <summary>The common scene's asset loaders, which download the art from the asset server stand-in.</summary>
+	internal static void AssetLoaders()
+	{
+		foreach( Type loader in new[] { typeof( CommonAssetBundle ), typeof( DynamicAssetMaker ), typeof( AtlasDynamicMaker ) } )
+		{
+			TitleTests.Forget( loader, "mInstance" );
+			Fill( new GameObject( loader.Name ).AddComponent( loader ) );
+		}
+		AtlasDynamicMaker.Instance.m_DynamicSyaderMaterialZOff = new Material( Shader.Find( "Unlit/Transparent Colored" ) );	// the scene's material
 	}
 
 	/// <summary>Runs frames, in real time for the HTTP replies, until the condition holds.</summary>
@@ -152,6 +169,110 @@ public class TownTests
 	static bool IsOpen( CommonWindowController window )
 	{
 		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
+	}
+
+	// ---- the castle -----------------------------------------------------------------------------------------------------
+
+	static CastleMainManager s_Castle;
+
+	/// <summary>
+	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
+	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
+	/// </summary>
+	static CastleMainManager Castle( Action<CastleDataManager> town = null )
+	{
+		s_Castle = null;
+		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
+		if( town != null ) town( UserDataManager.Instance.GetSelectedCastleDataManager() );
+		AssetLoaders();
+		BuildingAtlasLoader.m_Instance = null;
+		BuildingAtlasLoader.GetInstance().Load( LocalClock.GetDayState() );
+		Assert.True( RunUntil( BuildingAtlasLoader.GetInstance().IsEnd ) );
+		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlas( size );
+		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlasUI( size );
+		UserDataManager.Instance.GetMissionManager().CreateMissionList();
+		Build<CastleStorehouse>( "Storehouse", null, 3 );
+		Build<BuildingColliderManager>( "Colliders" );
+		CharaWindow();
+
+		// the building prefab: its sprite's tweens and its touch object's listeners
+		BuildingObject prefab = Build<BuildingObject>( "BuildingPrefab" );
+		foreach( int group in new[] { 50, 55 } ) Tween( prefab.m_Sprite.gameObject, group, prefab.gameObject, "OnTweenEnd" );
+		prefab.m_Sprite.gameObject.AddComponent<TweenColor>().tweenGroup = 51;
+		GameObject touch = prefab.m_ColliderObject;
+		touch.AddComponent<BoxCollider>();
+		foreach( string call in new[] { "OnClickBuilding", "OnPressBuilding", "OnReleaseBuilding" } ) touch.AddComponent<UIButtonMessageLight>().functionName = call;
+		touch.AddComponent<DragEventListener>();
+		touch.AddComponent<UIDragPanelContents>();
+		touch.AddComponent<PinchEventListner>();
+		GameObject prefabs = new GameObject( "Prefabs" );	// a prefab, which no frame runs
+		prefabs.SetActive( false );
+		prefab.transform.parent = prefabs.transform;
+
+		CastleMainManager castle = Build<CastleMainManager>( "CastleMainManager", c => {
+			c.m_GridManager = Build<GridManager>( "GridManager", g => {
+				GameObject panel = TitleTests.Child( g.gameObject, "RistrictPanel" );
+				panel.AddComponent<BGPanelClipingSizeAdjuster>().m_Panel = panel.AddComponent<UIPanel>();
+				panel.AddComponent<UIDraggablePanel>();
+				g.m_RistrictPanel = panel.GetComponent<UIPanel>();
+				g.m_BGSprite = Build<CastleBGManager>( "BG" ).gameObject;
+				g.m_LineController = Build<GridLineController>( "Lines", l => { for( int i = 0; i < 2 * ( GridManager.GRID_NUM_MAX + 1 ); i++ ) TitleTests.Child( l.gameObject, "Line" ).AddComponent<UISprite>(); } );
+			} );
+			c.m_BuildingObjectBuilder = Build<BuildingObjectBuilder>( "Builder", b => b.m_Prefab = prefab.gameObject, 3 );
+			c.m_BuildingMenu = Build<CastleBuildingMenuController>( "BuildingMenu", m => m.m_ButtonArray = Array.ConvertAll( new int[ 5 ], i => Build<CastleBuildingMenuButtonController>( "MenuButton" ) ), 3 );
+			c.m_BGBarrier = Build<BGBarrierController>( "BGBarrier", b => b.gameObject.AddComponent<BoxCollider>() );
+			c.m_ButtonRanking = TitleTests.Child( c.gameObject, "ButtonRanking" );
+			c.m_ButtonRanking.AddComponent<TweenPosition>().enabled = false;
+		}, 4 );
+		// the main buttons' fades (group 11), each group's end told to the castle
+		Tween( castle.m_ButtonQuest, 11, castle.gameObject, "OnTweenEndLeftButton" );
+		Tween( castle.m_ButtonOther, 11, castle.gameObject, "OnTweenEndRightButton" );
+		Tween( castle.m_ButtonView, 11, castle.gameObject, "OnTweenEndViewButton" );
+		Tween( castle.m_TeropObject, 11, castle.gameObject, "OnTweenEndBottomButton" );
+		castle.Setup();
+		s_Castle = castle;
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
+		return castle;
+	}
+
+	[Fact]
+	public void CastleSetsUpWithTheLevelsBuildingsOpenedAndItsPlacementList()
+	{
+		PlayerLoop.Reset();
+		TitleTests.NewSaveData();
+		Assert.False( UserDataManager.Instance.GetBuildingLockManager().IsOpend( (BuildingParam.eID)5001 ) );
+
+		CastleMainManager castle = Castle();
+		int level = UserDataManager.Instance.GetPlayerDataManager().level;
+		foreach( BuildingParam.eID id in BuildingParam.GetIDList() )
+		{
+			BuildingParam.Element building = BuildingParam.Get( id );
+			Assert.Equal( building.m_DispFlag && building.m_OpenLordLv >= 0 && building.m_OpenLordLv <= level, UserDataManager.Instance.GetBuildingLockManager().IsOpend( id ) );
+		}
+		Assert.True( castle.GetBuildingObjectList().IsBuildingListEmpty() );
+		Assert.NotEmpty( castle.GetObjectManager().GetObjectArray() );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void TapOnABuildingUnderConstructionOpensItsSpeedUp()
+	{
+		// the new player's town, with a paddy whose building goes on, as it was saved
+		CastleMainManager castle = Castle( town => {
+			town.Initialize();
+			BuildingData building = new BuildingData();
+			building.Make( (BuildingParam.eID)5001 );
+			building.SetPos( new Vector2( 6, 6 ) );
+			building.state = (int)BuildingObject.eState.eWaitBuild;
+			building.buildEndTime = LocalClock.now.AddHours( 1 );
+			town.AddBuilding( building );
+		} );
+		BuildingObject paddy = (BuildingObject)Array.Find( castle.GetObjectManager().GetObjectArray(), b => ( (BuildingObject)b ).GetState() == BuildingObject.eState.eWaitBuild );
+
+		// its touch object's message to the castle
+		castle.SendMessage( "OnClickBuilding", paddy.m_ColliderObject );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eReduceTime ) );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
 	// ---- the town's save ------------------------------------------------------------------------------------------------
