@@ -255,10 +255,14 @@ public class TownTests
 	}
 
 	[Fact]
-	public void TapOnABuildingUnderConstructionOpensItsSpeedUp()
+	public void TapOnABuildingUnderConstructionOpensItsSpeedUpWhichPaysItsGemsAtTheServer()
 	{
-		// the new player's town, with a paddy whose building goes on, as it was saved
+		// the new player's town, with a paddy whose building goes on, as it was saved; ten gems at the server
 		CastleMainManager castle = Castle( town => {
+			RDHBase added = null;
+			GameServer.Debug.Add_Ryo( rd => added = rd, SystemDataManager.Instance.playerID, 10, 0 );
+			Assert.True( RunUntil( () => added != null ) );
+			UserDataManager.Instance.GetPlayerDataManager().ryo = 10;
 			town.Initialize();
 			BuildingData building = new BuildingData();
 			building.Make( (BuildingParam.eID)5001 );
@@ -272,6 +276,16 @@ public class TownTests
 		// its touch object's message to the castle
 		castle.SendMessage( "OnClickBuilding", paddy.m_ColliderObject );
 		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eReduceTime ) );
+
+		// its speed-up button, priced by the time left, and the question's OK: the gems are paid at the server
+		int cost = int.Parse( castle.m_BuildingMenu.m_ButtonArray[ 0 ].m_LabelParam.text );
+		Assert.InRange( cost, 1, 10 );
+		castle.m_BuildingMenu.SendMessage( "OnClickButton", castle.m_BuildingMenu.m_ButtonArray[ 0 ].gameObject );
+		Assert.True( RunUntil( () => IsOpen( castle.m_ReduceTimeConfirmWindow ) ) );
+		castle.m_ReduceTimeConfirmWindow.SendMessage( "OnClickButton", TitleTests.Child( castle.m_ReduceTimeConfirmWindow.gameObject, "ButtonOk" ) );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
+		Assert.Equal( BuildingObject.eState.eIdle, paddy.GetState() );
+		Assert.Equal( 10 - cost, UserDataManager.Instance.GetPlayerDataManager().ryo );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
