@@ -11,7 +11,7 @@ public class FriendTests
 	static CastleListManager s_List;
 
 	// a menu button of the list, with its label
-	static UIButton Button( Component list, string name )
+	internal static UIButton Button( Component list, string name )
 	{
 		UIButton button = TitleTests.Child( list.gameObject, name ).AddComponent<UIButton>();
 		TitleTests.Child( button.gameObject, "Label" ).AddComponent<UILabel>();

@@ -190,6 +190,11 @@ public class TownTests
 		Assert.True( RunUntil( BuildingAtlasLoader.GetInstance().IsEnd ) );
 		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlas( size );
 		for( int size = 1; size <= 4; size++ ) BuildingAtlasLoader.GetInstance().CreateAtlasUI( size );
+		SmallIconLoader.m_Instance = null;
+		SmallIconLoader.GetInstance().LoadCastle();
+		Assert.True( RunUntil( SmallIconLoader.GetInstance().IsEnd ) );
+		SmallIconLoader.GetInstance().CreateAtlas();
+		GlobalData.GetInstance().tempBattleEntryInfo = new GlobalData.TempBattleEntryInfo { regulation = new RDHTypes.BattleRegulation() };	// as the castle mode resets it
 		UserDataManager.Instance.GetMissionManager().CreateMissionList();
 		Build<CastleStorehouse>( "Storehouse", null, 3 );
 		Build<BuildingColliderManager>( "Colliders" );
@@ -286,6 +291,54 @@ public class TownTests
 		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
 		Assert.Equal( BuildingObject.eState.eIdle, paddy.GetState() );
 		Assert.Equal( 10 - cost, UserDataManager.Instance.GetPlayerDataManager().ryo );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void LordFoundInTheFriendTableIsVisitedAndTheCastleReturns()
+	{
+		CastleMainManager castle = Castle();
+		// one of the server's lords, with his town, found by the id his profile shows
+		int me = SystemDataManager.Instance.playerID;
+		SystemDataManager.Instance.playerID = 1001;
+		string shown = SystemDataManager.Instance.getScrambledPlayerID().ToString();
+		SystemDataManager.Instance.playerID = me;
+
+		// the castle's friend lists: the top, the search and its table
+		FriendTopMenuListController top = Build<FriendTopMenuListController>( "FriendTop", c => {
+			c.m_ButtonArray = Array.ConvertAll( new int[ 7 ], i => FriendTests.Button( c, "Button" + i ) );
+			c.m_LabelButtonInfoArray = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "Info" ).AddComponent<UILabel>() );
+		} );
+		LobiAccess.mInstance = null;
+		TitleTests.Make<LobiAccess>( "LobiAccess" );
+		FriendSearchListController search = Build<FriendSearchListController>( "FriendSearchList", c => c.m_ButtonArray = new[] { FriendTests.Button( c, "Recent" ), FriendTests.Button( c, "Pref" ), FriendTests.Button( c, "ID" ) } );
+		FriendTableListController table = Build<FriendTableListController>( "FriendTableList", c => c.m_ButtonArray = new[] { Build<FriendTableCellController>( "Cell", null, 3 ) }, 3 );
+		castle.m_List.m_ListControllerArray[ (int)CastleListManager.eState.eFriendTop ] = top;
+		castle.m_List.m_ListControllerArray[ (int)CastleListManager.eState.eFriendSearchList ] = search;
+		castle.m_List.m_ListControllerArray[ (int)CastleListManager.eState.eFriendSearch ] = table;
+
+		castle.SendMessage( "OnClickLeftMenuButton", TitleTests.Child( castle.gameObject, "ButtonFriend" ) );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eList && castle.m_List.GetState() == CastleListManager.eState.eFriendTop ) );
+		top.SendMessage( "OnClickButton", top.m_ButtonArray[ 2 ].gameObject );
+		Assert.True( RunUntil( () => castle.m_List.GetState() == CastleListManager.eState.eFriendSearchList && !LoadAnimManager.Instance.IsPlaying() ) );
+		search.SendMessage( "OnClickButton", search.m_ButtonArray[ 2 ].gameObject );
+		Assert.True( RunUntil( () => IsOpen( search.m_SearchWindow ) ) );
+		search.m_SearchWindow.m_Input.text = shown;
+		search.m_SearchWindow.SendMessage( "OnClickButton", TitleTests.Child( search.m_SearchWindow.gameObject, "ButtonDecide" ) );
+		Assert.True( RunUntil( () => castle.m_List.GetState() == CastleListManager.eState.eFriendSearch && table.GetFriendDispListCount() == 1 && !LoadAnimManager.Instance.IsPlaying() ) );
+
+		// the lord's cell, then the visit button of its balloon: his town is shown
+		table.SendMessage( "OnClickButton", table.m_ButtonArray[ 0 ].gameObject );
+		Assert.True( RunUntil( () => IsOpen( table.m_Balloon ) ) );
+		table.m_Balloon.SendMessage( "OnClickButton", TitleTests.Child( table.m_Balloon.gameObject, "Button2" ) );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eFriendMain ) );
+		int mine = UserDataManager.Instance.GetSelectedCastleDataManager().GetBuildingDataArray().Length;
+		Assert.NotEqual( mine, castle.GetObjectManager().GetObjectArray().Length );
+
+		// its return button: the castle's own town, and the list it left
+		castle.SendMessage( "OnClickReturnCastleButton" );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eList ) );
+		Assert.Equal( mine, castle.GetObjectManager().GetObjectArray().Length );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
