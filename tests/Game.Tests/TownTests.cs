@@ -221,9 +221,14 @@ public class TownTests
 				panel.AddComponent<UIDraggablePanel>();
 				g.m_RistrictPanel = panel.GetComponent<UIPanel>();
 				g.m_BGSprite = Build<CastleBGManager>( "BG" ).gameObject;
+				Build<BuildingObjectBuilder>( "Builder", b => {	// the grid's child
+					b.m_Prefab = prefab.gameObject;
+					b.m_GridDisp = TitleTests.Child( b.gameObject, "GridDisp" ).AddComponent<CastleGridDispController>();
+					for( int i = 0; i < 30 * 30; i++ ) TitleTests.Child( b.m_GridDisp.gameObject, "Tile" ).AddComponent<UISprite>();	// a tile a cell
+				}, 3 ).transform.parent = g.transform;
 				g.m_LineController = Build<GridLineController>( "Lines", l => { for( int i = 0; i < 2 * ( GridManager.GRID_NUM_MAX + 1 ); i++ ) TitleTests.Child( l.gameObject, "Line" ).AddComponent<UISprite>(); } );
 			} );
-			c.m_BuildingObjectBuilder = Build<BuildingObjectBuilder>( "Builder", b => b.m_Prefab = prefab.gameObject, 3 );
+			c.m_BuildingObjectBuilder = (BuildingObjectBuilder)c.m_GridManager.m_ObjectBuilder;
 			c.m_BuildingMenu = Build<CastleBuildingMenuController>( "BuildingMenu", m => m.m_ButtonArray = Array.ConvertAll( new int[ 5 ], i => Build<CastleBuildingMenuButtonController>( "MenuButton" ) ), 3 );
 			c.m_BGBarrier = Build<BGBarrierController>( "BGBarrier", b => b.gameObject.AddComponent<BoxCollider>() );
 			c.m_ButtonRanking = TitleTests.Child( c.gameObject, "ButtonRanking" );
@@ -234,6 +239,7 @@ public class TownTests
 		Tween( castle.m_ButtonOther, 11, castle.gameObject, "OnTweenEndRightButton" );
 		Tween( castle.m_ButtonView, 11, castle.gameObject, "OnTweenEndViewButton" );
 		Tween( castle.m_TeropObject, 11, castle.gameObject, "OnTweenEndBottomButton" );
+		castle.m_BuildingRotationWindow.SetActive( false );	// shown only for a rotation
 		castle.Setup();
 		s_Castle = castle;
 		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
@@ -339,6 +345,42 @@ public class TownTests
 		castle.SendMessage( "OnClickReturnCastleButton" );
 		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eList ) );
 		Assert.Equal( mine, castle.GetObjectManager().GetObjectArray().Length );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void BuildingBoughtInTheShopIsPlaced()
+	{
+		CastleMainManager castle = Castle( town => UserDataManager.Instance.GetPlayerDataManager().zeni = 1500 );	// as the tutorial leaves it
+		// the castle's shop lists: the top, with its eleven menus, and the meal shop with its cells
+		ShopAndBattleTopListController top = Build<ShopAndBattleTopListController>( "ShopTop", c => {
+			c.m_ButtonArray = Array.ConvertAll( new int[ 11 ], i => FriendTests.Button( c, "Button" + i ) );
+			c.m_SpriteIconArray = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "Icon" ).AddComponent<UISprite>() );
+			c.m_SpriteNewIconArray = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "New" ).AddComponent<UISprite>() );
+			c.m_SpriteLock = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "Lock" ).AddComponent<UISprite>() );
+			c.m_LabelMenuNameArray = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "Name" ).AddComponent<UILabel>() );
+			c.m_LabelMenuArray = Array.ConvertAll( c.m_ButtonArray, b => TitleTests.Child( b.gameObject, "Info" ).AddComponent<UILabel>() );
+		} );
+		ShopBuildingListControler shop = Build<ShopBuildingListControler>( "ShopMeal", c => c.m_ButtonArray = Array.ConvertAll( new int[ 3 ], i => Build<ShopBuildingCellController>( "Cell", null, 3 ) ), 3 );
+		castle.m_List.m_ListControllerArray[ (int)CastleListManager.eState.eShopTop ] = top;
+		castle.m_List.m_ListControllerArray[ (int)CastleListManager.eState.eShopMeal ] = shop;
+
+		castle.SendMessage( "OnClickShopButton" );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eList && castle.m_List.GetState() == CastleListManager.eState.eShopTop ) );
+		top.SendMessage( "OnClickButton", top.m_ButtonArray[ 0 ].gameObject );
+		Assert.True( RunUntil( () => castle.m_List.GetState() == CastleListManager.eState.eShopMeal && !LoadAnimManager.Instance.IsPlaying() ) );
+		shop.SendMessage( "OnClickButton", shop.m_ButtonArray[ 0 ].gameObject );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eBuildPosSelect ) );
+
+		// the building menu's build button: the paddy is placed where it stands, for its cost
+		castle.m_BuildingMenu.SendMessage( "OnClickButton", castle.m_BuildingMenu.m_ButtonArray[ 1 ].gameObject );
+		Assert.True( RunUntil( () => UserDataManager.Instance.GetPlayerDataManager().zeni < 1500 && castle.GetState() == CastleMainManager.eState.eBuildPosSelect ) );
+		// the next paddy offered, declined
+		castle.m_BuildingMenu.SendMessage( "OnClickButton", castle.m_BuildingMenu.m_ButtonArray[ 0 ].gameObject );
+		Assert.True( RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
+		BuildingData paddy = Array.Find( UserDataManager.Instance.GetSelectedCastleDataManager().GetBuildingDataArray(), b => b.GetID() == (BuildingParam.eID)5001 );
+		Assert.NotNull( paddy );
+		Assert.Equal( 1500 - BuildingParam.Get( (BuildingParam.eID)5001 ).m_Cost, UserDataManager.Instance.GetPlayerDataManager().zeni );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
