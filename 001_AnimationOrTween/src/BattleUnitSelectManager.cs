@@ -354,6 +354,7 @@ public class BattleUnitSelectManager : MonoBehaviour
 			BattleEntryInfo.Clear( false );
 			BattleEntryInfo.battleEntrySide = GlobalData.GetInstance().tempBattleEntryInfo.battleEntrySide;
 			BattleEntryInfo.regulation = GlobalData.GetInstance().tempBattleEntryInfo.regulation;
+			BattleEntryInfo.battleFieldId = BattleEntryInfo.regulation.id;
 			BattleEntryInfo.vsCPU = GlobalData.GetInstance().tempBattleEntryInfo.vsCPU;
 			// Fixed BGM numbers for a player-versus-player battle: 7 for the castle setting, 10
 			// during play.

@@ -303,8 +303,9 @@ namespace GameServerStub
 			r["history"] = b.History.TryGetValue(turn, out history) ? Arr(history) : new JsonArray();
 			r["initial_units"] = b.InitialUnits.TryGetValue(turn, out JsonArray units) ? units.DeepClone() : Arr(b.Units);
 			r["initial_towers"] = new JsonArray();
-			r["east_hp"] = Ints(b.Units.Where(u => I(u, "side") == EAST).Select(u => I(u, "hp")));
-			r["west_hp"] = Ints(b.Units.Where(u => I(u, "side") == WEST).Select(u => I(u, "hp")));
+			// Each side's soldiers now and at the start (the game's gauge reads [0] and [1]).
+			foreach (int side in new[] { EAST, WEST })
+				r[side == EAST ? "east_hp" : "west_hp"] = Ints(new[] { b.Units, b.InitialUnits[1].OfType<JsonObject>() }.Select(us => us.Where(u => I(u, "side") == side).Sum(u => I(u, "hp"))));
 		}
 
 		int BattleHistory(PlayerRec me, JsonObject q, JsonObject r)
