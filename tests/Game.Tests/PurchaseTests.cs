@@ -13,18 +13,6 @@ using Xunit;
 /// </summary>
 public class PurchaseTests
 {
-	static T MakeWindow<T>(string name) where T : CommonWindowController
-	{
-		T window = new GameObject(name).AddComponent<T>();
-		TweenScale tween = window.gameObject.AddComponent<TweenScale>();
-		tween.duration = 0.1f;
-		tween.tweenGroup = 90;
-		tween.eventReceiver = window.gameObject;
-		tween.callWhenFinished = "OnTweenEnd";
-		tween.enabled = false;
-		return window;
-	}
-
 	static GameObject Child(Component parent, string name)
 	{
 		GameObject go = new GameObject(name);
@@ -72,11 +60,11 @@ public class PurchaseTests
 		new GameObject("BBwww").AddComponent<BBwww>();
 		LoadingIndicater indicater = new GameObject("LoadingIndicater").AddComponent<LoadingIndicater>();
 		indicater.m_sprite = Child(indicater, "Sprite").AddComponent<UISprite>();
-		ErrorWindow error = MakeWindow<ErrorWindow>("ErrorWindow");
+		ErrorWindow error = TitleTests.MakeWindow<ErrorWindow>("ErrorWindow");
 		error.m_LabelText = Child(error, "Text").AddComponent<UILabel>();
 		error.m_TouchBlocker = Child(error, "TouchBlocker");
-		MakeWindow<ConfirmWindow>("ConfirmWindow");
-		MakeWindow<CharaMessage>("CharaMessage");
+		TitleTests.MakeWindow<ConfirmWindow>("ConfirmWindow");
+		TitleTests.MakeWindow<CharaMessage>("CharaMessage");
 		PlayerLoop.RunFrame();
 		GameServer.ClearAllRequest();
 		GameServer.ClearError();

@@ -80,29 +80,14 @@ public class ScreenTests
 		LocalSaveDataManager.Create();
 	}
 
-	/// <summary>A window of the common scene: its open and close tween (group 90) calls OnTweenEnd.</summary>
-	static T MakeWindow<T>( string name ) where T : CommonWindowController
-	{
-		T window = Make<T>( name );
-		TweenScale tween = window.gameObject.AddComponent<TweenScale>();
-		tween.from = Vector3.zero;
-		tween.to = Vector3.one;
-		tween.duration = 0.1f;
-		tween.tweenGroup = 90;
-		tween.eventReceiver = window.gameObject;
-		tween.callWhenFinished = "OnTweenEnd";
-		tween.enabled = false;
-		return window;
-	}
-
 	/// <summary>The common scene's windows, indicator and blackboard that the screens and GameServer use.</summary>
 	static void MakeCommonScene()
 	{
-		ErrorWindow error = MakeWindow<ErrorWindow>( "ErrorWindow" );
+		ErrorWindow error = TitleTests.MakeWindow<ErrorWindow>( "ErrorWindow" );
 		error.m_LabelText = Child( error, "Text" ).AddComponent<UILabel>();
 		error.m_TouchBlocker = Child( error, "TouchBlocker" );
-		MakeWindow<ConfirmWindow>( "ConfirmWindow" );
-		MakeWindow<CharaMessage>( "CharaMessage" );
+		TitleTests.MakeWindow<ConfirmWindow>( "ConfirmWindow" );
+		TitleTests.MakeWindow<CharaMessage>( "CharaMessage" );
 
 		Forget( typeof( LoadingIndicater ), "mInstance" );
 		LoadingIndicater indicater = Make<LoadingIndicater>( "LoadingIndicater" );

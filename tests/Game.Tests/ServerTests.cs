@@ -27,21 +27,6 @@ public class ServerTests
 		return go;
 	}
 
-	// A window of the scene: its open and close tween (group 90) calls OnTweenEnd when done.
-	static T MakeWindow<T>(string name) where T : CommonWindowController
-	{
-		T window = Make<T>(name);
-		TweenScale tween = window.gameObject.AddComponent<TweenScale>();
-		tween.from = Vector3.zero;
-		tween.to = Vector3.one;
-		tween.duration = 0.1f;
-		tween.tweenGroup = 90;
-		tween.eventReceiver = window.gameObject;
-		tween.callWhenFinished = "OnTweenEnd";
-		tween.enabled = false;
-		return window;
-	}
-
 	/// <summary>
 	/// Starts the game pointed at serverUrl, and builds the common scene's parts that the requests use (no scene
 	/// file brings them): BBwww, the loading indicator and the error and confirm windows.
@@ -57,10 +42,10 @@ public class ServerTests
 		Make<BBwww>("BBwww");
 		LoadingIndicater indicater = Make<LoadingIndicater>("LoadingIndicater");
 		indicater.m_sprite = Child(indicater.gameObject, "Sprite").AddComponent<UISprite>();
-		ErrorWindow error = MakeWindow<ErrorWindow>("ErrorWindow");
+		ErrorWindow error = TitleTests.MakeWindow<ErrorWindow>("ErrorWindow");
 		error.m_LabelText = Child(error.gameObject, "Text").AddComponent<UILabel>();
 		error.m_TouchBlocker = Child(error.gameObject, "TouchBlocker");
-		ConfirmWindow confirm = MakeWindow<ConfirmWindow>("ConfirmWindow");
+		ConfirmWindow confirm = TitleTests.MakeWindow<ConfirmWindow>("ConfirmWindow");
 		confirm.m_ButtonYes = Child(confirm.gameObject, "ButtonYes");
 		confirm.m_ButtonNo = Child(confirm.gameObject, "ButtonNo");
 		confirm.m_Text = Child(confirm.gameObject, "Text").AddComponent<UILabel>();
