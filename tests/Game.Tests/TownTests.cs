@@ -179,7 +179,7 @@ public class TownTests
 	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
 	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
 	/// </summary>
-	static CastleMainManager Castle( Action<CastleDataManager> town = null )
+	internal static CastleMainManager Castle( Action<CastleDataManager> town = null )
 	{
 		s_Castle = null;
 		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
