@@ -320,7 +320,7 @@ public partial class BattleMainManager : MonoBehaviour
             GameServer.Battle.Getturninfo(
                 CallbackGetTurnInfo,
                 battleFieldId,
-                GameServer.eRetry.DialogRetryAll,
+                GameServer.eRetry.DialogRetry,
                 handledResults
                 );
             LoadingIndicater.Instance.Activate(false);
@@ -343,7 +343,7 @@ public partial class BattleMainManager : MonoBehaviour
         GameServer.Battle.Getturninfo(
             CallbackGetTurnInfo,
             BattleEntryInfo.battleFieldId,
-            GameServer.eRetry.DialogRetryAll,
+            GameServer.eRetry.DialogRetry,
             handledResults
             );
     }

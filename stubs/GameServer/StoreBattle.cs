@@ -1,13 +1,14 @@
 // Stands in for the game's server's battles (battle/* and local_battle/*): the cards a CPU battle drops or rewards,
 // which are added to the player, and battles against another lord that the stand-in holds. Each player is offered one
 // field against the first lord made in Store's constructor; the field runs by the clock from when it was offered
-// (turn_time seconds a turn, the side in turn from side_first). The player's entry (side, decks) and every act sent
-// are kept; the lord's decks stand on the other side, and at the start of each of the lord's turns its units attack
-// a player's unit beside them, else wait. The map is the stand-in's own: MAP_W x MAP_H plain cells (chip 0). Plain rules from
+// (turn_time seconds a turn, turn_max turns, the side in turn from side_first; both counts are settings of the
+// stand-in, BattleTurnSeconds and BattleTurnMax, 60 and 10 unless a caller sets them). The player's entry (side,
+// decks) and every act sent are kept; the lord's decks stand on the other side, and at the start of each of the
+// lord's turns its units attack a player's unit beside them, else wait. The map is the stand-in's own: MAP_W x MAP_H plain cells (chip 0). Plain rules from
 // the cards' master rows (ItemParam) stand for the server's sums: a unit has its deck's cards' soldiers and its
 // leader's job, and an attack takes the attacker's leader's attack less the target's leader's defence, at least
-// DAMAGE_MIN. The field ends when a side has no unit left or at battle_end_date; the result pays the regulation's
-// rewards on a win, once.
+// DAMAGE_MIN. The field ends when a side has no unit left or at battle_end_date (its turn info then tells the turn past
+// the last, closed); the result pays the regulation's rewards on a win, once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,15 +50,18 @@ namespace GameServerStub
 		readonly Dictionary<int, JsonObject> m_BattleRecords = new Dictionary<int, JsonObject>();
 		readonly Dictionary<int, int> m_Supports = new Dictionary<int, int>();		// supports given, by helper
 		int m_NextFieldId = 1;
+		/// <summary>Settings for the fields offered from now on: a turn's length in seconds (turn_time) and the turns a field runs (turn_max).</summary>
+		public int BattleTurnSeconds = TURN_SECONDS, BattleTurnMax = TURN_MAX;
 
 		/// <summary>The player's field: the one entered, else one offered now (a new one after a result was taken or
 		/// once an offered one's entry has closed).</summary>
 		BattleRec Field(PlayerRec me)
 		{
 			BattleRec b;
-			if (m_Battles.TryGetValue(me.Id, out b) && !b.Rewarded && (b.Side != 0 || DateTime.UtcNow < b.StartUtc.AddSeconds(TURN_SECONDS * TURN_MAX))) return b;
+			if (m_Battles.TryGetValue(me.Id, out b) && !b.Rewarded && (b.Side != 0 || DateTime.UtcNow < b.StartUtc.AddSeconds(I(b.Regulation, "turn_time") * I(b.Regulation, "turn_max")))) return b;
 			PlayerRec lord = m_Players.Values.First(p => p != me);
 			DateTime start = DateTime.UtcNow;
+			start = start.AddTicks(-(start.Ticks % TimeSpan.TicksPerSecond));	// to the second, as the dates the game reads the turns from
 			b = new BattleRec { StartUtc = start, LordId = lord.Id };
 			int fieldId = m_NextFieldId++;
 			b.Regulation = new JsonObject
@@ -65,9 +69,9 @@ namespace GameServerStub
 				["id"] = fieldId, ["battle_id"] = fieldId, ["name"] = S(lord.P, "name") + "との合戦", ["description"] = S(lord.P, "name") + "の軍と戦う",
 				["saletext"] = "", ["type"] = 1, ["rule"] = 1, ["environment"] = 0, ["map_id"] = MAP_ID, ["initPosID"] = 0,
 				["status"] = 1, ["result"] = 0, ["result_reason"] = 0,
-				["start_date"] = Time(start.AddSeconds(-60)), ["end_date"] = Time(start.AddSeconds(TURN_SECONDS * TURN_MAX)),
-				["battle_start_date"] = Time(start), ["battle_end_date"] = Time(start.AddSeconds(TURN_SECONDS * TURN_MAX)),
-				["turn"] = 0, ["turn_max"] = TURN_MAX, ["turn_time"] = TURN_SECONDS, ["side_first"] = EAST,
+				["start_date"] = Time(start.AddSeconds(-60)), ["end_date"] = Time(start.AddSeconds(BattleTurnSeconds * BattleTurnMax)),
+				["battle_start_date"] = Time(start), ["battle_end_date"] = Time(start.AddSeconds(BattleTurnSeconds * BattleTurnMax)),
+				["turn"] = 0, ["turn_max"] = BattleTurnMax, ["turn_time"] = BattleTurnSeconds, ["side_first"] = EAST,
 				["lv_min"] = 0, ["lv_max"] = 0, ["count_min"] = 1, ["count_max"] = 3, ["cost"] = 0, ["clan1"] = 0, ["clan2"] = 0,
 				["east_type"] = 0, ["east_areas"] = 0, ["east_units"] = 0, ["east_unit_max"] = 3, ["east_entries"] = 0, ["east_entries_min"] = 1, ["east_entries_max"] = 1,
 				["west_type"] = 0, ["west_areas"] = 0, ["west_units"] = 0, ["west_unit_max"] = 3, ["west_entries"] = 0, ["west_entries_min"] = 1, ["west_entries_max"] = 1,
@@ -149,6 +153,7 @@ namespace GameServerStub
 				["playerId"] = p.Id, ["deck_id"] = I(deck, "id"), ["deck_name"] = S(deck, "name") ?? "", ["name"] = S(p.P, "name"),
 				["playerLv"] = I(p.P, "level"), ["side"] = side, ["x"] = side == EAST ? 0 : MAP_W - 1, ["y"] = side == EAST ? index : MAP_H - 1 - index,
 				["hp"] = hp, ["sp"] = 0, ["buildingType"] = 0, ["dummy_player_unit"] = false, ["revive_turn"] = 0, ["hp_beforeRecovery"] = 0,
+				["statusChange"] = new JsonObject(), ["statusChangeTurn"] = new JsonObject(),	// no skill here changes a unit's status: all 0
 				["job_type"] = cards.Count > 0 ? ColI(CardRow(I(cards[0], "cardId")), CARD_JOB_TYPE) : 0,
 				["deck_cards"] = new JsonArray(cards.Select(c => (JsonNode)new JsonObject { ["cardId"] = I(c, "cardId"), ["lv"] = I(c, "level"), ["breakcnt"] = I(c, "break_count") }).ToArray()),
 			};
@@ -166,14 +171,14 @@ namespace GameServerStub
 		int Advance(BattleRec b)
 		{
 			if (b.EndTurn != 0 || b.Side == 0) return b.EndTurn;
-			int now = (int)((DateTime.UtcNow - b.StartUtc).TotalSeconds / TURN_SECONDS) + 1;
-			while (b.Turn < Math.Min(now, TURN_MAX) && !Gone(b))
+			int now = (int)((DateTime.UtcNow - b.StartUtc).TotalSeconds / I(b.Regulation, "turn_time")) + 1;
+			while (b.Turn < Math.Min(now, I(b.Regulation, "turn_max")) && !Gone(b))
 			{
 				b.Turn++;
 				b.InitialUnits[b.Turn] = Arr(b.Units);
 				if (TurnSide(b, b.Turn) != b.Side) LordActs(b);
 			}
-			if (Gone(b) || now > TURN_MAX) b.EndTurn = Math.Max(1, b.Turn);
+			if (Gone(b) || now > I(b.Regulation, "turn_max")) b.EndTurn = Math.Max(1, b.Turn);
 			b.Regulation["turn"] = b.Turn;
 			b.Regulation["status"] = b.EndTurn == 0 ? 1 : 2;
 			return b.EndTurn;
@@ -281,8 +286,9 @@ namespace GameServerStub
 			BattleRec b = Entered(me, q);
 			if (b == null) return BATTLE_NOT_ENTRY;
 			int end = Advance(b);
-			TurnOf(b, b.Turn, r);
-			r["turn"] = b.Turn;
+			int turn = end == 0 ? b.Turn : b.Turn + 1;		// once ended, the turn past the last (as the game's own CPU battle answers)
+			TurnOf(b, turn, r);
+			r["turn"] = turn;
 			r["units"] = Arr(b.Units);
 			r["towers"] = new JsonArray();
 			r["wait_time"] = WAIT_SECONDS;
