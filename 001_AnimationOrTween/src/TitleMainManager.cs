@@ -1393,6 +1393,7 @@ public class TitleMainManager : MonoBehaviour
                         UserDataManager.Instance.GetBuildingLockManager().CorrectGotSpeciality(get_all.specialityIds);
                         UserDataManager.Instance.GetLocationManager().CorrectGotSpeciality(get_all.specialityIds);
                         UserDataManager.Instance.GetLocationManager().SetupFriendSpecialityList(get_all);
+                        UserDataManager.Instance.GetMissionManager().CreateMissionList();
 
                         // ログインボーナスタイム以下の場合
                         if (GlobalData.GetInstance().playerLogin.loginBonus != null)

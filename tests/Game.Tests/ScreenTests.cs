@@ -349,7 +349,7 @@ public class ScreenTests
 		UserDataManager.Instance.GetPlayerDataManager().level = 1;
 		MissionManager missions = UserDataManager.Instance.GetMissionManager();
 
-		missions.CreateMissionList();
+		missions.CreateMissionList();		// as the title lists them after the login
 		Assert.Equal( MissionManager.eSuccessState.eStarted, missions.GetSuccessState( LIKES ) );
 		int listed = missions.GetListedMissionNum();
 
@@ -374,7 +374,7 @@ public class ScreenTests
 		// kept in the save, and not offered again
 		LocalSaveDataManager.Instance.Save( 0 );
 		Reload();
-		UserDataManager.Instance.GetMissionManager().CreateMissionList();
+		UserDataManager.Instance.GetMissionManager().CreateMissionList();		// and the next login lists them again
 		Assert.Equal( MissionManager.eSuccessState.eEnd, UserDataManager.Instance.GetMissionManager().GetSuccessState( LIKES ) );
 	}
 

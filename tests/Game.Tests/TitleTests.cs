@@ -173,6 +173,9 @@ public class TitleTests
 		Assert.Equal(clsGameMaster.eGameMasterMode.Castle, clsGameMaster.GetMasterMode());
 		Assert.Contains("CastleMaster", PlayerLoop.LevelsLoaded);
 		Assert.Equal((int)GameServer.eGender.Male, UserDataManager.Instance.GetPlayerDataManager().gender);
+		// The castle's first mission check (CastleMainManager's RegularJudge) runs on the list the title made at login.
+		UserDataManager.Instance.GetMissionManager().RegularJudge();
+		Assert.Equal(MissionManager.eSuccessState.eStarted, UserDataManager.Instance.GetMissionManager().GetSuccessState(MissionParam.eID.eMission_00002));
 
 		// The server stand-in keeps the player the title signed up.
 		lock (store)
