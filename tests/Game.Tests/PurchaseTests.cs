@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -34,25 +32,7 @@ public class PurchaseTests
 	public void UnpaidPurchaseFailsUnreportedAndARefusedReceiptGivesNoRyoAndStaysInTheStore()
 	{
 		PlayerLoop.Reset();
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		Thread server = new Thread(() => GameServerStub.Program.Serve(port, new GameServerStub.Store()));
-		server.IsBackground = true;
-		server.Start();
-		for (int i = 0; i < 100; i++)
-		{
-			try
-			{
-				new TcpClient("127.0.0.1", port).Dispose();
-				break;
-			}
-			catch (SocketException)
-			{
-				Thread.Sleep(50);
-			}
-		}
+		int port = TitleTests.StartServer(new GameServerStub.Store());
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/api/");
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "PurchaseTests_" + Guid.NewGuid().ToString("N")));
 		UnityPlayerProgram.Open();

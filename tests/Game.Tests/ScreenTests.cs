@@ -1,10 +1,6 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using UnityEngine;
@@ -122,31 +118,8 @@ public class ScreenTests
 	/// <summary>A new server stand-in on a free port, and the game's BBwww pointed at it.</summary>
 	static GameServerStub.Store Connect()
 	{
-		TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
-		probe.Start();
-		int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
-		probe.Stop();
 		GameServerStub.Store store = new GameServerStub.Store();
-		Thread thread = new Thread( () => GameServerStub.Program.Serve( port, store ) );
-		thread.IsBackground = true;
-		thread.Start();
-		using( HttpClient http = new HttpClient() )
-		{
-			for( int i = 0; ; i++ )
-			{
-				// A connection that reaches HttpListener while its Start is still setting up crashes the process.
-				Thread.Sleep( 50 );
-				try
-				{
-					http.Send( new HttpRequestMessage( HttpMethod.Post, "http://127.0.0.1:" + port + "/api/app/check_version" ) { Content = new StringContent( "{}", Encoding.UTF8 ) } );
-					break;
-				}
-				catch( HttpRequestException ) when( i < 100 )
-				{
-					Thread.Sleep( 50 );
-				}
-			}
-		}
+		int port = TitleTests.StartServer( store );
 		Environment.SetEnvironmentVariable( "GAME_SERVER_URL", "http://127.0.0.1:" + port + "/api/" );
 		Version.IsApplying = false;
 		Forget( typeof( BBwww ), "m_Instance" );

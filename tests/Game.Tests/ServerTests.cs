@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -74,8 +72,7 @@ public class ServerTests
 	public void RequestsReachTheServerAndTheirCallbacksGetTheRepliesParsed()
 	{
 		PlayerLoop.Reset();
-		int port = FreePort();
-		StartServer(port);
+		int port = TitleTests.StartServer(new GameServerStub.Store());
 		StartGame("http://127.0.0.1:" + port + "/api/");
 		int exceptions = PlayerLoop.ExceptionCount;
 		string uuid = Guid.NewGuid().ToString();
@@ -108,7 +105,7 @@ public class ServerTests
 	public void FailedRequestAsksToRetryAndYesSendsItAgain()
 	{
 		PlayerLoop.Reset();
-		int port = FreePort();
+		int port = TitleTests.FreePort();
 		ConfirmWindow confirm = StartGame("http://127.0.0.1:" + port + "/api/");
 		int exceptions = PlayerLoop.ExceptionCount;
 		int calls = 0;
@@ -123,7 +120,7 @@ public class ServerTests
 		Assert.True(GameServer.CheckHasRequest(GameServer.eWWWReqID.AppCheck_Version));
 
 		// The server comes up; Yes sends the same request again.
-		StartServer(port);
+		TitleTests.StartServer(new GameServerStub.Store(), port);
 		confirm.SendMessage("OnClickButton", confirm.m_ButtonYes);
 		RunUntil(() => calls > 0);
 		Assert.Equal(1, calls);
@@ -137,7 +134,7 @@ public class ServerTests
 	public void FailedRequestAnsweredNoGivesTheCallbackTheError()
 	{
 		PlayerLoop.Reset();
-		int port = FreePort();
+		int port = TitleTests.FreePort();
 		ConfirmWindow confirm = StartGame("http://127.0.0.1:" + port + "/api/");
 		int exceptions = PlayerLoop.ExceptionCount;
 		RDHBase reply = null;
@@ -158,8 +155,7 @@ public class ServerTests
 	static void StartAgainstNewServer()
 	{
 		PlayerLoop.Reset();
-		int port = FreePort();
-		StartServer(port);
+		int port = TitleTests.StartServer(new GameServerStub.Store());
 		StartGame("http://127.0.0.1:" + port + "/api/");
 	}
 
@@ -350,40 +346,5 @@ public class ServerTests
 			string reply = http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "no/such_api", new StringContent("{}", Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
 			Assert.Contains("\"resultCode\":999", reply);
 		}
-	}
-
-	// ---- the server stand-in --------------------------------------------------------------------------------------
-
-	// A port nothing listens on: bound, then let go.
-	static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
-	}
-
-	static void StartServer(int port)
-	{
-		Thread thread = new Thread(() => GameServerStub.Program.Serve(port, new GameServerStub.Store()));
-		thread.IsBackground = true;
-		thread.Start();
-		using (HttpClient http = new HttpClient())
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				try
-				{
-					http.PostAsync("http://127.0.0.1:" + port + "/api/app/check_version", new StringContent("{}", Encoding.UTF8)).Result.Dispose();
-					return;
-				}
-				catch (AggregateException)
-				{
-					Thread.Sleep(50);
-				}
-			}
-		}
-		throw new InvalidOperationException("server stand-in did not start");
 	}
 }

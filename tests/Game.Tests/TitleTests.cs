@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
@@ -258,28 +259,37 @@ public class TitleTests
 		Assert.Equal(TutorialMainManager.eState.eInputInfo_03_AskInviteID, tutorial.GetPlayerDataState());
 	}
 
-	// The server stand-in on a free port; ready once it takes a connection. Each try waits first: a connection
-	// that reaches HttpListener while its Start is still setting up crashes the process.
+	// The server stand-in on a free port.
 	internal static int StartServer(GameServerStub.Store store)
+	{
+		int port = FreePort();
+		StartServer(store, port);
+		return port;
+	}
+
+	// A port nothing listens on: bound, then let go.
+	internal static int FreePort()
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
+		return port;
+	}
 
+	// The server stand-in on the given port, in a background thread; ready once the port listens. Nothing connects to
+	// see that: a connection that reaches HttpListener while its Start is still setting up crashes the process.
+	internal static void StartServer(GameServerStub.Store store, int port)
+	{
 		Thread thread = new Thread(() => GameServerStub.Program.Serve(port, store));
 		thread.IsBackground = true;
 		thread.Start();
 		for (int i = 0; i < 100; i++)
 		{
 			Thread.Sleep(50);
-			try
+			if (Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), listener => listener.Port == port))
 			{
-				new TcpClient("127.0.0.1", port).Dispose();
-				return port;
-			}
-			catch (SocketException)
-			{
+				return;
 			}
 		}
 		throw new InvalidOperationException("server stand-in did not start");
