@@ -131,14 +131,20 @@ namespace UnityEngine
 			Bounds local;
 			if (!LocalBox(out local))
 				return false;
-			Matrix4x4 toLocal = transform.worldToLocalMatrix;
+			// A box flattened by a zero scale (a touch area scaled by a 2D size) still takes hits, as in Unity: its flat
+			// axis gets a hair's thickness along the normal of the other two.
+			Matrix4x4 toWorld = transform.localToWorldMatrix;
+			for (int i = 0; i < 3; i++)
+				if (((Vector3)toWorld.GetColumn(i)).sqrMagnitude == 0f)
+					toWorld.SetColumn(i, Vector3.Cross(toWorld.GetColumn((i + 1) % 3), toWorld.GetColumn((i + 2) % 3)).normalized * 1e-3f);
+			Matrix4x4 toLocal = toWorld.inverse;
 			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin);
 			Vector3 d = toLocal.MultiplyVector(ray.direction);
 			float t;
 			if (d.sqrMagnitude == 0f || !local.IntersectRay(new Ray(o, d), out t))
 				return false;
 			Vector3 localHit = o + d.normalized * t;
-			Vector3 worldHit = transform.localToWorldMatrix.MultiplyPoint3x4(localHit);
+			Vector3 worldHit = toWorld.MultiplyPoint3x4(localHit);
 			float dist = Vector3.Distance(ray.origin, worldHit);
 			if (dist > maxDistance)
 				return false;

@@ -179,7 +179,7 @@ public class TownTests
 	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
 	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
 	/// </summary>
-	static CastleMainManager Castle( Action<CastleDataManager> town = null )
+	internal static CastleMainManager Castle( Action<CastleDataManager> town = null )
 	{
 		s_Castle = null;
 		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
@@ -206,8 +206,13 @@ public class TownTests
 		prefab.m_Sprite.gameObject.AddComponent<TweenColor>().tweenGroup = 51;
 		GameObject touch = prefab.m_ColliderObject;
 		touch.AddComponent<BoxCollider>();
-		foreach( string call in new[] { "OnClickBuilding", "OnPressBuilding", "OnReleaseBuilding" } ) touch.AddComponent<UIButtonMessageLight>().functionName = call;
-		touch.AddComponent<DragEventListener>();
+		foreach( UIButtonMessage.Trigger trigger in new[] { UIButtonMessage.Trigger.OnClick, UIButtonMessage.Trigger.OnPress, UIButtonMessage.Trigger.OnRelease } )
+		{
+			UIButtonMessageLight message = touch.AddComponent<UIButtonMessageLight>();
+			message.functionName = trigger == UIButtonMessage.Trigger.OnClick ? "OnClickBuilding" : trigger + "Building";
+			message.trigger = trigger;
+		}
+		touch.AddComponent<DragEventListener>().functionName = "OnDragBuilding";
 		touch.AddComponent<UIDragPanelContents>();
 		touch.AddComponent<PinchEventListner>();
 		GameObject prefabs = new GameObject( "Prefabs" );	// a prefab, which no frame runs
