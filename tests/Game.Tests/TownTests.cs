@@ -208,8 +208,8 @@ public class TownTests
 		touch.AddComponent<BoxCollider>();
 		foreach( UIButtonMessage.Trigger trigger in new[] { UIButtonMessage.Trigger.OnClick, UIButtonMessage.Trigger.OnPress, UIButtonMessage.Trigger.OnRelease } )
 		{
-			UIButtonMessageLight message = touch.AddComponent<UIButtonMessageLight>();
-			message.functionName = trigger == UIButtonMessage.Trigger.OnClick ? "OnClickBuilding" : trigger + "Building";
+			UIButtonMessageLight message = touch.AddComponent<UIButtonMessageLight>();	// OnClickBuilding, OnPressBuilding, OnReleaseBuilding
+			message.functionName = trigger + "Building";
 			message.trigger = trigger;
 		}
 		touch.AddComponent<DragEventListener>().functionName = "OnDragBuilding";
