@@ -11,19 +11,31 @@ public class StorehouseTests
 {
 	static readonly BuildingParam.eID PADDY = (BuildingParam.eID)5001;
 
+	/// <summary>The seed town with a built paddy, as saved.</summary>
+	static void BuiltPaddy( CastleDataManager town )
+	{
+		town.Initialize();
+		BuildingData building = new BuildingData();
+		building.Make( PADDY );
+		building.SetPos( new Vector2( 6, 6 ) );
+		building.state = (int)BuildingObject.eState.eIdle;
+		building.NextProductTime = LocalClock.now.AddHours( 1 );	// its next crop, as the building's end set it
+		town.AddBuilding( building );
+	}
+
+	/// <summary>The paddy tapped (its touch object's message to the castle): the building menu's store button.</summary>
+	static CastleBuildingMenuButtonController TapPaddy( CastleMainManager castle )
+	{
+		BuildingObject paddy = (BuildingObject)Array.Find( castle.GetObjectManager().GetObjectArray(), b => ( (BuildingObject)b ).GetID() == PADDY );
+		castle.SendMessage( "OnClickBuilding", paddy.m_ColliderObject );
+		return Array.Find( castle.m_BuildingMenu.m_ButtonArray, b => b.GetAnswer() == CastleBuildingMenuController.eAnswor.eAddStore );
+	}
+
 	[Fact]
 	public void NewPlayersFirstStoringRunsTheStorehouseTutorialThenTheBuildingIsStoredTakenOutAndPlaced()
 	{
 		// a new player's town with a built paddy
-		CastleMainManager castle = TownTests.Castle( town => {
-			town.Initialize();
-			BuildingData building = new BuildingData();
-			building.Make( PADDY );
-			building.SetPos( new Vector2( 6, 6 ) );
-			building.state = (int)BuildingObject.eState.eIdle;
-			building.NextProductTime = LocalClock.now.AddHours( 1 );	// its next crop, as the building's end set it
-			town.AddBuilding( building );
-		} );
+		CastleMainManager castle = TownTests.Castle( BuiltPaddy );
 		// the scene's tutorial, which the castle mode ends once loaded for a player with no main tutorial to resume,
 		// and the character's message: its character and window panels, shown by their tweens
 		TownTests.Build<TutorialMainManager>( "TutorialMainManager" );
@@ -57,14 +69,13 @@ public class StorehouseTests
 		BuildingObject paddy = (BuildingObject)Array.Find( castle.GetObjectManager().GetObjectArray(), b => ( (BuildingObject)b ).GetID() == PADDY );
 
 		// the paddy tapped: its menu, and the storehouse tutorial read through to its end
-		castle.SendMessage( "OnClickBuilding", paddy.m_ColliderObject );
+		CastleBuildingMenuButtonController store = TapPaddy( castle );
 		Assert.True( TownTests.RunUntil( () => TutorialMainManager.Instance != null && chara.GetWindowState() == CommonWindowController.eWindowState.eOpen ) );
 		Assert.True( TownTests.RunUntil( () => { chara.SendMessage( "OnClickCollider" ); return TutorialMainManager.Instance == null; } ) );
 		Assert.Equal( (int)TutorialMainManager.eState.eEnd, UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState );
 
 		// the menu's store button: the paddy leaves the town for the storehouse
 		Assert.True( TownTests.RunUntil( () => castle.GetState() == CastleMainManager.eState.eEditBuilding ) );
-		CastleBuildingMenuButtonController store = Array.Find( castle.m_BuildingMenu.m_ButtonArray, b => b.GetAnswer() == CastleBuildingMenuController.eAnswor.eAddStore );
 		Assert.Equal( "0/8", store.m_LabelParam.text );
 		castle.m_BuildingMenu.SendMessage( "OnClickButton", store.gameObject );
 		Assert.True( TownTests.RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
@@ -92,6 +103,42 @@ public class StorehouseTests
 		Assert.NotNull( Array.Find( UserDataManager.Instance.GetSelectedCastleDataManager().GetBuildingDataArray(), b => b.GetID() == PADDY ) );
 		Assert.Equal( 0, UserDataManager.Instance.GetBuildingStoreManager().GetDataCount() );
 		Assert.Equal( zeni, UserDataManager.Instance.GetPlayerDataManager().zeni );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	[Fact]
+	public void FullStorehouseTakesTheBuildingOnceGemsBuyMorePlacesAtTheServer()
+	{
+		// a player past the storehouse tutorial, with a built paddy, eight merchants' houses filling the storehouse, and 100 gems at the server
+		CastleMainManager castle = TownTests.Castle( town => {
+			RDHBase added = null;
+			GameServer.Debug.Add_Ryo( rd => added = rd, SystemDataManager.Instance.playerID, 100, 0 );
+			Assert.True( TownTests.RunUntil( () => added != null ) );
+			UserDataManager.Instance.GetPlayerDataManager().ryo = 100;
+			UserDataManager.Instance.GetPlayerDataManager().warehouseTutorialState = (int)TutorialMainManager.eState.eEnd;
+			BuildingStoreManager storehouse = UserDataManager.Instance.GetBuildingStoreManager();
+			for( int i = 0; i < 8; i++ ) storehouse.Add( storehouse.CreateStorageData( (BuildingParam.eID)3001 ) );
+			BuiltPaddy( town );
+		} );
+		UseGemConfirmWindow gem = TownTests.Fill( TitleTests.MakeWindow<UseGemConfirmWindow>( "UseGemConfirmWindow" ) );
+		PlayerLoop.RunFrames( 2 );
+
+		// its store button, red at 8/8, offers more places for gems; yes: the server sells ten
+		CastleBuildingMenuButtonController store = TapPaddy( castle );
+		Assert.True( TownTests.RunUntil( () => castle.GetState() == CastleMainManager.eState.eEditBuilding ) );
+		Assert.Equal( "8/8", store.m_LabelParam.text );
+		Assert.Equal( Color.red, store.m_LabelParam.color );
+		castle.m_BuildingMenu.SendMessage( "OnClickButton", store.gameObject );
+		Assert.True( TownTests.RunUntil( () => gem.GetWindowState() == CommonWindowController.eWindowState.eOpen ) );
+		gem.SendMessage( "OnClickButton", TitleTests.Child( gem.gameObject, "ButtonYes" ) );
+		Assert.True( TownTests.RunUntil( () => UserDataManager.Instance.GetBuildingStoreManager().GetCapacity() == 18 && castle.GetState() == CastleMainManager.eState.eEditBuilding ) );
+		Assert.Equal( 0, UserDataManager.Instance.GetPlayerDataManager().ryo );
+
+		// the store button again: the paddy goes in
+		castle.m_BuildingMenu.SendMessage( "OnClickButton", store.gameObject );
+		Assert.True( TownTests.RunUntil( () => castle.GetState() == CastleMainManager.eState.eMain ) );
+		Assert.Equal( 9, UserDataManager.Instance.GetBuildingStoreManager().GetDataCount() );
+		Assert.Null( Array.Find( UserDataManager.Instance.GetSelectedCastleDataManager().GetBuildingDataArray(), b => b.GetID() == PADDY ) );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 }
