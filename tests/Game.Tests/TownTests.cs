@@ -177,7 +177,8 @@ public class TownTests
 
 	/// <summary>
 	/// The castle scene, after the castle mode's loads (clsCastleManage: the building atlases) and the
-	/// player's mission list, set up as the castle mode sets it up; it runs each frame until its main.
+	/// player's mission list (as the title lists it at login), set up as the castle mode sets it up; it runs
+	/// each frame until its main.
 	/// </summary>
 	internal static CastleMainManager Castle( Action<CastleDataManager> town = null )
 	{
