@@ -8,11 +8,6 @@ public class OtherMenuTests
 {
 	static OtherTopListController s_List;
 
-	static bool IsOpen( CommonWindowController window )
-	{
-		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
-	}
-
 	[Fact]
 	public void SerialCodeIsEnteredFromItsButtonAndItsPresentShown()
 	{
@@ -26,14 +21,14 @@ public class OtherMenuTests
 		PlayerLoop.RunFrames( 2 );
 
 		s_List.SendMessage( "OnClickButton", TitleTests.Child( s_List.gameObject, "Button7" ) );
-		Assert.True( TownTests.RunUntil( () => IsOpen( serial.m_InputWindow ) ) );
+		Assert.True( TownTests.RunUntil( () => TownTests.IsOpen( serial.m_InputWindow ) ) );
 		serial.m_InputWindow.m_Input.text = GameServerStub.Store.SERIAL_CODE;
 		PlayerLoop.RunFrame();
 		Assert.True( serial.m_InputWindow.m_DecideButton.isEnabled );
 		serial.m_InputWindow.SendMessage( "OnClickButton", TitleTests.Child( serial.m_InputWindow.gameObject, "ButtonConfirm" ) );
 
 		// the code's present is put in the box and shown; confirming it ends the entry
-		Assert.True( TownTests.RunUntil( () => IsOpen( serial.m_RewardWindow ) ) );
+		Assert.True( TownTests.RunUntil( () => TownTests.IsOpen( serial.m_RewardWindow ) ) );
 		RDHTypes.PresentBox present = Assert.Single( GlobalData.GetInstance().presentList );
 		Assert.Equal( present.title, serial.m_RewardWindow.m_LabelTitle.text );
 		serial.m_RewardWindow.SendMessage( "OnClickButton", TitleTests.Child( serial.m_RewardWindow.gameObject, "ButtonConfirm" ) );

@@ -89,15 +89,7 @@ public class ScreenTests
 		LoadingIndicater indicater = Make<LoadingIndicater>( "LoadingIndicater" );
 		indicater.m_sprite = Child( indicater, "Sprite" ).AddComponent<UISprite>();
 
-		CommonBlackBoardController board = Make<CommonBlackBoardController>( "BlackBoard" );
-		board.m_LowObject = Child( board, "Low" );
-		board.m_HeightObject = Child( board, "Height" );
-		board.m_FrontObject = Child( board, "Front" );
-		foreach( GameObject go in new[] { board.m_LowObject, board.m_HeightObject, board.m_FrontObject } )
-		{
-			go.AddComponent<UIPanel>();
-			go.AddComponent<TweenAlpha>().enabled = false;
-		}
+		TitleTests.BlackBoard();
 		Make<SoundManager>( "SoundManager" );
 		PlayerLoop.RunFrames( 2 );
 	}

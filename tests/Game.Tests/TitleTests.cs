@@ -212,6 +212,13 @@ public class TitleTests
 		LoadingIndicater indicater = Make<LoadingIndicater>("LoadingIndicater");
 		indicater.m_sprite = Child(indicater.gameObject, "Sprite").AddComponent<UISprite>();
 
+		BlackBoard();
+		LoadAnim();
+	}
+
+	// The common scene's blackboard: its three layers' panels, each faded by its tween.
+	internal static void BlackBoard()
+	{
 		CommonBlackBoardController board = Make<CommonBlackBoardController>("BlackBoard");
 		board.m_LowObject = Child(board.gameObject, "Low");
 		board.m_HeightObject = Child(board.gameObject, "Height");
@@ -221,8 +228,11 @@ public class TitleTests
 			go.AddComponent<UIPanel>();
 			go.AddComponent<TweenAlpha>().enabled = false;
 		}
+	}
 
-		// The load animation's clip runs past the point where FadeIn holds.
+	// The common scene's load animation, whose clip runs past the point where FadeIn holds.
+	internal static void LoadAnim()
+	{
 		LoadAnimManager loadAnim = Make<LoadAnimManager>("LoadAnim");
 		loadAnim.m_AnimCamera = Child(loadAnim.gameObject, "AnimCamera");
 		loadAnim.m_AnimCamera.AddComponent<Camera>();

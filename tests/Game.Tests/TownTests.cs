@@ -110,18 +110,8 @@ public class TownTests
 		Fill( TitleTests.MakeWindow<ErrorWindow>( "ErrorWindow" ) );
 		Fill( TitleTests.MakeWindow<ConfirmWindow>( "ConfirmWindow" ) );
 		TitleTests.Make<SoundManager>( "SoundManager" );
-		CommonBlackBoardController board = Fill( TitleTests.Make<CommonBlackBoardController>( "BlackBoard" ) );
-		foreach( GameObject go in new[] { board.m_LowObject, board.m_HeightObject, board.m_FrontObject } )
-		{
-			go.AddComponent<UIPanel>();
-			go.AddComponent<TweenAlpha>().enabled = false;
-		}
-		// the load animation, whose clip runs past the point where FadeIn holds
-		LoadAnimManager loadAnim = Fill( TitleTests.Make<LoadAnimManager>( "LoadAnim" ) );
-		loadAnim.m_AnimCamera.AddComponent<Camera>();
-		AnimationClip clip = new AnimationClip();
-		clip.length = 3.0f;
-		TitleTests.Child( loadAnim.m_Anim.gameObject, "Model" ).AddComponent<Animation>().AddClip( clip, "00" );
+		TitleTests.BlackBoard();
+		TitleTests.LoadAnim();
 		Driver driver = TitleTests.Make<Driver>( "Driver" );
 
 		string uuid = Guid.NewGuid().ToString();
@@ -156,9 +146,9 @@ public class TownTests
 	}
 
 	/// <summary>Runs frames, in real time for the HTTP replies, until the condition holds.</summary>
-	internal static bool RunUntil( Func<bool> done )
+	internal static bool RunUntil( Func<bool> done, int frames = 1000 )
 	{
-		for( int i = 0; i < 1000 && !done(); i++ )
+		for( int i = 0; i < frames && !done(); i++ )
 		{
 			PlayerLoop.RunFrame();
 			Thread.Sleep( 2 );
@@ -166,7 +156,7 @@ public class TownTests
 		return done();
 	}
 
-	static bool IsOpen( CommonWindowController window )
+	internal static bool IsOpen( CommonWindowController window )
 	{
 		return window.GetWindowState() == CommonWindowController.eWindowState.eOpen;
 	}
