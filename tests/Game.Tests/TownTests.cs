@@ -170,10 +170,12 @@ public class TownTests
 	/// player's mission list (as the title lists it at login), set up as the castle mode sets it up; it runs
 	/// each frame until its main.
 	/// </summary>
-	internal static CastleMainManager Castle( Action<CastleDataManager> town = null )
+	internal static CastleMainManager Castle( Action<CastleDataManager> town = null, bool staged = false )
 	{
 		s_Castle = null;
-		Stage( () => { if( s_Castle != null ) s_Castle.UpdateMain(); } );
+		Action tick = () => { if( s_Castle != null ) s_Castle.UpdateMain(); };
+		if( staged ) GameObject.Find( "Driver" ).GetComponent<Driver>().m_Tick = tick;	// on the stage set before
+		else Stage( tick );
 		if( town != null ) town( UserDataManager.Instance.GetSelectedCastleDataManager() );
 		AssetLoaders();
 		BuildingAtlasLoader.m_Instance = null;
@@ -451,7 +453,81 @@ public class TownTests
 			chara.OnClickLeftButton();
 			Assert.True( RunUntil( () => s_Location.GetState() == LocationManager.eState.eEnd ) );
 		}
+
+		// the castle's speciality button: the castle leaves for the collection's scene, whose part runs as clsCastleManage runs it
+		SpecialityTableManager table = SpecialityTable();
+		CastleMainManager castle = Castle( null, true );
+		castle.SendMessage( "OnClickRightMenuButton", TitleTests.Child( castle.gameObject, "ButtonSpeciality" ) );
+		Assert.True( RunUntil( () => castle.GetMoveState() == CastleMainManager.MOVE_STATE_SPECIALITY_TABLE ) );
+		castle.Delete();
+		castle.gameObject.SetActive( false );
+		AddSpecialityTableManager part = new AddSpecialityTableManager();
+		part.ManageInit();
+		GameObject.Find( "Driver" ).GetComponent<Driver>().m_Tick = part.ManageUpdate;
+		Assert.True( RunUntil( part.IsReturnTitleEnable ) );	// its main, the map atlas loaded
+
+		// both specialities listed as the player's, with their icons; the first one's cell marks Tokyo on the map
+		SpecialityCollectWindow collect = table.m_CollectFactory.m_CollectWindow;
+		Assert.True( IsOpen( collect ) );
+		Assert.Equal( "2/2", collect.m_LabelCollectNum.text );
+		Assert.Equal( new[] { "sp_item_0001", "sp_item_0002" }, Array.ConvertAll( collect.m_List.m_ButtonIconArray, c => c.m_SpriteIcon.spriteName ) );
+		collect.m_List.SendMessage( "OnClickListButton", collect.m_List.m_ButtonIconArray[ 0 ].gameObject );
+		Assert.Equal( SpecialityParam.Get( (SpecialityParam.eID)1 ).m_Name, collect.m_LabelSpecialityName.text );
+		UISprite tokyo = collect.m_SpecialityMap.m_JapanMap.m_PrefList[ (int)AreaParam.ePref.e_Tokyo ];
+		Assert.True( tokyo.gameObject.activeSelf );
+		Assert.NotNull( tokyo.GetAtlasSprite() );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
+
+	/// <summary>
+	/// The speciality collection's scene (AddSpecialityTable): its tables, windows and tabs, and the prefabs of its two
+	/// windows, each with its list and its map and zoomed map of the 47 prefectures.
+	/// </summary>
+	static SpecialityTableManager SpecialityTable()
+	{
+		GameObject prefabs = new GameObject( "Prefabs" );	// prefabs, which no frame runs
+		prefabs.SetActive( false );
+		SpecialityTableManager table = Build<SpecialityTableManager>( "SpecialityTable", t => {
+			t.m_CollectFactory = Build<SpecialityCollectFactory>( "CollectFactory", f => f.m_CollectWindowPrefab = SpecialityWindow<SpecialityCollectWindow>( prefabs ), 0 );
+			t.m_AreaPointFactory = Build<SpecialityAreaPointFactory>( "AreaPointFactory", f => f.m_AreaPointWindowPrefab = SpecialityWindow<SpecialityAreaPointWindow>( prefabs ), 0 );
+			t.m_CollectFactory.transform.parent = t.m_AreaPointFactory.transform.parent = t.transform;
+			t.m_Tab = new[] { Build<SpecialityTableTab>( "Collect" ), Build<SpecialityTableTab>( "AreaPoint" ) };
+			t.m_TabText = Array.ConvertAll( t.m_Tab, tab => tab.m_Label );
+			t.m_Badge = new[] { Build<CastleBadgeController>( "Badge" ), Build<CastleBadgeController>( "Badge" ) };
+			t.m_SortSelect = Fill( TitleTests.MakeWindow<SpecialitySortSelectWindow>( "SortSelect" ) );
+			t.m_SortSelect.m_SpriteButtonArray = new[] { TitleTests.Child( t.m_SortSelect.gameObject, "All" ).AddComponent<UISprite>() };
+		}, 3 );
+		return table;
+	}
+
+	/// <summary>A window's prefab: its fades, its list's cells and its maps, which tell the window.</summary>
+	static GameObject SpecialityWindow<T>( GameObject prefabs ) where T : SpecialityCollectWindow
+	{
+		T window = TitleTests.Child( prefabs, typeof( T ).Name ).AddComponent<T>();
+		Tween( window.gameObject, 90, window.gameObject, "OnTweenEnd" );
+		foreach( int group in new[] { 91, 92 } ) window.gameObject.AddComponent<TweenAlpha>().tweenGroup = group;	// its fade in and out
+		window.m_List = TitleTests.Child( window.gameObject, "List" ).AddComponent<SpecialityCollectListController>();
+		window.m_List.m_CollectWindow = window;
+		window.m_List.m_ButtonIconArray = Array.ConvertAll( new int[ 2 ], i => TitleTests.Child( window.m_List.gameObject, "Cell" ).AddComponent<SpecialityTableCellController>() );
+		window.m_SpecialityMap = TitleTests.Child( window.gameObject, "Map" ).AddComponent<SpecialityMap>();
+		window.m_SpecialityMap.m_CollectWindow = window;
+		SpecialityAreaPointWindow area = window as SpecialityAreaPointWindow;
+		if( area != null )
+		{
+			area.m_AreaPointList = TitleTests.Child( window.gameObject, "AreaPointList" ).AddComponent<SpecialityAreaPointListController>();
+			area.m_AreaPointList.m_AreaPointWindow = area;
+			Fill( area.m_AreaPointList );
+		}
+		foreach( SpecialityTableCellController cell in window.m_List.m_ButtonIconArray ) Fill( cell ).gameObject.AddComponent<UIButton>();
+		Fill( window.m_List );
+		Fill( window.m_SpecialityMap, 3 );
+		Fill( window, 4 );
+		foreach( SpecialityJapanMap map in window.GetComponentsInChildren<SpecialityJapanMap>( true ) )
+		{
+			map.m_PrefList = Array.ConvertAll( new int[ 47 ], i => TitleTests.Child( map.gameObject, "Pref" ).AddComponent<UISprite>() );
+		}
+		foreach( UIButton button in window.GetComponentsInChildren<UIButton>( true ) ) button.gameObject.AddComponent<TweenColor>();
+		return window.gameObject;
 	}
 
 	[Fact]
