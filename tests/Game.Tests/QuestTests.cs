@@ -41,13 +41,31 @@ public class QuestTests
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 
+	/// <summary>
+	/// The app sent to the background and back, which reaches the start's GameMaster (put on an object here, as the start
+	/// does, and taken away before it runs a frame): what the game logged meanwhile, its local notices among it.
+	/// </summary>
+	internal static string Background()
+	{
+		GameMaster master = TitleTests.Make<GameMaster>( "GameMaster" );
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut( log );
+		PlayerLoop.Pause( true );
+		System.Console.SetOut( console );
+		PlayerLoop.Pause( false );
+		Object.DestroyImmediate( master.gameObject );
+		return log.ToString();
+	}
+
 	static BattleUnitSelectManager s_Select;
 
 	[Fact]
 	public void SearchStartsFromTheDeckChoiceWithItsDeck()
 	{
-		// the castle runs the deck choice each frame
+		// the castle runs the deck choice each frame; the common systems made as the start makes them
 		s_Select = null;
+		clsCommonSystem.CreateInstance();
 		TownTests.Stage( () => { if( s_Select != null ) s_Select.UpdateMain(); } );
 		TownTests.AssetLoaders();
 		CastleCharaWindowController chara = TownTests.CharaWindow();
@@ -80,6 +98,8 @@ public class QuestTests
 		chara.OnClickLeftButton();
 		Assert.True( TownTests.RunUntil( () => searches.IsSearching( 0 ) ) );
 		Assert.Equal( SearchData.State.Started, searches.GetData( SEARCH ).eState );
+		// in the background, the notice of the party's return (the stand-in's search meets no battle)
+		Assert.Contains( " : 捜索の部隊が帰還しました", Background() );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
 }
