@@ -735,7 +735,7 @@ public partial class BattleMainManager : MonoBehaviour {
 	}
 	public void LogSkill(int turn, BattleUnit unit, BattleUnit[] targets, int skillID)
 	{
-		if (unit) return;
+		if (unit == null) return;
 		
 		Dictionary<GameMessage.eKeyword, string> dic = new Dictionary<GameMessage.eKeyword, string>();
 
