@@ -44,7 +44,10 @@ public partial class AI : MonoBehaviour {
 	public Vector2[] FindRoute(Vector2 dest)
 	{
 		m_pathFinding.PrepareFinding(false);
-		Vector2[] route = m_pathFinding.Find(dest).ToArray();
+		List<Vector2> path = m_pathFinding.Find(dest);
+		if (path == null)
+			return new Vector2[0];
+		Vector2[] route = path.ToArray();
 		return route;
 	}
 
@@ -234,6 +237,7 @@ public partial class AI : MonoBehaviour {
 					// earlier cell stays. Example: unit at (2,2), 2x2 target at (5,5): origin 6,
 					// cell (5,6) 7, cell (6,5) 7, so the origin is kept.
 					int MinRange = Mathf.Abs( (int)m_unit.GetGridPos().x - (int)m_targetPos.x ) + Mathf.Abs( (int)m_unit.GetGridPos().y - (int)m_targetPos.y );
+					m_destPos = m_targetPos;
 					for (int x = 0; x < m_targetUnit.GetSize().x; x++)
 					{
 						for (int y = 0; y < m_targetUnit.GetSize().y; y++)
@@ -402,9 +406,9 @@ public partial class AI : MonoBehaviour {
 							if ( attackablePos.x >=0)
 							{
 								isAttackable = true;
+								m_targetUnit = tempTarget;
 
-								// This tests whether the old target is large, not the new
-								// candidate.
+								// This tests whether the new candidate is large.
 								if (m_targetUnit.isLargeSize())
 								{
 									m_targetPos = attackablePos;
@@ -847,9 +851,9 @@ public partial class AI : MonoBehaviour {
 		{
 			for (int Y = 1; Y <= (range - X); Y++)
 			{
-				if (m_pathFinding.IsMovable(new Vector2(pos.x+X, pos.y-Y)))
+				if (m_pathFinding.IsMovable(new Vector2(pos.x+Y, pos.y-X)))
 				{
-					reachablePosList.Add(new Vector2(pos.x+X, pos.y-Y));
+					reachablePosList.Add(new Vector2(pos.x+Y, pos.y-X));
 				}
 			}
 		}
@@ -857,9 +861,9 @@ public partial class AI : MonoBehaviour {
 		{
 			for (int Y = 1; Y <= (range - X); Y++)
 			{
-				if (m_pathFinding.IsMovable(new Vector2(pos.x-Y, pos.y-X)))
+				if (m_pathFinding.IsMovable(new Vector2(pos.x-X, pos.y-Y)))
 				{
-					reachablePosList.Add(new Vector2(pos.x-Y, pos.y-X));
+					reachablePosList.Add(new Vector2(pos.x-X, pos.y-Y));
 				}
 			}
 		}
