@@ -299,10 +299,11 @@ public class AddSpecialityTableManager : clsManageInheritance
 	/// </summary>
 	private void releaseMapAtlas()
 	{
-		// Tests against 0, while the unset handle value is uint.MaxValue.
-		if (mJapanMap != 0)
+		// uint.MaxValue marks a map atlas that was never created or is already released.
+		if (mJapanMap != uint.MaxValue)
 		{
 			DynamicAssetMaker.Instance.DestroyAsset((uint)mJapanMap);
+			mJapanMap = uint.MaxValue;
 		}
 		m_Atlas 	= null;
 	}
