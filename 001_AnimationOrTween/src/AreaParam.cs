@@ -1609,7 +1609,7 @@ public class AreaParam
 
             // 「出現時刻(基本)」...基本的にこの時間以降に解放
             string sDateTimeStart = reader.get(i, (int)eColumn.e_LimitStartDateTime);
-            if (!System.DateTime.TryParseExact(sDateTimeStart, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out element.m_LimitStartDateTime))
+            if (!System.DateTime.TryParseExact(sDateTimeStart, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out element.m_LimitStartDateTime))
             {
                 // 開始日時のパースに失敗
                 if (sDateTimeStart != string.Empty)
@@ -1622,7 +1622,7 @@ public class AreaParam
 
             // 「消失時刻」...基本的に消失
             string sDateTimeEnd = reader.get(i, (int)eColumn.e_LimitEndDateTime);
-            if (!System.DateTime.TryParseExact(sDateTimeEnd, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out element.m_LimitEndDateTime))
+            if (!System.DateTime.TryParseExact(sDateTimeEnd, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out element.m_LimitEndDateTime))
             {
                 // 終了日時のパースに失敗
                 if (sDateTimeEnd != string.Empty)
