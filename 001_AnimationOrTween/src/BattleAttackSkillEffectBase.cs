@@ -29,8 +29,8 @@ public class BattleAttackSkillEffectBase : AnimEffectBase
 		m_skillElem = elem;
 		m_colorChangeInUpdate = colorChangeInUpdate;
 		m_ignoreIndex = ignore_index;
-		// A null element keeps position and flags but skips delay and tinting; Update then reads
-		// m_skillElem when color change is on.
+		// A null element keeps position and flags but skips delay and tinting; Update then skips
+		// recoloring while m_skillElem is null.
 		if (elem == null)
 			return;
 		m_delayAttackSkill = atk_num > elem.m_AttackNum;
@@ -88,7 +88,7 @@ public class BattleAttackSkillEffectBase : AnimEffectBase
 
 	public void Update()
 	{
-		if (m_colorChangeInUpdate)
+		if (m_colorChangeInUpdate && m_skillElem != null)
 		{
 			// Picks the same delayed or normal color as SetParams, from the flag stored there.
 			BattleSkillParam.eEffectColor effcol = m_delayAttackSkill ? m_skillElem.m_DelayEffectColor : m_skillElem.m_EffectColor;
