@@ -98,9 +98,13 @@ public class BattleBGZoomController : MonoBehaviour {
 						m_gridManager = BattleMainManager.Instance.GetGridManager();
 				}
 
-				// Equal to the current scale means no zoom and the state is left unchanged; the
-				// centre and past value are still updated.
+				// Equal to the current scale means no zoom; a running zoom is ended at the current
+				// scale. The centre and past value are still updated.
 				if (value == transform.localScale.x) {
+						if (m_State == eState.WaitChangeValue) {
+								m_State = eState.Idle;
+								m_gridManager.Scaling(m_currentValue * m_gridManager.m_bgScaleRoot.localScale.x, m_centerPos);
+						}
 						return;
 				}
 
@@ -136,6 +140,10 @@ public class BattleBGZoomController : MonoBehaviour {
 				}
 
 				if (value == transform.localScale.x) {
+						if (m_State == eState.WaitChangeValue) {
+								m_State = eState.Idle;
+								m_gridManager.Scaling(m_currentValue * m_gridManager.m_bgScaleRoot.localScale.x, m_centerPos);
+						}
 						return;
 				}
 
