@@ -50,6 +50,7 @@ public class BattleDeadAnime : AnimEffectBase
 	private float		m_stateCnt;
 	private float		m_WORD2StartCnt;
 	private float		m_velocity;
+	private float		m_offsetX;
 
 	private uint		m_WAtlasHandle;
 	private bool		m_bWLoadTexture;
@@ -105,8 +106,7 @@ public class BattleDeadAnime : AnimEffectBase
 		m_PlayerName.text = string.Empty;
 		switch (unit.corps)
 		{
-		// SetOffsetPos adds to the current positions, so calling UpdateInfo again shifts the
-		// labels a second time.
+		// SetOffsetPos places the labels at the side's offset from their original positions.
 		case BattleUtil.eCorps.East: m_PlayerName.text += "東軍 "; m_tweenpos.to = new Vector2(EAST_POS_OFFSET, -280 ); SetOffsetPos( EAST_POS_OFFSET ); break;
 		case BattleUtil.eCorps.West: m_PlayerName.text += "西軍 "; m_tweenpos.to = new Vector2(WEST_POS_OFFSET, -280 ); SetOffsetPos( WEST_POS_OFFSET ); break;
 		}
@@ -145,6 +145,8 @@ public class BattleDeadAnime : AnimEffectBase
 	/// </summary>
 	private void SetOffsetPos( float x_offset )
 	{
+		x_offset -= m_offsetX;
+		m_offsetX += x_offset;
 		m_frame.transform.localPosition = new Vector2( m_frame.transform.localPosition.x + x_offset, m_frame.transform.localPosition.y );
 		m_PlayerName.transform.localPosition = new Vector2( m_PlayerName.transform.localPosition.x + x_offset, m_PlayerName.transform.localPosition.y);
 
