@@ -268,5 +268,8 @@ public class BattleFirstmoveRoulette : AnimEffectBase
 		m_startTween.enabled = false;
 		m_endTween.enabled = false;
 		ScrollDirectionController.Instance.m_SpriteText.gameObject.SetActive(true);
+		if (m_State == eState.Roulette && m_rollingSe != null)
+			SoundManager.Instance.StopSeLoop(m_rollingSe);
+		m_rollingSe = null;
 	}
 }
