@@ -210,6 +210,7 @@ public class BattleGridManager : MonoBehaviour
 		this.m_ScreenPosOrigin *= m_PixelSizeAdjustment;
 		
 		m_zoomRoot.transform.localScale = Vector3.one;
+		CalcBoundary();	// バウンディングボックス計算.
 		// 座標調整.
 		ResetPos();
 
@@ -574,7 +575,7 @@ public class BattleGridManager : MonoBehaviour
 		    ((direction == GridableObject.eDirection.eLB)))
 		{
 			float reserve = size.x;
-			size.y = size.x;
+			size.x = size.y;
 			size.y = reserve;
 		}
 
