@@ -27,7 +27,7 @@ public class BattleIconFont : MonoBehaviour {
 		float returnVal = -1.0f;
 		if(message == null)
 		{
-			if(m_Message.text == null)
+			if(m_Message.text != null)
 			{
 				m_Message.text = null;
 				m_Message.gameObject.SetActive(false);
