@@ -210,10 +210,9 @@ public class BattleJobParam
 			elem.m_ScoutArea = reader.getInt(i, (int)eColumn.ScoutArea);
 			elem.m_MaxRange = reader.getInt(i, (int)eColumn.MaxRange);
 			elem.m_MaxMove = reader.getInt(i, (int)eColumn.MaxMove);
-			// The column is read as an int and then widened to float, so any fractional part in
-			// the CSV is lost here.
-			elem.m_MaxAtkRate = reader.getInt(i, (int)eColumn.MaxAttackRate);
-			elem.m_MaxDefRate = reader.getInt(i, (int)eColumn.MaxDefenceRate);		
+			// The column is read as a float, so any fractional part in the CSV is kept.
+			elem.m_MaxAtkRate = reader.getFloat(i, (int)eColumn.MaxAttackRate);
+			elem.m_MaxDefRate = reader.getFloat(i, (int)eColumn.MaxDefenceRate);		
 			m_DB[i] = elem;
 		}
 	}
