@@ -901,10 +901,10 @@ public partial class BattleMainManager : MonoBehaviour
 
                 if( unit.userID == LocalSaveDataManager.Instance.GetSystemData().playerID+TWGRP_SkillWnd)
 				{
-					// The offset is added without turnDir here, unlike in the history entry above,
-					// so on the West side the two positions differ.
-					data.m_param.units[i].x = (int)unit.GetGridPos().x + TutorialMainManager.STATIC_BATTLE01_WESTTURN02_MOVE_OFFSET_X_00 ;
-					data.m_param.units[i].y = (int)unit.GetGridPos().y + TutorialMainManager.STATIC_BATTLE01_WESTTURN02_MOVE_OFFSET_Y_00 ;
+					// The offset is scaled by turnDir here, as in the history entry above,
+					// so on either side the two positions agree.
+					data.m_param.units[i].x = (int)unit.GetGridPos().x + ( TutorialMainManager.STATIC_BATTLE01_WESTTURN02_MOVE_OFFSET_X_00 * turnDir ) ;
+					data.m_param.units[i].y = (int)unit.GetGridPos().y + ( TutorialMainManager.STATIC_BATTLE01_WESTTURN02_MOVE_OFFSET_Y_00 * turnDir ) ;
 				}
 				else
 				{
