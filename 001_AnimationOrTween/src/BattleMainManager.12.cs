@@ -352,8 +352,8 @@ public partial class BattleMainManager : MonoBehaviour {
     /// </summary>
     private Vector2 GetTurnPos(int playerId, int deckId, int turn) {
         BattleUnit unit = GetUnit(playerId, deckId);
-        if (turn > 0) {
-            // Unlike the other lookups, this one does not check the history for null.
+        if (turn > 0 && turnHistories[turn] != null) {
+            // Like the other lookups, this one checks the history for null.
             BattleEntryInfo.TurnHistory history = turnHistories[turn];
             RDHTypes.BattleUnitData unitData = null;
             foreach (RDHTypes.BattleUnitData uData in history.initial_units) {
