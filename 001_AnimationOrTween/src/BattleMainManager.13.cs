@@ -267,8 +267,12 @@ public partial class BattleMainManager : UnityEngine.MonoBehaviour
 					break;
 				}
 			}
-			// Starts from the job recorded at the start of the turn. The lookup assumes the unit
-			// is in initial_units; otherwise battleUnitData stays null here.
+			// A unit missing from initial_units falls back to its current job.
+			if (battleUnitData == null)
+			{
+				return (int)unit.jobType;
+			}
+			// Starts from the job recorded at the start of the turn.
 			int num = battleUnitData.job_type;
 			for (int i = 0; i < turnHistory.actions.Length; i++)
 			{
