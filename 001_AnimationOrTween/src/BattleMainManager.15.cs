@@ -76,7 +76,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 	/// <summary>
 	/// Decides win, loss or draw, fills in rewards and the battle record, and asks the server for
-	/// dropped and raid cards. The callback runs at once only when no drop-card requests were
+	/// dropped and raid cards. The callback runs at once only when no drop-card or raid requests were
 	/// queued; otherwise it runs from CallbackGetcard or CallbackGetBattleCard once both queues are
 	/// empty.
 	/// </summary>
@@ -336,7 +336,7 @@ public partial class BattleMainManager : MonoBehaviour
 		}
 		m_getresultCallback = callback;
 
-		if (m_getCardList.Count == 0)
+		if (m_getCardList.Count == 0 && m_getbattleCardList.Count == 0)
 		{
 			callback.Invoke(rdhBase);
 		}
@@ -947,9 +947,9 @@ public partial class BattleMainManager : MonoBehaviour
 				m_battleUnit.membersBreakCnt[0] = decks[i][0].limitBreakNum;
 				m_battleUnit.membersLv = new int[decknum];
 				int j_cnt = 0;
-				// This loop stops at decknum rather than the deck size, so a member that sits
-				// after an empty slot is not copied.
-				for (int j = 1; j < decknum + 1; j++)
+				// This loop runs over the whole deck size, so a member that sits after an empty
+				// slot is still copied.
+				for (int j = 1; j < GlobalData.GetInstance().GetDeckCardNum(); j++)
 				{
 					if (decks[i][j] != null && decks[i][j].cardID != 0)
 					{
