@@ -1193,7 +1193,6 @@ public partial class BattleMainManager : MonoBehaviour
                                     if (!doomBlocked)
                                     {
                                         result = this.AdjustStatusChange(result, skill, unit, true, BattleSkillParam.eValueType.None, true);
-                                        result = this.AdjustStatusChange(result, skill, unit, true, BattleSkillParam.eValueType.None, true);
                                     }
                                 }
                             }
