@@ -209,6 +209,7 @@ public partial class BattleMainManager : MonoBehaviour {
 				   ) {
 
 					ConfirmWindow.Instance.ForceClose();
+					CommonBlackBoardController.Instance.Hide();
 				}
 			}
 
