@@ -807,6 +807,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 		private void CallbackRevive(RDHBase rdBase)
 		{
+			LoadingIndicater.Instance.Deactivate();
 			RDHBattleRevive rd = (RDHBattleRevive)rdBase;
 
 			// エラーが発生してたら、エラー扱い
@@ -882,8 +883,7 @@ public partial class BattleMainManager : MonoBehaviour
 
 		protected override void Init()
 		{
-			// In an offline CPU battle outside the tutorial no request is sent and the callback
-			// never runs, so this step never reports finished.
+			// In an offline CPU battle outside the tutorial the message is answered locally at once.
 			m_localState = eLocalState.WaitNetworkConnection;
 
 			//☆☆チュートリアルバージョン☆☆
@@ -896,6 +896,10 @@ public partial class BattleMainManager : MonoBehaviour
 			{
 				GameServer.Battle.Setmessage(new GameServer.Callback(CallbackSetmessage), m_message, m_unit.deckID);
 				LoadingIndicater.Instance.Activate(true);
+			}
+			else
+			{
+				s_battleMgr.VSCPU_Setmessage(new GameServer.Callback(CallbackSetmessage), m_message, m_unit.deckID);
 			}
 		}
 
