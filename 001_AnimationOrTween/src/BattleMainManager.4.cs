@@ -211,7 +211,7 @@ public partial class BattleMainManager : MonoBehaviour
                         {
                             messageActions.Add(playlist);
 
-                            if ( playlist.act != null && playlist.act.act == 0 && playlist.tracks.Length == 0 )
+                            if ( playlist.act != null && playlist.act.act == 0 && ( playlist.tracks == null || playlist.tracks.Length == 0 ) )
                             {
                                 liAllActions.RemoveAt(a);
                                 a--;
@@ -1630,10 +1630,10 @@ public partial class BattleMainManager : MonoBehaviour
             //　継続ログの終了
             if (turnProcMode == eReplayMode.Normal || turnProcMode == eReplayMode.Continuation)
             {
-                // turnHistories[t+1] is read only when the array is longer than t. The side HP
+                // turnHistories[t+1] is read only when the array is longer than t + 1. The side HP
                 // totals are compared with the next turn's values, and the HP bar drops only when
                 // that side lost HP. For example, east 100 then 80 gives EastDamage(80, max).
-                if (turnHistories.Length > t )
+                if (turnHistories.Length > t + 1 )
                 {
                     if (turnHistories[t+1] != null &&
                         turnHistories[t].east_hp[0] > turnHistories[t+1].east_hp[0] )
