@@ -1054,9 +1054,8 @@ public partial class BattleMainManager : MonoBehaviour
 
     private void HideUnitDetailWindow()
     {
-        // The barrier is removed only in normal mode, so a barrier raised during continuation
-        // watching is not cleared here.
-        if (replayMode == eReplayMode.Normal)
+        // The barrier is removed under the same conditions in which it was raised.
+        if (replayMode == eReplayMode.Normal || (watchingMode == true && continuationWatch == true))
         {
             // 他の操作を受け付けない状態を解除
             DisableCommandBarrier();
