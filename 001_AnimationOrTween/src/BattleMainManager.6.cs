@@ -424,6 +424,7 @@ public partial class BattleMainManager : MonoBehaviour
 				if(m_state == eState.WaitInfo) {
 					PushProc(new PROC_UnselectUnit(true, true));
 					DispTurnUI();
+					return;
 				} else {
 					battleUnit = null;
 				}
