@@ -956,6 +956,7 @@ public partial class BattleMainManager : MonoBehaviour
 
         if (rdBase.IsErrorHappened())
         {
+            SetError(rdBase.GetNetErrorMsg());
             return;
         }
 
