@@ -1106,7 +1106,7 @@ public partial class BattleMainManager
 
             // Marks every action of the current turn as played so that the rebuild below reapplies
             // all of them.
-            if (turnHistories[m_turnCount] != null)
+            if (turnHistories[m_turnCount] != null && turnHistories[m_turnCount].actions != null)
             {
                 turnHistories[m_turnCount].playedActionLengh = turnHistories[m_turnCount].actions.Length;
             }
