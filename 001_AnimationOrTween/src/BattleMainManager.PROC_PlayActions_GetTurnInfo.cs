@@ -160,9 +160,9 @@ public partial class BattleMainManager : MonoBehaviour
 				}
 				else
 				{
-					// Marked incomplete unless this process has already finished; this callback
-					// sets the finished state only at its end.
-					s_battleMgr.turnHistories[num].incomplete = isFinished ? false : true;
+					// Marked incomplete unless the battle has already finished (closed or
+					// aborted).
+					s_battleMgr.turnHistories[num].incomplete = s_battleMgr.isFinished ? false : true;
 				}
 			}
 
