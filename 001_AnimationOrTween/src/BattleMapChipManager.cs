@@ -126,7 +126,8 @@ public class BattleMapChipManager : MonoBehaviour
 		int val = BattleMapData.instance.getMapData( x, y );
 		switch( (BattleMapObject.eID)val )
 		{
-		// Only river IDs 2 through 18 count as water; eRiver1 (6) falls to default and does not.
+		// River IDs 1 through 18 count as water.
+		case BattleMapObject.eID.eRiver1: 
 		case BattleMapObject.eID.eRiver2: 
 		case BattleMapObject.eID.eRiver3: 
 		case BattleMapObject.eID.eRiver4: 
