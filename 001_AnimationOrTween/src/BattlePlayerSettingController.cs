@@ -112,6 +112,7 @@ public class BattlePlayerSettingController : MonoBehaviour
 	UIAtlas		m_NumberAtlas;
 	int			m_playerUnitNum;
 	bool		m_bAllUpdate;
+	bool		m_bAllUpdateEndAction;
 
 	BattleUnit[] m_PlayerUnits;
 
@@ -138,6 +139,18 @@ public class BattlePlayerSettingController : MonoBehaviour
 		// A null unit list counts as zero units. Every button is then hidden, m_PlayerUnits keeps
 		// its previous value, and the arrows stay off.
 		m_playerUnitNum = playerUnit != null ? playerUnit.Length : 0;
+
+		List<BattleUnit> units = new List<BattleUnit>();
+		if (playerUnit != null) {
+		    foreach (BattleUnit unit in playerUnit) {
+		        units.Add(unit);
+		    }
+		    units.Sort((BattleUnit a, BattleUnit b) => {
+		        return a.deckID - b.deckID;
+		    });
+		    m_PlayerUnits = units.ToArray();
+		    playerUnit = m_PlayerUnits;
+		}
 
 		for(int i=0; i<m_playerUnitNum; ++i)
 		{
@@ -214,17 +227,6 @@ public class BattlePlayerSettingController : MonoBehaviour
 		}
 		for(int i=m_playerUnitNum; i<PLAYER_MAX; ++i)
 			m_PlayerUnitButton[i].m_button.gameObject.SetActive(false);
-
-		List<BattleUnit> units = new List<BattleUnit>();
-		if (playerUnit != null) {
-		    foreach (BattleUnit unit in playerUnit) {
-		        units.Add(unit);
-		    }
-		    units.Sort((BattleUnit a, BattleUnit b) => {
-		        return a.deckID - b.deckID;
-		    });
-		    m_PlayerUnits = units.ToArray();
-		}
 
 		// ユニットの待機終了の表示設定
 		for(int i=0; i<m_playerUnitNum; ++i)
@@ -450,8 +452,8 @@ public class BattlePlayerSettingController : MonoBehaviour
 	// --------------------------------------
 	public void UpdateAllButton(bool endAction)
 	{
-		// While hidden, the refresh is only flagged. m_bAllUpdate is set here and cleared by Start
-		// and Delete but never read in this class.
+		// While hidden, the refresh is only flagged. m_bAllUpdate is set here, applied when the
+		// panel is shown again before our own turn begins, and cleared by Start and Delete.
 		if(disp)
 		{
 			for(int i=0; i<m_playerUnitNum; ++i)
@@ -460,6 +462,7 @@ public class BattlePlayerSettingController : MonoBehaviour
 		else
 		{
 			m_bAllUpdate = true;
+			m_bAllUpdateEndAction = endAction;
 		}
 	}
 
@@ -562,6 +565,13 @@ public class BattlePlayerSettingController : MonoBehaviour
 
 				m_PlayerUnitButton[id].m_base.color = Color.white;
 				SetDispDeadIcon(id);
+			}
+
+			if(m_bAllUpdate)
+			{
+				m_bAllUpdate = false;
+				if(!BattleMainManager.Instance.isMyTurn)	// our turn's start has set each button
+					UpdateAllButton(m_bAllUpdateEndAction);
 			}
 		}
 	}

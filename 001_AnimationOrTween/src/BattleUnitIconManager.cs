@@ -131,6 +131,8 @@ public class BattleUnitIconManager : MonoBehaviour
 		{
 			return;
 		}
+		// The buttons list the units by ascending deck ID.
+		System.Array.Sort(playerUnit, (BattleUnit a, BattleUnit b) => a.deckID - b.deckID);
 		for (int i = 0; i < playerUnit.Length; i++)
 		{
 			BattleUnitIcon icon = Get(playerUnit[i]);
