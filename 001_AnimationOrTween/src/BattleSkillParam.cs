@@ -2429,6 +2429,7 @@ public class BattleSkillParam{
 			elem.m_DCtCngCancel					= reader.getInt(r, (int)eColumn.e_DisableCounterChangeCancel);
 			elem.m_DAkCngCancel					= reader.getInt(r, (int)eColumn.e_DisableAttackChangeCancel);
 			elem.m_AmbCngCancel					= reader.getInt(r, (int)eColumn.e_AmbushChangeCancel);
+			elem.m_DomCngCancel					= reader.getInt(r, (int)eColumn.e_DoomCancel);
 			elem.m_DRcCngCancel					= reader.getInt(r, (int)eColumn.e_DisableRecoveryChangeCancel );
 			elem.m_SRgCngCancel					= reader.getInt(r, (int)eColumn.e_SRangeChangeCancel );
 			elem.m_SArCngCancel					= reader.getInt(r, (int)eColumn.e_SAreaChangeCancel );
