@@ -120,13 +120,14 @@ public class BattleTableListController : ListControler
 			{
 				this.m_RegulationList.Add(item4);
 			}
-			foreach (RDHTypes.BattleRegulation battleRegulation2 in this.m_RegulationList)
+			foreach (RDHTypes.BattleRegulation battleRegulation2 in this.m_RawDataArray)
 			{
-				// Takes the packed key back off. This only restores the original east_type if that
-				// value is a single digit 0-9, because the added part is always a multiple of 10
-				// (minutes*100000 plus battle_id is not, so the remainder also keeps battle_id's
-				// last digit).
-				battleRegulation2.east_type %= 10;
+				// Takes the packed key back off every regulation it was added to, restoring the
+				// original east_type.
+				if (battleRegulation2.type == (int)state)
+				{
+					battleRegulation2.east_type -= ((int)battleRegulation2.battle_start_date.Hour * 60 + (int)battleRegulation2.battle_start_date.Minute) * 100000 + battleRegulation2.battle_id;
+				}
 			}
 		}
 		else
