@@ -641,12 +641,12 @@ public class BattleTableManager : MonoBehaviour
 		{
 			// This runs only on the first list fetch after Setup, because m_rdhStatus is cleared
 			// at the end of this block. If the server reports an entry the local data lacks, field
-			// info is fetched again when result_status is 1, or when it is above 1 and already
+			// info is fetched again when result_status is 1, or when it is above 1 and not yet
 			// rewarded.
 			if ( BattleEntryInfo.isEntry == false && m_rdhStatus.entrystatus != null && m_rdhStatus.entrystatus.id > 0 )
 			{
 				if ( m_rdhStatus.entrystatus.result_status == 1 ||
-					( m_rdhStatus.entrystatus.result_status > 1 && m_rdhStatus.entrystatus.rewarded == true ) )
+					( m_rdhStatus.entrystatus.result_status > 1 && m_rdhStatus.entrystatus.rewarded == false ) )
 				{
 					KickBattleFieldInfo( m_rdhStatus.entrystatus.id );
 					m_State = eState.eWaitBattleFieldInfo;
