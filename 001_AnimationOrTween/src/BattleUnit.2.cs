@@ -300,7 +300,9 @@ public partial class BattleUnit : GridableObject{
 			}
 		}
 		
-		if(partyID != 0){
+		if(m_UnitType == eUnitType.Tower){
+			// Towers keep the no-move AI type set above.
+		}else if(partyID != 0){
 			// The AI slot index is the offset of userID from playerID+100, so CPU users are
 			// expected to be numbered from playerID+100 upward.
 			int index = userID-(LocalSaveDataManager.Instance.GetSystemData().playerID+100);
@@ -434,8 +436,8 @@ public partial class BattleUnit : GridableObject{
 			afterPos.x /= m_offsetTrans.localScale.x;
 			afterPos.y /= m_offsetTrans.localScale.x;
 			afterPos.y += offsetZ;	// 地形を元に高さ補正
-			// formation_pos[i] belongs to member i-1, because entry 0 is the commander.
-			BattleSubUnit subUnit = m_subUnits[i-1];
+			// formation_pos[i] belongs to the (i-1)th filled member slot, because entry 0 is the commander.
+			BattleSubUnit subUnit = GetEnabledSubUnit(i-1);
 			if(subUnit != null && subUnit.unitID != 0){
 				subUnit.SetDirection(m_Direction);
 				subUnit.m_deploymentDuration = m_deploymentDuration;
@@ -489,7 +491,7 @@ public partial class BattleUnit : GridableObject{
 			afterPos.x /= m_offsetTrans.localScale.x;
 			afterPos.y /= m_offsetTrans.localScale.x;	// 台を回しているので2D情報を基礎にYをあげる
 			afterPos.y += offsetZ;	// 地形を元に高さ補正
-			BattleSubUnit subUnit = m_subUnits[i-1];
+			BattleSubUnit subUnit = GetEnabledSubUnit(i-1);
 			if(subUnit != null && subUnit.unitID != 0){
 				subUnit.SetDirection(m_Direction);
 				subUnit.m_deploymentDuration = m_deploymentDuration;
@@ -567,6 +569,19 @@ public partial class BattleUnit : GridableObject{
 				subUnit.CallUpImmediate();
 			}
 		}
+	}
+	
+	private BattleSubUnit GetEnabledSubUnit(int n){
+		for(int i=0; i<membersID.Length && i<m_subUnits.Length; ++i){
+			if(membersID[i] == 0){
+				continue;
+			}
+			if(n == 0){
+				return m_subUnits[i];
+			}
+			--n;
+		}
+		return null;
 	}
 	
 	public void PlaySelectSe(){
