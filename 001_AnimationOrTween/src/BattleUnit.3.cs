@@ -908,7 +908,7 @@ public partial class BattleUnit : GridableObject {
 						if(((int)l.vec.z) == su.idx + 1){
 							su.m_SpriteChara.depth = baseDepth + l.value;
 							su.m_SpriteShadow.depth = baseDepth + l.value - 1;
-							if( m_SpriteBubble != null ) {
+							if( su.m_SpriteBubble != null ) {
 								su.m_SpriteBubble.depth = baseDepth + l.value + 1;
 							}
 						}
