@@ -101,18 +101,19 @@ public partial class BattleUnit : GridableObject {
 				}
 			}
 
-			// This finds a debuff. Indices 2 to 8 count as debuffed above 1. Indices 0, 1 and 9 to
-			// 11 count when negative. Index 12 and above count when exactly 1. A value can match
-			// both branches.
+			// This finds a debuff. Indices 2 to 8 count as debuffed above 1. Indices 0, 1, 9 to
+			// 11 and 16 and above count when negative. Indices 12 to 15 count when exactly 1. A
+			// value can match both branches.
 			if (((i >= 2
 				  && i <= 8)
 				  && arr[i] > (float)1
 				 )
 			  || ((i < 2 
-				  || (i > 8 && i < 12)) 
+				  || (i > 8 && i < 12)
+				  || i >= 16) 
 				  && arr[i] < (float)0
 				  )
-			  || (i >= 12
+			  || (i >= 12 && i < 16
 				  && arr[i] == (float)1
 				  )
 			  ) {
