@@ -217,7 +217,7 @@ public partial class BattleUnit : GridableObject
 					}
 					else if (result % 100 <= BattleUtil.SKILL_AREA_MIN)
 					{
-						result = BattleUtil.SKILL_AREA_MIN;
+						result = BattleUtil.SKILL_AREA_MIN + result / 100 * 100;
 					}
 				}
 			}
