@@ -356,6 +356,7 @@ public class BattleUnitManager : MonoBehaviour
                             searchedUnitList.Add(unit);
                             unit.SelectionEnable(flg);
                             BattleMainManager.Instance.GetIconManager().SetAlpha(unit, 0.0f);
+                            break;
                         }
                         else
                         {
