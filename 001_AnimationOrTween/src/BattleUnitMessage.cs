@@ -77,9 +77,9 @@ public class BattleUnitMessage : AnimEffectBase
 
 	private void Update()
 	{
-		// Without unDispAtTime nothing counts down, so a delayed label never shows and the message
-		// is never removed.
-		if (!m_UnDispAtTime)
+		// Without unDispAtTime only the delay counts down, so a delayed label still shows but the
+		// message is never removed.
+		if (!m_UnDispAtTime && m_delayCnt <= 0f)
 		{
 			return;
 		}
