@@ -338,10 +338,13 @@ public class BattleUnitSelectCommanderDispController : MonoBehaviour
 		                    }
 		                }
 		            }
-                    // The continue also skips the cost add at the bottom of the loop, so a matched
-                    // card adds no cost.
+                    // The continue skips the cost add at the bottom of the loop, so a matched
+                    // card adds its cost here first.
                     if (isCpu)
+                    {
+                        iCostSum += (int)(cardArray[i].cost);
                         continue;
+                    }
                     else
                     {
                         iSoldierSum += cardArray[i].soldier;
@@ -383,7 +386,10 @@ public class BattleUnitSelectCommanderDispController : MonoBehaviour
                     }
 
                     if (isCpu)
+                    {
+                        iCostSum += (int)(cardArray[i].cost);
                         continue;
+                    }
                     else
                     {
                       
