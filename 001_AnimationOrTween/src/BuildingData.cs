@@ -314,7 +314,7 @@ public class BuildingData
 		m_dataRaw = new BuildingDataStructure();
 		// Field order and widths must match Export exactly: int32 ID, five bytes, then two int32
 		// second offsets.
-		m_dataRaw.buildingID	= (BuildingParam.eID)binaryReader.ReadInt32();
+		buildingID				= (BuildingParam.eID)binaryReader.ReadInt32();
 		// The grid is stored as a byte, so positions are whole numbers from 0 to 255 after a round
 		// trip.
 		m_dataRaw.gridX			= binaryReader.ReadByte();
