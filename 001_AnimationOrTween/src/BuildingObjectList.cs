@@ -153,13 +153,12 @@ public class BuildingObjectList
     {
         Vector2 pos = buildingObj.GetGridPos();
         Vector2 size = buildingObj.GetSize();
-        // The eLT and eLB branch ends with size.y equal to size.x, so both sides are set to the x
-        // size.
+        // The eLT and eLB branch swaps size.x and size.y, so the footprint follows the rotation.
         if (buildingObj.GetDirection() == GridableObject.eDirection.eLT
             || buildingObj.GetDirection() == GridableObject.eDirection.eLB)
         {
             float temp = size.x;
-            size.y = size.x;
+            size.x = size.y;
             size.y = temp;
         }
 
@@ -201,7 +200,7 @@ public class BuildingObjectList
             || direction == GridableObject.eDirection.eLB)
         {
             float temp = size.x;
-            size.y = size.x;
+            size.x = size.y;
             size.y = temp;
         }
 
@@ -257,11 +256,12 @@ public class BuildingObjectList
         {
             if ( e.m_bDrag )
             {
-                if ( e.m_BuildingObject.GetGridPos().x < v.x )
+                if ( e.m_BuildingObject.GetGridPos().x >= v.x )
                 {
-                    if ( e.m_BuildingObject.GetGridPos().y < v.y )
+                    if ( e.m_BuildingObject.GetGridPos().y >= v.y )
                     {
                         ret = e;
+                        v = e.m_BuildingObject.GetGridPos();
                     }
                 }
             }
