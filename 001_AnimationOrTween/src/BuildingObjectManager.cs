@@ -150,7 +150,7 @@ public class BuildingObjectManager : MonoBehaviour
             || buildingObj.GetDirection() == GridableObject.eDirection.eLB)
         {
             float temp = size.x;
-            size.y = size.x;
+            size.x = size.y;
             size.y = temp;
         }
 
@@ -226,7 +226,7 @@ public class BuildingObjectManager : MonoBehaviour
             || direction == GridableObject.eDirection.eLB)
         {
             float temp = size.x;
-            size.y = size.x;
+            size.x = size.y;
             size.y = temp;
         }
 
@@ -659,7 +659,7 @@ public class BuildingObjectManager : MonoBehaviour
                 {
                     begin.x = nGridPos.x;
                 }
-                else if (nGridPos.x + nGridSize.x > end.x)
+                if (nGridPos.x + nGridSize.x > end.x)
                 {
                     end.x = nGridPos.x + nGridSize.x;
                 }
@@ -668,7 +668,7 @@ public class BuildingObjectManager : MonoBehaviour
                 {
                     begin.y = nGridPos.y;
                 }
-                else if (nGridPos.y + nGridSize.y > end.y)
+                if (nGridPos.y + nGridSize.y > end.y)
                 {
                     end.y = nGridPos.y + nGridSize.y;
                 }
