@@ -266,7 +266,10 @@ public class CardEnpowerBaseDispController : MonoBehaviour
 			this.m_LabelDefenceAdd.text = string.Empty;
 			this.m_LabelSkill.text = "--------";
 			this.m_LabelSkillCastle.text = "--------";
-			this.m_SpriteRareEffect.gameObject.SetActive(false);
+			if (this.m_SpriteRareEffect != null)
+			{
+				this.m_SpriteRareEffect.gameObject.SetActive(false);
+			}
 			this.m_SpriteFrame.spriteName = this.TEXTURE_NAME_FRAME_NORMAL;
 			this.m_Gage.AdjustSize(0f, 0f);
 		}
