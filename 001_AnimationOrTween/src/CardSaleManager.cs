@@ -876,12 +876,12 @@ public class CardSaleManager : MonoBehaviour
 		{
 			return;
 		}
-		CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 		m_SelectedCardData = m_IconList.GetPushedButtonData(go);
 		if (m_SelectedCardData == null)
 		{
 			return;
 		}
+		CommonBlackBoardController.Instance.Disp(clsCommonDefine.eLayer.NguiHeightGame);
 		UserDataManager.Instance.GetCardManager().MarkOldCard(m_SelectedCardData.managementID);
 		m_DetailWindow.UpdateData(m_SelectedCardData);
 		m_DetailWindow.Open();
@@ -937,7 +937,10 @@ public class CardSaleManager : MonoBehaviour
 			}
 			CardData data = m_IconList.GetPushedButtonData(m_PressedObject);
 			AddUnitData(data);
-			UserDataManager.Instance.GetCardManager().MarkOldCard(data.managementID);
+			if (data != null)
+			{
+				UserDataManager.Instance.GetCardManager().MarkOldCard(data.managementID);
+			}
 			m_bClickEnabled = false;
 			m_IconList.UpdateCard();
 			m_IconList.UpdateSelectedDisp();
