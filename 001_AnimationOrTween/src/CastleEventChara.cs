@@ -94,7 +94,7 @@ public class CastleEventChara : MonoBehaviour
 
 		// uint.MaxValue marks an emotion slot with nothing requested, so a second call for the
 		// same emotion starts no new load and returns false.
-		if(m_EmissionHandle[(int)eEmission] == uint.MaxValue)
+		if(m_EmissionHandle[eEmission == CharaMessageParam.eEmission.eJoy ? 0 : (int)eEmission] == uint.MaxValue)
 		{
 			//喜びの感情とパニックとデメリットの感情場合は一緒
 			if(eEmission == CharaMessageParam.eEmission.eJoy)
