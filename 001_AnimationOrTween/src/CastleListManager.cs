@@ -944,8 +944,7 @@ public class CastleListManager : CommonWindowController
                                     KickMovementRankingGetList(offset, num);
                                     break;
                                 case RankingTopMenuListController.eAnswerState.eGetSpeciality:
-                                    // The speciality category sends no request here, yet the state
-                                    // still moves to eWaitRenewalRanking below.
+                                    KickSpecialityRankingGetList(offset, num);
                                     break;
                                 case RankingTopMenuListController.eAnswerState.eKills:
                                     kickKillsRankingGetList(offset, num);
@@ -1048,7 +1047,7 @@ public class CastleListManager : CommonWindowController
 
                     // Keeps the back button visible exactly when there is history. The SetActive
                     // call is made only when the visibility actually differs.
-                    if ((m_StateStack.Count == 0) != m_BackButton.gameObject.activeSelf)
+                    if ((m_StateStack.Count == 0) == m_BackButton.gameObject.activeSelf)
                     {
                         m_BackButton.gameObject.SetActive(m_StateStack.Count == 0 ? false : true);
                     }
@@ -1532,7 +1531,7 @@ public class CastleListManager : CommonWindowController
                 m_ListControllerArray[(int)m_OldState].Delete();
                 m_ListControllerArray[(int)m_OldState].gameObject.SetActive(false);
 
-                if ((m_StateStack.Count == 0) != m_BackButton.gameObject.activeSelf)
+                if ((m_StateStack.Count == 0) == m_BackButton.gameObject.activeSelf)
                 {
                     m_BackButton.gameObject.SetActive(m_StateStack.Count == 0 ? false : true);
                 }
@@ -2009,7 +2008,7 @@ public class CastleListManager : CommonWindowController
         m_ListControllerArray[(int)m_OldState].Delete();
         m_ListControllerArray[(int)m_OldState].gameObject.SetActive(false);
 
-        if ((m_StateStack.Count == 0) != m_BackButton.gameObject.activeSelf)
+        if ((m_StateStack.Count == 0) == m_BackButton.gameObject.activeSelf)
         {
             m_BackButton.gameObject.SetActive(m_StateStack.Count == 0 ? false : true);
         }
