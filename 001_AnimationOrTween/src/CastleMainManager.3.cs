@@ -96,12 +96,13 @@ public partial class CastleMainManager : MonoBehaviour
 
 					int id = (int)bo.GetID();
 
-					// The old selection is cleared by hand because addBuildingList is called with
-					// no clearBuildingList before it in this branch.
+					// The old selection is deselected and the list cleared before the new
+					// building is added.
 					if (!isBuildingListEmpty())
 					{
 						getBuildingObject().SetSelected(false);
 					}
+					clearBuildingList();
 					addBuildingList(bo);
 
 					// Buildings waiting for build, demolition or extension open the speed-up flow
