@@ -406,7 +406,7 @@ public partial class CastleMainManager : MonoBehaviour
                             Debug.Log("textureBase width: " + fWidth_World + " height: " + fHeight_World);
 
                             Debug.Log("scale x: "+scaleX + " y: " + scaleY + " BGScale:" + m_GridManager.GetBGScale() );   
-                            scaleX = m_GridManager.GetBGScale();
+                            scaleX *= m_GridManager.GetBGScale();
                             scaleY *= m_GridManager.GetBGScale();
 
                             // こいつをテクスチャのピクセルサイズにするScale係数
@@ -638,8 +638,8 @@ public partial class CastleMainManager : MonoBehaviour
                 LevelParam.Element levelParam = LevelParam.Get(UserDataManager.Instance.GetPlayerDataManager().level);
                 // The confirmation appears when the current coin count plus the destroy cost would
                 // exceed the cap for the player's level. Example: 900 + 200 > 1000 asks first. The
-                // cost is taken from the grabbed building's parameters.
-                if(UserDataManager.Instance.GetPlayerDataManager().zeni + buildingParam.m_DestroyCost > levelParam.trade_max)
+                // cost is the total for the whole range selection.
+                if(UserDataManager.Instance.GetPlayerDataManager().zeni + m_BuildingObjectList.GetDestroyCost() > levelParam.trade_max)
                 {
                     openDestroyOverConfirm();
                     State = eState.eWaitConfirmOverLimitRyoForDestructRangeSelection;
