@@ -123,9 +123,8 @@ public class CastleSelectListController : ListControler
 	{
 		int currentloopcell = GetCurrentLoopNum();
 		currentloopcell *= CELLMAXPERLINE_ICON;
-		// Loops over owned towns rather than the 12 buttons, so it assumes m_CurrentTownNum plus
-		// the scrolled offset stays inside m_DataList and the button array.
-		for(int i=0; i<m_CurrentTownNum; ++i)
+		// Loops over the buttons that have data at the scrolled offset.
+		for(int i=0; i<m_ButtonIconArray.Length && i + currentloopcell < m_DataList.Count; ++i)
 		{
 			int dataindex = i + currentloopcell;
 			if(m_SelectedTownID == m_DataList[dataindex].m_TownID)
@@ -148,15 +147,15 @@ public class CastleSelectListController : ListControler
 	
 	public CastleSelectDetailData GetPressedDetailData(GameObject buttonObject)
 	{
+		int offset = GetCurrentLoopNum() * CELLMAXPERLINE_ICON;
 		for(int i=0; i<m_ButtonIconArray.Length; ++i)
 		{
-			// Pressed buttons map to m_DataList[i] with no scroll offset, so the match is only
-			// right while the first row is shown.
-			if(m_DataList.Count > i)
+			// Pressed buttons map to m_DataList with the scrolled row offset applied.
+			if(m_DataList.Count > offset + i)
 			{
 				if(buttonObject == m_ButtonIconArray[i].gameObject)
 				{
-					return m_DataList[i];
+					return m_DataList[offset + i];
 				}
 			}
 		}
@@ -168,13 +167,14 @@ public class CastleSelectListController : ListControler
 	
 	public CastleSelectDetailData GetPressedDetailDataForDisable(GameObject buttonObject)
 	{
+		int offset = GetCurrentLoopNum() * CELLMAXPERLINE_ICON;
 		for(int i=0; i<m_ButtonIconArray.Length; ++i)
 		{
-			if(m_DataList.Count > i)
+			if(m_DataList.Count > offset + i)
 			{
 				if(buttonObject == m_ButtonIconArray[i].m_DisableSencer.gameObject)
 				{
-					return m_DataList[i];
+					return m_DataList[offset + i];
 				}
 			}
 		}
