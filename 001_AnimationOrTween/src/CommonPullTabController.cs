@@ -47,15 +47,21 @@ public class CommonPullTabController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Treats the last drag as zero movement, so OnReleaseButton flips the state: a zero dot
-	/// product meets both the &lt;= and &gt;= tests.
+	/// Treats the last drag as a movement toward the other end, so OnReleaseButton flips the
+	/// state; a running animation is treated as zero movement, so it turns back. The animation
+	/// then starts from zero speed.
 	/// </summary>
 	public void ChangeState()
 	{
+		if (!m_contentsRoot.activeInHierarchy)
+		{
+			DispOnContents();
+		}
+		m_delta = autoProcessing ? Vector2.zero : (isOpened ? -m_openDir : m_openDir);
 		dragging = true;
 		autoProcessing = false;
-		m_delta = Vector2.zero;
 		OnReleaseButton();
+		m_delta = Vector2.zero;
 	}
 
 	private void OnDragTab()
