@@ -68,10 +68,11 @@ public class DragFit
   {
     m_CurrentPos = SrcPos;
     m_SrcPos = SrcPos;
-    // C# % keeps the sign of the dividend, so the snap always moves toward the base; e.g. offset
-    // 130 with cell 100 gives diff 30 and a target 30 units back, -130 moves 30 forward. A cell
-    // height of 0 yields NaN.
+    // C# % keeps the sign of the dividend, and a remainder past half a cell is shifted by one cell
+    // so the snap goes to the nearest grid line; e.g. offset 130 with cell 100 gives diff 30 and a
+    // target 30 units back, -130 moves 30 forward. A cell height of 0 yields NaN.
     float diff = (SrcPos.x - m_BaseLocalPosition.x)%(m_CellHeight);//どの程度パネル毎に用意されたグリッド位置から離れているか
+    if(Mathf.Abs(diff) > Mathf.Abs(m_CellHeight)*0.5f){diff -= Mathf.Sign(diff)*Mathf.Abs(m_CellHeight);}
     Vector3 pos = m_CurrentPos;
     pos.x -= diff;//最も近いグリッド位置をセット
     m_DstPos = pos; 
