@@ -34,6 +34,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 		public	uint					mAtlasTicket;
 		public	string					mFilePath	= string.Empty;
 		public	string					mName		= string.Empty;
+		public	AudioClip				mAudioClip	= null;
 	}
 	
 	//------------------------------------------ neccessary to edit in the inspector
@@ -74,16 +75,15 @@ public class DynamicAssetMaker : MonoBehaviour {
 	
 	//--------------------------------------------------
 	public	uint	CreateAtlas( string filePath, int version, AtlasDynamicMaker.eLoadType loadType, clsCommonDefine.eRenderOrder order, float width, float height, int padding, AtlasDynamicMaker.eShader shader ) {
-		// create
-		uint ticket = AtlasDynamicMaker.Instance.Create( filePath, version, loadType, order, width, height, padding, shader );
-		
 		// 管理チェック
 		string lName = Path.GetFileName( filePath );
-		// Same file name returns the existing ticket, but AtlasDynamicMaker.Create has already
-		// been called above.
+		// Same file name returns the existing ticket before AtlasDynamicMaker.Create is called.
 		if( mNameTicketDic.ContainsKey( lName ) ){
 			return mNameTicketDic[lName];
 		}
+		
+		// create
+		uint ticket = AtlasDynamicMaker.Instance.Create( filePath, version, loadType, order, width, height, padding, shader );
 		
 		// タグ作り
 		mTicketNum ++;
@@ -301,7 +301,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 		if( mAssetDic[ticket].mAssetType == eAssetType.Atlas ) {
 			AtlasDynamicMaker.Instance.AtlasDestroy( mAssetDic[ticket].mAtlasTicket );
 		} else {
-			// All BGM tickets share the one clip field, so destroying any BGM clears it for all.
+			// The shared clip field is cleared whenever any BGM is destroyed.
 			mAudioClip = null;
 		}
 		
@@ -355,6 +355,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 		if( CommonAssetBundle.Instance.mGetDownLoadState( mHandleDic[idx] ) == CommonAssetBundle.eDownLoadState.end ) {
 			if( CommonAssetBundle.Instance.mGetAssetBundle( mHandleDic[idx] ).mainAsset != null ) {
 				mAudioClip = CommonAssetBundle.Instance.mGetAssetBundle( mHandleDic[idx] ).mainAsset as AudioClip;
+				mAssetDic[idx].mAudioClip = mAudioClip;
 			}
 			CommonAssetBundle.Instance.mLoadEnd( mHandleDic[idx] );
 			mAssetDic[idx].mState = eLoadState.End;
@@ -379,7 +380,7 @@ public class DynamicAssetMaker : MonoBehaviour {
 			return null;
 		}
 		Debug.Log( "GetAudioClip." );
-		// Returns the last loaded clip, not one tied to this ticket, and null until loading ends.
-		return mAudioClip;
+		// Returns the clip loaded for this ticket, and null until loading ends.
+		return mAssetDic[ticket].mAudioClip;
 	}//GetAudioClip
 }//public class DynamicAssetMaker : MonoBehaviour {
