@@ -46,11 +46,12 @@ public class EffectBlobShadowBuilder : EffectBuilderBase
 	}
 
 	/// <summary>
-	/// Only stores the colour; it appears after something else sets m_changeColor.
+	/// Stores the colour and marks it to be applied on the next update.
 	/// </summary>
 	public void SetColor( Color color )
 	{
 		m_color = color;
+		m_changeColor = true;
 	}
 
 	public void SetUV( UVRect UV )
