@@ -281,9 +281,8 @@ public class EffectEnemy_Golem_Beam_Builder : EffectBuilderBase {
             // below it, and only once the beam is fully faded in.
             bool	isHittedGround = ( m_startPos.y > m_rule.groundHeight && m_endPos.y <= m_rule.groundHeight );
             if( isHittedGround && m_alphaRate >= 1.0f ){
-                // This ratio uses y = 0 rather than groundHeight, so the hit point matches the
-                // ground only when groundHeight is 0.
-                float	rate = m_startPos.y / ( m_startPos.y - m_endPos.y );
+                // This ratio is measured against groundHeight, so the hit point lies on the ground.
+                float	rate = ( m_startPos.y - m_rule.groundHeight ) / ( m_startPos.y - m_endPos.y );
                 // Dropped by 15% of the beam width to sink the shockwave slightly into the ground.
                 m_shockwave.SetPos( Vector3.Lerp( m_startPos, m_endPos, rate ) - Vector3.up * m_rule.width * 0.15f );
                 m_shockwave.Request();
