@@ -212,8 +212,10 @@ public class EffectEnemy_Skeleton_Fang_Builder : EffectBuilderBase {
 		}else{
 			Vector3 pos = Vector3.up * (m_rule.baseSize * m_rule.heightScale) * 0.5f;
 			m_primBillboard.SetPos(0, pos);
+			m_primBillboard.SetColor(0, fangColor);
 			pos = - (Vector3.up * (m_rule.baseSize * m_rule.heightScale / 1.5f) * 0.5f);
 			m_primBillboard.SetPos(1, pos);
+			m_primBillboard.SetColor(1, fangColor);
 			
 			float appearScale2 = 1.25f ;
 			m_primBillboard.SetWidth(0, m_rule.baseSize * m_rule.widthScale * appearScale2);
@@ -227,7 +229,7 @@ public class EffectEnemy_Skeleton_Fang_Builder : EffectBuilderBase {
 		// once.
 		float oldLifeSpanRate = m_lifeSpanRate;
 		if( m_shockwaveLifeSpanRate > 0 ){
-			Color shockwaveColor = m_rule.fangColor;
+			Color shockwaveColor = m_rule.shockwaveColor;
 			// Alpha stays full for the first half of the ring's life and fades only over the last
 			// half.
 			shockwaveColor.a = shockwaveColor.a * Mathf.Min(1,m_shockwaveLifeSpanRate*2);
