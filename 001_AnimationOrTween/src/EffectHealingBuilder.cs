@@ -132,6 +132,7 @@ public class EffectHealingBuilder : EffectBuilderBase
 	public void Dest()
 	{
 		// エフェクト削除
+		m_particle.Dest();
 		m_bright.Dest();
 	}
 
@@ -158,6 +159,7 @@ public class EffectHealingBuilder : EffectBuilderBase
 		}
 
 		// エフェクト終了
+        m_particle.Kill();
         m_bright.Kill();
 
 		// 再生終了
