@@ -224,17 +224,17 @@ public class EffectManagerEx : MonoBehaviour
 						SetEffect(set);
 						CommonAssetBundle.Instance.mLoadEnd( mAssetHandle );
 						mLoadTicket.Remove(mLoadTicket[0]);
+						bEnd = true;
 					}else
 					{
-						// The returned handle is dropped here, so mAssetHandle keeps pointing at
-						// the previous download.
-						CommonAssetBundle.Instance.mDownLoad(set.mAssetPath, set.mAssetVersion);
+						// The returned handle replaces mAssetHandle, so later frames check the
+						// new download.
+						mAssetHandle = CommonAssetBundle.Instance.mDownLoad(set.mAssetPath, set.mAssetVersion);
 					}
-					bEnd = true;
 				}
 				else if(CommonAssetBundle.Instance.mGetDownLoadState( mAssetHandle ) == CommonAssetBundle.eDownLoadState.error)
 				{
-					CommonAssetBundle.Instance.mDownLoad(set.mAssetPath, set.mAssetVersion);
+					mAssetHandle = CommonAssetBundle.Instance.mDownLoad(set.mAssetPath, set.mAssetVersion);
 					Debug.LogWarning("AssetBundle Error "+set.mAssetPath);
 				}
 			}
@@ -282,7 +282,7 @@ public class EffectManagerEx : MonoBehaviour
 		data.mEff = data.mObj.GetComponent<EffectBase>();
 		Transform[]childs = data.mObj.GetComponentsInChildren<Transform>();
 		
-		if(data.m_params != null)
+		if(data.m_params != null && data.mEff != null)
 		{
 			data.mEff.SetParams(data.m_params);
 		}
