@@ -230,6 +230,9 @@ public class EffectPrimCircle : MonoBehaviour {
 		if( effectRenderer==null || effectRenderer.Length<=0 ) {
 			effectRenderer = GetRenderers( m_material );
 		}
+		if( effectRenderer!=null && effectRenderer.Length>0 ) {
+			m_effectRenderer = effectRenderer[0];
+		}
 
 		//----------------------------------.
 		//	円ビルダー.
