@@ -133,6 +133,9 @@ public class EffectPrimLine : MonoBehaviour {
 		if( effectRenderer==null || effectRenderer.Length<=0 ) {
 			effectRenderer = GetRenderers( m_material );
 		}
+		if( effectRenderer != null && effectRenderer.Length > 0 ) {
+			m_effectRenderer = effectRenderer[0];
+		}
 
 		//----------------------------------.
 		//	線ビルダー.
