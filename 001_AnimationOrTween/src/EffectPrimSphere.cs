@@ -155,6 +155,9 @@ public class EffectPrimSphere : MonoBehaviour {
 		if( effectRenderer==null || effectRenderer.Length<=0 ) {
 			effectRenderer = GetRenderers( m_material );
 		}
+		if( effectRenderer!=null && effectRenderer.Length>0 ) {
+			m_effectRenderer = effectRenderer[0];
+		}
 
 		//----------------------------------.
 		//	球ビルダー.
