@@ -371,7 +371,7 @@ public class EffectTrap_SprayBase2_Builder : EffectBuilderBase
 				fAlpha				*= scaleAlpha;
 
 				// アルファを求める
-				bbCol.a				= bbCol.a * fAlpha;
+				bbCol.a				= m_rule.billboardColor.a * fAlpha;
 
 				// 設定する
 				m_primBillboard.SetPos(i, bbPos);
