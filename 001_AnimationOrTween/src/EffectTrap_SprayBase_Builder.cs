@@ -67,10 +67,7 @@ public class EffectTrap_SprayBase_Builder : EffectBuilderBase
 	{
 		if (effectRenderer == null) { return false; }
 
-		// The array's runtime element type is EffectMeshAutoUpdateRenderer, so the store below
-		// succeeds only for that subtype. Any other EffectMeshRenderer throws
-		// ArrayTypeMismatchException.
-		EffectMeshRenderer[] effectRendererTbl = new EffectMeshAutoUpdateRenderer[1];
+		EffectMeshRenderer[] effectRendererTbl = new EffectMeshRenderer[1];
 		effectRendererTbl[0] = effectRenderer;
 		return Construct(effectRendererTbl, lineCount, lineVertexCount, billboardCount);
 	}
@@ -355,7 +352,7 @@ public class EffectTrap_SprayBase_Builder : EffectBuilderBase
 				fAlpha				*= scaleAlpha;
 
 				// アルファを求める
-				bbCol.a				= bbCol.a * fAlpha;
+				bbCol.a				= m_rule.billboardColor.a * fAlpha;
 
 				// 設定する
 				m_primBillboard.SetPos(i, bbPos);
