@@ -96,6 +96,7 @@ public class EffectWhirlwind : EffectBase {
         再生リクエスト
     */
     public override bool Request() {
+        if( m_builder == null ) return false;
         var ret			= false;
         var root		= m_transformArr[0];
         var pos			= root.position;
