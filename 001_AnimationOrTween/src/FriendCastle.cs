@@ -181,10 +181,10 @@ public class FriendCastle : CastleMenuListController
 		MailSendManager.SetSortie(false);
 		MailSendManager.SetFriendCastle(true);
 		MailSendManager.SetFriendData(this.getCurrentFriendShip());
-		// The state goes straight to eMailSend, so waitMailSend is never reached from here; the
-		// owner sees IsMailSend right away while the fade is still running.
+		// The state waits in eWaitMailSend until the fade ends, so the owner sees IsMailSend only
+		// after the fade has finished.
 		LoadAnimManager.Instance.FadeIn();
-		this.m_eState = FriendCastle.State.eMailSend;
+		this.m_eState = FriendCastle.State.eWaitMailSend;
 	}
 
 	private void balloonDetail()
