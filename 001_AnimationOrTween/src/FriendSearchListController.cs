@@ -128,13 +128,13 @@ public class FriendSearchListController : CastleMenuListController
 		case FriendSearchListController.eState.eWaitSelectPref:
 		{
 			TitlePrefSelectWindow.eAnswer answer = this.m_PrefSelectWindow.GetAnswer();
-			// No answer yet keeps polling; the state is never reset to eMain here, so
-			// IsReturnTitleEnable stays false after the prefecture window closes.
+			// No answer yet keeps polling; closing or deciding returns the state to eMain.
 			if (answer == TitlePrefSelectWindow.eAnswer.eClose)
 			{
 				CommonBlackBoardController.Instance.Hide();
 				this.m_PrefWindowTouchBlocker.SetActive(false);
 				this.m_PrefSelectWindow.Close();
+				this.m_State = FriendSearchListController.eState.eMain;
 			}
 			else if (answer == TitlePrefSelectWindow.eAnswer.eDecide)
 			{
@@ -142,6 +142,7 @@ public class FriendSearchListController : CastleMenuListController
 				CommonBlackBoardController.Instance.Hide();
 				this.m_PrefWindowTouchBlocker.SetActive(false);
 				this.m_PrefSelectWindow.Close();
+				this.m_State = FriendSearchListController.eState.eMain;
 				this.m_AnswerState = FriendSearchListController.eAnswerState.ePref;
 			}
 			break;
