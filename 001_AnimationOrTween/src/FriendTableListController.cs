@@ -865,9 +865,24 @@ public class FriendTableListController : CastleMenuListController
 			}
 			break;
 		case eState.eWaitConfirmSortie:
-			// The sortie confirmation is answered through m_UnitDetailWindow, not through the
+			// The sortie confirmation is answered through m_UnitDetailWindow, or through the
 			// ConfirmWindow opened in the eToBattle branch.
-			switch(m_UnitDetailWindow.GetAnswer())
+			UnitDetailWindow.eAnswer sortieAnswer = m_UnitDetailWindow.GetAnswer();
+			if(ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eOpen)
+			{
+				switch(ConfirmWindow.Instance.GetAnswer())
+				{
+				case ConfirmWindow.eAnswer.eYes:
+					ConfirmWindow.Instance.Close();
+					sortieAnswer = UnitDetailWindow.eAnswer.Yes;
+					break;
+				case ConfirmWindow.eAnswer.eNo:
+					ConfirmWindow.Instance.Close();
+					sortieAnswer = UnitDetailWindow.eAnswer.No;
+					break;
+				}
+			}
+			switch(sortieAnswer)
 			{
 			case UnitDetailWindow.eAnswer.Yes:
 			{
@@ -2125,10 +2140,10 @@ public class FriendTableListController : CastleMenuListController
 		case CastleListManager.eState.eBattleMemberTable:
 			if(dataIndex < m_BattleDispList.Count)
 			{
-				// The player's own row is skipped. The cell keeps whatever it showed before and is
-				// not hidden.
+				// The player's own row is skipped and its cell is hidden.
 				if(m_BattleDispList[dataIndex].playerId == SystemDataManager.Instance.playerID)
 				{
+					m_ButtonArray[cellIndex].gameObject.SetActive(false);
 					return;
 				}
 				m_ButtonArray[cellIndex].SetDispState(FriendTableCellController.eDispState.eNormal);
