@@ -2,6 +2,7 @@ using System;
 using LitJson;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using System.Globalization;
 
 public static partial class GameServer
 {
@@ -437,11 +438,11 @@ public static partial class GameServer
             path += "{";
             path += "\"startAfter\":";
             // In .NET custom format strings, '/' and ':' are replaced by the current culture's
-            // date and time separators. The exact text sent can therefore vary with the device
-            // culture unless the culture uses those same characters.
-            path += "\"" + startAfter.ToString("yyyy/MM/dd HH:mm:ss") + "\"";
+            // date and time separators. The invariant culture is used so the exact text sent does
+            // not vary with the device culture.
+            path += "\"" + startAfter.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "\"";
             path += ",\"startBefore\":";
-            path += "\"" + startBefore.ToString("yyyy/MM/dd HH:mm:ss") + "\"";
+            path += "\"" + startBefore.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "\"";
             path += ",\"offset\":";
             // offset and limit are sent as plain numbers with no range check here. Negative or
             // zero values go to the server unchanged.
