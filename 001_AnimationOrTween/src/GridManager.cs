@@ -254,7 +254,7 @@ public class GridManager : MonoBehaviour {
 		// 扉とかが無いグリッドの最小値、最大値を計算
 		int gridNumDiff = GRID_NUM_MAX - m_CurrentGridNum;
 		m_DisableGridMin = gridNumDiff / 2;
-		m_DisableGridMax = GRID_NUM_MAX - m_DisableGridMin;
+		m_DisableGridMax = m_DisableGridMin + m_CurrentGridNum;
 
 		// After this, m_DisableGridMin is the last disabled index rather than the first usable
 		// one, and the tests below and ClampObjectPos depend on that.
@@ -884,9 +884,12 @@ public class GridManager : MonoBehaviour {
 		if( m_GridFilledArray[ (int)gridPos.x ][ (int)gridPos.y ] == eGridState.eFilled ) {
 			foreach( GridableObject obj in m_ObjectList ) {
 				Vector2 start = obj.GetGridPos();
-				// This ignores direction and uses the unswapped size, so for left-facing objects
-				// it can disagree with the filled cells.
-				Vector2 end = start + obj.GetSize() - Vector2.one;
+				// The size is swapped for left-facing objects so it matches the filled cells.
+				Vector2 size = obj.GetSize();
+				if( obj.GetDirection() == GridableObject.eDirection.eLT || obj.GetDirection() == GridableObject.eDirection.eLB ) {
+					size = new Vector2( size.y, size.x );
+				}
+				Vector2 end = start + size - Vector2.one;
 				if( start.x <= gridPos.x && start.y <= gridPos.y && end.x >= gridPos.x && end.y >= gridPos.y ) {
 					return obj;
 				}
@@ -906,7 +909,11 @@ public class GridManager : MonoBehaviour {
 		if( m_GridFilledArray[ (int)gridPos.x ][ (int)gridPos.y ] == eGridState.eFilled ) {
 			foreach( GridableObject obj in m_ObjectList ) {
 				Vector2 start = obj.GetGridPos();
-				Vector2 end = start + obj.GetSize() - Vector2.one;
+				Vector2 size = obj.GetSize();
+				if( obj.GetDirection() == GridableObject.eDirection.eLT || obj.GetDirection() == GridableObject.eDirection.eLB ) {
+					size = new Vector2( size.y, size.x );
+				}
+				Vector2 end = start + size - Vector2.one;
 				if( start.x <= gridPos.x && start.y <= gridPos.y && end.x >= gridPos.x && end.y >= gridPos.y ) {
 					gridobj.Add(obj);
 				}
