@@ -157,10 +157,13 @@ public sealed class InputTouch
 	{
 		for ( int idx = 0; idx < InputTouch.TOUCH_MAX; idx++ )
 		{
-			// m_HandIdToIdx starts as zeros, so until the first Update both hands point at slot 0
-			// rather than INVALIDATE_IDX.
+			// Both hands are set to INVALIDATE_IDX below, so neither points at a slot before the
+			// first Update.
 			m_TouchInfo[ idx ].m_bAvailable = false;
+			m_DblTouchInfo[ idx ].Clear();
 		}
+		m_HandIdToIdx[ (int)eHandID.eRight ] = INVALIDATE_IDX;
+		m_HandIdToIdx[ (int)eHandID.eLeft ] = INVALIDATE_IDX;
 	}
 	
 	/// <summary>
@@ -257,9 +260,9 @@ public sealed class InputTouch
 								&& m_HandIdToIdx[ (int)eHandID.eLeft ] == tiIdx )
 					{
 						// The left hand lets go only after the finger moves THRESHOLD_SWITCH_HAND
-						// past the hand's last position; it moves to the right hand only if that
+						// past where the hand's touch began; it moves to the right hand only if that
 						// hand is free.
-						if ( Mathf.Abs( touchPos.x - m_HandTouchInfo[ (int)eHandID.eLeft ].m_CurrentPos.x ) >= THRESHOLD_SWITCH_HAND )
+						if ( Mathf.Abs( touchPos.x - m_HandTouchInfo[ (int)eHandID.eLeft ].m_StartPos.x ) >= THRESHOLD_SWITCH_HAND )
 						{		//少しでもはみ出したらタッチ情報を解放して、どちらかの手に割り当てる
 							if ( IsThisTouchOnHand( touchPos, eHandID.eRight ) 
 									&& m_HandIdToIdx[ (int)eHandID.eRight ] == INVALIDATE_IDX )
@@ -272,7 +275,7 @@ public sealed class InputTouch
 					}
 					else if ( !IsThisTouchOnHand( touchPos, eHandID.eRight ) 
 								&& m_HandIdToIdx[ (int)eHandID.eRight ] == tiIdx
-								&& Mathf.Abs( touchPos.x - m_HandTouchInfo[ (int)eHandID.eRight ].m_CurrentPos.x ) >= THRESHOLD_SWITCH_HAND )
+								&& Mathf.Abs( touchPos.x - m_HandTouchInfo[ (int)eHandID.eRight ].m_StartPos.x ) >= THRESHOLD_SWITCH_HAND )
 					{
 						if ( IsThisTouchOnHand( touchPos, eHandID.eLeft )
 								&& m_HandIdToIdx[ (int)eHandID.eLeft ] == INVALIDATE_IDX )
