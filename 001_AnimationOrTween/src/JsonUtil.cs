@@ -58,7 +58,7 @@ public class JsonUtil {
 			if( int.TryParse(entry.Key.ToString(),out key) )
 			{
 				System.Collections.Generic.List<int> value;
-				ImportList( entry.Value.ToString() , out value);
+				ImportList( LitJson.JsonMapper.ToJson( entry.Value ) , out value);
 				dictionary.Add(key,value);
 			}
 		}
