@@ -683,7 +683,7 @@ public class LogWindow : MonoBehaviour {
 
 			m_battleInfoRoot.SetActive( true );
 
-			// The info text is rebuilt only when the turn has changed since the last state switch.
+			// The info text is rebuilt only when the turn has changed since it was last built.
 			if( m_turn != turn ){
 				//現在のターンとすべて異なったら戦報表示
 				SetBattleInfo( turn );
@@ -722,7 +722,9 @@ public class LogWindow : MonoBehaviour {
 			m_spriteBtnInfo[ 1 ].color = Color.white;
 		}
 
-		m_turn = turn;
+		if( m_State == eState.eBattleInfo ){
+			m_turn = turn;
+		}
 	}
 
 	//==============================================================================
