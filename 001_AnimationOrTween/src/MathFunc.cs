@@ -257,8 +257,8 @@ public static class MathFunc
 	public static Vector2			BezierTangent(Vector2 st, Vector2 ed, Vector2 pt, float t) {
 		Vector2 tan;
 
-		tan.x = 2 * st.x * (1 - t) + pt.x * (1 - 2 * t) + 2 * ed.x * t;
-		tan.y = 2 * st.y * (1 - t) + pt.y * (1 - 2 * t) + 2 * ed.y * t;
+		tan.x = -2 * st.x * (1 - t) + 2 * pt.x * (1 - 2 * t) + 2 * ed.x * t;
+		tan.y = -2 * st.y * (1 - t) + 2 * pt.y * (1 - 2 * t) + 2 * ed.y * t;
 
 		return tan;
 	}
