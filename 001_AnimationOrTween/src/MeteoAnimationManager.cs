@@ -23,7 +23,10 @@ public class MeteoAnimationManager : MonoBehaviour {
 	}
 	
 	public void Play(string animName, bool bReset) {
-		// Calling Play before Start runs throws, because the dictionary is still null.
+		if (m_AnimationDictionary == null) {
+			// Builds the dictionary early if Play is called before Start.
+			Start ();
+		}
 		if (!m_AnimationDictionary.ContainsKey(animName)) {
 			return;
 		}
@@ -47,6 +50,9 @@ public class MeteoAnimationManager : MonoBehaviour {
 	}
 	
 	public bool IsPlaying(string animName) {
+		if (m_AnimationDictionary == null) {
+			Start ();
+		}
 		if (!m_AnimationDictionary.ContainsKey(animName)) {
 			return false;
 		}
@@ -57,6 +63,9 @@ public class MeteoAnimationManager : MonoBehaviour {
 	}
 	
 	public void Stop() {
+		if (m_AnimationDictionary == null) {
+			Start ();
+		}
 		if (!m_AnimationDictionary.ContainsKey(m_CurrentAnimName)) {
 			return;
 		}
