@@ -1114,7 +1114,7 @@ public class MissionManager {
 							
 							BuildingParam.Element buildingElem = BuildingParam.Get( data.GetID() );
 							if( buildingElem.m_BuildingLv >= elem.m_BuildingLv ){
-								if( elem.m_BuildingIDList[ 0 ] < 0 || elem.m_BuildingIDList[ 0 ] == data.buildingSpecID ){
+								if( elem.m_BuildingIDList[ 0 ] <= 0 || elem.m_BuildingIDList[ 0 ] == data.buildingSpecID ){
 									Clear( ( MissionParam.eID )key );
 								}
 							}
@@ -1227,7 +1227,7 @@ public class MissionManager {
 						// that passes.
 						bool cardClear = true;
 						foreach( MissionParam.CardElem cardElem in elem.m_CardList ){
-							if( this.JudgeContainsCardIDOfArray( cardElem.m_CardItem, cardElem.m_CardRarity, dataArray ) ){
+							if( !this.JudgeContainsCardIDOfArray( cardElem.m_CardItem, cardElem.m_CardRarity, dataArray ) ){
 								cardClear = false ;
 							}
 						}
@@ -1594,34 +1594,36 @@ public class MissionManager {
 			
 			//判定開始
 			int vmark = 0;
+			// This battle's record: a CPU battle's result holds it in total_record (CalcTotalRecord), a
+			// server's in record, whose total_record is the player's running totals.
+			RDHTypes.BattleRecord vrecord = vsCPU ? rdh.total_record : rdh.record;
 			for(int j = 0; j < 10; j++) {
 				if(vmissions[i].m_clearcount[j] > 0) {
 					switch(j) {
-					// Each slot adds the matching column of the running totals from this battle's
-					// result.
+					// Each slot adds the matching column of this battle's record.
 					case 0:
-						vmissions[i].m_count[j] += rdh.total_record.count;
+						vmissions[i].m_count[j] += vrecord.count;
 						break;
 					case 1:
-						vmissions[i].m_count[j] += rdh.total_record.win;
+						vmissions[i].m_count[j] += vrecord.win;
 						break;
 					case 2:
-						vmissions[i].m_count[j] += rdh.total_record.kill;
+						vmissions[i].m_count[j] += vrecord.kill;
 						break;
 					case 3:
-						vmissions[i].m_count[j] += rdh.total_record.archerKill;
+						vmissions[i].m_count[j] += vrecord.archerKill;
 						break;
 					case 4:
-						vmissions[i].m_count[j] += rdh.total_record.spearKill;
+						vmissions[i].m_count[j] += vrecord.spearKill;
 						break;
 					case 5:
-						vmissions[i].m_count[j] += rdh.total_record.horseKill;
+						vmissions[i].m_count[j] += vrecord.horseKill;
 						break;
 					case 6:
-						vmissions[i].m_count[j] += rdh.total_record.gunKill;
+						vmissions[i].m_count[j] += vrecord.gunKill;
 						break;
 					case 9:
-						vmissions[i].m_count[j] += rdh.total_record.skill;
+						vmissions[i].m_count[j] += vrecord.skill;
 						break;
 			}
 
@@ -1647,6 +1649,18 @@ public class MissionManager {
 		foreach(StartedBattleMissionStructure vlist in vmissions) {
 			if(!vlist.m_clear && vlist.m_missionID > 0) {
 				vlistClear.Add(vlist);
+			}
+		}
+		foreach(StartedBattleMissionStructure vnew in UserDataManager.Instance.GetBattleDataManager().cpuRecordList) {
+			bool vfound = false;
+			foreach(StartedBattleMissionStructure vold in vmissions) {
+				if(vold.m_missionID == vnew.m_missionID) {
+					vfound = true;
+					break;
+				}
+			}
+			if(!vfound && vnew.m_missionID > 0) {
+				vlistClear.Add(vnew);
 			}
 		}
 		UserDataManager.Instance.GetBattleDataManager().cpuRecordList = vlistClear;
@@ -1698,15 +1712,18 @@ public class MissionManager {
 	 * カードIDを含むデータがあるかを返す
 	 */
 	public bool JudgeContainsCardIDOfArray( int itemID, int rarity, CardData[] dataArray ){
-		if( itemID < 0 ) {
+		if( itemID <= 0 ) {
 			return true ;
 		}
 		
 		foreach( CardData data in dataArray ){
+			if( data == null ) {
+				continue ;
+			}
 			if( rarity < 0 ) {
 				// Card IDs pack the item and the rarity as item*1000+rarity. For example, 12003 is
-				// item 12 with rarity 3. A negative rarity matches any rarity, and a negative
-				// itemID counts as always contained.
+				// item 12 with rarity 3. A negative rarity matches any rarity, and an itemID of 0
+				// or less (padding) counts as always contained.
 				if( ( int )data.cardID / 1000 == itemID ){
 					return true;
 				}
@@ -2255,9 +2272,8 @@ public class MissionManager {
 			int buildLv = mData.GetData( MissionParam.eColumn.e_BuildingLv ) ;
 
 			int buildTotal = mData.GetData( MissionParam.eColumn.e_TotalBuildingNum ) ;
-			// This writes the sum into the check-in column, not the building total column. Both
-			// the check-in count and this sum land in the same column.
-			mData.SetData( MissionParam.eColumn.e_LocatonCheckInCount, buildTotal + buildLv ) ;
+			// This writes the sum into the building total column.
+			mData.SetData( MissionParam.eColumn.e_TotalBuildingNum, buildTotal + buildLv ) ;
 
 			// 未使用値を削除
 			mData.SetData( MissionParam.eColumn.e_ParamMeal, 0 ) ;
