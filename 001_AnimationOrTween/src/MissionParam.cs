@@ -2182,6 +2182,7 @@ public class MissionParam
 					// Only a cell equal to exactly 1 sets the limit-break flag. Any other value,
 					// including 2, leaves it false.
 					elem.m_CardLimitBreak			= ( reader.getInt ( i, (int)eColumn.e_CardLimitBreakFlag1 + j * 3 ) == (int)1 ) ? true : false;
+					tmp.m_CardList.Add( elem );
 				}
 				
 			
