@@ -129,13 +129,14 @@ public class OtherSerialCodeController : MonoBehaviour
 		if (this.m_RDHPromotionEnterCode.IsErrorHappened() || this.m_RDHPromotionEnterCode.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			this.m_TouchBlocker.SetActive(false);
+			LoadingIndicater.Instance.Deactivate();
 			this.m_State = OtherSerialCodeController.eState.eEnd;
 			return;
 		}
 		LoadingIndicater.Instance.Deactivate();
 		RDHTypes.PresentBox[] players_present_box_entries = this.m_RDHPromotionEnterCode.players_present_box_entries;
 		// Every returned present is added to the local present box as well. If the list is empty,
-		// the state stays at eWaitPromotionEnterCode.
+		// the flow goes straight to eEnd.
 		for (int i = 0; i < players_present_box_entries.Length; i++)
 		{
 			RDHTypes.PresentBox data = players_present_box_entries[i];
@@ -144,6 +145,11 @@ public class OtherSerialCodeController : MonoBehaviour
 			// them once whenever at least one entry exists.
 			this.m_CurrentRewardIndex = -1;
 			this.m_State = OtherSerialCodeController.eState.eInitRewardConfirm;
+		}
+		if (players_present_box_entries.Length == 0)
+		{
+			this.m_TouchBlocker.SetActive(false);
+			this.m_State = OtherSerialCodeController.eState.eEnd;
 		}
 	}
 
