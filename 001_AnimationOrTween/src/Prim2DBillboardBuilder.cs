@@ -42,6 +42,7 @@ public class Prim2DBillboardBuilder{
 	protected bool m_changeVertices = false;
 	
 	protected Vector3 m_backUpCameraDir = new Vector3();
+	protected Vector3 m_backUpCameraRow0 = new Vector3();
 	
 	protected Color m_colorScale = Color.white;
 	
@@ -385,21 +386,24 @@ public class Prim2DBillboardBuilder{
 
 		Matrix4x4 cameraMatrix = nowCamera.cameraToWorldMatrix;
 		
-		// Row 2 of cameraToWorldMatrix is the world Z basis row; only its change is tested below,
-		// so a camera that moves without turning keeps the cached vertices.
+		// Rows 0 and 2 of cameraToWorldMatrix together fix the camera rotation; only their change
+		// is tested below, so a camera that moves without turning keeps the cached vertices.
 		Vector4 v4temp = cameraMatrix.GetRow( 2 );// 向いている方向
 		Vector3 cameraDir = new Vector3( v4temp.x, v4temp.y, v4temp.z );
+		Vector4 v4row0 = cameraMatrix.GetRow( 0 );
+		Vector3 cameraRow0 = new Vector3( v4row0.x, v4row0.y, v4row0.z );
 			
 		Matrix4x4 marixCache = cameraMatrix;
 		// The camera's rotation is kept and its translation replaced by m_center, so each quad is
 		// built in camera space and placed relative to m_center, facing the camera.
 		marixCache.SetColumn( 3, new Vector4( m_center.x, m_center.y, m_center.z, 1.0f ) );
 		
-		// Exact Vector3 comparison, so any change in camera direction marks every billboard for a
-		// vertex rebuild.
-		if( cameraDir != m_backUpCameraDir ) {
+		// Exact Vector3 comparison, so any change in camera direction or roll marks every billboard
+		// for a vertex rebuild.
+		if( cameraDir != m_backUpCameraDir || cameraRow0 != m_backUpCameraRow0 ) {
 			m_changeVertices = true;
 			m_backUpCameraDir = cameraDir;
+			m_backUpCameraRow0 = cameraRow0;
 			
 			for(int i = 0 ; i < m_billboardCount ; i ++){
 			
