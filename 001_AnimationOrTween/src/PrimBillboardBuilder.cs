@@ -494,8 +494,9 @@ public class PrimBillboardBuilder
 							up		= cameraUp * m_billboardData[i].height;
 							if( m_billboardData[i].rot != 0.0f )
 							{
-								cameraDir.x		= 0.0f;
-								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, cameraDir );
+								Vector3 axis	= cameraDir;
+								axis.x			= 0.0f;
+								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, axis );
 								right			= q * right;
 								up				= q * up;
 							}
@@ -508,8 +509,9 @@ public class PrimBillboardBuilder
 							up		= Vector3.up * m_billboardData[i].height;
 							if( m_billboardData[i].rot != 0.0f )
 							{
-								cameraDir.y		= 0.0f;
-								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, cameraDir );
+								Vector3 axis	= cameraDir;
+								axis.y			= 0.0f;
+								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, axis );
 								right			= q * right;
 								up				= q * up;
 							}
@@ -549,8 +551,9 @@ public class PrimBillboardBuilder
 							up		= cameraUp * m_billboardData[i].height;
 							if( m_billboardData[i].rot != 0.0f )
 							{
-								cameraDir.x		= 0.0f;
-								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, cameraDir );
+								Vector3 axis	= cameraDir;
+								axis.x			= 0.0f;
+								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, axis );
 								right			= q * right;
 								up				= q * up;
 							}
@@ -561,8 +564,9 @@ public class PrimBillboardBuilder
 							up		= Vector3.up * m_billboardData[i].height;
 							if( m_billboardData[i].rot != 0.0f )
 							{
-								cameraDir.y		= 0.0f;
-								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, cameraDir );
+								Vector3 axis	= cameraDir;
+								axis.y			= 0.0f;
+								Quaternion q	= Quaternion.AngleAxis( m_billboardData[i].rot, axis );
 								right			= q * right;
 								up				= q * up;
 							}
