@@ -783,7 +783,7 @@ public class PrimCircleBuilder
                         for ( int i = 0; i < m_vertexCount; i++ ) {
                             for ( int j = 0; j < m_effectRenderer.Length; j++ ) {
                                 m_meshBuffer[ j ].colors[ i + vertNum * 2 ] = Color.Lerp( m_circleData[ k ].colorIn, m_circleData[ k ].colorOut, (float)(i) / (float)(m_vertexCount - 1) ) * m_colorScale;
-                                m_meshBuffer[ j ].colors[ i + m_vertexCount + vertNum * 2 ] = m_meshBuffer[ j ].colors[ i + vertNum * 2 ] * m_colorScale;
+                                m_meshBuffer[ j ].colors[ i + m_vertexCount + vertNum * 2 ] = m_meshBuffer[ j ].colors[ i + vertNum * 2 ];
                             }
                         }
                     }
