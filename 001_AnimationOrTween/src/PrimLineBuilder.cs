@@ -222,15 +222,19 @@ public class PrimLineBuilder {
 				m_lineData[j].lineVertexCount = 2;
 			}
 			m_lineData[j].lineVertex = new LineData.LineVertex[m_lineData[j].lineVertexCount];
+			int srcCount = lineData[j].lineVertex.Length;
 
 			for(int k=0;k<m_lineData[j].lineVertexCount;k++) {
 				m_lineData[j].lineVertex[k] = new LineData.LineVertex();
-				m_lineData[j].lineVertex[k].pos		= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].pos;
-				m_lineData[j].lineVertex[k].width	= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].width;
-				m_lineData[j].lineVertex[k].uv.x	= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].uv.x;
-				m_lineData[j].lineVertex[k].uv.y	= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].uv.y;
-				m_lineData[j].lineVertex[k].v_width	= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].v_width;
-				m_lineData[j].lineVertex[k].color	= lineData[j].lineVertex[k%m_lineData[j].lineVertexCount].color;
+				if(srcCount == 0){
+					continue;
+				}
+				m_lineData[j].lineVertex[k].pos		= lineData[j].lineVertex[k%srcCount].pos;
+				m_lineData[j].lineVertex[k].width	= lineData[j].lineVertex[k%srcCount].width;
+				m_lineData[j].lineVertex[k].uv.x	= lineData[j].lineVertex[k%srcCount].uv.x;
+				m_lineData[j].lineVertex[k].uv.y	= lineData[j].lineVertex[k%srcCount].uv.y;
+				m_lineData[j].lineVertex[k].v_width	= lineData[j].lineVertex[k%srcCount].v_width;
+				m_lineData[j].lineVertex[k].color	= lineData[j].lineVertex[k%srcCount].color;
 			}
 
 			m_lineData[j].uvSwapFlg			= lineData[j].uvSwapFlg;
