@@ -426,6 +426,8 @@ public class PrimSphereBuilder
 					x += PI*2.0f;
 			}
 
+			for (int i = 0; i < m_sphereCount; i++)
+				m_sphereData[i].changeVertices = true;
 			m_changeBaseVertices = false;
 		}
 		
