@@ -1314,6 +1314,7 @@ public class QuestTopListController : CastleMenuListController
 		if ( cMissionPostRD.IsErrorHappened() == true || cMissionPostRD.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			//エラー時はそのままロード最前面に戻す
+			LoadingIndicater.Instance.Deactivate();
 			m_State = eState.eTweet;
 			m_CharaWindow.DispImmidiate();
 
