@@ -75,6 +75,7 @@ public class RDHLocationTreasurebox : RDHBase
 		{
 			Debug.Log(e.ToString());
 			Debug.Log("json:" + json);
+			this.m_result = GameServer.eResult.ERROR;
 		}
 	}
 	/// <summary>
