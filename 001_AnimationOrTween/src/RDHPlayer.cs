@@ -499,7 +499,7 @@ public class RDHPlayerLogin : RDHBase
 					Debug.Log("deckExtra : " +deckExtra);
 		} catch(System.Exception e) {
 			Debug.Log(e.ToString());
-			Debug.Log("json:"+json);
+			Debug.Log("json length:"+(json == null ? 0 : json.Length));
 			m_result = GameServer.eResult.ERROR;
 			return;
 		}
