@@ -47,7 +47,7 @@ public class RDHSearchGet_List : RDHBase
     try
     {
       this.m_param = JsonMapper.ToObject<ResponseParam>(json);
-      // Set only after a successful parse; if parsing throws, m_result keeps its previous value.
+      // Set after a successful parse; if parsing throws, m_result is set to ERROR below.
       m_result = (GameServer.eResult)resultCode;
 
       Debug.Log("serverTime : " + serverTime);
@@ -58,6 +58,7 @@ public class RDHSearchGet_List : RDHBase
     catch (Exception ex)
     {
       // Errors are logged, not rethrown, so m_param stays as it was.
+      m_result = GameServer.eResult.ERROR;
       Debug.Log(ex.ToString());
       Debug.Log("json:" + json);
     }
