@@ -41,7 +41,7 @@ public class ReplayWindow : CommonWindowController
     public bool pause { get; private set; }
 
     /// <summary>
-    /// 1-based turn shown by the marker; row index is turn - 1.
+    /// 1-based turn shown by the marker.
     /// </summary>
     private int turn { get; set; }
 
@@ -350,10 +350,11 @@ public class ReplayWindow : CommonWindowController
             item.SetColor(DEF_COLOR);
         }
 
-        // This assumes m_list holds at least turn rows.
+        // The row is looked up by its turn, since a skipped history leaves no row.
         if (m_list.Count > 0)
         {
-            m_list[turn - 1].SetColor(CUR_COLOR);
+            ReplayItem cur = m_list.Find(x => x.turn == turn);
+            if (cur != null) cur.SetColor(CUR_COLOR);
         }
 
         m_buttonPrev.isEnabled = (turn == 1) ? false : true;
