@@ -23,6 +23,9 @@ public class ResultRankListCellController : MonoBehaviour
     public UILabel m_LabelPoint;
     public UILabel m_LabelRank;
 
+    private Vector3 m_LabelRankBasePos;
+    private bool m_LabelRankBaseSet;
+
 	/// <summary>
 	/// Fills the row with fixed sample values derived from index, not with real data.
 	/// </summary>
@@ -79,8 +82,13 @@ public class ResultRankListCellController : MonoBehaviour
         m_LabelRank.gameObject.SetActive(true);
 
         m_LabelRank.text = rank + "位";
-        // The label moves down 4 units on every call, so reusing the same cell adds up the offset.
-        m_LabelRank.transform.localPosition += new Vector3( 0f , -4f , 0f );
+        // The label sits 4 units below its original position, measured from the stored base so reuse does not add up.
+        if (!m_LabelRankBaseSet)
+        {
+            m_LabelRankBasePos = m_LabelRank.transform.localPosition;
+            m_LabelRankBaseSet = true;
+        }
+        m_LabelRank.transform.localPosition = m_LabelRankBasePos + new Vector3( 0f , -4f , 0f );
     }
 
 	public void SetDispState( eDispState state )
