@@ -638,6 +638,7 @@ public class SearchManager
 		foreach (var item in m_SearchDataList) {
 			if (item.Value.bTimeLimit == true && item.Value.EndDate > LocalClock.GetNowTime() && item.Value.EndDate < max ) {
 				maxID = item.Key;
+				max = item.Value.EndDate;
 			}
 		}
 
