@@ -394,11 +394,11 @@ Debug.Log("LoadParam rows:" + rows);
 			// When parsing fails, TryParseExact leaves the field as DateTime.MinValue. A blank or
 			// malformed cell therefore yields MinValue and no error. The format takes one- or
 			// two-digit month, day and hour.
-			if( DateTime.TryParseExact(dt_st, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out p.m_LimitStartDateTime) == false ){
+			if( DateTime.TryParseExact(dt_st, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out p.m_LimitStartDateTime) == false ){
 			}
 			string	dt_ed			= reader.get( i, (int)eColumn.e_LimitEndDateTime );
 			// Same rule as the start date: an unparsable end date becomes DateTime.MinValue.
-			if( DateTime.TryParseExact(dt_ed, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out p.m_LimitEndDateTime) == false ){
+			if( DateTime.TryParseExact(dt_ed, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out p.m_LimitEndDateTime) == false ){
 			}
 
 			//クエスト制限時間（サーバ処理と幅合わせ）.
