@@ -115,7 +115,7 @@ public class SearchTreasureBox : MonoBehaviour {
 
    	/// <summary>
    	/// Every table has five entries indexed by m_iShakeCount. Shake increments the count before it
-   	/// reads MOVE_TIME, so one index past the end is reached on the fifth Shake after
+   	/// reads SHAKE_MOVE_POWER, so one index past the end is reached on the fifth Shake after
    	/// PlayStartToWait.
    	/// </summary>
    	private float[] SHAKE_TIME = { 1.0f,1.0f,1.0f,1.0f,1.0f};			// ˜gUŽžŠÔ
@@ -140,7 +140,7 @@ public class SearchTreasureBox : MonoBehaviour {
 	/// </summary>
 	private void setNextPosition()
 	{
-		m_moveTimer = MOVE_TIME[m_iShakeCount];
+		m_moveTimer = 0;
 		m_moveSrc = gameObject.transform.localPosition;
 		if( m_moveSrc.x >= 0 ){
 			m_moveDst.x = gameObject.transform.localPosition.x - Random.Range( 0, SHAKE_MOVE_POWER[m_iShakeCount] );
