@@ -242,7 +242,8 @@ public class ShopBuildingListControler : CastleMenuListController
                     if (ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose)
                     {
                         // 共同購入ボタン
-                        if (m_DataState == eDataState.eCastle)
+                        if (m_DataState == eDataState.eCastle ||
+                            (m_DataState == eDataState.eSpeciality && BuildingParam.Get(m_BuildingIDList[m_SelectedButtonIndex]).m_Class == BuildingParam.eBuildingClass.eCastle))
                         {
                             OpenConfirmWindowForCastle();
                             m_State = eState.eConfirmBuildCastle;
