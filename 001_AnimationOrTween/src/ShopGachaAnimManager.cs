@@ -437,9 +437,8 @@ public class ShopGachaAnimManager : MonoBehaviour
                         // between loads.
                         System.GC.Collect();
 
-                        // This branch goes on while the texture queue holds items, yet it dequeues
-                        // from the delete queue.
-                        if ( m_TextureIDQueue.Count > 0 )
+                        // This branch goes on while the delete queue holds items.
+                        if ( m_DeleteTextureIDQueue.Count > 0 )
                         {
                             m_LargeCharaHandle = m_DeleteTextureIDQueue.Dequeue();
                         }
@@ -447,6 +446,7 @@ public class ShopGachaAnimManager : MonoBehaviour
                         {
                             LoadingIndicater.Instance.Deactivate();
                             m_State = eState.eIdle;
+                            m_MaxRarity = -1;
 
                             //\~english Back sound
                             SoundManager.Instance.SetVolumBgm(1.0f, 1.0f);
@@ -564,10 +564,14 @@ public class ShopGachaAnimManager : MonoBehaviour
             }
         }
 
+        m_LargeCharaHandle = m_DeleteTextureIDQueue.Dequeue();
+
         m_TextureIDQueue.Clear();
         m_CardDataQueue.Clear();
+        m_TextureDataQueue.Clear();
+        m_bDispDetailQueue.Clear();
 
-        // The card and handle queues are cleared, but the texture path queue is not, and the
+        // The card, handle, texture path and detail flag queues are cleared, and the
         // prefetch does not run in eWaitTextureDelete.
         m_State = eState.eWaitTextureDelete;
 
