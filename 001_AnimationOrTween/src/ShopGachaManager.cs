@@ -911,6 +911,7 @@ public class ShopGachaManager : MonoBehaviour
     {
         // The blocker is set first so input stays blocked through the fade or the age window.
         m_TouchBlocker.SetActive( true );
+        m_OldState = eState.eMain;
         // 成人済み？
         if( SystemDataManager.Instance.adult == true )
         {
