@@ -20,6 +20,8 @@ public class SpecialityMap : MonoBehaviour
 
 	private PrefParam.eID m_SelectPrefID = PrefParam.eID.eInvalid;
 
+	private List<PrefParam.eID> m_BlinkPrefList = null;
+
 	public PrefParam.eID GetSelectPrefID()
 	{
 		return m_SelectPrefID;
@@ -116,10 +118,11 @@ public class SpecialityMap : MonoBehaviour
 				{
 					m_JapanMap.PlayBlink(p);
 				}
+				m_BlinkPrefList = prefList;
 
-				// The window reads this selection later, and EndBlink uses it, so only the
-				// representative prefecture stops blinking, plus Kagoshima's second sprite when
-				// that prefecture is the one selected.
+				// The window reads this selection later, and EndBlink uses it together with the
+				// blinking list to stop every prefecture of the district, plus Kagoshima's second
+				// sprite when that prefecture is the one selected.
 				m_SelectPrefID = blockActivePref;
 				m_CollectWindow.SetBlink ();
 				m_CollectWindow.SetScaleScroll ();
@@ -193,6 +196,17 @@ public class SpecialityMap : MonoBehaviour
 
 	public void EndBlink()
 	{
+		if (m_BlinkPrefList != null)
+		{
+			foreach (PrefParam.eID p in m_BlinkPrefList)
+			{
+				if (p != GetSelectPrefID ())
+				{
+					m_JapanMap.EndBlink (p);
+				}
+			}
+			m_BlinkPrefList = null;
+		}
 		m_JapanMap.EndBlink (GetSelectPrefID ());
 	}
 
