@@ -12,8 +12,7 @@ public class SpecialityParam
 	public enum eColumn
 	{
 		/// <summary>
-		/// Column order of the speciality CSV; e_Item is defined but not read by LoadParam, so
-		/// m_Item stays e_Farm.
+		/// Column order of the speciality CSV.
 		/// </summary>
 		e_Enum,
 		e_EnumValue,
@@ -422,6 +421,7 @@ public class SpecialityParam
 			//地場産品
 			Element		e	=	new Element();
 			e.m_Name			=	reader.get( i, (int)eColumn.e_Name );
+			e.m_Item			=	(eSpecialityItem)reader.getInt( i, (int)eColumn.e_Item );
 			e.m_Rice			=	reader.getInt( i, (int)eColumn.e_Rice );
 			e.m_Commerce		=	reader.getInt( i, (int)eColumn.e_Commerce );
 			e.m_Product			=	reader.getInt( i, (int)eColumn.e_Product );
