@@ -1357,7 +1357,7 @@ public class TitleMainManager : MonoBehaviour
                         }
 
                         // この情報はもう使用することはないのです。
-                        if (unitDataArray.Length >= townId)
+                        if (unitDataArray.Length <= townId)
                         {
                             townId = 0;
                             UserDataManager.Instance.GetPlayerDataManager().selectedUnitID = 0;
@@ -1449,13 +1449,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickPlayerLoginForTransfer();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
 		if(rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickPlayerLoginForTransfer();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
@@ -1482,14 +1482,14 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickPlayerLoad();
+			OpenTransferErrorWindow();
 			return;
 		}
 
 
 		if(rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickPlayerLoad();
+			OpenTransferErrorWindow();
 			return;
 		}
 
@@ -1528,13 +1528,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickMissionGetList();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
 		if(rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickMissionGetList();
+			OpenTransferErrorWindow();
 			return;
 		}
 
@@ -1554,13 +1554,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickSearchGetList();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
 		if(rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickSearchGetList();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
@@ -1582,13 +1582,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickGetDeck();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
 		if(rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickGetDeck();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
@@ -1654,13 +1654,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		if(rd.IsErrorHappened())
 		{
-			KickGetRecords();
+			OpenTransferErrorWindow();
 			return;
 		}
 
 		if (rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			KickGetRecords();
+			OpenTransferErrorWindow();
 			return;
 		}
 		
@@ -1719,6 +1719,13 @@ public class TitleMainManager : MonoBehaviour
 	{
 		ErrorWindow.Instance.SetText("通信エラーが発生しました。\n電波環境のいい場所で\n再度お試しください。");
 		ErrorWindow.Instance.Open();
+	}
+
+	private void OpenTransferErrorWindow()
+	{
+		OpenCommonErrorWindow();
+		GameServer.ClearAllRequest();
+		m_State = eState.eError;
 	}
 
 	private void OnClickAgreementButton(GameObject go)	
