@@ -26,6 +26,8 @@ public class TweenDragAmount : UITweener
 
 	static public TweenDragAmount Begin (GameObject go, float duration, Vector3 pos) {
 		TweenDragAmount comp = UITweener.Begin<TweenDragAmount>(go, duration);
+		comp.from = comp.to;
+		comp.to = pos;
 		// A zero or negative duration samples the end value at once and disables the tween.
 		if (duration <= 0f) {
 			comp.Sample(1f, true);
