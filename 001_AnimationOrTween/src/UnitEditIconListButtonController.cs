@@ -185,9 +185,8 @@ public class UnitEditIconListButtonController : UnitEditListButtonController
 			m_LabelName.text = data.soldier.ToString();
 			break;
 		case UnitEditListController.eSortState.eRarity:
-			// Indexes with the rarity without a null check, so it relies on the card ID having a
-			// CardParam entry.
-			m_LabelName.text = CardUtil.RARITY_NAME[element.m_Rarity];
+			// A card ID with no CardParam entry has no rarity, so the label is cleared.
+			m_LabelName.text = element != null ? CardUtil.RARITY_NAME[element.m_Rarity] : string.Empty;
 			break;
 		default:
 			m_LabelName.text = string.Empty;
