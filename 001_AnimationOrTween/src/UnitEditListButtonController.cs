@@ -34,7 +34,7 @@ public class UnitEditListButtonController : MonoBehaviour
 			// Starts with the state label hidden. Its colour is captured again on every call.
 			SetStateText(null);
 		}
-		m_bActive = true;
+		SetActiveDisp( true );
 		AfterSetUp();
 	}
 	
