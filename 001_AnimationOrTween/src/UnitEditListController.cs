@@ -213,8 +213,8 @@ public class UnitEditListController : ListControlerLight
 		}
 		else
 		{
-			// ゲットカードですので・・・再表示する
-			UpdateCell();
+			// ゲットカードですので・・・渡されたリストの数で表示する（再表示は Sort で行う）
+			m_ButtonNum = m_CardList.Count;
 		}
 
 		// "アイコン/テキスト" 変更
