@@ -425,8 +425,8 @@ public class UnitEditManager : MonoBehaviour
 			//ドラッグブロック
 			m_IconList.m_DraggablePanel.enabled = false;
 
-			// Long touch is turned off on the first two list buttons during the tutorial, but only
-			// the first is turned back on outside it.
+			// Long touch is turned off on the first two list buttons during the tutorial, and both
+			// are turned back on outside it.
 			if( m_FriendUnitArray == null )
 			{
 				//ロングタッチを無効にする
@@ -442,6 +442,7 @@ public class UnitEditManager : MonoBehaviour
 			{
 				//ロングタッチを有効にする
 				m_IconList.m_ButtonIconArray[0].GetComponentInChildren<LongTouchEventListener>().enabled = true;
+				m_IconList.m_ButtonIconArray[1].GetComponentInChildren<LongTouchEventListener>().enabled = true;
 			}
 
 		}
