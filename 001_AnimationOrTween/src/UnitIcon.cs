@@ -132,6 +132,7 @@ public class UnitIcon : MonoBehaviour
 			if(m_cardData.cardID != cardID){
 				// The level is applied only when the card ID changes, so setting the same card
 				// again with a new level or break count keeps the old CardData parameters.
+				m_cardData = new CardData();
 				m_cardData.SetParameterByLevel( cardID, level , breakcnt );
 			}
 			//----------------------
@@ -355,10 +356,9 @@ public class UnitIcon : MonoBehaviour
 	{
 		get
 		{
-			// Checks the sprite component's enabled flag, while Set and Empty toggle its
-			// GameObject, so this reflects whatever last touched that flag; it also throws if
+			// Checks the sprite's GameObject active flag, which Set and Empty toggle; it also throws if
 			// m_spriteChara is unassigned.
-			return !m_spriteChara.enabled;
+			return !m_spriteChara.gameObject.activeSelf;
 		}
 	}
 
