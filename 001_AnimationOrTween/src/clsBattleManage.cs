@@ -333,19 +333,22 @@ public class clsBattleManage : clsManageInheritance
         GameServer.ClearAllRequest();
 
         //マップチップのアトラス解放
-        if ( mMapChip00Handle != 0 && !mbLoadingMapChip00 )
+        if ( mMapChip00Handle != 0 )
         {
-            BattleMainManager.Instance.SetAtlasMapChip00( null );
+            if ( !mbLoadingMapChip00 )
+                BattleMainManager.Instance.SetAtlasMapChip00( null );
             DynamicAssetMaker.Instance.DestroyAsset( mMapChip00Handle );
         }
         mMapChip00Handle = 0;
+        mbLoadingMapChip00 = false;
 
         //キャラのアトラス解放
-        if ( mUnit00Handle != 0 && !mbLoadingUnit00 )
+        if ( mUnit00Handle != 0 )
         {
             DynamicAssetMaker.Instance.DestroyAsset( mUnit00Handle );
         }
         mUnit00Handle = 0;
+        mbLoadingUnit00 = false;
 
         //削除
         if (BattleMainManager.Instance != null)
