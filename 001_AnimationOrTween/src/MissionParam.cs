@@ -2303,19 +2303,19 @@ public class MissionParam
 				tmp.m_LimitPeriodID					= reader.getInt( i , (int)eColumn.e_LimitPeriodID );
 				// The format expects year/month/day with an unpadded month, day and hour, and
 				// padded minutes and seconds, such as 2020/3/5 9:05:00. A zero-padded month or a
-				// missing seconds part does not match and falls back to MinValue. Passing null as
-				// the provider uses the current culture for the separators.
+				// missing seconds part does not match and falls back to MinValue. The invariant
+				// culture keeps the slash and colon separators whatever the device locale.
 				string dateString					= reader.get( i , (int)eColumn.e_LimitStartDateTime );
 				// When parsing fails, TryParseExact leaves the field at DateTime.MinValue, so a
 				// blank or malformed start cell makes the period count as already started.
-				if ( !DateTime.TryParseExact( dateString, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out tmp.m_LimitStartDateTime ) )
+				if ( !DateTime.TryParseExact( dateString, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out tmp.m_LimitStartDateTime ) )
 				{
 				}
 				dateString							= reader.get( i , (int)eColumn.e_LimitEndDateTime );
 				// A blank or malformed end cell also leaves DateTime.MinValue. IsEventChara then
 				// never returns true for this row, because an end of MinValue is never later than
 				// the current time.
-				if ( !DateTime.TryParseExact( dateString, "yyyy/M/d H:mm:ss", null, System.Globalization.DateTimeStyles.None, out tmp.m_LimitEndDateTime ) )
+				if ( !DateTime.TryParseExact( dateString, "yyyy/M/d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out tmp.m_LimitEndDateTime ) )
 				{
 				}
 				tmp.m_TimeLimit						= reader.getInt( i , (int)eColumn.e_TimeLimit );
