@@ -13,13 +13,16 @@ public partial class BattleMainManager : MonoBehaviour {
         if (turn > 0 && turnHistories[turn] != null) {
             BattleEntryInfo.TurnHistory history = turnHistories[turn];
             RDHTypes.BattleUnitData unitData = null;
-            // The unit is matched on both player id and deck id. If no entry matches, unitData
-            // stays null and the final return throws.
+            // The unit is matched on both player id and deck id. If no entry matches, 0 is
+            // returned.
             foreach (RDHTypes.BattleUnitData uData in history.initial_units) {
                 if (uData.playerId == playerId && uData.deck_id == deckId) {
                     unitData = uData;
                     break;
                 }
+            }
+            if (unitData == null) {
+                return 0;
             }
             int sp = 0;
             for (int i = 0; i < history.actions.Length; i++) {
@@ -119,6 +122,9 @@ public partial class BattleMainManager : MonoBehaviour {
                     unitData = uData;
                     break;
                 }
+            }
+            if (unitData == null) {
+                return unit.HP;
             }
             if (i == -1) {
                 i = history.actions.Length;
