@@ -750,7 +750,7 @@ public partial class BattleMainManager
 
                 // Units moved by their AI are left where they are. In a tutorial, positions are
                 // not taken from history.
-                if (_u.executedAI == false && _a.tracks.Length > 0 && TutorialMainManager.Instance == null)
+                if (_u.executedAI == false && _a.tracks != null && _a.tracks.Length > 0 && TutorialMainManager.Instance == null)
                 {
                     _u.SetGridPos(new Vector2(_a.tracks[_a.tracks.Length - 1].x, _a.tracks[_a.tracks.Length - 1].y));
                     _u.SetUnitSpriteType((int)(_u.GetGridPos().x), (int)_u.GetGridPos().y);
@@ -817,9 +817,8 @@ public partial class BattleMainManager
         {
             RDHTypes.BattleHistory _a = _history.actions[i];
 
-            // tracks is dereferenced without a null check, so every action in the history must
-            // carry a tracks array.
-            if (_a.tracks.Length > 0 && _a.playerId == userID && _a.deckId == deckID)
+            // Actions without a tracks array are skipped.
+            if (_a.tracks != null && _a.tracks.Length > 0 && _a.playerId == userID && _a.deckId == deckID)
             {
                 return new Vector2( _a.tracks[_a.tracks.Length - 1].x, _a.tracks[_a.tracks.Length - 1].y );
             }
