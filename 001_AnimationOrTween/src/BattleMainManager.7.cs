@@ -460,7 +460,7 @@ public partial class BattleMainManager : MonoBehaviour
                         // Waits and messages with no movement track are counted as skipped,
                         // because they replay nothing on the map; this count is later compared
                         // with playedActionLengh to see what is still unplayed.
-                        if (rdHistory.tracks.Length == 0 && !string.IsNullOrEmpty(rdHistory.message)){
+                        if ((rdHistory.tracks == null || rdHistory.tracks.Length == 0) && !string.IsNullOrEmpty(rdHistory.message)){
                             skipCount++;
                         }
                     }
@@ -667,7 +667,7 @@ public partial class BattleMainManager : MonoBehaviour
                             // 待機or発言だったとき
                             if (rdHistory.act == null || rdHistory.act.act == 0)
                             {
-                                if (rdHistory.tracks.Length == 0 && !string.IsNullOrEmpty(rdHistory.message)){
+                                if ((rdHistory.tracks == null || rdHistory.tracks.Length == 0) && !string.IsNullOrEmpty(rdHistory.message)){
                                     skipNum++;
                                 }
                             }
