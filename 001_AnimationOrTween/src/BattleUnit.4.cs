@@ -232,13 +232,18 @@ public partial class BattleUnit : GridableObject
 		// hold at least 2 points.
 		this.cbChangeOfDirection(1);
 		BattleSubUnit[] subUnits = this.m_subUnits;
+		int num = 0;
 		for (int i = 0; i < subUnits.Length; i++)
 		{
 			BattleSubUnit battleSubUnit = subUnits[i];
+			if (battleSubUnit != null)
+			{
+				num++;
+			}
 			if (battleSubUnit != null && battleSubUnit.gameObject.activeInHierarchy)
 			{
-				// Formation slot 0 belongs to the commander, so sub unit i uses slot i + 1.
-				battleSubUnit.BeginMoving(this.m_moveRoot, this.m_routeArray, this.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, i + 1), this.m_offsetTrans);
+				// Formation slot 0 belongs to the commander, so the nth filled member slot uses slot n.
+				battleSubUnit.BeginMoving(this.m_moveRoot, this.m_routeArray, this.GetFormationAllDir(this.enableMembersCount, this.m_deploymentType, num), this.m_offsetTrans);
 			}
 		}
 		float depht = 64f;
