@@ -711,6 +711,12 @@ public class UnitEditManager : MonoBehaviour
 			break;
 		case eState.eDeckError:
 			//エラー
+			if( m_Dialog.UpdateMain() )
+			{
+				m_TouchBlocker.enabled = false;
+				CommonBlackBoardController.Instance.Hide();
+				m_State = eState.eMain;
+			}
 			break;
 		case eState.eDeckErrorRetry:
 			//リトライ
