@@ -1561,9 +1561,9 @@ public class CardEnpowerManager : MonoBehaviour
 			return;
 		}
 
-		CommonBlackBoardController.Instance.Disp( clsCommonDefine.eLayer.NguiHeightGame );
 		m_SelectedCardData = m_IconList.GetPushedButtonData( go );
 		if( m_SelectedCardData == null )										return;
+		CommonBlackBoardController.Instance.Disp( clsCommonDefine.eLayer.NguiHeightGame );
 		// Opening the details marks the card as seen, which removes its "new" mark.
 		UserDataManager.Instance.GetCardManager().MarkOldCard( m_SelectedCardData.managementID );
 		//ステータスウィンドウを表示
@@ -1628,6 +1628,7 @@ public class CardEnpowerManager : MonoBehaviour
 			}
 
 			CardData data = m_IconList.GetPushedButtonData( go );
+			if( data == null )	return;
 			UserDataManager.Instance.GetCardManager().MarkOldCard( data.managementID );
 			
 			switch( m_State )
