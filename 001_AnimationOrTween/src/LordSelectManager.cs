@@ -694,6 +694,7 @@ public class LordSelectManager : MonoBehaviour
 		if(m_PressedObject == null || !m_bClickEnabled) return;
 		
 		m_SelectedCardData	= m_IconList.GetPushedButtonData(go);					// データ更新
+		if(m_SelectedCardData == null)return;
 		
 		m_DetailWindow.UpdateData(m_SelectedCardData);
 		m_DetailWindow.Open();
@@ -761,6 +762,7 @@ public class LordSelectManager : MonoBehaviour
 			if(m_SortSelect.GetWindowState() != CommonWindowController.eWindowState.eClose) return;
 			
 			CardData data = m_IconList.GetPushedButtonData(m_PressedObject);
+			if(data == null) return;
 			
 			UserDataManager.Instance.GetCardManager().MarkOldCard(data.managementID);
 			m_LordDisp.UpdateData(data);
