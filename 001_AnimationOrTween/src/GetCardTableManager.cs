@@ -244,7 +244,11 @@ public class GetCardTableManager : MonoBehaviour {
 			// カードデータ確認
 			cardData = m_IconList.GetPushedButtonData(go);
 			
-			// A null card here, from a tap on an empty slot, would throw on managementID.
+			// A tap on an empty slot gives no card and opens nothing.
+			if( cardData == null )
+			{
+				return;
+			}
 			UserDataManager.Instance.GetCardManager().MarkOldCard(cardData.managementID);
 			m_IconList.UpdateCard();
 		}
