@@ -192,7 +192,14 @@ public class BuildingObjectManager : MonoBehaviour
                 // これが<もしくは>、とかだったら閾値超えしてしまっていても呼んでしまうのでテンションがあがったり、タップで起動できない時がある。
                 Vector2 pos = buildingObject.GetGridPos();
                 // The end cell is inclusive: a 2x2 building at (3,3) covers cells up to (4,4).
-                Vector2 endPos = pos + buildingObject.GetSize() - Vector2.one;
+                // Left-facing buildings fill their cells with the size swapped.
+                Vector2 size = buildingObject.GetSize();
+                if (buildingObject.GetDirection() == GridableObject.eDirection.eLT
+                    || buildingObject.GetDirection() == GridableObject.eDirection.eLB)
+                {
+                    size = new Vector2(size.y, size.x);
+                }
+                Vector2 endPos = pos + size - Vector2.one;
                 if (pos.x <= gridPos.x && pos.y <= gridPos.y
                     && endPos.x >= gridPos.x && endPos.y >= gridPos.y
                     )
