@@ -36,4 +36,30 @@ public class OtherMenuTests
 		Assert.Equal( CommonWindowController.eWindowState.eClose, serial.m_RewardWindow.GetWindowState() );
 		Assert.Equal( 0, PlayerLoop.ExceptionCount );
 	}
+
+	[Fact]
+	public void WrongSerialCodeEndsTheEntryWithTheLoadingIndicatorHidden()
+	{
+		TownTests.Stage( () => s_List.UpdateMain() );
+		s_List = TitleTests.Make<OtherTopListController>( "OtherTopList" );
+		OtherSerialCodeController serial = TownTests.Fill( TitleTests.Make<OtherSerialCodeController>( "SerialCode" ) );
+		s_List.m_SerialCodeController = serial;
+		serial.m_InputWindow.m_DecideButton.gameObject.AddComponent<BoxCollider>();
+		// the character's message, which a server error closes
+		TownTests.Build<CharaMessage>( "CharaMessage", c => c.m_Panel = System.Array.ConvertAll( new[] { "Chara", "Window" }, name => TitleTests.Child( c.gameObject, name ).AddComponent<UIPanel>() ) );
+		PlayerLoop.RunFrames( 2 );
+
+		s_List.SendMessage( "OnClickButton", TitleTests.Child( s_List.gameObject, "Button7" ) );
+		Assert.True( TownTests.RunUntil( () => TownTests.IsOpen( serial.m_InputWindow ) ) );
+		serial.m_InputWindow.m_Input.text = "STANDIN-99999999";
+		PlayerLoop.RunFrame();
+		serial.m_InputWindow.SendMessage( "OnClickButton", TitleTests.Child( serial.m_InputWindow.gameObject, "ButtonConfirm" ) );
+
+		// the server refuses the code: its error is shown and, once closed, the entry ends with the loading indicator hidden
+		Assert.True( TownTests.RunUntil( () => TownTests.IsOpen( ErrorWindow.Instance ) ) );
+		ErrorWindow.Instance.SendMessage( "OnClickButton" );
+		Assert.True( TownTests.RunUntil( () => serial.GetState() == OtherSerialCodeController.eState.eIdle ) );
+		Assert.True( TownTests.RunUntil( () => !LoadingIndicater.Instance.IsHide() ) );
+		Assert.Equal( 0, PlayerLoop.ExceptionCount );
+	}
 }
