@@ -174,6 +174,21 @@ public class CastleTests
 	}
 
 	[Fact]
+	public void ALeftFacingBuildingIsFoundOnTheCellsItFills()
+	{
+		PlayerLoop.Reset();
+		BuildingObjectManager manager = MakeObjectManager();
+
+		// a 1x3 building facing left lies across, 3x1: a tap on its far end finds it, one beside it does not
+		Building hall = MakeBuilding( new Vector2( 8, 8 ) );
+		hall.SetSize( new Vector2( 1, 3 ) );
+		hall.SetDirection( GridableObject.eDirection.eLT );
+		Assert.True( manager.AddObject( hall, true ) );
+		Assert.Same( hall, manager.GetObjectByGridPos( new Vector2( 10, 8 ) ) );
+		Assert.Null( manager.GetObjectByGridPos( new Vector2( 8, 10 ) ) );
+	}
+
+	[Fact]
 	public void MovingFreesTheOldCellsAndFillsTheNewOnesOrGoesBackOnCancel()
 	{
 		PlayerLoop.Reset();
