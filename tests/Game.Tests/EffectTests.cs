@@ -100,4 +100,34 @@ public class EffectTests
 		Assert.Equal(0, manager.transform.childCount);
 		Assert.Equal(0, PlayerLoop.ExceptionCount);
 	}
+
+	// A download that fails (the bundle is not on the server yet) is tried again; once the bundle is there the
+	// effect loads and plays.
+	[Fact]
+	public void BattleEffectLoadsOnRetryAfterItsDownloadFails()
+	{
+		PlayerLoop.Reset();
+		SystemDataManager.Create();
+		new GameObject("CommonAssetBundle").AddComponent<CommonAssetBundle>();
+		new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject prefab = new GameObject("BEffect_Grenade");
+		prefab.transform.parent = holder.transform;
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
+		ColorSet[] color = { new ColorSet() };
+		prefab.AddComponent<EffectGrenadeBurst>().m_rule = new EffectGrenadeBurstBuilder.Rule { size = 1, lifeSpanSec = 1, fireColor = color, fireUVRect = uv, smokeColor = color, smokeUVRect = uv, impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		string url = ABInfo.ASSETSERVER_URL + "AssetBundles_Android/Effect/BEffect_Grenade.mrabi";
+
+		uint ticket = EffectManagerEx.Instance.Create("BEffect_Grenade", 7, clsCommonDefine.eLayer.NguiLowGame, EffectManagerEx.eType.Particles, new Vector3(5, 0, 0), true, true);
+		PlayerLoop.RunFrame();
+		uint download = CommonAssetBundle.Instance.mDownLoad(url, 7);
+		Assert.True(TownTests.RunUntil(() => CommonAssetBundle.Instance.mGetDownLoadState(download) == CommonAssetBundle.eDownLoadState.error));
+		Caching.AddBuiltBundle(CommonAssetBundle.CreateStampedURL(url, 7), 7, prefab);
+
+		Assert.True(TownTests.RunUntil(() => EffectManagerEx.Instance.Sync(ticket) && EffectManagerEx.Instance.GetEffect(ticket).GetComponent<EffectGrenadeBurst>().IsAlive(), 30));
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+	}
 }
