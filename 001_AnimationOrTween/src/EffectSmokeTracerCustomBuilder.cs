@@ -310,7 +310,7 @@ public class EffectSmokeTracerCustomBuilder : EffectBuilderBase
 
             //死んでる枠を見つける
             deltaRate = EffectHelper.GetRateDelta(m_param[i].lifeSpanSec);
-            if (m_param[i].lifeSpanRate <=0.0f)
+            if (m_param[i].lifeSpanRate - deltaRate <= 0.0f)
             {
                 //死亡処理
                 m_billboard.SetPos(i, Vector3.zero);
