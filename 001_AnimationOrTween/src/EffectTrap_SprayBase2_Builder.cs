@@ -82,9 +82,7 @@ public class EffectTrap_SprayBase2_Builder : EffectBuilderBase
 	{
 		if (effectRenderer == null) { return false; }
 
-		// The runtime element type is EffectMeshAutoUpdateRenderer, so storing any other
-		// EffectMeshRenderer subtype throws ArrayTypeMismatchException.
-		EffectMeshRenderer[] effectRendererTbl = new EffectMeshAutoUpdateRenderer[1];
+		EffectMeshRenderer[] effectRendererTbl = new EffectMeshRenderer[1];
 		effectRendererTbl[0] = effectRenderer;
 		return Construct(effectRendererTbl, lineCount, lineVertexCount, billboardCount);
 	}
