@@ -36,10 +36,8 @@ public class EffectWeapon_BarrelBurst_Builder : EffectBuilderBase
 	{
 		if( effectRenderer_Decal == null ) return false;
 		if( effectRenderer_Additive == null ) return false;
-		// As in the charge builder, the passed renderers must be EffectMeshAutoUpdateRenderer, or
-		// the array store throws.
-		EffectMeshRenderer[] tmpDecal = new EffectMeshAutoUpdateRenderer[1];
-		EffectMeshRenderer[] tmpl = new EffectMeshAutoUpdateRenderer[1];
+		EffectMeshRenderer[] tmpDecal = new EffectMeshRenderer[1];
+		EffectMeshRenderer[] tmpl = new EffectMeshRenderer[1];
 		tmpDecal[0] = effectRenderer_Decal;
 		tmpl[0] = effectRenderer_Additive;
 		return Construct( tmpDecal, tmpl, coreCount, burstSmokeCount );
