@@ -38,11 +38,8 @@ public class EffectWeapon_Charge_Builder : EffectBuilderBase
 	{
 		if( effectRenderer_Decal == null ) return false;
 		if( effectRenderer_Additive == null ) return false;
-		// The arrays are created with element type EffectMeshAutoUpdateRenderer, so the renderers
-		// passed in must be of that type. Storing any other EffectMeshRenderer throws
-		// ArrayTypeMismatchException.
-		EffectMeshRenderer[] tmpDecal = new EffectMeshAutoUpdateRenderer[1];
-		EffectMeshRenderer[] tmpl = new EffectMeshAutoUpdateRenderer[1];
+		EffectMeshRenderer[] tmpDecal = new EffectMeshRenderer[1];
+		EffectMeshRenderer[] tmpl = new EffectMeshRenderer[1];
 		tmpDecal[0] = effectRenderer_Decal;
 		tmpl[0] = effectRenderer_Additive;
 		return Construct( tmpDecal, tmpl );
