@@ -17,6 +17,7 @@ public class PrimBillboardBuilder
 	protected bool										m_changeVertices		= false;
 
 	protected Vector3									m_backUpCameraDir		= Vector3.zero;
+	protected Vector3									m_backUpCameraRight		= Vector3.zero;
 
 	protected Color										m_colorScale			= Color.white;
 
@@ -436,11 +437,14 @@ public class PrimBillboardBuilder
 		// the camera, so any turn invalidates every quad's vertices.
 		Vector4 row			= mat.GetRow( 2 );
 		Vector3 cameraDir	= new Vector3( row.x, row.y, row.z );
-		// Exact comparison: the smallest turn triggers a full vertex rebuild.
-		if( cameraDir != m_backUpCameraDir )
+		row					= mat.GetRow( 0 );
+		Vector3 cameraRight	= new Vector3( row.x, row.y, row.z );
+		// Exact comparison: the smallest turn or roll triggers a full vertex rebuild.
+		if( cameraDir != m_backUpCameraDir || cameraRight != m_backUpCameraRight )
 		{
 			m_changeVertices = true;
 			m_backUpCameraDir = cameraDir;
+			m_backUpCameraRight = cameraRight;
 			for( i = 0; i < m_billboardCount; i++ )
 			{
 				m_billboardData[i].changeVertices = true;
@@ -452,11 +456,8 @@ public class PrimBillboardBuilder
 		// 頂点更新
 		if( m_changeVertices )
 		{
-			// The first two rows give the camera's right and up axes, which span the plane the
-			// quads face.
-			row					= mat.GetRow( 0 );
-			Vector3 cameraRight	= new Vector3( row.x, row.y, row.z );
-
+			// The second row gives the camera's up axis; with the right axis it spans the plane
+			// the quads face.
 			row					= mat.GetRow( 1 );
 			Vector3 cameraUp	= new Vector3( row.x, row.y, row.z );
 
