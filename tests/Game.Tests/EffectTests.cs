@@ -130,4 +130,39 @@ public class EffectTests
 		Assert.True(TownTests.RunUntil(() => EffectManagerEx.Instance.Sync(ticket) && EffectManagerEx.Instance.GetEffect(ticket).GetComponent<EffectGrenadeBurst>().IsAlive(), 30));
 		Assert.Equal(0, PlayerLoop.ExceptionCount);
 	}
+
+	// A weapon effect whose prefab carries its own plain renderers hands the first two to its builder one by one
+	// (EffectWeapon_BarrelBurst.Awake), which takes any EffectMeshRenderer.
+	[Fact]
+	public void WeaponEffectWithItsOwnPlainRenderersLoadsAndPlays()
+	{
+		PlayerLoop.Reset();
+		SystemDataManager.Create();
+		new GameObject("CommonAssetBundle").AddComponent<CommonAssetBundle>();
+		new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
+
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject prefab = new GameObject("BEffect_BarrelBurst");
+		prefab.transform.parent = holder.transform;
+		prefab.AddComponent<EffectMeshRenderer>();
+		prefab.AddComponent<EffectMeshRenderer>();
+		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
+		ColorSet[] color = { new ColorSet() };
+		prefab.AddComponent<EffectWeapon_BarrelBurst>().m_rule = new EffectWeapon_BarrelBurst_Builder.Rule { size = 1, lifeSpanSec = 1, coreColor = color, coreUVRect = uv, burstColor = color, burstUVRect = uv, sonicColor = Color.white, sonicUVRect = uv[0], impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		string url = ABInfo.ASSETSERVER_URL + "AssetBundles_Android/Effect/BEffect_BarrelBurst.mrabi";
+		Caching.AddBuiltBundle(CommonAssetBundle.CreateStampedURL(url, 3), 3, prefab);
+
+		uint ticket = EffectManagerEx.Instance.Create("BEffect_BarrelBurst", 3, clsCommonDefine.eLayer.NguiLowGame, EffectManagerEx.eType.Particles, Vector3.zero, true, true);
+		bool alive = false;
+		for (int frames = 0; EffectManagerEx.Instance.IsContain(ticket) && frames < 600; frames++)
+		{
+			PlayerLoop.RunFrame();
+			GameObject effect = EffectManagerEx.Instance.IsContain(ticket) && EffectManagerEx.Instance.Sync(ticket) ? EffectManagerEx.Instance.GetEffect(ticket) : null;
+			alive |= effect != null && effect.GetComponent<EffectWeapon_BarrelBurst>().IsAlive();
+		}
+		Assert.True(alive);
+		Assert.False(EffectManagerEx.Instance.IsContain(ticket));
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+	}
 }
