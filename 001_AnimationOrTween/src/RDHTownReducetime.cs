@@ -88,6 +88,7 @@ public class RDHTownReducetime : RDHBase {
 		{
 			Debug.Log(e.ToString());
 			Debug.Log("json:" + json);
+			m_result = GameServer.eResult.ERROR;
 		}
 	}
 
