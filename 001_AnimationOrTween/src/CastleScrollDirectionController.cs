@@ -2075,6 +2075,7 @@ public class CastleScrollDirectionController : MonoBehaviour
 
 		if (rdh.IsErrorHappened() == true || rdh.GetResult() != GameServer.eResult.SUCCESS)
 		{
+			LoadingIndicater.Instance.Deactivate();
 			m_State = eState.eDispClearMissionContributionSelect;
 			m_CharaWindow.DispImmidiate();
 		}
