@@ -277,11 +277,11 @@ public class OtherRalbenorIDController : MonoBehaviour {
 
 	private void CallbackPlayerLogin(RDHBase rd)
 	{
-		// Each step from login onward retries itself on any error with no limit, so the chain only
-		// moves forward on success.
+		// Each step from login onward stops on any error and returns to the title, where the
+		// unfinished transfer starts again.
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickPlayerLogin();
+			this.openReloadError();
 			return;
 		}
 		RDHPlayerLogin login = (RDHPlayerLogin) rd;
@@ -301,7 +301,7 @@ public class OtherRalbenorIDController : MonoBehaviour {
 	{
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickPlayerLoad();
+			this.openReloadError();
 			return;
 		}
 		// Order matters: existing objects and the local user file are cleared and the data
@@ -324,7 +324,7 @@ public class OtherRalbenorIDController : MonoBehaviour {
 	{
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickMissionGetList();
+			this.openReloadError();
 			return;
 		}
 		// Mission results are reapplied to building locks and backgrounds after the import.
@@ -343,7 +343,7 @@ public class OtherRalbenorIDController : MonoBehaviour {
 	{
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickSearchGetList();
+			this.openReloadError();
 			return;
 		}
 		UserDataManager.Instance.GetSearchManager().CorrectSuccessState((RDHSearchGet_Histories) rd);
@@ -363,7 +363,7 @@ public class OtherRalbenorIDController : MonoBehaviour {
 	{
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickGetDeck();
+			this.openReloadError();
 			return;
 		}
 		RDHCommanderGetdeck getDeck = (RDHCommanderGetdeck) rd;
@@ -422,7 +422,7 @@ public class OtherRalbenorIDController : MonoBehaviour {
 	{
 		if (rd.IsErrorHappened() || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
-			this.KickGetRecords();
+			this.openReloadError();
 			return;
 		}
 		RDHLocationGetrecords getRecords = (RDHLocationGetrecords) rd;
@@ -518,6 +518,14 @@ public class OtherRalbenorIDController : MonoBehaviour {
 		ErrorWindow.Instance.Open();
 		// Raises the global flag marking that a data transfer happened.
 		GlobalData.GetInstance().dataTransfer = true;
+		this.m_State = eState.eEndPlayerLoad;
+	}
+
+	private void openReloadError()
+	{
+		LoadingIndicater.Instance.Deactivate();
+		ErrorWindow.Instance.SetText(COMMON_ERROR_TEXT);
+		ErrorWindow.Instance.Open();
 		this.m_State = eState.eEndPlayerLoad;
 	}
 }
