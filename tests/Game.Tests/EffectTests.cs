@@ -11,10 +11,7 @@ public class EffectTests
 	public void BattleStartEffectPlaysThroughTheFrameLoopAndIsRemovedWhenItEnds()
 	{
 		PlayerLoop.Reset();
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject prefab = new GameObject("BattleStartEffect");
-		prefab.transform.parent = holder.transform;
+		GameObject prefab = HeldPrefab("BattleStartEffect");
 		Animation anim = prefab.AddComponent<Animation>();
 		anim.AddClip(new AnimationClip { length = 0.5f }, "00");
 		anim.AddClip(new AnimationClip { length = 0.5f }, "00a");
@@ -63,16 +60,7 @@ public class EffectTests
 		EffectManagerEx manager = new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
 		Assert.Same(manager, EffectManagerEx.Instance);
 
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject prefab = new GameObject("BEffect_Grenade");
-		prefab.transform.parent = holder.transform;
-		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
-		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
-		EffectGrenadeBurst grenade = prefab.AddComponent<EffectGrenadeBurst>();
-		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
-		ColorSet[] color = { new ColorSet() };
-		grenade.m_rule = new EffectGrenadeBurstBuilder.Rule { size = 1, lifeSpanSec = 1, fireColor = color, fireUVRect = uv, smokeColor = color, smokeUVRect = uv, impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		GameObject prefab = GrenadePrefab();
 		string url = ABInfo.ASSETSERVER_URL + "AssetBundles_Android/Effect/BEffect_Grenade.mrabi";
 		Caching.AddBuiltBundle(CommonAssetBundle.CreateStampedURL(url, 3), 3, prefab);
 
@@ -110,15 +98,7 @@ public class EffectTests
 		SystemDataManager.Create();
 		new GameObject("CommonAssetBundle").AddComponent<CommonAssetBundle>();
 		new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject prefab = new GameObject("BEffect_Grenade");
-		prefab.transform.parent = holder.transform;
-		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
-		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
-		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
-		ColorSet[] color = { new ColorSet() };
-		prefab.AddComponent<EffectGrenadeBurst>().m_rule = new EffectGrenadeBurstBuilder.Rule { size = 1, lifeSpanSec = 1, fireColor = color, fireUVRect = uv, smokeColor = color, smokeUVRect = uv, impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		GameObject prefab = GrenadePrefab();
 		string url = ABInfo.ASSETSERVER_URL + "AssetBundles_Android/Effect/BEffect_Grenade.mrabi";
 
 		uint ticket = EffectManagerEx.Instance.Create("BEffect_Grenade", 7, clsCommonDefine.eLayer.NguiLowGame, EffectManagerEx.eType.Particles, new Vector3(5, 0, 0), true, true);
@@ -140,11 +120,7 @@ public class EffectTests
 		SystemDataManager.Create();
 		new GameObject("CommonAssetBundle").AddComponent<CommonAssetBundle>();
 		new GameObject("EffectManagerEx").AddComponent<EffectManagerEx>();
-
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject prefab = new GameObject("BEffect_BarrelBurst");
-		prefab.transform.parent = holder.transform;
+		GameObject prefab = HeldPrefab("BEffect_BarrelBurst");
 		prefab.AddComponent<EffectMeshRenderer>();
 		prefab.AddComponent<EffectMeshRenderer>();
 		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
@@ -164,5 +140,27 @@ public class EffectTests
 		Assert.True(alive);
 		Assert.False(EffectManagerEx.Instance.IsContain(ticket));
 		Assert.Equal(0, PlayerLoop.ExceptionCount);
+	}
+
+	// An effect's prefab, kept under an inactive holder so the template never runs itself.
+	static GameObject HeldPrefab(string name)
+	{
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject prefab = new GameObject(name);
+		prefab.transform.parent = holder.transform;
+		return prefab;
+	}
+
+	// The grenade's prefab: two renderers of its own and a burst whose parts live about a second.
+	static GameObject GrenadePrefab()
+	{
+		GameObject prefab = HeldPrefab("BEffect_Grenade");
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		prefab.AddComponent<EffectMeshAutoUpdateRenderer>();
+		UVRect[] uv = { new UVRect(0, 0, 1, 1) };
+		ColorSet[] color = { new ColorSet() };
+		prefab.AddComponent<EffectGrenadeBurst>().m_rule = new EffectGrenadeBurstBuilder.Rule { size = 1, lifeSpanSec = 1, fireColor = color, fireUVRect = uv, smokeColor = color, smokeUVRect = uv, impactColor = Color.white, impactUVRect = uv[0], impactUVRectRepeatCount = 1 };
+		return prefab;
 	}
 }
