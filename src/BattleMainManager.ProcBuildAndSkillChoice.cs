@@ -50,12 +50,12 @@ public partial class BattleMainManager : MonoBehaviour
             str += "リザルトコード " + cast.resultCode + ":" + eresult.ToDebugString() + "\n";
             if (cast.actResult != null)
             {
-                foreach (RDHTypes.ActResult hoge in cast.actResult)
+                foreach (RDHTypes.ActResult result in cast.actResult)
                 {
-                    str += "対象プレイヤーID:" + hoge.playerId + "\n";
-                    str += "　　ダメージ:" + hoge.damage + "\n";
-                    str += "　　MAX兵力:" + hoge.hp + "\n";
-                    str += "　　残り兵力:" + hoge.remainHp + "\n";
+                    str += "対象プレイヤーID:" + result.playerId + "\n";
+                    str += "　　ダメージ:" + result.damage + "\n";
+                    str += "　　MAX兵力:" + result.hp + "\n";
+                    str += "　　残り兵力:" + result.remainHp + "\n";
                 }
             }
             else
@@ -713,11 +713,11 @@ public partial class BattleMainManager : MonoBehaviour
             str += "リザルトコード " + cast.resultCode + ":" + eresult.ToDebugString() + "\n";
             if (cast.actResult != null)
             {
-                foreach (RDHTypes.ActResult hoge in cast.actResult)
+                foreach (RDHTypes.ActResult result in cast.actResult)
                 {
-                    str += "対象プレイヤーID:" + hoge.playerId + "\n";
+                    str += "対象プレイヤーID:" + result.playerId + "\n";
                     str += "スキル結果　ステータス変化:\n";
-                    var statusChange = hoge.statusChange;
+                    var statusChange = result.statusChange;
                     str += "Atk　:" + statusChange.atk + "\n";
                     str += "def　:" + statusChange.def + "\n";
                     str += "Archer　:" + statusChange.archer + "\n";
@@ -733,7 +733,7 @@ public partial class BattleMainManager : MonoBehaviour
                     str += "塔建設　:" + statusChange.tower_build + "\n";
                     str += "攻撃矢倉　:" + statusChange.tower_atk_build + "\n";
                     str += "防衛矢倉　:" + statusChange.tower_def_build + "\n";
-                    str += "　　残り兵力:" + hoge.remainHp + "\n";
+                    str += "　　残り兵力:" + result.remainHp + "\n";
                 }
             }
             else

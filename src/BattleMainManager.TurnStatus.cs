@@ -734,7 +734,7 @@ public partial class BattleMainManager : MonoBehaviour {
 
                 // The two arrays are parallel and ordered by eValueType starting at Attack. Index
                 // i maps to changeType Attack + i, so entries must not be reordered separately.
-                float[] test1 = new float[]{
+                float[] skillValues = new float[]{
                     skillElem.m_Attack,
                     skillElem.m_Diffence,
                     skillElem.m_Move,
@@ -761,7 +761,7 @@ public partial class BattleMainManager : MonoBehaviour {
                     skillElem.m_PreventDisAttack,
                     skillElem.m_PreventDeadlyBlow,
                 };
-                float[] test2 = new float[]{
+                float[] statusValues = new float[]{
                     newSC.atk,
                     newSC.def,
                     newSC.mobility,
@@ -791,10 +791,10 @@ public partial class BattleMainManager : MonoBehaviour {
 
                 // A status that ended at zero drops its records. A status the skill touches gets a
                 // fresh lord record owned by the local player.
-                for (int i = 0; i < test2.Length; i++) {
-                    if (test2[i] == 0) {
+                for (int i = 0; i < statusValues.Length; i++) {
+                    if (statusValues[i] == 0) {
                         record.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Atk + i));
-                    } else if (test1[i] != 0) {
+                    } else if (skillValues[i] != 0) {
                         if ((int)BattleSkillParam.eValueType.Atk + i == 15) {
                             if (bSkipDoom) {
                                 continue;
@@ -835,7 +835,7 @@ public partial class BattleMainManager : MonoBehaviour {
     public void calcStatusChangeRecord(BattleSkillParam.Element elem, RDHTypes.StatusChange sc,
                                        int playerId, int deckId,
                                        ref List<RDHTypes.StatusChangeRecord> record_list, bool skip_doom = false) {
-        float[] test1 = new float[]{
+        float[] skillValues = new float[]{
             elem.m_Attack,
             elem.m_Diffence,
             elem.m_Move,
@@ -866,11 +866,11 @@ public partial class BattleMainManager : MonoBehaviour {
         // removed.
         if (elem.m_Turn == 0) {
             // effect turn が0だと効果継続無しスキル判定させたくないので、回すと継続したように見えてしまうステータスを全て0にする
-            for (int i = 0; i < test1.Length; i++) {
-                test1[i] = 0;
+            for (int i = 0; i < skillValues.Length; i++) {
+                skillValues[i] = 0;
             }
         }
-        float[] test2 = new float[]{
+        float[] statusValues = new float[]{
             sc.atk,
             sc.def,
             sc.mobility,
@@ -898,10 +898,10 @@ public partial class BattleMainManager : MonoBehaviour {
             sc.prevent_deadly_blow,
         };
 
-        for (int i = 0; i < test2.Length; i++) {
-            if (test2[i] == 0) {
+        for (int i = 0; i < statusValues.Length; i++) {
+            if (statusValues[i] == 0) {
                 record_list.RemoveAll(s => s.changeType == ((int)BattleSkillParam.eValueType.Atk + i));
-            } else if (test1[i] != 0) {
+            } else if (skillValues[i] != 0) {
                 if ((int)BattleSkillParam.eValueType.Atk + i == 15) {
                     if (skip_doom) {
                         continue;

@@ -571,23 +571,23 @@ public class GridManager : MonoBehaviour {
 	/// is left in place.
 	/// </summary>
 	public Vector2 ClampObjectRect( Rect gridRect ) {
-		Rect hoge = gridRect;
+		Rect clampedRect = gridRect;
 		Vector2 v = Vector2.zero;
 
-		if( hoge.x <= m_DisableGridMin ) {
-			hoge.x = m_DisableGridMin + 1;
-		} else if( hoge.x + hoge.width > m_DisableGridMax ) {
-			hoge.x = m_DisableGridMax - hoge.width;
+		if( clampedRect.x <= m_DisableGridMin ) {
+			clampedRect.x = m_DisableGridMin + 1;
+		} else if( clampedRect.x + clampedRect.width > m_DisableGridMax ) {
+			clampedRect.x = m_DisableGridMax - clampedRect.width;
 		}
 
-		if( hoge.y <= m_DisableGridMin ) {
-			hoge.y = m_DisableGridMin + 1;
-		} else if( hoge.y + hoge.height > m_DisableGridMax ) {
-			hoge.y = m_DisableGridMax - hoge.height;
+		if( clampedRect.y <= m_DisableGridMin ) {
+			clampedRect.y = m_DisableGridMin + 1;
+		} else if( clampedRect.y + clampedRect.height > m_DisableGridMax ) {
+			clampedRect.y = m_DisableGridMax - clampedRect.height;
 		}
 
-		v.x = hoge.x - gridRect.x;
-		v.y = hoge.y - gridRect.y;
+		v.x = clampedRect.x - gridRect.x;
+		v.y = clampedRect.y - gridRect.y;
 
 		return v;
 	}

@@ -1296,20 +1296,20 @@ public class MissionManager {
 					}
 					break;
 				case (int)MissionParam.eCondition.eID_clear1PvP:
-					RDHTypes.BattleRecord petRoom1 = GlobalData.GetInstance().battleRecord ;
-					if( petRoom1 != null && elem.m_BattleJoin <= petRoom1.count ){
+					RDHTypes.BattleRecord battleRecord1 = GlobalData.GetInstance().battleRecord ;
+					if( battleRecord1 != null && elem.m_BattleJoin <= battleRecord1.count ){
 						Clear( ( MissionParam.eID )key );
 					}
 					break;
 				case (int)MissionParam.eCondition.eID_winPvP:
-					RDHTypes.BattleRecord petRoom2 = GlobalData.GetInstance().battleRecord ;
-					if( petRoom2 != null && elem.m_BattleWin <= petRoom2.win ){
+					RDHTypes.BattleRecord battleRecord2 = GlobalData.GetInstance().battleRecord ;
+					if( battleRecord2 != null && elem.m_BattleWin <= battleRecord2.win ){
 						Clear( ( MissionParam.eID )key );
 					}
 					break;
 				case (int)MissionParam.eCondition.eID_winUnitPvP:
-					RDHTypes.BattleRecord petRoom = GlobalData.GetInstance().battleRecord ;
-					if( petRoom != null && elem.m_BattleDefeatUnit <= petRoom.kill ){
+					RDHTypes.BattleRecord battleRecord = GlobalData.GetInstance().battleRecord ;
+					if( battleRecord != null && elem.m_BattleDefeatUnit <= battleRecord.kill ){
 						Clear( ( MissionParam.eID )key );
 					}
 					break;
