@@ -96,7 +96,6 @@ public partial class BattleMainManager : MonoBehaviour {
 
 				break;
 
-			//特命 #130
 			case eResult.BATTLE_UNIT_MOVE_FAILED:
 
 				// Another unit already holds the destination. The player is asked whether to
@@ -268,7 +267,6 @@ public partial class BattleMainManager : MonoBehaviour {
 				// selection switches to objects.
 				s_battleMgr.PushProc(new PROC_OnClickDecideDest(false));
 
-				// #1734
 				UnselectUnit();
 
 				s_battleMgr.ChangeSelectionMode(eSelectionMode.Object);
@@ -300,7 +298,6 @@ public partial class BattleMainManager : MonoBehaviour {
 					CommonBlackBoardController.Instance.Hide();
 
 					s_battleMgr.PushProc(new PROC_OnClickDecideDest(false));
-					// #1734
 					UnselectUnit();
 					
 
@@ -378,8 +375,8 @@ public partial class BattleMainManager : MonoBehaviour {
 			// 移動済み味方に対してステータスを表示する場合は、移動可能範囲は表示しない(0827)
 			if(s_battleMgr.m_battleUnit != null &&
 				s_battleMgr.GetIconManager().Get(s_battleMgr.m_battleUnit.userID,s_battleMgr.m_battleUnit.deckID).alpha == 1.0f && //透明は表示にしない 
-			   s_battleMgr.m_battleUnit.UnitType != BattleUnit.eUnitType.FoodStorehouse && //#5344
-			   s_battleMgr.m_battleUnit.UnitType != BattleUnit.eUnitType.Strategist){ // #6364
+			   s_battleMgr.m_battleUnit.UnitType != BattleUnit.eUnitType.FoodStorehouse &&
+			   s_battleMgr.m_battleUnit.UnitType != BattleUnit.eUnitType.Strategist){
 			
 				// A unit that has neither moved nor acted shows its movable area. Transparent
 				// icons, food storehouses and strategists show none.
@@ -670,7 +667,7 @@ public partial class BattleMainManager : MonoBehaviour {
 			// An attack started without moving reselects the unit so it can still move.
 			if(s_battleMgr.m_NoMoveAttack){
 				s_battleMgr.HideAttackRange(true);
-				// 移動せずに攻撃に入った場合、攻撃確定をやめると、移動不可になる	#5930
+				// 移動せずに攻撃に入った場合、攻撃確定をやめると、移動不可になる
 				s_battleMgr.PushProc(new PROC_SelectUnit(s_battleMgr.GetCurrentUnit(),true,true));
 			} else {
 				s_battleMgr.GetCurrentTargetUnit().CallUpMembers();
@@ -737,7 +734,7 @@ public partial class BattleMainManager : MonoBehaviour {
 		/// </summary>
 		protected override void Init() {
 			bool isAvoidanceCheck = s_battleMgr.selectAttackType == eAttackType.CloseRangeAttack ? true: false;
-			// 	#383 対象のグリッドをフォーカスするのは、対象が攻撃範囲内にいる場合に限った。
+			// 対象のグリッドをフォーカスするのは、対象が攻撃範囲内にいる場合に限った。
 			if(s_battleMgr.CheckAttackTarget(m_unit, m_target, isAvoidanceCheck)){
 
 				s_battleMgr.HideRootCommandList();
@@ -766,7 +763,6 @@ public partial class BattleMainManager : MonoBehaviour {
 
 				PlayTween(s_battleMgr.m_3wayDLMark.gameObject,false,TWGRP_3wayDLMark);
 
-				// #803 [クロスオーバー with ス]
 				Vector2 dir = s_battleMgr.m_GridManager.GridPosToBGPos(m_target.GetGridPos()) - s_battleMgr.m_GridManager.GridPosToBGPos(m_unit.GetGridPos());
 				m_unit.SetDirection(GridManager.GetDirection(dir));
 
