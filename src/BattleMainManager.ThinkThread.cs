@@ -459,7 +459,7 @@ public partial class BattleMainManager : MonoBehaviour
 							result.statusChange.str = 1f;
 							// Bit 2 (value 4) of m_StateChange enables deadly blow. The proc fires
 							// when m_ChangeRate*100 beats a roll in [0, TWGRP_StateWnd).
-							if ((skill.m_StateChange & (int)Mathf.Pow(2f, 2f)) > 0 && skill.m_ChangeRate * 100f > (float)MathFunc.RandomRangeToOtherThread(0, TWGRP_StateWnd))
+							if ((skill.m_StateChange & 0x04) > 0 && skill.m_ChangeRate * 100f > (float)MathFunc.RandomRangeToOtherThread(0, TWGRP_StateWnd))
 							{
 								if (result.statusChange.prevent_deadly_blow > 0)
 								{
@@ -481,7 +481,7 @@ public partial class BattleMainManager : MonoBehaviour
 							{
 								result.statusChange.prevent_deadly_blow = history.results[resultIndex - 1].statusChange.prevent_deadly_blow;
 							}
-							if ((skill.m_StateChange & (int)Mathf.Pow(2f, 2f)) > 0 && skill.m_ChangeRate * 100f > (float)MathFunc.RandomRangeToOtherThread(0, TWGRP_StateWnd))
+							if ((skill.m_StateChange & 0x04) > 0 && skill.m_ChangeRate * 100f > (float)MathFunc.RandomRangeToOtherThread(0, TWGRP_StateWnd))
 							{
 								if (result.statusChange.prevent_deadly_blow > 0)
 								{

@@ -2181,7 +2181,7 @@ public class MissionParam
 					elem.m_CardRarity				= reader.getInt( i , (int)eColumn.e_CardRarity1 + j * 3 );
 					// Only a cell equal to exactly 1 sets the limit-break flag. Any other value,
 					// including 2, leaves it false.
-					elem.m_CardLimitBreak			= ( reader.getInt ( i, (int)eColumn.e_CardLimitBreakFlag1 + j * 3 ) == (int)1 ) ? true : false;
+					elem.m_CardLimitBreak			= reader.getInt ( i, (int)eColumn.e_CardLimitBreakFlag1 + j * 3 ) == 1;
 					tmp.m_CardList.Add( elem );
 				}
 				
