@@ -189,6 +189,91 @@ public class TitleTests
 		}
 	}
 
+	[Fact]
+	public void ReturningPlayerWithALaterPartyChosenLogsIn()
+	{
+		PlayerLoop.Reset();
+		GameServerStub.Store store = new GameServerStub.Store();
+		int port = StartServer(store);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/api/");
+		Version.IsApplying = false;
+		Version.IsOutdated = false;
+		// A player signed up on an earlier run, whose save holds one party and the third party slot chosen.
+		string uuid = Guid.NewGuid().ToString();
+		string session;
+		int playerId;
+		lock (store)
+		{
+			playerId = (int)store.Handle("player/signup", new JsonObject { ["name"] = "城主", ["gender"] = (int)GameServer.eGender.Male, ["location"] = 13, ["uuid"] = uuid }, null, out session)["playerId"];
+		}
+		NewSaveData();
+		SystemDataManager.Instance.uuid = uuid;
+		SystemDataManager.Instance.playerID = playerId;
+		UserDataManager.Instance.GetPlayerDataManager().unitDataArray = new CardData[1][];
+		UserDataManager.Instance.GetPlayerDataManager().selectedUnitID = 2;
+		LocalSaveDataManager.Instance.Save();
+		Forget(typeof(clsCommonSystem), "mInstance");
+		GlobalData.GetInstance().playerLogin = null;
+
+		TitleMainManager title = null;
+		GameObject tap = null;
+		Action<string, bool> build = (level, additive) =>
+		{
+			if (level == "CommonSet")
+			{
+				BuildCommonSet();
+			}
+			else if (level == "TitleMaster")
+			{
+				Make<TitleManager>("TitleManager");
+			}
+			else if (level == "AddTitle")
+			{
+				title = Make<TitleMainManager>("TitleMainManager");
+				title.gameObject.AddComponent<FirstAssetBundleManager>();
+				title.m_CautionObject = Child(title.gameObject, "Caution");
+				title.m_AgreementObject = Child(title.gameObject, "Agreement");
+				title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
+				TitleDispController disp = Make<TitleDispController>("TitleDisp");
+				disp.m_TapObject = Child(disp.gameObject, "Tap");
+				tap = Child(disp.m_TapObject, "TouchSencer");
+				disp.m_LoadingObject = Child(disp.gameObject, "Loading");
+				disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
+				disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
+				disp.m_LabelVersion = Child(disp.gameObject, "LabelVersion").AddComponent<UILabel>();
+				title.m_TitleDispController = disp;
+			}
+		};
+		PlayerLoop.LevelLoading += build;
+		try
+		{
+			UnityPlayerProgram.Open();
+			// The version check and the caution lead a registered player to the title's tap.
+			for (int i = 0; i < 1000 && (title == null || title.m_TitleDispController.GetDispState() != TitleDispController.eDispState.eTap); i++)
+			{
+				PlayerLoop.RunFrame();
+				Thread.Sleep(5);
+			}
+			Assert.Equal(TitleMainManager.eState.eTitle, TitleState.GetValue(title));
+			title.m_TitleDispController.SendMessage("OnClickButton", tap);
+
+			// The master data, the login and the player's data over HTTP; then the title leaves for the castle.
+			for (int i = 0; i < 2000 && clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Castle; i++)
+			{
+				PlayerLoop.RunFrame();
+				Thread.Sleep(5);
+			}
+		}
+		finally
+		{
+			PlayerLoop.LevelLoading -= build;
+		}
+		Assert.Equal(0, PlayerLoop.ExceptionCount);
+		Assert.Equal(clsGameMaster.eGameMasterMode.Castle, clsGameMaster.GetMasterMode());
+		// The chosen slot holds no party: the first party is chosen instead.
+		Assert.Equal(0, UserDataManager.Instance.GetPlayerDataManager().selectedUnitID);
+	}
+
 	// The common scene's parts the title uses. BBwww, LobiAccess and LoadingIndicater keep their first
 	// instance, which may be one an earlier test left behind.
 	static void BuildCommonSet()
