@@ -99,39 +99,16 @@ public class TitleTests
 		Forget(typeof(clsCommonSystem), "mInstance");
 		GlobalData.GetInstance().playerLogin = null;
 
-		// The scenes the game loads, built when their load takes effect (no scene files exist).
 		TitleMainManager title = null;
 		GameObject buttonNew = null, buttonMale = null, buttonAgree = null;
-		Action<string, bool> build = (level, additive) =>
+		Action<string, bool> build = TitleScenes(t =>
 		{
-			if (level == "CommonSet")
-			{
-				BuildCommonSet();
-			}
-			else if (level == "TitleMaster")
-			{
-				Make<TitleManager>("TitleManager");
-			}
-			else if (level == "AddTitle")
-			{
-				title = Make<TitleMainManager>("TitleMainManager");
-				title.gameObject.AddComponent<FirstAssetBundleManager>();
-				title.m_CautionObject = Child(title.gameObject, "Caution");
-				title.m_AgreementObject = Child(title.gameObject, "Agreement");
-				buttonAgree = Child(title.m_AgreementObject, "ButtonAgree");
-				title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
-				TitleDispController disp = Make<TitleDispController>("TitleDisp");
-				disp.m_TapObject = Child(disp.gameObject, "Tap");
-				disp.m_LoadingObject = Child(disp.gameObject, "Loading");
-				disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
-				buttonNew = Child(disp.m_FirstSelectObject, "ButtonNew");
-				disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
-				disp.m_LabelVersion = Child(disp.gameObject, "LabelVersion").AddComponent<UILabel>();
-				title.m_TitleDispController = disp;
-				title.m_SexSelectWindow = MakeWindow<TitleSexSelectWindow>("SexSelectWindow");
-				buttonMale = Child(title.m_SexSelectWindow.gameObject, "ButtonMale");
-			}
-		};
+			title = t;
+			buttonAgree = Child(title.m_AgreementObject, "ButtonAgree");
+			buttonNew = Child(title.m_TitleDispController.m_FirstSelectObject, "ButtonNew");
+			title.m_SexSelectWindow = MakeWindow<TitleSexSelectWindow>("SexSelectWindow");
+			buttonMale = Child(title.m_SexSelectWindow.gameObject, "ButtonMale");
+		});
 		PlayerLoop.LevelLoading += build;
 		try
 		{
@@ -160,11 +137,7 @@ public class TitleTests
 			title.m_SexSelectWindow.SendMessage("OnClickButton", buttonMale);
 
 			// The sign-up and login replies come over HTTP in real time; then the title leaves for the castle.
-			for (int i = 0; i < 2000 && clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Castle; i++)
-			{
-				PlayerLoop.RunFrame();
-				Thread.Sleep(5);
-			}
+			RunUntilTheCastle();
 		}
 		finally
 		{
@@ -217,33 +190,11 @@ public class TitleTests
 
 		TitleMainManager title = null;
 		GameObject tap = null;
-		Action<string, bool> build = (level, additive) =>
+		Action<string, bool> build = TitleScenes(t =>
 		{
-			if (level == "CommonSet")
-			{
-				BuildCommonSet();
-			}
-			else if (level == "TitleMaster")
-			{
-				Make<TitleManager>("TitleManager");
-			}
-			else if (level == "AddTitle")
-			{
-				title = Make<TitleMainManager>("TitleMainManager");
-				title.gameObject.AddComponent<FirstAssetBundleManager>();
-				title.m_CautionObject = Child(title.gameObject, "Caution");
-				title.m_AgreementObject = Child(title.gameObject, "Agreement");
-				title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
-				TitleDispController disp = Make<TitleDispController>("TitleDisp");
-				disp.m_TapObject = Child(disp.gameObject, "Tap");
-				tap = Child(disp.m_TapObject, "TouchSencer");
-				disp.m_LoadingObject = Child(disp.gameObject, "Loading");
-				disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
-				disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
-				disp.m_LabelVersion = Child(disp.gameObject, "LabelVersion").AddComponent<UILabel>();
-				title.m_TitleDispController = disp;
-			}
-		};
+			title = t;
+			tap = Child(title.m_TitleDispController.m_TapObject, "TouchSencer");
+		});
 		PlayerLoop.LevelLoading += build;
 		try
 		{
@@ -258,11 +209,7 @@ public class TitleTests
 			title.m_TitleDispController.SendMessage("OnClickButton", tap);
 
 			// The master data, the login and the player's data over HTTP; then the title leaves for the castle.
-			for (int i = 0; i < 2000 && clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Castle; i++)
-			{
-				PlayerLoop.RunFrame();
-				Thread.Sleep(5);
-			}
+			RunUntilTheCastle();
 		}
 		finally
 		{
@@ -272,6 +219,49 @@ public class TitleTests
 		Assert.Equal(clsGameMaster.eGameMasterMode.Castle, clsGameMaster.GetMasterMode());
 		// The chosen slot holds no party: the first party is chosen instead.
 		Assert.Equal(0, UserDataManager.Instance.GetPlayerDataManager().selectedUnitID);
+	}
+
+	// Frames, while the server's replies come over HTTP in real time, until the title leaves for the castle.
+	static void RunUntilTheCastle()
+	{
+		for (int i = 0; i < 2000 && clsGameMaster.GetMasterMode() != clsGameMaster.eGameMasterMode.Castle; i++)
+		{
+			PlayerLoop.RunFrame();
+			Thread.Sleep(5);
+		}
+	}
+
+	// The scenes the title loads, built when their load takes effect (no scene files exist); the title's manager
+	// is handed to withTitle for the parts a test adds.
+	static Action<string, bool> TitleScenes(Action<TitleMainManager> withTitle)
+	{
+		return (level, additive) =>
+		{
+			if (level == "CommonSet")
+			{
+				BuildCommonSet();
+			}
+			else if (level == "TitleMaster")
+			{
+				Make<TitleManager>("TitleManager");
+			}
+			else if (level == "AddTitle")
+			{
+				TitleMainManager title = Make<TitleMainManager>("TitleMainManager");
+				title.gameObject.AddComponent<FirstAssetBundleManager>();
+				title.m_CautionObject = Child(title.gameObject, "Caution");
+				title.m_AgreementObject = Child(title.gameObject, "Agreement");
+				title.m_TouchBlocker = Child(title.gameObject, "TouchBlocker");
+				TitleDispController disp = Make<TitleDispController>("TitleDisp");
+				disp.m_TapObject = Child(disp.gameObject, "Tap");
+				disp.m_LoadingObject = Child(disp.gameObject, "Loading");
+				disp.m_FirstSelectObject = Child(disp.gameObject, "FirstSelect");
+				disp.m_ButtonTransfer = Child(disp.m_FirstSelectObject, "ButtonTransfer");
+				disp.m_LabelVersion = Child(disp.gameObject, "LabelVersion").AddComponent<UILabel>();
+				title.m_TitleDispController = disp;
+				withTitle(title);
+			}
+		};
 	}
 
 	// The common scene's parts the title uses. BBwww, LobiAccess and LoadingIndicater keep their first
