@@ -7,7 +7,10 @@ public class RDHSearchGet_List : RDHBase
   public RDHSearchGet_List(string rdStr, string netErrorMsg)
       : base(rdStr, netErrorMsg)
   {
-
+    if (base.IsErrorHappened())
+    {
+      this.m_param.resultCode = -1;
+    }
   }
 
   public DateTime serverTime
