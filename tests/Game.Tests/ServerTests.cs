@@ -149,6 +149,23 @@ public class ServerTests
 		Assert.Equal(exceptions, PlayerLoop.ExceptionCount);
 	}
 
+	// What the battle and castle screens ask before they send: busy while a request is queued, idle once answered.
+	[Fact]
+	public void CalcRequestIsBusyWhileARequestIsQueuedAndIdleOnceItIsAnswered()
+	{
+		PlayerLoop.Reset();
+		int port = TitleTests.StartServer(new GameServerStub.Store());
+		StartGame("http://127.0.0.1:" + port + "/api/");
+		Assert.False(GameServer.IsCalcRequest());
+
+		RDHBase reply = null;
+		GameServer.App.Check_Version(rd => reply = rd, "2.7.1", 2, GameServer.eRetry.DialogCancel);
+		Assert.True(GameServer.IsCalcRequest());
+		RunUntil(() => reply != null);
+		PlayerLoop.RunFrame();
+		Assert.False(GameServer.IsCalcRequest());
+	}
+
 	// ---- what the stand-in computes, asked as the screens ask -----------------------------------------------------
 
 	// A new game against a new stand-in: its first request makes a guest player, whom the later ones reach.
