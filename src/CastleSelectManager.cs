@@ -506,6 +506,7 @@ public class CastleSelectManager : MonoBehaviour
 		
         GameServer.eResult result = (GameServer.eResult)rd_cast.GetResult();
 		if (result != GameServer.eResult.SUCCESS) {
+            LoadingIndicater.Instance.Deactivate();
             m_TouchBlocker.enabled = false;
             LoadAnimManager.Instance.FadeOut();
 			CommonBlackBoardController.Instance.Hide();
