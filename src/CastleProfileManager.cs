@@ -562,6 +562,7 @@ public class CastleProfileManager : MonoBehaviour
 		//エラーコードが存在している
 		if( res.GetResult() != GameServer.eResult.SUCCESS )
 		{
+			LoadingIndicater.Instance.Deactivate();
 			m_TouchBlocker.SetActive(false);
 
 			CommonBlackBoardController.Instance.Hide();
