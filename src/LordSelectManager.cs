@@ -542,6 +542,7 @@ public class LordSelectManager : MonoBehaviour
 		eResult result = (eResult)townSave.GetResult();
 		if(result != eResult.SUCCESS) 
 		{
+			LoadingIndicater.Instance.Deactivate();
 			m_TouchBlocker.enabled = false;
 			m_State = eState.eLordMain;
 			return;
