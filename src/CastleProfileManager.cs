@@ -511,6 +511,7 @@ public class CastleProfileManager : MonoBehaviour
 		if( m_RDHBattleGetRecord.GetResult() != GameServer.eResult.SUCCESS )
 		{
 			//リザルトコードがエラーの時もエラーにします.
+			LoadingIndicater.Instance.Deactivate();
 			m_MoveState = 101;
 
 			return;
