@@ -41,7 +41,7 @@ public class BuildingAtlasLoader
 	{
 		new Vector2(64,64),
 		new Vector2(128,128),
-		new Vector2(186,186),
+		new Vector2(192,192),
 		new Vector2(256,256),
 	};
 	
