@@ -382,11 +382,11 @@ public class CastleBuildingSimpleInfoController : MonoBehaviour
 		switch (m_DispState) {
 		case eDispState.eKomeStore:
 			nowStore = 0;
-			maxStore = StoreParam.Get(m_BuildingLv, BuildingParam.eBuildingClass.eMoneyStore).m_StoreMax;
+			maxStore = StoreParam.Get(m_BuildingLv, BuildingParam.eBuildingClass.eRiceStore).m_StoreMax;
 			break;
 		case eDispState.eZeniStore:
 			nowStore = 0;
-			maxStore = StoreParam.Get(m_BuildingLv, BuildingParam.eBuildingClass.eRiceStore).m_StoreMax;
+			maxStore = StoreParam.Get(m_BuildingLv, BuildingParam.eBuildingClass.eMoneyStore).m_StoreMax;
 			break;
 		}
 		m_StoreGage.AdjustSize((float)nowStore / (float)maxStore);
