@@ -140,9 +140,6 @@ public class ShopBuildingListInfoWindow : CommonWindowController
 		{
 			m_ProductTimeObject.SetActive(false);
 			m_BuildingTimeObject.SetActive(false);
-			// Returning here also skips the OK/Build label text and the build button's friend
-			// state, so those keep whatever an earlier setup left.
-			return;
 		}
 		else
 		{
