@@ -84,6 +84,7 @@ public class GridManager : MonoBehaviour {
 
 	private eGridState[][] m_GridFilledArray;							// グリッドに何か配置されているか
 	private List<GridableObject> m_ObjectList;						// 配置されているオブジェクト
+	private Dictionary<GridableObject, Rect> m_PutCellsDic = new Dictionary<GridableObject, Rect>();	// 各オブジェクトが埋めたマス
 
 	private bool m_bDragGesture;										
 	private Vector2 m_TotalScroll = Vector2.zero;							// スクロールする座標
@@ -391,8 +392,7 @@ public class GridManager : MonoBehaviour {
 	/// </summary>
 	/// <param name="gridableObj">Grid.</param>
 	public void RemoveObject( GridableObject gridableObj ) {
-		// The object's current position, size and direction are used to clear cells. If it moved
-		// since it was added, the wrong cells are cleared.
+		// The cells filled when it was added are cleared, even if it has moved since.
 		m_ObjectList.Remove( gridableObj );
 		ChangeGridFilledArray( gridableObj, false );
 	}
@@ -412,6 +412,16 @@ public class GridManager : MonoBehaviour {
 			float tmp = size.x;
 			size.x = size.y;
 			size.y = tmp;
+		}
+
+		// 解除は置いた時のマスで行う（置いた後に動いていても）
+		if( bPut ) {
+			m_PutCellsDic[griddableObj] = new Rect( pos.x, pos.y, size.x, size.y );
+		} else if( m_PutCellsDic.ContainsKey( griddableObj ) ) {
+			Rect put = m_PutCellsDic[griddableObj];
+			pos = new Vector2( put.x, put.y );
+			size = new Vector2( put.width, put.height );
+			m_PutCellsDic.Remove( griddableObj );
 		}
 		
 		// トータルで胴体を置く。
