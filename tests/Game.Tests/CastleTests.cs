@@ -144,6 +144,22 @@ public class CastleTests
 	}
 
 	[Fact]
+	public void PieceAddedAgainAfterAMoveToAFreeSpotFreesItsOldCells()
+	{
+		PlayerLoop.Reset();
+		GridManager grid = MakeGrid( 20 );
+		Piece a = Make<Piece>( new Vector2( 10, 10 ), new Vector2( 2, 2 ) );
+		grid.AddObject( a );
+
+		// moved clear of its cells and added again: listed once, on the new cells only
+		a.SetGridPos( new Vector2( 14, 10 ) );
+		grid.AddObject( a );
+		Assert.Single( grid.GetObjectArray() );
+		Assert.False( grid.IsPuttable( new Vector2( 15, 11 ), Vector2.one, GridableObject.eDirection.eRB ) );
+		Assert.True( grid.IsPuttable( new Vector2( 10, 10 ), new Vector2( 2, 2 ), GridableObject.eDirection.eRB ) );
+	}
+
+	[Fact]
 	public void BuildingIsPlacedWhereItFitsAndRefusedWhereItOverlaps()
 	{
 		PlayerLoop.Reset();
