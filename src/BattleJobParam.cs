@@ -221,10 +221,10 @@ public class BattleJobParam
 		Element elem = null;
 
 		// Rows are keyed only by their CSV row index, so the key for a class and variant is
-		// (int)id + 4 * factorTypeID. This matches a row only if the CSV is laid out in blocks of
-		// four rows for each variant. For example, job value 2 with factorTypeID 1 reads row 6.
+		// (int)id + 9 * factorTypeID. This matches a row only if the CSV is laid out in blocks of
+		// nine rows (one per job) for each variant. For example, job value 2 with factorTypeID 1 reads row 11.
 		// The variant column stored in each row is never used for the lookup.
-		if (m_DB.TryGetValue((int)id + (4 * factorTypeID), out elem) == false)
+		if (m_DB.TryGetValue((int)id + (9 * factorTypeID), out elem) == false)
 		{
 			// A missing row gives null, and callers must check for it. If Load has not run, m_DB
 			// is null and this line throws.
