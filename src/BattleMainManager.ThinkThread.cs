@@ -1369,7 +1369,7 @@ public partial class BattleMainManager : MonoBehaviour
 			}
 		}
 		// resultCode 308 marks the battle as over, whether by defeat or by running out of turns.
-		if ((BattleEntryInfo.regulation.rule == 2 && (eastLeaderDead || westLeaderDead)) || eastWiped || westWiped || this.m_turnCount > BattleEntryInfo.regulation.turn_max)
+		if ((BattleEntryInfo.regulation.rule == 2 && (eastLeaderDead || westLeaderDead)) || eastWiped || westWiped || (this.m_turnCount > BattleEntryInfo.regulation.turn_max && BattleEntryInfo.regulation.turn_max > 0))
 		{
 			((RDHBattleGetturninfo)param).m_param.resultCode = 308;
 		}
