@@ -787,9 +787,8 @@ public partial class BattleMainManager : MonoBehaviour
 								}
 							}
 							resultDrops.Add(drops);
-							// Any tower hit by an area skill is recorded, not only one that was
-							// destroyed.
-							if (target.UnitType == BattleUnit.eUnitType.Tower && !destroyedTowers.Contains(target.uniqueID))
+							// A tower is recorded only when this hit destroys it.
+							if (result.remainHp <= 0 && target.UnitType == BattleUnit.eUnitType.Tower && !destroyedTowers.Contains(target.uniqueID))
 							{
 								destroyedTowers.Add(target.uniqueID);
 							}
