@@ -1122,8 +1122,8 @@ public partial class BattleMainManager : MonoBehaviour {
 		case GameServer.eResult.INVALID_FRIENDSHIP_STATE:
 		case GameServer.eResult.FRIENDSHIP_NOT_FOUND:
 		case GameServer.eResult.FRIEND_NOT_FOUND:
-			// This case sets the text without opening the window, unlike the other cases.
 			ErrorWindow.Instance.SetText( GameMessage.Get( GameMessage.eID.FriendCastle_Error_FriendShip ) );
+			ErrorWindow.Instance.Open();
 			SetMode( eMode.ErrorFriendPropose );
 			break;
 		case GameServer.eResult.UNKNOWN_ERROR:
