@@ -787,9 +787,8 @@ public partial class BattleMainManager : MonoBehaviour
 								}
 							}
 							resultDrops.Add(drops);
-							// Any tower hit by an area skill is recorded, not only one that was
-							// destroyed.
-							if (target.UnitType == BattleUnit.eUnitType.Tower && !destroyedTowers.Contains(target.uniqueID))
+							// A tower is recorded only when this hit destroys it.
+							if (result.remainHp <= 0 && target.UnitType == BattleUnit.eUnitType.Tower && !destroyedTowers.Contains(target.uniqueID))
 							{
 								destroyedTowers.Add(target.uniqueID);
 							}
@@ -1369,7 +1368,7 @@ public partial class BattleMainManager : MonoBehaviour
 			}
 		}
 		// resultCode 308 marks the battle as over, whether by defeat or by running out of turns.
-		if ((BattleEntryInfo.regulation.rule == 2 && (eastLeaderDead || westLeaderDead)) || eastWiped || westWiped || this.m_turnCount > BattleEntryInfo.regulation.turn_max)
+		if ((BattleEntryInfo.regulation.rule == 2 && (eastLeaderDead || westLeaderDead)) || eastWiped || westWiped || (this.m_turnCount > BattleEntryInfo.regulation.turn_max && BattleEntryInfo.regulation.turn_max > 0))
 		{
 			((RDHBattleGetturninfo)param).m_param.resultCode = 308;
 		}
