@@ -557,9 +557,10 @@ public partial class BattleMainManager : MonoBehaviour
 			int height_max = 0;
 			
 			List<BattleUnit> allUnit = s_battleMgr.GetUnitManager().unitList;
-            // Recovery applies only from turn 2 through the regulation's last turn. Outside that
-            // range no targets are collected and the process finishes at once.
-            if (s_battleMgr.m_turnCount <= BattleEntryInfo.regulation.turn_max && s_battleMgr.m_turnCount > 1)
+            // Recovery applies only from turn 2 through the regulation's last turn (a turn_max of 0
+            // or less is no limit). Outside that range no targets are collected and the process
+            // finishes at once.
+            if ((s_battleMgr.m_turnCount <= BattleEntryInfo.regulation.turn_max || BattleEntryInfo.regulation.turn_max <= 0) && s_battleMgr.m_turnCount > 1)
 			{
 				foreach (BattleUnit unit in allUnit)
 				{
