@@ -183,19 +183,19 @@ public class MailSendManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Mail data takes priority for the recipient here, which is the reverse of the order in Setup.
+	/// Friend data takes priority for the recipient here, in the same order as Setup.
 	/// </summary>
 	private void KickMailSend()
 	{
 		GameServer.Mail.SendParam p = new GameServer.Mail.SendParam();
 		p.body						= m_LabelText.text;
-		if (m_MailData != null)
+		if (m_FriendData != null)
 		{
-			p.playerId				= m_MailData.playerId;
+			p.playerId				= m_FriendData.playerId;
 		}
 		else
 		{
-			p.playerId				= m_FriendData.playerId;
+			p.playerId				= m_MailData.playerId;
 		}
 		if( m_bSortie )
 		{
