@@ -410,6 +410,7 @@ public class PresentTopListController : CastleMenuListController
 
         if (rp.IsErrorHappened() || (rp.GetResult() != GameServer.eResult.SUCCESS))
         {
+            LoadingIndicater.Instance.Deactivate();
             CommonBlackBoardController.Instance.Hide();
             m_TouchBlocker.SetActive(false);
             m_State = eState.eMain;			
