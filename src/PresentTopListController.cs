@@ -15,7 +15,7 @@ public class PresentTopListController : CastleMenuListController
 		eConfirmOverEstateLimit,
 		/// <summary>
 		/// Both the first request and the retry wait here. The server callback moves the state on,
-		/// and this case only handles the retry dialog.
+		/// and GameServer shows and answers the retry dialog while the request is pending.
 		/// </summary>
 		eWaitPresentBoxTake,			// Presetを取得中
 		eWaitCardGetDirection,
@@ -186,7 +186,13 @@ public class PresentTopListController : CastleMenuListController
                 break;
             case eState.eWaitPresentBoxTake:
                 {
-                    // The answer is read every frame, but the branch is taken only after the
+                    // While the claim is with GameServer (which shows and answers its own retry
+                    // dialog) the list waits; the callback moves the state on.
+                    if (GameServer.CheckHasRequest(GameServer.eWWWReqID.Present_BoxTake))
+                    {
+                        break;
+                    }
+                    // Otherwise the answer is read every frame, but the branch is taken only after the
                     // dialog reports Closed. This lets the close animation finish before the retry
                     // or cancel.
                     ConfirmWindow.eAnswer answer = ConfirmWindow.Instance.GetAnswer();
