@@ -1139,7 +1139,7 @@ public class CharaMessage : CommonWindowController
     //----------------------------------------------------------------------
     public override void Open()
     {
-        // Open only works from eNone. A window that is still opening, open or closing ignores the
+        // Open only works from eClose. A window that is still opening, open or closing ignores the
         // call.
         if (m_WindowState == eWindowState.eClose)
         {
@@ -1193,7 +1193,7 @@ public class CharaMessage : CommonWindowController
         {
             m_WindowState = eWindowState.eClose;
             JustClose();
-            // Deactivating here means the next Open must start from eNone. Any other state makes
+            // Deactivating here means the next Open must start from eClose. Any other state makes
             // Open return at once.
             this.gameObject.SetActive(false);
         }
