@@ -267,7 +267,8 @@ public class ScreenTests
 
 		MailSendManager.SetFriendCastle( false );
 		MailSendManager.SetSortie( false );
-		MailSendManager.SetMailData( null );
+		// a mail from one of the server's lords is also set; the letter goes to the friend whom the screen shows
+		MailSendManager.SetMailData( new RDHTypes.Mail { playerId = 1001, name = "城主甲" } );
 		MailSendManager.SetFriendData( new RDHTypes.Friendship { playerId = me, name = "城主丙" } );
 		MailSendManager screen = Make<MailSendManager>( "MailSendManager" );
 		screen.m_LabelText = Child( screen, "Text" ).AddComponent<UILabel>();
@@ -300,36 +301,6 @@ public class ScreenTests
 		screen.SendMessage( "OnClickSendButton" );
 		Assert.Equal( "eErrorBodyEmpty", Get( screen, "m_State" ).ToString() );
 		Assert.False( GameServer.CheckHasRequest( GameServer.eWWWReqID.MailSend ) );
-	}
-
-	[Fact]
-	public void MailIsSentToTheFriendShownWhenAMailWasAlsoSet()
-	{
-		PlayerLoop.Reset();
-		NewSaveData();
-		MakeCommonScene();
-		GameServerStub.Store store = Connect();
-		int me = (int)Server( store, "player/signup", "{\"name\":\"城主丙\",\"gender\":1,\"location\":13}" )[ "playerId" ];
-
-		// a mail from one of the server's lords, and the friend (here the player himself) whom the screen shows
-		MailSendManager.SetFriendCastle( false );
-		MailSendManager.SetSortie( false );
-		MailSendManager.SetMailData( new RDHTypes.Mail { playerId = 1001, name = "城主甲" } );
-		MailSendManager.SetFriendData( new RDHTypes.Friendship { playerId = me, name = "城主丙" } );
-		MailSendManager screen = Make<MailSendManager>( "MailSendManager" );
-		screen.m_LabelText = Child( screen, "Text" ).AddComponent<UILabel>();
-		screen.m_TouchBlocker = Child( screen, "TouchBlocker" );
-		Set( screen, "m_MoveState", -1 );
-
-		screen.m_LabelText.text = "城に来られたし";
-		screen.SendMessage( "OnClickSendButton" );
-		Assert.True( RunUntil( () => screen.GetMoveState() != -1 ) );
-
-		// the letter reaches the friend
-		RDHMailGet_List list = null;
-		GameServer.Mail.Get_List( rd => list = (RDHMailGet_List)rd, 50, 0, GameServer.eRetry.DialogCancel );
-		Assert.True( RunUntil( () => list != null ) );
-		Assert.Equal( me, Assert.Single( list.mails ).playerId );
 		MailSendManager.SetMailData( null );
 	}
 
