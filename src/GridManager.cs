@@ -415,10 +415,10 @@ public class GridManager : MonoBehaviour {
 		}
 
 		// 解除は置いた時のマスで行う（置いた後に動いていても）
+		Rect put;
 		if( bPut ) {
 			m_PutCellsDic[griddableObj] = new Rect( pos.x, pos.y, size.x, size.y );
-		} else if( m_PutCellsDic.ContainsKey( griddableObj ) ) {
-			Rect put = m_PutCellsDic[griddableObj];
+		} else if( m_PutCellsDic.TryGetValue( griddableObj, out put ) ) {
 			pos = new Vector2( put.x, put.y );
 			size = new Vector2( put.width, put.height );
 			m_PutCellsDic.Remove( griddableObj );
@@ -992,6 +992,7 @@ public class GridManager : MonoBehaviour {
 			Destroy ( obj.gameObject );
 		}
 		m_ObjectList.Clear();
+		m_PutCellsDic.Clear();
 		
 		for( int i = 0; i < m_GridFilledArray.Length; i++ ) {
 			for( int j = 0; j < m_GridFilledArray[i].Length; j++ ) {
