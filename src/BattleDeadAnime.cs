@@ -233,12 +233,13 @@ public class BattleDeadAnime : AnimEffectBase
 					m_Busho[1].alpha = 0f;
 			}
 
-			// After 1.5 s restores alpha to 1 for the next showing, hides everything and frees the
-			// copied atlas.
+			// After 1.5 s restores alpha to 1 and the silhouette's colour for the next showing,
+			// hides everything and frees the copied atlas.
 			if( m_stateCnt > 1.5f )
 			{
 				m_stateCnt = 0f;
 				SetAlphaToChidren( 1f );
+				m_Busho[0].color = Color.white;
 				m_Busho[0].gameObject.SetActive( false );
 				m_Busho[1].gameObject.SetActive( false );
 				m_frame.gameObject.SetActive( false );

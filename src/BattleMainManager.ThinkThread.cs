@@ -327,9 +327,9 @@ public partial class BattleMainManager : MonoBehaviour
 				int[][] areaSkillMap = caster.GetSkillArea(reset: true, areaSkillID, pos, skill);
 				foreach (BattleUnit target in unitList)
 				{
-					// This scout cutoff uses OR where the support version uses AND. So any single
-					// missing effect count stops target selection here.
-					if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && (BattleSkillParam.GetCnt_StatusChange(skill, damage: false) == 0 || BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 || BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0))
+					// As in the support version, a scouted-area skill with no status, tolerance or
+					// cancel effect selects no one.
+					if (skill.m_ScoutArea != 0 && BattleEntryInfo.regulation.environment != 1 && BattleSkillParam.GetCnt_StatusChange(skill, damage: false) == 0 && BattleSkillParam.GetCnt_ChangeToleranceSkill(skill) == 0 && BattleSkillParam.GetCnt_ChangeCancelSkill(skill) == 0)
 					{
 						break;
 					}
@@ -411,7 +411,7 @@ public partial class BattleMainManager : MonoBehaviour
 				}
 				int resultIndex = 0;
 				// Results are laid out contiguously per target, in target order. Later index math
-				// depends on this, for example resultIdx % atk.
+				// depends on this, for example the block start test.
 				history.results = new RDHTypes.ActResult[totalHits];
 				for (index = 0; index < targets.Count; index++)
 				{
@@ -677,10 +677,9 @@ public partial class BattleMainManager : MonoBehaviour
 								}
 							}
 							// When a target is already dead at the start of its block, the whole
-							// block is blanked. The resultIdx % atk test assumes every block has
-							// the same atk, which only holds when all targets rolled the same hit
-							// count.
-							if (targetHP <= 0 && resultIdx % atk == 0)
+							// block is blanked. A block starts where the slot before it holds
+							// another target, so targets may roll different hit counts.
+							if (targetHP <= 0 && (resultIdx == 0 || history.results[resultIdx - 1].playerId != result.playerId || history.results[resultIdx - 1].deckId != result.deckId))
 							{
 								int removed = 0;
 								for (int slot = resultIdx; slot < resultIdx + atk; slot++)

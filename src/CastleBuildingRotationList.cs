@@ -380,11 +380,11 @@ public class CastleBuildingRotationList : ListControler {
 
 		for( int i = 0; i < m_BuildingElement.m_RotateDirection; i++ ) {
 			int iNextBuildingID = (int)oBuildingDirectionElemnt.m_BuildingIDDictionary[(BuildingObject.eConnectChipItem)i];
-			BuildingParam.Element element = BuildingParam.Get((BuildingParam.eID)iNextBuildingID);
 			
 			// Each direction ID keeps its own upper digits but takes the last digit of the current
 			// ID, e.g. direction 241 with current 234 gives 244.
 			iNextBuildingID = (iNextBuildingID / 10 * 10) + (iBuildingID % 10);
+			BuildingParam.Element element = BuildingParam.Get((BuildingParam.eID)iNextBuildingID);
 
 			BuildingTexture oBuildingTexture = new BuildingTexture();
 			oBuildingTexture.m_BuildingID = (BuildingParam.eID)iNextBuildingID;

@@ -121,7 +121,7 @@ public class ConfirmWindowLight {
 			{
 				case DialogType.eYesNo:
 					// Text size and captions are reset only once the close animation finishes and
-					// the window is idle.
+					// the window is closed.
 					if( ConfirmWindow.Instance.GetWindowState() == CommonWindowController.eWindowState.eClose )
 					{
 						ConfirmWindow.Instance.SetTextSize(DEFAULT_TEXT_SIZE);

@@ -14,13 +14,13 @@ public sealed class InputTouch
 	//定数
 	public const int TOUCH_MAX = 3;		//タッチ同時入力最大数
 	/// <summary>
-	/// The ratios are multiplied by the shorter screen side; on a 640-pixel side, 0.0003 gives
-	/// about 0.19 px.
+	/// The ratios are multiplied by the shorter screen side; on a 640-pixel side, 0.03 gives
+	/// about 19 px.
 	/// </summary>
-	private const float THRESHOLD_SAMETOUCH_RATIO = 0.0003f;			//閾値１	
-	private const float THRESHOLD_SAMEDBLTOUCH_RATIO = 0.0001f;		//閾値２
+	private const float THRESHOLD_SAMETOUCH_RATIO = 0.03f;			//閾値１	
+	private const float THRESHOLD_SAMEDBLTOUCH_RATIO = 0.01f;		//閾値２
 
-	private const float THRESHOLD_FLICK_RATIO = 0.0005f;						//フリック閾値
+	private const float THRESHOLD_FLICK_RATIO = 0.05f;						//フリック閾値
 
 	/// <summary>
 	/// This is compared with time summed from Time.deltaTime, so the limit is 10 seconds, not 10

@@ -301,14 +301,16 @@ public class ShopRyoListControler : CastleMenuListController
 		RDHShopGet_Payload	tempRD = (RDHShopGet_Payload)rd;
 		if(tempRD.IsErrorHappened() == true)
 		{
-			// Every error path must hide the touch blocker and return to eMain, otherwise the
-			// screen stays locked.
+			// Every error path must hide the loading indicator and the touch blocker and return to
+			// eMain, otherwise the screen stays locked.
+			LoadingIndicater.Instance.Deactivate();
 			m_TouchBlocker.SetActive(false);
 			m_State = eState.eMain;
 			return;
 		}
 		
 		if(tempRD.GetResult() != GameServer.eResult.SUCCESS){
+			LoadingIndicater.Instance.Deactivate();
 			m_TouchBlocker.SetActive(false);
 			m_State = eState.eMain;
 			return;
@@ -348,6 +350,7 @@ public class ShopRyoListControler : CastleMenuListController
 		if(rd.IsErrorHappened() == true || rd.GetResult() != GameServer.eResult.SUCCESS)
 		{
 			// エラー起動時には行わない処理
+			LoadingIndicater.Instance.Deactivate();
 			m_TouchBlocker.SetActive(false);
 			
 			m_State = eState.eMain;

@@ -33,6 +33,19 @@ public class StartTests
 		Assert.False(clsGameMaster.McManage[(int)clsGameMaster.eGameMasterMode.Title].IsInitialized());
 		Assert.Equal(0, PlayerLoop.ExceptionCount);
 
+		// InputTouch, updated each frame: a tap whose finger drifts a pixel is still a tap, and two make a double tap.
+		Vector2 tapped;
+		for (int tap = 0; tap < 2; tap++)
+		{
+			Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 100), phase = TouchPhase.Began });
+			PlayerLoop.RunFrame();
+			Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(101, 101), phase = TouchPhase.Ended });
+			PlayerLoop.RunFrame();
+			Assert.True(InputTouch.Instance.DetectTriggerOfSingleTouch(out tapped, 0));
+		}
+		Assert.True(InputTouch.Instance.IsTriggerOfDoubleTouch(0));
+		Input.SetTouches();
+
 		// A setting changed in this run is written on quit, and the next start reads it back.
 		SystemDataManager.Instance.battleTalkOn = false;
 		PlayerLoop.Quit();
